@@ -14,7 +14,7 @@ namespace SelteFen.Zugferd {
             return AppDataSettings.AppSettingsListBoxes.ZahlungsArten?.FirstOrDefault(x => x?.Value == pPaymentTyp)?.Name;
         }
     }
-    internal static class Extensions {
+    internal static class ZugferdExtensions {
         /// <summary>
         /// Returns null for non-enum types, for values without a named member such as combined
         /// flags, and for members lacking XmlEnum.

@@ -14,7 +14,6 @@ namespace SelteFen.Zugferd
     using System.Collections.Generic;
     using System.Linq;
     using SelteFen.Zugferd.Zugferd232;
-    using Zugferd1 = SelteFen.Zugferd.Zugferd1;
 
     /// <summary>
     /// An instance is a plain data holder with no logic of its own; the mapping work is done only

@@ -353,7 +353,7 @@ namespace SelteFen.ElRechnung.V6_1
                     xRAS.TaxItem.TaxableAmount = xRAS.BaseAmount;
                     // A positive amount is emitted as a surcharge and a negative one as a
                     // reduction. The percentage is always written as a positive value.
-                    xItemElementNames.Add ( xZuAbSchlagBetrag1 > 0 ? ItemsChoiceType1.SurchargeAmount : ItemsChoiceType1.ReductionAmount);
+                    xItemElementNames.Add ( xZuAbSchlagBetrag1 > 0 ? ItemsChoiceType1.Surcharge : ItemsChoiceType1.Reduction);
                     xItems.Add ( xRAS );
                 }
             }
@@ -382,7 +382,7 @@ namespace SelteFen.ElRechnung.V6_1
                         }
                     };
                     xRAS.TaxItem.TaxableAmount = xRAS.BaseAmount;
-                    xItemElementNames.Add ( xZuAbSchlagBetrag2 > 0 ? ItemsChoiceType1.SurchargeAmount : ItemsChoiceType1.ReductionAmount);
+                    xItemElementNames.Add ( xZuAbSchlagBetrag2 > 0 ? ItemsChoiceType1.Surcharge : ItemsChoiceType1.Reduction);
                     xItems.Add ( xRAS );
                 }
             }
@@ -407,7 +407,7 @@ namespace SelteFen.ElRechnung.V6_1
                         }
                     };
                     xRAS.TaxItem.TaxableAmount = xRAS.BaseAmount;
-                    xItemElementNames.Add ( xZuAbSchlagBetrag3 > 0 ? ItemsChoiceType1.SurchargeAmount : ItemsChoiceType1.ReductionAmount);
+                    xItemElementNames.Add ( xZuAbSchlagBetrag3 > 0 ? ItemsChoiceType1.Surcharge : ItemsChoiceType1.Reduction);
                     xItems.Add ( xRAS );
                 }
             }
@@ -432,7 +432,7 @@ namespace SelteFen.ElRechnung.V6_1
                         }
                     };
                     xRAS.TaxItem.TaxableAmount = xRAS.BaseAmount;
-                    xItemElementNames.Add ( xZuAbSchlagBetrag4 > 0 ? ItemsChoiceType1.SurchargeAmount : ItemsChoiceType1.ReductionAmount);
+                    xItemElementNames.Add ( xZuAbSchlagBetrag4 > 0 ? ItemsChoiceType1.Surcharge : ItemsChoiceType1.Reduction);
                     xItems.Add ( xRAS );
                 }
             }

@@ -9,7 +9,6 @@
  * ZugferdMapped view instead of an entity.
  */
 using DevExpress.XtraRichEdit.Import.Rtf;
-using SelteFen.ActionsPersonalization;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.DataAccessLogic;

@@ -6,6 +6,7 @@
 namespace SelteFen.DAL
 {
     using System;
+    using AnhangTyp = SelteFen.Konfig.AnhangTyp;
 
     [System.Diagnostics.DebuggerDisplay("{ID} {Name} {Datum} {Datum} {Typ} DokId:{DokumentID}")]
     public class Anhang : IEquatable<Anhang>, ICloneable

@@ -14,6 +14,7 @@ namespace SelteFen.DAL
     using System.Threading.Tasks;
     using System.Data.Entity.Migrations;
     using Common = SelteFen.Konfig.Common;
+    using AnhangTyp = SelteFen.Konfig.AnhangTyp;
     using System.Data.Entity;
     using System.IO;
     using SelteFen;

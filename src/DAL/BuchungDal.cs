@@ -486,7 +486,7 @@ namespace SelteFen.DAL
             // Each comma-separated part is parsed as an integer and rejoined, so only numbers
             // reach the IN list; a part that is not an integer throws FormatException before any
             // SQL runs.
-            var vIds = string.Join(",", vFormattedDokIds.Split(',').Select(pX => int.Parse(pX.Trim())));
+            var vIds = string.Join(",", vFormattedDokIds.Split(',').Select(pX => int.Parse(pX.Trim(' ', '\''))));
             var vSql = $"DELETE [Buchungen] WHERE [DokumentID] IN ({vIds})";
             vCtx.Database.ExecuteSqlCommand(vSql);
             Common.Dbg("End delete buchungen");

@@ -10,9 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelteFen.AppDataSettings;
-using SelteFen.DAL.Contracts;
 using SelteFen.Konfig;
-using SelteFen.Modules;
 
 namespace SelteFen.DAL
 {
@@ -71,7 +69,7 @@ namespace SelteFen.DAL
                     // Only a Kassabuch document with status Storniert whose Referenz contains the
                     // StornoVon text gets its positions negated. All three amounts are flipped
                     // together so Netto, Brutto and Ustbetrag keep matching signs.
-                    if (Typ == (int)DocumentType.Kassabuch && Status == (int)BusDocStatus.Storniert)
+                    if (Typ == (int)DokumentTyp.Registrierkasse && Status == (int)DokumentStatus.Storniert)
                     {
                         if (Referenz != null && Referenz.Contains(SelteFen.UserControls.Localization.KassaUserControlResource.StornoVon))
                         {

@@ -18,12 +18,8 @@ using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
 using SelteFen.DataAccessLogic;
 using SelteFen.Konfig;
-using SelteFen.Reports.Localization;
-using SelteFen.Reports.QrBill;
 using SelteFen.UserControls.Localization;
-using SelteFen.UserControls.Windows;
 using SelteFen.Windows.Localization;
-using EasyFirma.Reports;
 
 namespace SelteFen.DAL;
 

@@ -19,15 +19,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
-using SelteFen.Login;
-using SelteFen.Logik;
-using SelteFen.Models;
-using SelteFen.Pages;
-using SelteFen.ViewModel;
 using LogicNP.CryptoLicensing;
-using TestDevEx22.Models;
-using Update;
-using Update.Mandanten;
 using Action = System.Action;
 using ThreadState = System.Threading.ThreadState;
 

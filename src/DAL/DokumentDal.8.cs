@@ -16,7 +16,6 @@ using System.Web;
 using System.Windows;
 using SelteFen.API.StratoXML;
 using SelteFen.API.Wordpress_WoocommerceAPI;
-using SelteFen.API.Woocommerce.Helper;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
 using SelteFen.Windows.Import;

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
-using SelteFen.Scripts;
 
 namespace SelteFen.DAL
 {

@@ -4,7 +4,6 @@
  * from Von and Bis through a static method of the customer-and-product selection window. Equality
  * and hashing use ID alone, as for recurrence rules.
  */
-using SelteFen.Calculations;
 using SelteFen.Konfig;
 using SelteFen.Windows;
 using System;

@@ -9,7 +9,6 @@
 using SelteFen.AppDataSettings;
 using SelteFen.DataAccessLogic;
 using SelteFen.Konfig;
-using SelteFen.TemplateBausteine;
 using System;
 using System.Diagnostics;
 

@@ -114,6 +114,26 @@ namespace SelteFen.Konfig {
         LineareAfA = 0
     }
 
+    /// <summary>Anhang-Typ Descriptor, gespeichert in Anhang.Typ</summary>
+    public enum AnhangTyp {
+        /// <summary>In der Datenbank gespeicherter Anhang eines Belegs</summary>
+        DB = 0,
+        /// <summary>Vorlage</summary>
+        Vorlage = 1,
+        /// <summary>Anhang einer Buchung</summary>
+        Buchung = 2,
+        /// <summary>Anhang eines Belegs, wie DB</summary>
+        Dokument = DB,
+        /// <summary>Anhang eines Kunden</summary>
+        Kunde = 3,
+        /// <summary>Anhang eines Produkts</summary>
+        Produkt = 4,
+        /// <summary>Beleg-Datei aus einem Ordner</summary>
+        FileInFolder = 5,
+        /// <summary>Informationen</summary>
+        Informationen = 6
+    }
+
     /// <summary>Buchungtyp Descriptor</summary>
     public enum BuchungTyp {
         /// <summary>Zahlung von normalen Belegen/Rechnungen aus der BelegAdresse Liste</summary>
@@ -155,7 +175,39 @@ namespace SelteFen.Konfig {
         /// <summary>ERechnung Ausgabebuchung</summary>
         ErechnungAusgabe = 18,
         /// <summary>ERechnung Einnahmebuchung</summary>
-        ErechnungEinnahme = 19
+        ErechnungEinnahme = 19,
+        /// <summary>Fahrzeugkosten</summary>
+        Fahrzeug = 20,
+        /// <summary>Rechnungszukauf</summary>
+        Rechnungszukauf = 21,
+        /// <summary>Handkasse</summary>
+        Handkasse = 22,
+        /// <summary>Abschreibung</summary>
+        Abschreibung = 23,
+        /// <summary>Privat</summary>
+        Privat = 24,
+        /// <summary>Mahnung</summary>
+        Mahnung = 25,
+        /// <summary>Umbuchung</summary>
+        Umbuchung = 26,
+        /// <summary>Übernahme</summary>
+        Uebernahme = 27,
+        /// <summary>Zahlungserinnerung</summary>
+        Zahlungserinnerung = 28,
+        /// <summary>Urlaubsantrag</summary>
+        Urlaubsantrag = 29,
+        /// <summary>Gutschrift, wie ZahlungGutschrift</summary>
+        Gutschrift = ZahlungGutschrift,
+        /// <summary>Forderung, wie OffeneForderung</summary>
+        Forderung = OffeneForderung,
+        /// <summary>Sonstige Einnahme, wie SonstigeEinnahme</summary>
+        SonstEinnahme = SonstigeEinnahme,
+        /// <summary>Entnahme aus der Registrierkasse, wie EntnahmeRegKasse</summary>
+        EntnahmeRegistrierkasse = EntnahmeRegKasse,
+        /// <summary>Einlage in die Registrierkasse, wie EinlageRegKasse</summary>
+        EinlageRegistrierkasse = EinlageRegKasse,
+        /// <summary>Eröffnungsbuchung, wie Eröffnung</summary>
+        Eröffnungsbuchung = Eröffnung
     }
     
     /// <summary>Farben für die Benutzeroberfläche</summary>
@@ -197,7 +249,31 @@ namespace SelteFen.Konfig {
         /// <summary>DataGrid Status Yellow</summary>
         Yellow = 101,
         /// <summary>DataGrid Status Deleted</summary>
-        Deleted = 200
+        Deleted = 200,
+        /// <summary>Beleg Status "Gebucht" (in die Buchungen übernommen)</summary>
+        Gebucht = 8,
+        /// <summary>Beleg Status "TempAngelegt" (eingelesen, noch nicht gespeichert)</summary>
+        TempAngelegt = 9,
+        /// <summary>wie Offen</summary>
+        Aktiv = Offen,
+        /// <summary>wie Offen</summary>
+        Angelegt = Offen,
+        /// <summary>wie Offen</summary>
+        Versendet = Offen,
+        /// <summary>wie Bezahlt</summary>
+        Geschlossen = Bezahlt,
+        /// <summary>wie GesperrtOffen</summary>
+        OffenGesperrt = GesperrtOffen,
+        /// <summary>wie GesperrtFällig</summary>
+        FälligGesperrt = GesperrtFällig,
+        /// <summary>wie GesperrtBezahlt</summary>
+        BezahltGesperrt = GesperrtBezahlt,
+        /// <summary>wie GesperrtStorniert</summary>
+        StorniertGesperrt = GesperrtStorniert,
+        /// <summary>wie Deleted</summary>
+        Gelöscht = Deleted,
+        /// <summary>wie Deleted</summary>
+        Geloescht = Deleted
     }
     
     /// <summary>Dokumenten-Typ Descriptor</summary>
@@ -251,7 +327,19 @@ namespace SelteFen.Konfig {
         /// <summary>Rechnung10</summary>
         Rechnung10 = 24,
         /// <summary>eRechnung</summary>
-        ERechnung = 25
+        ERechnung = 25,
+        /// <summary>Einkaufsliste</summary>
+        Einkaufsliste = 26,
+        /// <summary>Proformarechnung</summary>
+        Proformarechnung = 27,
+        /// <summary>Schlussrechnung</summary>
+        Schlussrechnung = 28,
+        /// <summary>Teilrechnung</summary>
+        Teilrechnung = 29,
+        /// <summary>Abschlagsrechnung</summary>
+        Abschlagsrechnung = 30,
+        /// <summary>wie Registrierkasse</summary>
+        Registrierkassenbeleg = Registrierkasse
     }
 
    

@@ -411,7 +411,7 @@ namespace SelteFen.DAL
                             // Field 9 holds the booking ID: a match updates that row, otherwise a
                             // new booking is added. Fields 0 to 8 map in order to Typ, Datum,
                             // Konto, GKonto, Netto, Ust, Text, Beleg and BelegDatum.
-                            var vId = vLines[9].GetInteger();
+                            var vId = Common.GetInteger(vLines[9]);
                             var vBuchung = vCtx.Buchungen.FirstOrDefault(pX => pX.ID == vId);
                             if (vBuchung == null)
                             {
@@ -423,7 +423,7 @@ namespace SelteFen.DAL
                                 vCtx.Entry(vBuchung).State=System.Data.Entity.EntityState.Modified;
                             }
 
-                            vBuchung.Typ = vLines[0].GetInteger();
+                            vBuchung.Typ = Common.GetInteger(vLines[0]);
                             vBuchung.Datum = vLines[1].ToDateTime();
                             vBuchung.Konto = vLines[2];
                             vBuchung.GKonto = vLines[3];

@@ -546,7 +546,7 @@ public partial class Dokument : IEquatable<Dokument>{
                 // The report row starts with the descriptive fields. Prices, totals and product
                 // data are filled in step by step below, and some are cleared again at the end
                 // when the position has no price.
-                var konvPos = new ReportPositionen()
+                var konvPos = new Reports.ReportPositionen()
                 {
                     Name = position.Name,
                     PositonIndex = position.PositionIndex,

@@ -295,7 +295,7 @@ namespace SelteFen.DAL
                 // Each item is awaited before the next one starts, so the items are added in the
                 // new order; the stock and cancellation flags are passed on unchanged.
                 await CopyPosition(pTargetDokument, pTargetDokumentTyp, sourcePos, pNeedStockHandling: pNeedStockHandling,
-                    pDokumentIsStorno: pDokumentIsStorno, pNewIndex: i++);
+                    pDokumentIsStorno: pDokumentIsStorno, pIdx: i++);
             }
 
             Common.WriteToLogfile("22");
@@ -466,7 +466,7 @@ namespace SelteFen.DAL
                 // swapped, both names in the history would be the same.
                 string lOldMahnStatus = LanguageHelper.GetMahnStatusName(pDok.Mahnstatus);
                 string lNewMahnStatus = LanguageHelper.GetMahnStatusName((MahnStatus)pMahnStatus);
-                string template = Localization.AppSettings._0GMahnstatusVon1Auf2;
+                string template = AppDataSettings.Localization.AppSettings._0GMahnstatusVon1Auf2;
 
                 // A new line is appended to the history with the current time, the old name and
                 // the new name as format arguments 0, 1 and 2. Earlier entries are kept.
@@ -517,7 +517,7 @@ namespace SelteFen.DAL
                     AppSettings.Rechnungnummer = lDokNummer + 1;
                     // The counter value only seeds the default document; the line after it
                     // replaces Nummer with the value from column 0.
-                    Dokument lDok = CreateDefault(DokumentTyp.Rechnung, lDokNummer, isInit: true, isConstructor: true);
+                    Dokument lDok = CreateDefault(DokumentTyp.Rechnung, lDokNummer);
 
                     lDok.Nummer = Common.GetInteger(temp[0]);
                     lDok.Status = (int)DokumentStatus.Versendet;

@@ -312,78 +312,19 @@ namespace SelteFen.DAL
         }
 
         /// <summary>
-        /// Builds one invoice from a Gambio order. The texts and all dictionaries and sets are
-        /// supplied by the caller and shared across a batch, and customers and products created
-        /// here are written back into them. UstFactor 100 turns percent rates into fractions.
+        /// Builds one invoice from a Gambio order through AddDokumentAsync, which does the whole
+        /// import for the order shape the import window fetches. The texts and all dictionaries
+        /// and sets are supplied by the caller and shared across a batch, and customers and
+        /// products created there are written back into them.
         /// </summary>
         public static async Task ImportRechnungFromGambioAPI(Gambio.GXOrder pOrder, DokText? pKopftext, DokText? pSchlusstext, DokText? pExtratext, DokText? pHaupttext, GambioDAL pGambioDal, Dictionary<long, Gambio.GXCountry> pCountriesCache, Dictionary<string, Kunde> pKundenByEmail, Dictionary<string, Gambio.GXCustomer> pApiKundenByEmailCache, Dictionary<string, Produkt> pProduktsByNameCache, Dictionary<long, Gambio.GXProduct> pApiProduktsByIdCache, HashSet<string> pProductsAddedOrUpdated, HashSet<string> pKundenAddedOrUpdated)
         {
-            var UstFactor = 100;
-            //rechnung
-            var vRechnung = Erstellen(DokumentTyp.Rechnung);
-            // Gambio orders are always marked as paid; the order id and customer email go into the
-            // same reference fields as on Amazon invoices.
-            vRechnung.Status = Konfig.DokumentStatus.Bezahlt;
-            vRechnung.Feld8 = pOrder.OrdersId.ToString();
-            vRechnung.Feld7 = pOrder.CustomersEmailAddress;
-
-            //Datum erstellt und wenn der Kunde eine Lieferadresse hat, muss man schauen ob auch ein LieferDatum vorhanden ist.
-            vRechnung.Datum = pOrder.DateAdded.ToDateTime();
-            // The service date comes from GetDeliverydateFromOrder, not from the order date.
-            vRechnung.Leistungsdatum = pGambioDal.GetDeliverydateFromOrder(pOrder).ToDateTime();
-            
-            vRechnung.KopftextID = pKopftext?.RtfTextID;
-            vRechnung.SchlusstextID = pSchlusstext?.RtfTextID;
-            vRechnung.ExtratextID = pExtratext?.RtfTextID;
-            vRechnung.HaupttextID = pHaupttext?.RtfTextID;
-
-            //Kunde
-            string accountVariable = pOrder.CustomersEmailAddress;
-
-            Gambio.GXCustomer? vKundeApi;
-            // Both the API customer cache and the local customers are keyed by the order email.
-            pApiKundenByEmailCache.TryGetValue(accountVariable, out vKundeApi);
-
-            Kunde? vKunde;
-            pKundenByEmail.TryGetValue(accountVariable, out vKunde);
-
-            if (vKundeApi != null)
+            using (var vCtx = new DbDal("DbDal"))
             {
-
-
-                // A local customer is built only when the API customer is known and no local one
-                // exists; if the API customer is missing, vKunde can stay null and is handed on as
-                // it is.
-                if (vKunde == null)
-                {
-                    var tempKunde = FromApi(vKundeApi);
-
-                    vKunde = DokumentDal.InsertOrUpdateKunde(tempKunde, vKundeApi, pKundenByEmail, pCountriesCache, pKundenAddedOrUpdated);
-                    // Dictionary.Add throws on a duplicate key, so the cache entry is added only
-                    // when absent.
-                    if (!pApiKundenByEmailCache.ContainsKey(vKundeApi.Email))
-                        pApiKundenByEmailCache.Add(vKundeApi.Email, vKundeApi);
-                }
+                await vCtx.AddDokumentAsync(pOrder, pKopftext, pHaupttext, pExtratext, pSchlusstext, pKundenByEmail,
+                    pApiKundenByEmailCache, pKundenAddedOrUpdated, pCountriesCache, pGambioDal, pProduktsByNameCache,
+                    pApiProduktsByIdCache, pProductsAddedOrUpdated);
             }
-
-            InsertKundeValuesToDokument(vKunde, vRechnung);
-
-            //Positionen
-            var vPSipp =
-                AddPosition(vRechnung, 1, pOrder.ShippingCost, pOrder.ShippingCostNetto, pOrder.ShippingCostTax / UstFactor);
-            // Shipping and payment costs become positions through AddPosition, each with gross,
-            // net and tax divided by UstFactor.
-            var vPPayment = AddPosition(vRechnung, 1, pOrder.PaymentCost, pOrder.PaymentCostNetto,
-                pOrder.PaymentCostTax / UstFactor);
-
-            // Order items come from vItemsApi by order id; an order without an entry gets no item
-            // positions.
-            vItemsApi.TryGetValue(pOrder.OrdersId, out var vItems);
-            if (vItems != null)
-            {
-                AddPositions(pProduktsByNameCache, pApiProduktsByIdCache, vItems, vRechnung, pProductsAddedOrUpdated);
-            }
-            Update(vRechnung);
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
+using Gambio;
 using SelteFen.API.GambioAPI;
 using SelteFen.API.GambioAPI.Extensions;
 using SelteFen.AppDataSettings;

@@ -701,7 +701,7 @@ namespace SelteFen.DAL
 
                 // The name is the localized KopieVon text followed by the original name; the
                 // number and registration date stay those of the new product.
-                vNewProdukt.Name = Localization.AppSettings.KopieVon + pOriginal.Name;
+                vNewProdukt.Name = AppDataSettings.Localization.AppSettings.KopieVon + pOriginal.Name;
                 CopyFields(pOriginal, vNewProdukt);
 
                 if (pOriginal.AnhaengeList != null)
@@ -969,7 +969,7 @@ namespace SelteFen.DAL
                         // On cancel the method returns before the bulk insert and the settings
                         // save. New rows collected so far are not written, and the counter
                         // advanced in memory is not saved, while batches already saved stay.
-                        pWorker.ReportProgress(0, new ImportExportStatus(0, 0, Localization.AppSettings.AbbruchDurchBenutzer2));
+                        pWorker.ReportProgress(0, new ImportExportStatus(0, 0, AppDataSettings.Localization.AppSettings.AbbruchDurchBenutzer2));
                         pE.Cancel = true;
                         return;
                     }
@@ -995,7 +995,7 @@ namespace SelteFen.DAL
                             {
                                 // Only without pIgnoreErrors does bad number text abort the
                                 // import; otherwise the row falls through as a new product.
-                                throw new Exception(string.Format(Localization.AppSettings.DerText0KannNichtInEineNummerKonvertiertWerden, vNummerString));
+                                throw new Exception(string.Format(AppDataSettings.Localization.AppSettings.DerText0KannNichtInEineNummerKonvertiertWerden, vNummerString));
                             }
                         }
                     }
@@ -1047,7 +1047,7 @@ namespace SelteFen.DAL
                     // count, which is the last row.
                     if (_importedRowCount % AppSettings.CommitRowCount == 0 || (_importedRowCount + vNewProdukts.Count) == pData.Rows.Count)
                     {
-                        string vText = string.Format(Localization.AppSettings.EsWurden0Von1DatensätzenImportiert, _importedRowCount, _totalRowCount);
+                        string vText = string.Format(AppDataSettings.Localization.AppSettings.EsWurden0Von1DatensätzenImportiert, _importedRowCount, _totalRowCount);
 
                         pWorker.ReportProgress(0, new ImportExportStatus(_importedRowCount, _totalRowCount, vText));
 
@@ -1076,7 +1076,7 @@ namespace SelteFen.DAL
             // The final figure adds updated rows to rows written by the bulk copy; the latter is 0
             // when the copy failed.
             int vImportRowCount = _importedRowCount + _bulkImportedRowCount;
-            string vTextAfter = string.Format(Localization.AppSettings.EsWurden0Von1DatensätzenImportiert, vImportRowCount, _totalRowCount);
+            string vTextAfter = string.Format(AppDataSettings.Localization.AppSettings.EsWurden0Von1DatensätzenImportiert, vImportRowCount, _totalRowCount);
             PrintMessage(pWorker, vImportRowCount, _totalRowCount, vTextAfter);
         }
 
@@ -1267,7 +1267,7 @@ namespace SelteFen.DAL
             int vImportRowCount = _importedRowCount + vNoOfRowsCopied;
             _bulkImportedRowCount = vNoOfRowsCopied;
 
-            string vText = string.Format(Localization.AppSettings._0Von1ProdukteWurdenImportiert, vImportRowCount, _totalRowCount);
+            string vText = string.Format(AppDataSettings.Localization.AppSettings._0Von1ProdukteWurdenImportiert, vImportRowCount, _totalRowCount);
             PrintMessage(Worker, vImportRowCount, _totalRowCount, vText);
         }
 

@@ -689,7 +689,7 @@ namespace SelteFen.DAL
                 // The refresh time is recorded even when the cached DokumentList is null and the
                 // null-conditional call skips the replacement.
                 AppData.LastDateRefreshedDokument = DateTime.Now;
-                AppData.DokumentList?.ReNewItems(vDokuments);
+                AppData.DokumentList?.ReNewItems(vDokuments, true);
             }
         }
     }

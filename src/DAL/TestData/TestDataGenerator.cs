@@ -338,7 +338,7 @@ namespace SelteFen.DAL.TestData
             // For the non-dunning types this is the only Calc. The VAT item list is built
             // afterwards with recalc false.
             dok.Calc();
-            dok.CalcUStItemList(recalc: false);
+            dok.CalcUStItemList(pPosAttached: false);
             return dok;
 
         }

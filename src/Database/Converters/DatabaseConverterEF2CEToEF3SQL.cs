@@ -104,7 +104,7 @@ public static class DatabaseConverterEF2CeToEF3SQL
 
             // The target database has to exist before the connection on the next lines opens. The
             // bulk copies write into the tables created here.
-            DbHelpers.CreateNewDatabaseSqlServer(pEF3SqlConnString, delete: default, showCreateDbSettings: default, createDbRequestedByConverter: true); //Neue Datenbank wird erstellt
+            DbHelpers.CreateNewDatabaseSqlServer(pEF3SqlConnString, false, false, true); //Neue Datenbank wird erstellt
             
             ef3SqlConnection = new SqlConnection(pEF3SqlConnString);
             ef3SqlConnection.Open();

@@ -735,105 +735,81 @@ CREATE TABLE [ProduktKunde] (
 );
 GO
 
--- --------------------------------------------------
--- Creating all PRIMARY KEY constraints
--- --------------------------------------------------
-
--- Creating primary key on [ID] in table 'Buchungen'
 ALTER TABLE [Buchungen]
 ADD CONSTRAINT [PK_Buchungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'DokTexte'
 ALTER TABLE [DokTexte]
 ADD CONSTRAINT [PK_DokTexte]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [PK_Dokumente]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Einstellungen'
 ALTER TABLE [Einstellungen]
 ADD CONSTRAINT [PK_Einstellungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Kunden'
 ALTER TABLE [Kunden]
 ADD CONSTRAINT [PK_Kunden]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Positionen'
 ALTER TABLE [Positionen]
 ADD CONSTRAINT [PK_Positionen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Produkte'
 ALTER TABLE [Produkte]
 ADD CONSTRAINT [PK_Produkte]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Wiederholungen'
 ALTER TABLE [Wiederholungen]
 ADD CONSTRAINT [PK_Wiederholungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Zeiterfassungen'
 ALTER TABLE [Zeiterfassungen]
 ADD CONSTRAINT [PK_Zeiterfassungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'LicenseKeys'
 ALTER TABLE [LicenseKeys]
 ADD CONSTRAINT [PK_LicenseKeys]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Anlagenbuchhaltung'
 ALTER TABLE [Anlagenbuchhaltung]
 ADD CONSTRAINT [PK_Anlagenbuchhaltung]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'UserPassData'
 ALTER TABLE [UserPassData]
 ADD CONSTRAINT [PK_UserPassData]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Texte'
 ALTER TABLE [Texte]
 ADD CONSTRAINT [PK_Texte]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Anhaenge'
 ALTER TABLE [Anhaenge]
 ADD CONSTRAINT [PK_Anhaenge]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [Produkte_ID], [Lieferanten_ID] in table 'ProduktKunde'
 ALTER TABLE [ProduktKunde]
 ADD CONSTRAINT [PK_ProduktKunde]
     PRIMARY KEY ([Produkte_ID], [Lieferanten_ID] );
 GO
 
--- --------------------------------------------------
--- Creating all FOREIGN KEY constraints
--- --------------------------------------------------
-
--- Creating foreign key on [KundeID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [FK_Dokument_Kunde]
     FOREIGN KEY ([KundeID])
@@ -842,7 +818,6 @@ ADD CONSTRAINT [FK_Dokument_Kunde]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [DokumentID] in table 'Positionen'
 ALTER TABLE [Positionen]
 ADD CONSTRAINT [FK_Position_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -851,7 +826,6 @@ ADD CONSTRAINT [FK_Position_Dokument]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [ProduktID] in table 'Positionen'
 ALTER TABLE [Positionen]
 ADD CONSTRAINT [FK_Position_Produkt]
     FOREIGN KEY ([ProduktID])
@@ -860,7 +834,6 @@ ADD CONSTRAINT [FK_Position_Produkt]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [DokumentID] in table 'Buchungen'
 ALTER TABLE [Buchungen]
 ADD CONSTRAINT [FK_Buchung_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -869,7 +842,6 @@ ADD CONSTRAINT [FK_Buchung_Dokument]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [DokumentID] in table 'Wiederholungen'
 ALTER TABLE [Wiederholungen]
 ADD CONSTRAINT [FK_Wiederholung_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -878,7 +850,6 @@ ADD CONSTRAINT [FK_Wiederholung_Dokument]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [DokumentID] in table 'UserPassData'
 ALTER TABLE [UserPassData]
 ADD CONSTRAINT [FK_UserPassData_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -887,7 +858,6 @@ ADD CONSTRAINT [FK_UserPassData_Dokument]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [KopftextID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [FK_Dokument_Kopftext]
     FOREIGN KEY ([KopftextID])
@@ -896,7 +866,6 @@ ADD CONSTRAINT [FK_Dokument_Kopftext]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [HaupttextID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [FK_Dokument_Haupttext]
     FOREIGN KEY ([HaupttextID])
@@ -905,7 +874,6 @@ ADD CONSTRAINT [FK_Dokument_Haupttext]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [ExtratextID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [FK_Dokument_Extratext]
     FOREIGN KEY ([ExtratextID])
@@ -914,7 +882,6 @@ ADD CONSTRAINT [FK_Dokument_Extratext]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [SchlusstextID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [FK_Dokument_Schlusstext]
     FOREIGN KEY ([SchlusstextID])
@@ -923,7 +890,6 @@ ADD CONSTRAINT [FK_Dokument_Schlusstext]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [RtfTextID] in table 'Positionen'
 ALTER TABLE [Positionen]
 ADD CONSTRAINT [FK_Position_RtfText]
     FOREIGN KEY ([RtfTextID])
@@ -932,7 +898,6 @@ ADD CONSTRAINT [FK_Position_RtfText]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [RtfTextID] in table 'Produkte'
 ALTER TABLE [Produkte]
 ADD CONSTRAINT [FK_Produkt_RtfText]
     FOREIGN KEY ([RtfTextID])
@@ -941,7 +906,6 @@ ADD CONSTRAINT [FK_Produkt_RtfText]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [RtfTextID] in table 'DokTexte'
 ALTER TABLE [DokTexte]
 ADD CONSTRAINT [FK_DokText_RtfText]
     FOREIGN KEY ([RtfTextID])
@@ -950,7 +914,6 @@ ADD CONSTRAINT [FK_DokText_RtfText]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [DokumentID] in table 'Anhaenge'
 ALTER TABLE [Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -959,7 +922,6 @@ ADD CONSTRAINT [FK_Anhang_Dokument]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [KundeID] in table 'Anhaenge'
 ALTER TABLE [Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Kunde]
     FOREIGN KEY ([KundeID])
@@ -968,7 +930,6 @@ ADD CONSTRAINT [FK_Anhang_Kunde]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [ProduktID] in table 'Anhaenge'
 ALTER TABLE [Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Produkt]
     FOREIGN KEY ([ProduktID])
@@ -977,7 +938,6 @@ ADD CONSTRAINT [FK_Anhang_Produkt]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [ProduktID] in table 'LicenseKeys'
 ALTER TABLE [LicenseKeys]
 ADD CONSTRAINT [FK_LicenseKey_Produkt]
     FOREIGN KEY ([ProduktID])
@@ -986,7 +946,6 @@ ADD CONSTRAINT [FK_LicenseKey_Produkt]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [PositionID] in table 'LicenseKeys'
 ALTER TABLE [LicenseKeys]
 ADD CONSTRAINT [FK_LicenseKey_Position]
     FOREIGN KEY ([PositionID])
@@ -995,7 +954,6 @@ ADD CONSTRAINT [FK_LicenseKey_Position]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [PositionID] in table 'Zeiterfassungen'
 ALTER TABLE [Zeiterfassungen]
 ADD CONSTRAINT [FK_Zeiterfassung_Position]
     FOREIGN KEY ([PositionID])
@@ -1004,7 +962,6 @@ ADD CONSTRAINT [FK_Zeiterfassung_Position]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [BuchungID] in table 'Anhaenge'
 ALTER TABLE [Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Buchung]
     FOREIGN KEY ([BuchungID])
@@ -1013,7 +970,6 @@ ADD CONSTRAINT [FK_Anhang_Buchung]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [Produkte_ID] in table 'ProduktKunde'
 ALTER TABLE [ProduktKunde]
 ADD CONSTRAINT [FK_ProduktKunde_Produkt]
     FOREIGN KEY ([Produkte_ID])
@@ -1022,7 +978,6 @@ ADD CONSTRAINT [FK_ProduktKunde_Produkt]
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 GO
 
--- Creating foreign key on [Lieferanten_ID] in table 'ProduktKunde'
 ALTER TABLE [ProduktKunde]
 ADD CONSTRAINT [FK_ProduktKunde_Kunde]
     FOREIGN KEY ([Lieferanten_ID])

@@ -707,79 +707,66 @@ CREATE TABLE [ProduktKunde] (
 );
 GO
 
--- Creating primary key on [ID] in table 'Buchungen'
 ALTER TABLE [Buchungen]
 ADD CONSTRAINT [PK_Buchungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'DokTexte'
 ALTER TABLE [DokTexte]
 ADD CONSTRAINT [PK_DokTexte]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Dokumente'
 ALTER TABLE [Dokumente]
 ADD CONSTRAINT [PK_Dokumente]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Einstellungen'
 ALTER TABLE [Einstellungen]
 ADD CONSTRAINT [PK_Einstellungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Kunden'
 ALTER TABLE [Kunden]
 ADD CONSTRAINT [PK_Kunden]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Positionen'
 ALTER TABLE [Positionen]
 ADD CONSTRAINT [PK_Positionen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Produkte'
 ALTER TABLE [Produkte]
 ADD CONSTRAINT [PK_Produkte]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Wiederholungen'
 ALTER TABLE [Wiederholungen]
 ADD CONSTRAINT [PK_Wiederholungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'Zeiterfassungen'
 ALTER TABLE [Zeiterfassungen]
 ADD CONSTRAINT [PK_Zeiterfassungen]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [ID] in table 'LicenseKeys'
 ALTER TABLE [LicenseKeys]
 ADD CONSTRAINT [PK_LicenseKeys]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [Id] in table 'Anlagenbuchhaltung'
 ALTER TABLE [Anlagenbuchhaltung]
 ADD CONSTRAINT [PK_Anlagenbuchhaltung]
     PRIMARY KEY ([Id] );
 GO
 
--- Creating primary key on [ID] in table 'UserPassData'
 ALTER TABLE [UserPassData]
 ADD CONSTRAINT [PK_UserPassData]
     PRIMARY KEY ([ID] );
 GO
 
--- Creating primary key on [Produkte_ID], [Lieferanten_ID] in table 'ProduktKunde'
 ALTER TABLE [ProduktKunde]
 ADD CONSTRAINT [PK_ProduktKunde]
     PRIMARY KEY ([Produkte_ID], [Lieferanten_ID] );

@@ -694,67 +694,54 @@ CREATE TABLE [dbo].[ProduktKunde] (
     [Lieferanten_ID] uniqueidentifier NOT NULL
 );
 
--- Creating primary key on [ID] in table 'Buchungen'
 ALTER TABLE [dbo].[Buchungen]
 ADD CONSTRAINT [PK_Buchungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'DokTexte'
 ALTER TABLE [dbo].[DokTexte]
 ADD CONSTRAINT [PK_DokTexte]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [PK_Dokumente]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Einstellungen'
 ALTER TABLE [dbo].[Einstellungen]
 ADD CONSTRAINT [PK_Einstellungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Kunden'
 ALTER TABLE [dbo].[Kunden]
 ADD CONSTRAINT [PK_Kunden]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Positionen'
 ALTER TABLE [dbo].[Positionen]
 ADD CONSTRAINT [PK_Positionen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Produkte'
 ALTER TABLE [dbo].[Produkte]
 ADD CONSTRAINT [PK_Produkte]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Wiederholungen'
 ALTER TABLE [dbo].[Wiederholungen]
 ADD CONSTRAINT [PK_Wiederholungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Zeiterfassungen'
 ALTER TABLE [dbo].[Zeiterfassungen]
 ADD CONSTRAINT [PK_Zeiterfassungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'LicenseKeys'
 ALTER TABLE [dbo].[LicenseKeys]
 ADD CONSTRAINT [PK_LicenseKeys]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [Id] in table 'Anlagenbuchhaltung'
 ALTER TABLE [dbo].[Anlagenbuchhaltung]
 ADD CONSTRAINT [PK_Anlagenbuchhaltung]
     PRIMARY KEY ([Id] );
 
--- Creating primary key on [ID] in table 'UserPassData'
 ALTER TABLE [dbo].[UserPassData]
 ADD CONSTRAINT [PK_UserPassData]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [Produkte_ID], [Lieferanten_ID] in table 'ProduktKunde'
 ALTER TABLE [dbo].[ProduktKunde]
 ADD CONSTRAINT [PK_ProduktKunde]
     PRIMARY KEY ([Produkte_ID], [Lieferanten_ID] );

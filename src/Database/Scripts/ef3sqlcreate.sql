@@ -720,90 +720,66 @@ CREATE TABLE [dbo].[ProduktKunde] (
     [Lieferanten_ID] int NOT NULL
 );
 
--- --------------------------------------------------
--- Creating all PRIMARY KEY constraints
--- --------------------------------------------------
-
--- Creating primary key on [ID] in table 'Buchungen'
 ALTER TABLE [dbo].[Buchungen]
 ADD CONSTRAINT [PK_Buchungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'DokTexte'
 ALTER TABLE [dbo].[DokTexte]
 ADD CONSTRAINT [PK_DokTexte]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [PK_Dokumente]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Einstellungen'
 ALTER TABLE [dbo].[Einstellungen]
 ADD CONSTRAINT [PK_Einstellungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Kunden'
 ALTER TABLE [dbo].[Kunden]
 ADD CONSTRAINT [PK_Kunden]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Positionen'
 ALTER TABLE [dbo].[Positionen]
 ADD CONSTRAINT [PK_Positionen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Produkte'
 ALTER TABLE [dbo].[Produkte]
 ADD CONSTRAINT [PK_Produkte]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Wiederholungen'
 ALTER TABLE [dbo].[Wiederholungen]
 ADD CONSTRAINT [PK_Wiederholungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Zeiterfassungen'
 ALTER TABLE [dbo].[Zeiterfassungen]
 ADD CONSTRAINT [PK_Zeiterfassungen]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'LicenseKeys'
 ALTER TABLE [dbo].[LicenseKeys]
 ADD CONSTRAINT [PK_LicenseKeys]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Anlagenbuchhaltung'
 ALTER TABLE [dbo].[Anlagenbuchhaltung]
 ADD CONSTRAINT [PK_Anlagenbuchhaltung]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'UserPassData'
 ALTER TABLE [dbo].[UserPassData]
 ADD CONSTRAINT [PK_UserPassData]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Texte'
 ALTER TABLE [dbo].[Texte]
 ADD CONSTRAINT [PK_Texte]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [ID] in table 'Anhaenge'
 ALTER TABLE [dbo].[Anhaenge]
 ADD CONSTRAINT [PK_Anhaenge]
     PRIMARY KEY ([ID] );
 
--- Creating primary key on [Produkte_ID], [Lieferanten_ID] in table 'ProduktKunde'
 ALTER TABLE [dbo].[ProduktKunde]
 ADD CONSTRAINT [PK_ProduktKunde]
     PRIMARY KEY ([Produkte_ID], [Lieferanten_ID] );
 
--- --------------------------------------------------
--- Creating all FOREIGN KEY constraints
--- --------------------------------------------------
-
--- Creating foreign key on [KundeID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [FK_Dokument_Kunde]
     FOREIGN KEY ([KundeID])
@@ -811,7 +787,6 @@ ADD CONSTRAINT [FK_Dokument_Kunde]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [DokumentID] in table 'Positionen'
 ALTER TABLE [dbo].[Positionen]
 ADD CONSTRAINT [FK_Position_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -819,7 +794,6 @@ ADD CONSTRAINT [FK_Position_Dokument]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [ProduktID] in table 'Positionen'
 ALTER TABLE [dbo].[Positionen]
 ADD CONSTRAINT [FK_Position_Produkt]
     FOREIGN KEY ([ProduktID])
@@ -827,7 +801,6 @@ ADD CONSTRAINT [FK_Position_Produkt]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [DokumentID] in table 'Buchungen'
 ALTER TABLE [dbo].[Buchungen]
 ADD CONSTRAINT [FK_Buchung_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -835,7 +808,6 @@ ADD CONSTRAINT [FK_Buchung_Dokument]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [DokumentID] in table 'Wiederholungen'
 ALTER TABLE [dbo].[Wiederholungen]
 ADD CONSTRAINT [FK_Wiederholung_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -843,7 +815,6 @@ ADD CONSTRAINT [FK_Wiederholung_Dokument]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [DokumentID] in table 'UserPassData'
 ALTER TABLE [dbo].[UserPassData]
 ADD CONSTRAINT [FK_UserPassData_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -851,7 +822,6 @@ ADD CONSTRAINT [FK_UserPassData_Dokument]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [KopftextID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [FK_Dokument_Kopftext]
     FOREIGN KEY ([KopftextID])
@@ -859,7 +829,6 @@ ADD CONSTRAINT [FK_Dokument_Kopftext]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [HaupttextID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [FK_Dokument_Haupttext]
     FOREIGN KEY ([HaupttextID])
@@ -867,7 +836,6 @@ ADD CONSTRAINT [FK_Dokument_Haupttext]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [ExtratextID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [FK_Dokument_Extratext]
     FOREIGN KEY ([ExtratextID])
@@ -875,7 +843,6 @@ ADD CONSTRAINT [FK_Dokument_Extratext]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [SchlusstextID] in table 'Dokumente'
 ALTER TABLE [dbo].[Dokumente]
 ADD CONSTRAINT [FK_Dokument_Schlusstext]
     FOREIGN KEY ([SchlusstextID])
@@ -883,7 +850,6 @@ ADD CONSTRAINT [FK_Dokument_Schlusstext]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [RtfTextID] in table 'Positionen'
 ALTER TABLE [dbo].[Positionen]
 ADD CONSTRAINT [FK_Position_RtfText]
     FOREIGN KEY ([RtfTextID])
@@ -891,7 +857,6 @@ ADD CONSTRAINT [FK_Position_RtfText]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [RtfTextID] in table 'Produkte'
 ALTER TABLE [dbo].[Produkte]
 ADD CONSTRAINT [FK_Produkt_RtfText]
     FOREIGN KEY ([RtfTextID])
@@ -899,7 +864,6 @@ ADD CONSTRAINT [FK_Produkt_RtfText]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [RtfTextID] in table 'DokTexte'
 ALTER TABLE [dbo].[DokTexte]
 ADD CONSTRAINT [FK_DokText_RtfText]
     FOREIGN KEY ([RtfTextID])
@@ -907,7 +871,6 @@ ADD CONSTRAINT [FK_DokText_RtfText]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [DokumentID] in table 'Anhaenge'
 ALTER TABLE [dbo].[Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Dokument]
     FOREIGN KEY ([DokumentID])
@@ -915,7 +878,6 @@ ADD CONSTRAINT [FK_Anhang_Dokument]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [KundeID] in table 'Anhaenge'
 ALTER TABLE [dbo].[Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Kunde]
     FOREIGN KEY ([KundeID])
@@ -923,7 +885,6 @@ ADD CONSTRAINT [FK_Anhang_Kunde]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [ProduktID] in table 'Anhaenge'
 ALTER TABLE [dbo].[Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Produkt]
     FOREIGN KEY ([ProduktID])
@@ -931,7 +892,6 @@ ADD CONSTRAINT [FK_Anhang_Produkt]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [ProduktID] in table 'LicenseKeys'
 ALTER TABLE [dbo].[LicenseKeys]
 ADD CONSTRAINT [FK_LicenseKey_Produkt]
     FOREIGN KEY ([ProduktID])
@@ -939,7 +899,6 @@ ADD CONSTRAINT [FK_LicenseKey_Produkt]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [PositionID] in table 'LicenseKeys'
 ALTER TABLE [dbo].[LicenseKeys]
 ADD CONSTRAINT [FK_LicenseKey_Position]
     FOREIGN KEY ([PositionID])
@@ -947,7 +906,6 @@ ADD CONSTRAINT [FK_LicenseKey_Position]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [PositionID] in table 'Zeiterfassungen'
 ALTER TABLE [dbo].[Zeiterfassungen]
 ADD CONSTRAINT [FK_Zeiterfassung_Position]
     FOREIGN KEY ([PositionID])
@@ -955,7 +913,6 @@ ADD CONSTRAINT [FK_Zeiterfassung_Position]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [BuchungID] in table 'Anhaenge'
 ALTER TABLE [dbo].[Anhaenge]
 ADD CONSTRAINT [FK_Anhang_Buchung]
     FOREIGN KEY ([BuchungID])
@@ -963,7 +920,6 @@ ADD CONSTRAINT [FK_Anhang_Buchung]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [Produkte_ID] in table 'ProduktKunde'
 ALTER TABLE [dbo].[ProduktKunde]
 ADD CONSTRAINT [FK_ProduktKunde_Produkt]
     FOREIGN KEY ([Produkte_ID])
@@ -971,7 +927,6 @@ ADD CONSTRAINT [FK_ProduktKunde_Produkt]
         ([ID])
     ON DELETE NO ACTION ON UPDATE NO ACTION;
 
--- Creating foreign key on [Lieferanten_ID] in table 'ProduktKunde'
 ALTER TABLE [dbo].[ProduktKunde]
 ADD CONSTRAINT [FK_ProduktKunde_Kunde]
     FOREIGN KEY ([Lieferanten_ID])

@@ -15,7 +15,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
-using DevExpress.Mvvm.Native;
 using SelteFen.API;
 using SelteFen.API.AmazonAPI;
 using SelteFen.API.AmazonAPI.SP_API;

@@ -11,7 +11,6 @@
  */
 namespace SelteFen.DAL
 {
-    using DevExpress.Export;
     using DevExpress.Xpf.Core;
     using SelteFen.API.Wordpress_WoocommerceAPI;
     using SelteFen.AppDataSettings;

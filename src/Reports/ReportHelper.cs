@@ -24,7 +24,6 @@ namespace SelteFen.Reports {
     using System.Windows.Media;
     using DevExpress.XtraReports.UI;
     using DevExpress.XtraReports.UserDesigner;
-    using DevExpress.XtraRichEdit.Layout;
     using Konfig;
     using Reports.DataSources;
     using UserControls.Localization;

@@ -18,7 +18,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.LayoutControl;
 using Path = System.IO.Path;
 using SelteFen.AppDataSettings;
 using DevExpress.Utils.Extensions;

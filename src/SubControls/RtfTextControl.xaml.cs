@@ -12,7 +12,6 @@ using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.RichEdit;
-using DevExpress.XtraRichEdit.API.Layout;
 using DevExpress.XtraRichEdit.Export;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;

@@ -33,7 +33,6 @@ using System.Diagnostics;
 using System.Resources;
 using System.Reflection.Emit;
 using DevExpress.Data;
-using DevExpress.Office.Utils;
 using SelteFen.Reports.DataSources;
 using System.Threading.Tasks;
 using System.Web.UI.WebControls;

@@ -33,7 +33,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
-using DevExpress.Mvvm.DataAnnotations;
 
 namespace SelteFen.UserControls
 {

@@ -10,14 +10,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DevExpress.Mvvm.UI.Native;
 using SelteFen.AppDataSettings;
 using SelteFen.CustomControl;
 using SelteFen.DAL;
 using System.Windows.Controls;
 using SelteFen.Konfig;
 using DevExpress.Data;
-using DevExpress.Spreadsheet;
 using Newtonsoft.Json;
 using Missing = System.Reflection.Missing;
 using DataFormats = System.Windows.DataFormats;

@@ -22,7 +22,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
-using DevExpress.XtraReports.Serialization;
 using SelteFen.Classes;
 using SelteFen.Classes.BankImport;
 using SelteFen.DAL;

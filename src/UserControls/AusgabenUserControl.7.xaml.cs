@@ -19,7 +19,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Grid;
 using SelteFen.Attributes;
 using SelteFen.Communication;

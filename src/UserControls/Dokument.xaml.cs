@@ -7,8 +7,6 @@
  * position is captured before the rebind so it can be selected again afterwards.
  */
 using DevExpress.Data;
-using DevExpress.XtraReports.Wizards.ViewModels;
-using DevExpress.Xpf.Core.FilteringUI;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Editors.Settings;

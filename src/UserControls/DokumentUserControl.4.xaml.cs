@@ -18,7 +18,6 @@ namespace SelteFen.UserControls
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using DevExpress.Xpf.Core.ConditionalFormatting;
     using DevExpress.Xpf.Docking;
     using DevExpress.Xpf.Editors;
     using DevExpress.Xpf.Editors.Settings;

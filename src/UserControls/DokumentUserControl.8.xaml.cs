@@ -17,7 +17,6 @@ using System.Windows;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Filtering;
 using DevExpress.Xpf.Printing;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;

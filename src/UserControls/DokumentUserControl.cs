@@ -9,13 +9,10 @@
  * refreshes texts, attachments, totals and report, and AskSaveIfDirty reads _isDirty before work
  * is discarded.
  */
-using DevExpress.Mvvm.Native;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
-using DevExpress.Xpf.Docking.VisualElements;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Filtering;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -32,7 +29,6 @@ using System.Xml.Xsl;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils;
 using DevExpress.Xpf.Printing;
-using DevExpress.Xpf.Utils;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using SelteFen.Konfig;

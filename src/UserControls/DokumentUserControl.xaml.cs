@@ -21,8 +21,6 @@ using DevExpress.Xpf.Printing;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.Fields;
-using DevExpress.XtraRichEdit.Layout;
 using SelteFen.AppHelper;
 using SelteFen.HelperClasses;
 using SelteFen.Konfig;

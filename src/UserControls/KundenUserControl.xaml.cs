@@ -31,7 +31,6 @@ using System.Windows.Markup;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
-using DevExpress.Xpf.DocumentViewer;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using DevExpress.XtraPrinting;

@@ -8,7 +8,6 @@
  * and reload the data, and put the old connection string back if any of that throws. Navigation to
  * another control happens by raising the LoadControl routed event.
  */
-using DevExpress.Spreadsheet;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraReports.UI;

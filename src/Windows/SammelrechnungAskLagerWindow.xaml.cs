@@ -24,7 +24,6 @@ using DevExpress.Xpf.Grid;
 using System.Windows.Documents;
 using DevExpress.Xpf.Bars;
 using SelteFen.Konfig;
-using DevExpress.Xpf.Core.Native;
 
 namespace SelteFen.Windows
 {

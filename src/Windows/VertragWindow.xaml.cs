@@ -17,7 +17,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Internal;
 using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;

@@ -8,7 +8,6 @@
  * file that the report export then embeds. MapCIIToZugferdMappedClassZf23 fills a flat
  * ZugferdMapped view instead of an entity.
  */
-using DevExpress.XtraRichEdit.Import.Rtf;
 using SelteFen.ActionsPersonalization;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;

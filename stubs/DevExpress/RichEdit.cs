@@ -1,0 +1,155 @@
+// Stand-in for the DevExpress rich text editors and their document API (DevExpress.Xpf.RichEdit,
+// DevExpress.XtraRichEdit.*; not served by any package registry). The WPF editor hosts a WPF
+// RichTextBox: its document gives its text as RTF, its default font follows
+// DefaultCharacterProperties, and ContentChanged is raised when the text changes. The WinForms
+// editor is a plain control that the program only creates and hands on.
+using System;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+using System.Windows.Media;
+using DevExpress.Xpf.Bars;
+using DevExpress.XtraRichEdit;
+using DevExpress.XtraRichEdit.API.Native;
+using DevExpress.XtraRichEdit.Export;
+
+namespace DevExpress.XtraRichEdit
+{
+    /// <summary>The WinForms rich text editor.</summary>
+    public class RichEditControl : System.Windows.Forms.Control
+    {
+    }
+
+    public class SpellCheckerOptions
+    {
+        public bool AutoDetectDocumentCulture { get; set; } = true;
+    }
+
+    /// <summary>File options of a rich text document.</summary>
+    public class FileOptions
+    {
+    }
+}
+
+namespace DevExpress.XtraRichEdit.Export
+{
+    public class RtfDocumentExporterOptions
+    {
+        public bool ExportTheme { get; set; } = true;
+    }
+
+    public class RichEditDocumentExportOptions
+    {
+        public RtfDocumentExporterOptions RtfOptions { get; } = new RtfDocumentExporterOptions();
+    }
+}
+
+namespace DevExpress.XtraRichEdit.API.Native
+{
+    public enum ParagraphAlignment { Left }
+
+    /// <summary>A range of a document's content.</summary>
+    public class DocumentRange
+    {
+        internal DocumentRange(TextPointer pStart, TextPointer pEnd)
+        {
+            Start = pStart;
+            End = pEnd;
+        }
+
+        internal TextPointer Start { get; }
+        internal TextPointer End { get; }
+    }
+
+    /// <summary>Default font of a document: applied to the editor showing it.</summary>
+    public class CharacterPropertiesBase
+    {
+        private readonly Control _editor;
+
+        internal CharacterPropertiesBase(Control pEditor) { _editor = pEditor; }
+
+        public string FontName
+        {
+            get => _editor.FontFamily?.Source;
+            set => _editor.FontFamily = new FontFamily(value);
+        }
+
+        /// <summary>Size in points.</summary>
+        public float? FontSize
+        {
+            get => (float)(_editor.FontSize * 72d / 96d);
+            set { if (value.HasValue) _editor.FontSize = value.Value * 96d / 72d; }
+        }
+    }
+
+    /// <summary>The document of a rich text editor.</summary>
+    public class Document
+    {
+        private readonly RichTextBox _editor;
+
+        internal Document(RichTextBox pEditor)
+        {
+            _editor = pEditor;
+            DefaultCharacterProperties = new CharacterPropertiesBase(pEditor);
+        }
+
+        public CharacterPropertiesBase DefaultCharacterProperties { get; }
+
+        public DocumentRange Range => new DocumentRange(_editor.Document.ContentStart, _editor.Document.ContentEnd);
+
+        /// <summary>The content of the range as RTF.</summary>
+        public string GetRtfText(DocumentRange range, RtfDocumentExporterOptions options)
+        {
+            using (var vStream = new MemoryStream())
+            {
+                new TextRange(range.Start, range.End).Save(vStream, DataFormats.Rtf);
+                return System.Text.Encoding.Default.GetString(vStream.ToArray());
+            }
+        }
+    }
+}
+
+namespace DevExpress.Xpf.RichEdit
+{
+    /// <summary>A rich text editor (a WPF RichTextBox) with its document and the bar manager of its toolbars.</summary>
+    public class RichEditControl : Control
+    {
+        public static readonly DependencyProperty BarManagerProperty =
+            DependencyProperty.Register(nameof(BarManager), typeof(BarManager), typeof(RichEditControl));
+
+        private readonly RichTextBox _editor = new RichTextBox { AcceptsTab = true, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
+
+        static RichEditControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RichEditControl), new FrameworkPropertyMetadata(typeof(RichEditControl)));
+        }
+
+        public RichEditControl()
+        {
+            AddVisualChild(_editor);
+            Document = new Document(_editor);
+            _editor.TextChanged += (s, e) => ContentChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public event EventHandler ContentChanged;
+
+        public BarManager BarManager
+        {
+            get => (BarManager)GetValue(BarManagerProperty);
+            set => SetValue(BarManagerProperty, value);
+        }
+
+        public Document Document { get; }
+
+        public RichEditDocumentExportOptions ExportOptions { get; } = new RichEditDocumentExportOptions();
+
+        public object SpellChecker { get; set; }
+
+        public SpellCheckerOptions SpellCheckerOptions { get; } = new SpellCheckerOptions();
+
+        protected override int VisualChildrenCount => 1;
+
+        protected override Visual GetVisualChild(int index) => _editor;
+    }
+}

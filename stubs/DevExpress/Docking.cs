@@ -41,6 +41,12 @@ namespace DevExpress.Xpf.Docking
     /// <summary>An item of a layout: a caption, its size in the group and whether it is the active one.</summary>
     public class BaseLayoutItem : ContentControl
     {
+        static BaseLayoutItem()
+        {
+            // Layout items only arrange; the keyboard goes to the controls they hold.
+            FocusableProperty.OverrideMetadata(typeof(BaseLayoutItem), new FrameworkPropertyMetadata(false));
+        }
+
         public static readonly DependencyProperty CaptionProperty =
             DependencyProperty.Register(nameof(Caption), typeof(object), typeof(BaseLayoutItem));
 
@@ -354,6 +360,7 @@ namespace DevExpress.Xpf.Docking
         static DockLayoutManager()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(DockLayoutManager), new FrameworkPropertyMetadata(typeof(DockLayoutManager)));
+            IsTabStopProperty.OverrideMetadata(typeof(DockLayoutManager), new FrameworkPropertyMetadata(false));
         }
 
         public LayoutGroup LayoutRoot

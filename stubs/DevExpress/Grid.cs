@@ -176,6 +176,7 @@ namespace DevExpress.Xpf.Grid
         static DataControlBase()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(DataControlBase), new FrameworkPropertyMetadata(typeof(DataControlBase)));
+            IsTabStopProperty.OverrideMetadata(typeof(DataControlBase), new FrameworkPropertyMetadata(false));
         }
 
         public object ItemsSource
@@ -574,6 +575,7 @@ namespace DevExpress.Xpf.Grid
         static DataViewBase()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(DataViewBase), new FrameworkPropertyMetadata(typeof(DataViewBase)));
+            IsTabStopProperty.OverrideMetadata(typeof(DataViewBase), new FrameworkPropertyMetadata(false));
         }
 
         public DataViewBase()
@@ -596,7 +598,22 @@ namespace DevExpress.Xpf.Grid
                 if (ReferenceEquals(e.OriginalSource, DataGrid)) DataControlInternal?.OnGridSelectionChanged();
             };
             DataGrid.CurrentCellChanged += (s, e) => DataControlInternal?.OnGridCurrentRowChanged(DataGrid.CurrentItem);
-            DataGrid.BeginningEdit += (s, e) => _isEditing = true;
+            DataGrid.BeginningEdit += (s, e) =>
+            {
+                // A cell bound to a property that cannot be written is not edited.
+                var vPath = ((e.Column as DataGridBoundColumn)?.Binding as Binding)?.Path?.Path;
+                if (vPath != null && !vPath.Contains(".") && e.Row.Item != null)
+                {
+                    var vProperty = TypeDescriptor.GetProperties(e.Row.Item).Find(vPath, true);
+                    if (vProperty == null || vProperty.IsReadOnly)
+                    {
+                        e.Cancel = true;
+                        return;
+                    }
+                }
+
+                _isEditing = true;
+            };
             DataGrid.RowEditEnding += (s, e) => _isEditing = false;
             DataGrid.CellEditEnding += (s, e) => _isEditing = false;
             // A click or right-click anywhere in a row (also on a button in a cell) focuses that row.

@@ -123,6 +123,7 @@ namespace DevExpress.Xpf.RichEdit
         static RichEditControl()
         {
             DefaultStyleKeyProperty.OverrideMetadata(typeof(RichEditControl), new FrameworkPropertyMetadata(typeof(RichEditControl)));
+            IsTabStopProperty.OverrideMetadata(typeof(RichEditControl), new FrameworkPropertyMetadata(false));
         }
 
         public RichEditControl()

@@ -174,7 +174,7 @@ namespace SelteFen.Windows
             // file with the program associated with .csv.
             if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-               Helpers.CsvExporter(saveFileDialog.FileName, mainDataGrid, Import.WizardExportTarget.BMDExport);
+               Helpers.CsvExporter(saveFileDialog.FileName, mainDataGrid, SelteFen.Import.WizardExportTarget.BMDExport);
                Process.Start(saveFileDialog.FileName);
             }
          }

@@ -89,7 +89,7 @@ public partial class AmazonImportWindow
 
             if (vDateRangeDays > 180)
             {
-                SelteFen.MessageBox.ShowInformation(AppSettings.DerDatumsbereichKannMaximal180TageBetragen, "");
+                MessageBox.ShowInformation(AppSettings.DerDatumsbereichKannMaximal180TageBetragen, "");
                 return;
             }
             

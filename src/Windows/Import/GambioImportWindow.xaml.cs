@@ -434,19 +434,19 @@ namespace SelteFen.Windows.Import
         {
             SettingsUserControl.DataBindTexte(null, cbListKopftext,
                 DokumentTyp.Rechnung, DokumentTextTyp.Kopftext,
-                AppData.DokTextList);
+                AppData.DokTextList, false, false);
 
             SettingsUserControl.DataBindTexte(null, cbListExtraText,
                 DokumentTyp.Rechnung, DokumentTextTyp.Extratext,
-                AppData.DokTextList);
+                AppData.DokTextList, false, false);
 
             SettingsUserControl.DataBindTexte(null, cbListHaupttext,
                 DokumentTyp.Rechnung, DokumentTextTyp.Haupttext,
-                AppData.DokTextList);
+                AppData.DokTextList, false, false);
 
             SettingsUserControl.DataBindTexte(null, cbListSchlusstext,
                 DokumentTyp.Rechnung, DokumentTextTyp.Schlusstext,
-                AppData.DokTextList);
+                AppData.DokTextList, false, false);
 
             // maual add for not config
             var vDokText = new DokText { ID = 30000 };

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SelteFen.AppDataSettings.Localization;
-using SelteFen.Classes.Database;
-using SelteFen.Classes.Database.PaymentMethodTable;
 
 namespace SelteFen.Windows.Import
 {

@@ -513,7 +513,7 @@ namespace SelteFen.Windows.Import
                         Filter = @"Xml |*.xml"
                     };
 
-                    if (dlg.ShowDialog() == DialogResult.OK)
+                    if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         var xmlFileFinalPath = dlg.FileName;
 

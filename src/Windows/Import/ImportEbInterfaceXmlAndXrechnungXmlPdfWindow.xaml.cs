@@ -20,7 +20,6 @@ using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.ElRechnung.V6_1;
 using SelteFen.Konfig;
-using SelteFen.Properties;
 using SelteFen.Reports;
 using SelteFen.Windows.Localization;
 using SelteFen.Zugferd;

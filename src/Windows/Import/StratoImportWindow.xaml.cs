@@ -17,6 +17,7 @@ using SelteFen.AppDataSettings.Localization;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using Microsoft.Win32;
+using AppSettings = SelteFen.AppDataSettings.Localization.AppSettings;
 
 namespace SelteFen.Windows.Import
 {

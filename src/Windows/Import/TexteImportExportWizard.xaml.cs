@@ -45,7 +45,7 @@ public partial class TexteImportExportWizard : DXWindow
     /// pExport picks the mode set up in WindowLoaded; pPath is the zip to read and is used only on
     /// import.
     /// </summary>
-    public TexteImportExportWizard(bool pExport, string pPath)
+    public TexteImportExportWizard(bool pExport, string pPath = null)
     {
         _export = pExport;
         _path = pPath;
@@ -201,7 +201,7 @@ public partial class TexteImportExportWizard : DXWindow
         }
         catch (Exception vEx)
         {
-            HandleException(vEx);
+            Common.HandleException(vEx);
         }
         finally
         {
@@ -220,7 +220,7 @@ public partial class TexteImportExportWizard : DXWindow
         }
         catch (Exception vEx)
         {
-            HandleException(vEx);
+            Common.HandleException(vEx);
         }
     }
 
@@ -265,7 +265,7 @@ public partial class TexteImportExportWizard : DXWindow
                 // Plain text flagged IsTxtExtension becomes left-aligned RTF in the application
                 // font, while Email texts and RTF texts are stored unchanged. This matches export,
                 // which flags Email texts as txt without converting them.
-                var vText = vImportTexteViewItem.IsTxtExtension && vTextTyp != (int)Email
+                var vText = vImportTexteViewItem.IsTxtExtension && vTextTyp != (int)EMail
                     ? RtfText(vImportTexteViewItem.Text, ParagraphAlignment.Left, AppSettings.FontName,
                         AppSettings.FontSize)
                     : vImportTexteViewItem.Text;
@@ -293,7 +293,7 @@ public partial class TexteImportExportWizard : DXWindow
         }
         catch (Exception vEx)
         {
-            HandleException(vEx);
+            Common.HandleException(vEx);
         }
         finally
         {
@@ -322,7 +322,7 @@ public partial class TexteImportExportWizard : DXWindow
                         // txt so import treats them as plain text.
                         if (rbExportPlainText.IsChecked == true)
                         {
-                            if (vImportTexteViewItem.TextTypId != (int)Email)
+                            if (vImportTexteViewItem.TextTypId != (int)EMail)
                                 vImportTexteViewItem.Text = GetPlainTextFromRtf(vImportTexteViewItem.Text);
                             vImportTexteViewItem.IsTxtExtension = true;
                         }
@@ -349,8 +349,8 @@ public partial class TexteImportExportWizard : DXWindow
         catch (Exception vEx)
         {
             // Export failures are both handled and shown to the user in a message box.
-            HandleException(vEx);
-            ShowExceptionMessageBox(vEx);
+            Common.HandleException(vEx);
+            Common.ShowExceptionMessageBox(vEx);
         }
         finally
         {

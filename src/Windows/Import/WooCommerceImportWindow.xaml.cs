@@ -14,7 +14,6 @@ using SelteFen.AppDataSettings;
 using SelteFen.AppDataSettings.Localization;
 using SelteFen.DAL;
 using SelteFen.Konfig;
-using SelteFen.Report;
 using SelteFen.UserControls.Localization;
 using SelteFen.Windows.Import;
 using Microsoft.Win32;
@@ -31,6 +30,7 @@ using System.Windows.Controls;
 using WooCommerceNET;
 using WooCommerceNET.Base;
 using WooCommerceNET.WooCommerce.v3;
+using AppSettings = SelteFen.AppDataSettings.Localization.AppSettings;
 
 namespace SelteFen.Windows.Import
 {
@@ -167,7 +167,7 @@ namespace SelteFen.Windows.Import
 
             GridOrders.ShowLoadingPanel = true;
 
-            var vProgress = new Progress<string>(UpdateUi);
+            IProgress<string> vProgress = new Progress<string>(UpdateUi);
             var vImportCustomers = CbImportCustomers.IsChecked.GetValueOrDefault(false);
             var vOrderToBeTaken = GetSelectedOrders().OrderBy(p => p.date_created).ToList();
 
@@ -378,7 +378,7 @@ namespace SelteFen.Windows.Import
                     }
                     else
                     {
-                        Konfig.MessageBox.ShowInformation(SettingsUserControlResource.DieZugangsdatenDateiExistiertNicht, "");
+                        MessageBox.ShowInformation(SettingsUserControlResource.DieZugangsdatenDateiExistiertNicht, "");
                     }
                 }
 

@@ -135,9 +135,16 @@ namespace DevExpress.Xpf.RichEdit
 
         public event EventHandler ContentChanged;
 
+        /// <summary>The bar manager of the editor's toolbars: the one set, else the one the editor sits in.</summary>
         public BarManager BarManager
         {
-            get => (BarManager)GetValue(BarManagerProperty);
+            get
+            {
+                if (GetValue(BarManagerProperty) is BarManager vManager) return vManager;
+                DependencyObject vParent = this;
+                while (vParent != null && !(vParent is BarManager)) vParent = LogicalTreeHelper.GetParent(vParent);
+                return (BarManager)vParent;
+            }
             set => SetValue(BarManagerProperty, value);
         }
 

@@ -3,7 +3,6 @@
 // XRechnung XML of an e-invoice). Reading is handed on to the PdfPig package.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace DevExpress.Pdf
 {

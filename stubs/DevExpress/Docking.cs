@@ -194,12 +194,22 @@ namespace DevExpress.Xpf.Docking
             var vNew = SelectedItem;
             if (ReferenceEquals(vOld, vNew)) return;
             _lastSelected = vNew;
+            MarkActive();
             SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs(vNew, vOld));
+        }
+
+        /// <summary>In tabs, the selected item is the active one.</summary>
+        private void MarkActive()
+        {
+            if (!IsTabbed) return;
+            var vSelected = SelectedItem;
+            foreach (var vItem in Items) vItem.SetCurrentValue(IsActiveProperty, ReferenceEquals(vItem, vSelected));
         }
 
         /// <summary>Builds the visual of the group anew from its items.</summary>
         private void Arrange()
         {
+            MarkActive();
             // Each item can have one visual parent: release them from the previous arrangement.
             switch (Content)
             {

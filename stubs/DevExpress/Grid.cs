@@ -394,18 +394,24 @@ namespace DevExpress.Xpf.Grid
             if (_rows is INotifyCollectionChanged vNew) vNew.CollectionChanged += OnRowsCollectionChanged;
             ApplyFilter();
             ActiveView?.SetRows(_rows);
-            // Like the original, a new source focuses its first row (and selects it when one row is chosen at a time).
+            // A new source focuses its first row (and selects it when one row is chosen at a time).
             var vFirst = GetRow(0);
             if (CurrentItem == null || DataGrid == null || !DataGrid.Items.Contains(CurrentItem))
             {
-                CurrentItem = vFirst;
+                SetCurrentValue(CurrentItemProperty, vFirst);
                 if (vFirst != null && DataGrid?.SelectionMode == DataGridSelectionMode.Single) DataGrid.SelectedItem = vFirst;
             }
 
             OnRowsChanged();
         }
 
-        private void OnRowsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) => OnRowsChanged();
+        private void OnRowsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            // A removed focused row hands the focus on to the selected row.
+            if (CurrentItem != null && DataGrid != null && !DataGrid.Items.Contains(CurrentItem))
+                SetCurrentValue(CurrentItemProperty, DataGrid.SelectedItem);
+            OnRowsChanged();
+        }
 
         internal virtual void OnRowsChanged() { }
 

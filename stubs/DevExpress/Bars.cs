@@ -116,6 +116,12 @@ namespace DevExpress.Xpf.Bars
     /// <summary>A row of bar items (a WPF Menu).</summary>
     public class ToolBarControl : Menu
     {
+        public ToolBarControl()
+        {
+            // Only the main menu takes the Alt key.
+            IsMainMenu = this is MainMenuControl;
+        }
+
         public bool AllowCustomizationMenu { get; set; }
 
         public bool ShowDragWidget { get; set; }

@@ -30,8 +30,6 @@ using SelteFen.Windows.Pdf;
 using SelteFen.Windows.Schnellauswahl;
 using GemBox.Spreadsheet;
 using IdentityModel.Client;
-using Saxon.Api;
-using Saxon.Api.Value;
 using System;
 using System.Collections;
 using System.Collections.Concurrent;

@@ -17,7 +17,6 @@ using SelteFen.DAL;
 using SelteFen.UserControls.Localization;
 using Microsoft.SqlServer.Server;
 using Newtonsoft.Json;
-using Saxon.Api;
 using System;
 using System.CodeDom.Compiler;
 using System.Collections;

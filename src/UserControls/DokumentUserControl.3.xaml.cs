@@ -24,7 +24,6 @@ using SelteFen.UserControls.Localization;
 using SelteFen.Windows;
 using SelteFen.XmlXtraForms;
 using SelteFen.XmlXtraReportBase;
-using BRADEVAN.Extension.System;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -49,9 +48,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.RichEdit;
 using TextBlock = System.Windows.Controls.TextBlock;
 using Color = System.Windows.Media.Color;
-using PageOrientation = ENA.Printing.PageOrientation;
-using ENA.Extensions.LINQ;
-using ENA.Extensions;
 
 namespace SelteFen.UserControls;
 

@@ -35,7 +35,6 @@ using SelteFen.Windows.Export;
 using SelteFen.Windows.Import;
 using SelteFen.Windows.Preview;
 using SelteFen.Windows.Produkt;
-using KundenSite.Models;
 using MixERP.Net.VCards.Serializer;
 using DevExpress.XtraPrinting;
 

@@ -38,7 +38,6 @@ using SelteFen.Windows.Kunde;
 using SelteFen.Windows.Produkt;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using RateLimiter;
 using Attachment = SelteFen.Models.Attachment;
 using MenuItem = System.Windows.Controls.MenuItem;
 using ProgressControl = SelteFen.SubControls.ProgressControl;

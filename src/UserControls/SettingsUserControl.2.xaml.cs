@@ -40,7 +40,6 @@ using SelteFen.Windows.ProzessDialog;
 using SelteFen.Windows.ProzessDialog.ViewModels;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SaxonHE;
 using ItemClickEventArgs = DevExpress.Xpf.Bars.ItemClickEventArgs;
 using XmlWriter = System.Xml.XmlWriter;
 using XmlWriterSettings = System.Xml.XmlWriterSettings;

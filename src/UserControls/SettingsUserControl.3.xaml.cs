@@ -32,7 +32,6 @@ using SelteFen.SubControls;
 using SelteFen.UserControls.Localization;
 using SelteFen.ViewModels.DtoViewModel;
 using SelteFen.Windows;
-using EasyFirmaMahnung.Reports;
 
 namespace SelteFen.UserControls
 {

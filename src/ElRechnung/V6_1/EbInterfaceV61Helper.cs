@@ -7,7 +7,6 @@
  * deserializes XML through the string overload of MakeEbInterface_Invoice and creates one booking
  * per tax summary item. If there are no tax items, it creates a single fallback booking instead.
  */
-using EasyFirma.Reports;
 using SelteFen.DAL;
 using System;
 using System.Linq;

@@ -11,7 +11,6 @@
 using Amazon.SellingPartnerAPIAA;
 using SelteFen.API.AmazonAPI.SP_API.OrderAPI.Api;
 using SelteFen.AppDataSettings;
-using RateLimiter;
 using SellingPartnerAPI.FinanceAPI.Api;
 using SellingPartnerAPI.FinanceAPI.Model;
 using SellingPartnerAPI.OrderAPI.Model;

@@ -108,7 +108,7 @@ namespace Gambio {
 
     public class GXProduct
     {
-        public long Id { get; set; }
+        public long? Id { get; set; }
         public string Name { get; set; }
         public string Ean { get; set; }
         public decimal? Price { get; set; }
@@ -117,7 +117,6 @@ namespace Gambio {
 
     public class GXCountry
     {
-        public long Id { get; set; }
         public string Name { get; set; }
     }
 }

@@ -9,6 +9,7 @@
  * ZugferdMapped view instead of an entity.
  */
 using DevExpress.XtraRichEdit.Import.Rtf;
+using MimeTypes;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.DataAccessLogic;

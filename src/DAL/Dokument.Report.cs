@@ -18,12 +18,8 @@ using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
 using SelteFen.DataAccessLogic;
 using SelteFen.Konfig;
-using SelteFen.Reports.Localization;
-using SelteFen.Reports.QrBill;
 using SelteFen.UserControls.Localization;
-using SelteFen.UserControls.Windows;
 using SelteFen.Windows.Localization;
-using EasyFirma.Reports;
 
 namespace SelteFen.DAL;
 
@@ -550,7 +546,7 @@ public partial class Dokument : IEquatable<Dokument>{
                 // The report row starts with the descriptive fields. Prices, totals and product
                 // data are filled in step by step below, and some are cleared again at the end
                 // when the position has no price.
-                var konvPos = new ReportPositionen()
+                var konvPos = new Reports.ReportPositionen()
                 {
                     Name = position.Name,
                     PositonIndex = position.PositionIndex,

@@ -5,13 +5,12 @@
  * pointed at one fixed regional base address. Each fetch method keeps calling while the payload
  * returns a non-null NextToken, collecting every page and reporting a localized running count
  * through the progress callback. If an exception message contains the quota-exceeded text, the
- * method sets the caller's ref flag and returns the pages gathered so far; any other exception is
+ * method sets the caller's out flag and returns the pages gathered so far; any other exception is
  * rethrown.
  */
 using Amazon.SellingPartnerAPIAA;
 using SelteFen.API.AmazonAPI.SP_API.OrderAPI.Api;
 using SelteFen.AppDataSettings;
-using RateLimiter;
 using SellingPartnerAPI.FinanceAPI.Api;
 using SellingPartnerAPI.FinanceAPI.Model;
 using SellingPartnerAPI.OrderAPI.Model;
@@ -150,10 +149,11 @@ namespace SelteFen.API.AmazonAPI.SP_API
             DateTime? pDateFrom,
             DateTime? pDateTo,
             IProgress<string> pProgress,
-            ref bool pIsThrottleHappened,
+            out bool pIsThrottleHappened,
             List<string> pMarketplaceIds)
         {
             List<Order> orders = new List<Order>();
+            pIsThrottleHappened = false;
 
             try
             {
@@ -237,12 +237,13 @@ namespace SelteFen.API.AmazonAPI.SP_API
             string pAmazonOrderId,
             Order pOrder,
             IProgress<string> pProgress,
-            ref bool pIsThrottleHappened)
+            out bool pIsThrottleHappened)
         {
             AmazonOrderMerged orderMerged = new AmazonOrderMerged()
             {
                 Order = pOrder,
             };
+            pIsThrottleHappened = false;
 
             // Items are gathered locally and attached only after the last page, so a partial list
             // is never assigned.
@@ -305,9 +306,10 @@ namespace SelteFen.API.AmazonAPI.SP_API
             DateTime? pDateFrom,
             DateTime? pDateTo,
             IProgress<string> pProgress,
-            ref bool pIsThrottleReached)
+            out bool pIsThrottleReached)
         {
             List<FinancialEvents> allTransactions = new List<FinancialEvents>();
+            pIsThrottleReached = false;
 
             try
             {

@@ -36,7 +36,7 @@ namespace SelteFen.DAL
         /// reused instead of being created twice. pZahlung only chooses status 4 over 1; the
         /// payment booking below is written in both cases.
         /// </summary>
-        public static void ImportRechnungFromAmazonMarketplaceAPI(AmazonImportWindow.OrderAndShipmentFee pOrderAndShipmentFee, Dictionary<string, Kunde> pNewKundes, Dictionary<string, Produkt> pNewProdukts, bool pZahlung, DokumentTyp pDokumentTyp)
+        public static void ImportRechnungFromAmazonMarketplaceAPI(OrderAndShipmentFee pOrderAndShipmentFee, Dictionary<string, Kunde> pNewKundes, Dictionary<string, Produkt> pNewProdukts, bool pZahlung, DokumentTyp pDokumentTyp)
         {
             // Dokument anlegen
             var vRechnung = CreatePhysical(pDokumentTyp);

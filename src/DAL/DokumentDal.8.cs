@@ -52,7 +52,7 @@ namespace SelteFen.DAL
             vAnrede = WooCommerceDAL.GetOrderMetaIfExists(pOrder.meta_data, "_billing_title");
             // The shop's title is translated by MapAnrede before it is compared with the stored
             // customer's Anrede further down.
-            vDokument.Anrede = WooCommerceImportWindow.MapAnrede(vAnrede);
+            vDokument.Anrede = WooCommerceDAL.MapAnrede(vAnrede);
 
             if (AppDataSettings.UserSettings.WooCommerceImportReferenz)
             {

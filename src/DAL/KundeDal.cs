@@ -1255,8 +1255,8 @@ namespace SelteFen.DAL
                 lKundeTemp.Telefon = lBillingData.phone;
                 var lAnredeRaw = WooCommerceDAL.GetOrderMetaIfExists(pOrder.meta_data, "_billing_title");
                 // The salutation comes from the _billing_title meta entry, converted by
-                // WooCommerceImportWindow.MapAnrede.
-                lKundeTemp.Anrede = WooCommerceImportWindow.MapAnrede(lAnredeRaw);
+                // WooCommerceDAL.MapAnrede.
+                lKundeTemp.Anrede = WooCommerceDAL.MapAnrede(lAnredeRaw);
                 lKundeTemp.Uid = WooCommerceDAL.GetOrderMetaIfExists(pOrder.meta_data, "_billing_vat_id");
 
                 if (String.IsNullOrWhiteSpace(lKundeTemp.Uid))

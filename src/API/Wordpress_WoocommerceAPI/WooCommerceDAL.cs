@@ -404,6 +404,23 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
             return null;
         }
 
+        /// <summary>
+        /// Maps the code "1" to "Herr" and "2" to "Frau"; any other value, including null, gives
+        /// null.
+        /// </summary>
+        public static string MapAnrede(string pAnrede)
+        {
+            string vResult = null;
+
+            if (pAnrede == "1")
+                vResult = "Herr";
+
+            else if (pAnrede == "2")
+                vResult = "Frau";
+
+            return vResult;
+        }
+
         #endregion
     }
 }

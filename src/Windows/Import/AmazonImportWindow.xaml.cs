@@ -211,20 +211,6 @@ public partial class AmazonImportWindow
     }
 
     /// <summary>
-    /// In the debugger a row shows as "order ID: purchase date".
-    /// </summary>
-    [DebuggerDisplay($"{{{nameof(OrderAndShipmentFee.OrderWithOrderItems)}.{nameof(AmazonOrderMerged.Order)}.{nameof(Order.AmazonOrderId)}}}: {{{nameof(OrderAndShipmentFee.OrderWithOrderItems)}.{nameof(AmazonOrderMerged.Order)}.{nameof(Order.PurchaseDate)}}}")]
-    public class OrderAndShipmentFee
-    {
-        /// <summary>
-        /// The grid columns bind to paths below these two properties. Rows whose Fee is null show
-        /// empty fee cells.
-        /// </summary>
-        public AmazonOrderMerged OrderWithOrderItems {get;set;}
-        public ShipmentOrderFee Fee {get;set;}
-    }
-    
-    /// <summary>
     /// Flattens the shipment events of all returned event groups and builds one fee record per
     /// shipment event, including events that have no fee list. Only the first shipment item's fee
     /// list is read. A repeated fee type overwrites the earlier amount, and unknown types are

@@ -424,22 +424,5 @@ namespace SelteFen.Windows.Import
             }
         }
         #endregion
-
-        /// <summary>
-        /// Maps the code "1" to "Herr" and "2" to "Frau"; any other value, including null, gives
-        /// null.
-        /// </summary>
-        internal static string MapAnrede(string pAnrede)
-        {
-            string vResult = null;
-
-            if (pAnrede == "1")
-                vResult = "Herr";
-
-            else if (pAnrede == "2")
-                vResult = "Frau";
-
-            return vResult;
-        }
     }
 }

@@ -97,7 +97,7 @@ namespace SelteFen {
 
             var passWordConnectionDb =
               DbHelpers.GetSqlServerConnectionString("ef3databasecreator", "<DB_CREATOR_PASSWORD>", serverAdress, database,
-                true, UserSettings.SqlServerConnTimeout);
+                true, UserSettings.SqlServerConnTimeout, UserSettings.SqlActiveMultipleResultSet);
 
             var userPassData = UserPassDataDal.GenerateDatabase(user, passWordConnectionDb);
 
@@ -113,7 +113,7 @@ namespace SelteFen {
 
               var efSqlServerConnectionString = DbHelpers.GetSqlServerConnectionString(userPassData.Username,
                 userPassData.Password, serverAdress, userPassData.DbName, UserSettings.SqlServerAuth,
-                UserSettings.SqlServerConnTimeout);
+                UserSettings.SqlServerConnTimeout, UserSettings.SqlActiveMultipleResultSet);
               DbHelpers.CreateNewDatabaseSqlServer(efSqlServerConnectionString);
 
               DbHelpers.SetConnectionString(DbHelpers.GetEF3ConnStringSql(efSqlServerConnectionString));
@@ -161,9 +161,9 @@ namespace SelteFen {
           if (DbHelpers.RunSqlCompact) {
             var sqlCePath = DbHelpers.GetAbsoluteConnectionStringPath();
             if (!System.IO.File.Exists(sqlCePath)) {
-              var text = string.Format(Helpers.ToStringWithNewLine(AppSettings.Localization.AppSettings.DatenbankNichtVorhanden), sqlCePath);
+              var text = string.Format(Helpers.ToStringWithNewLine(AppDataSettings.Localization.AppSettings.DatenbankNichtVorhanden), sqlCePath);
               if (MessageBox.ShowQuestion(text + Environment.NewLine + "Wollen Sie mit der Standard Datenbank arbeiten? Sie können unter Einstellungen 7. den Pfad wieder ändern.",
-                                          AppSettings.Localization.AppSettings.FehlerBeimStarten, text)
+                                          AppDataSettings.Localization.AppSettings.FehlerBeimStarten, text)
                   == MessageBoxResult.Yes) {
                 DbHelpers.SetEF3SqlCeConnectionString(DbHelpers.GetAbsoluteConnectionStringPath(
                                                         "Data Source=|DataDirectory|\\Database\\SelteFenDatabase.sdf;Max Database Size=4000"));
@@ -179,9 +179,9 @@ namespace SelteFen {
               if (!new System.Data.SqlClient.SqlConnection(dbDal.Database.Connection.ConnectionString).IsConnOpened(ref exception)) {
                 Common.LogException(exception);
                 var exceptionMessage = Common.BuildExceptionMessage(exception);
-                if (MessageBox.ShowQuestion(AppSettings.Localization.AppSettings.Fehlermeldung + Environment.NewLine + exception.Message + Environment.NewLine + Environment.NewLine +
-                                              AppSettings.Localization.AppSettings.SelteFenKannNichtDatenbankvGestartetWerden +
-                                              Environment.NewLine + Environment.NewLine + AppSettings.Localization.AppSettings.UrsprünglichenDBpfadWiederherstellen, AppSettings.Localization.AppSettings.FehlerBeimStarten, exceptionMessage)
+                if (MessageBox.ShowQuestion(AppDataSettings.Localization.AppSettings.Fehlermeldung + Environment.NewLine + exception.Message + Environment.NewLine + Environment.NewLine +
+                                              AppDataSettings.Localization.AppSettings.SelteFenKannNichtDatenbankvGestartetWerden +
+                                              Environment.NewLine + Environment.NewLine + AppDataSettings.Localization.AppSettings.UrsprünglichenDBpfadWiederherstellen, AppDataSettings.Localization.AppSettings.FehlerBeimStarten, exceptionMessage)
                     == MessageBoxResult.Yes) {
                   DbHelpers.SetEF3SqlCeConnectionString(DbHelpers.GetAbsoluteConnectionStringPath(
                                                           "Data Source=|DataDirectory|\\Database\\SelteFenDatabase.sdf;Max Database Size=4000"));
@@ -201,7 +201,7 @@ namespace SelteFen {
 
         EinstellungDal.DeleteDuplicateEinstellungenKeys();
         if (pE.Args.Any(pX => pX.ToLowerInvariant() == "scripts")) {
-          DbHelpers.UpdateEf3Db(updateTemplatesSqlOnly:true);
+          DbHelpers.UpdateEf3Db(pUpdateScriptsAnyway: true);
         }
         AppData.ReloadEinstellungen(true);
         Common.SetCulture(UserSettings.CurrentLanguage);
@@ -269,9 +269,9 @@ namespace SelteFen {
       } catch (Exception exception) {
         if (exception is System.Data.Entity.Core.EntityException && DbHelpers.RunSqlCompact
                                                                  && !File.Exists(DbHelpers.GetAbsoluteConnectionStringPath())) {
-          if (MessageBox.ShowQuestion(AppSettings.Localization.AppSettings.DieDatenbankdateiExistiertNichtOderIstBeschädigt + Environment.NewLine
-                                                                                                                         + Environment.NewLine + AppSettings.Localization.AppSettings.Fehlermeldung + " " + exception?.InnerException?.Message + Environment.NewLine +
-                                        Environment.NewLine + AppSettings.Localization.AppSettings.UrsprünglichenDBpfadWiederherstellen, AppSettings.Localization.AppSettings.FehlerBeimStarten)
+          if (MessageBox.ShowQuestion(AppDataSettings.Localization.AppSettings.DieDatenbankdateiExistiertNichtOderIstBeschädigt + Environment.NewLine
+                                                                                                                         + Environment.NewLine + AppDataSettings.Localization.AppSettings.Fehlermeldung + " " + exception?.InnerException?.Message + Environment.NewLine +
+                                        Environment.NewLine + AppDataSettings.Localization.AppSettings.UrsprünglichenDBpfadWiederherstellen, AppDataSettings.Localization.AppSettings.FehlerBeimStarten)
               == MessageBoxResult.Yes) {
             DbHelpers.SetEF3SqlCeConnectionString(DbHelpers.GetAbsoluteConnectionStringPath(
                                                     "Data Source=|DataDirectory|\\Database\\SelteFenDatabase.sdf;Max Database Size=4000"));
@@ -284,20 +284,20 @@ namespace SelteFen {
             var exceptionMessage = Common.BuildExceptionMessage(exception);
             Common.HandleException(exception, showMessageBox: true, exceptionMessage: exceptionMessage);
             DbHelpers.RepairAndVerifyCeDb(DbHelpers.GetEntityConnectionStringConnectionString());
-            var msg = AppSettings.Localization.AppSettings.WirHabenVersuchtDieDatenbankWiederherzustellenBitteStartenSieDieAnwendungNeu + Environment.NewLine +Environment.NewLine+
-                      AppSettings.Localization.AppSettings.FehlerBitteSchickenSieDasLogfile+"SelteFen-Logfile.log"+ AppSettings.Localization.AppSettings.AnUnserenSupportEMailOfficeSolmerelItCom + Environment.NewLine + Environment.NewLine +
-                      AppSettings.Localization.AppSettings.Fehlermeldung + " " + exception.Message +
+            var msg = AppDataSettings.Localization.AppSettings.WirHabenVersuchtDieDatenbankWiederherzustellenBitteStartenSieDieAnwendungNeu + Environment.NewLine +Environment.NewLine+
+                      AppDataSettings.Localization.AppSettings.FehlerBitteSchickenSieDasLogfile+"SelteFen-Logfile.log"+ AppDataSettings.Localization.AppSettings.AnUnserenSupportEMailOfficeSolmerelItCom + Environment.NewLine + Environment.NewLine +
+                      AppDataSettings.Localization.AppSettings.Fehlermeldung + " " + exception.Message +
                       (exception.InnerException != null ? ", " + exception.InnerException.Message : "");
 
-            var task = Task.Run(() => { MessageBox.ShowError(msg, AppSettings.Localization.AppSettings.FehlerBeimStarten, exceptionMessage); });
+            var task = Task.Run(() => { MessageBox.ShowError(msg, AppDataSettings.Localization.AppSettings.FehlerBeimStarten, exceptionMessage); });
           }  else {
             var exceptionMessage = Common.BuildExceptionMessage(exception);
             Common.HandleException(exception, showMessageBox: true, exceptionMessage: exceptionMessage);
-            var msg = AppSettings.Localization.AppSettings.FehlerBitteSchickenSieDasLogfile+ "SelteFen-Logfile.log" + AppSettings.Localization.AppSettings.AnUnserenSupportEMailOfficeSolmerelItCom + Environment.NewLine + Environment.NewLine +
-                      AppSettings.Localization.AppSettings.Fehlermeldung + " " + exception.Message +
+            var msg = AppDataSettings.Localization.AppSettings.FehlerBitteSchickenSieDasLogfile+ "SelteFen-Logfile.log" + AppDataSettings.Localization.AppSettings.AnUnserenSupportEMailOfficeSolmerelItCom + Environment.NewLine + Environment.NewLine +
+                      AppDataSettings.Localization.AppSettings.Fehlermeldung + " " + exception.Message +
                       (exception.InnerException != null ? ", " + exception.InnerException.Message : "");
 
-            var task = Task.Run(() => { MessageBox.ShowError(msg, AppSettings.Localization.AppSettings.FehlerBeimStarten, exceptionMessage); });
+            var task = Task.Run(() => { MessageBox.ShowError(msg, AppDataSettings.Localization.AppSettings.FehlerBeimStarten, exceptionMessage); });
           }
         }
         Environment.Exit(-1);
@@ -349,8 +349,8 @@ namespace SelteFen {
         if (_license.Status.HasFlag(LicenseStatus.ValidationHardwareMismatch)) {
           var ex = _license.GetStatusException(_license.Status);
           var msgEx = _license.Status.ToNullString() + ex.ToNullString();
-          var msg = AppSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen;
-          msg += "\n\nComputername ungültig!\n\nIhre Lizenz wurde mit einem anderen Computernamen valdiert. Ändern Sie Ihren Computer auf den alten Namen zurück oder geben Sie nochmal Ihren Lizenz Key ein. Falls Sie mit Ihrem Key nicht freischalten können schicken Sie Ihren Key an den Support.\n" + AppSettings.Localization.AppSettings.Grund + msgEx;
+          var msg = AppDataSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen;
+          msg += "\n\nComputername ungültig!\n\nIhre Lizenz wurde mit einem anderen Computernamen valdiert. Ändern Sie Ihren Computer auf den alten Namen zurück oder geben Sie nochmal Ihren Lizenz Key ein. Falls Sie mit Ihrem Key nicht freischalten können schicken Sie Ihren Key an den Support.\n" + AppDataSettings.Localization.AppSettings.Grund + msgEx;
           Common.WriteToLogfile("LSVA", _license);
           UsageReporter.LogLicenseInfo("LSVA", _license, ex);
           Task.Run(() => { MessageBox.ShowError(msg); });
@@ -362,9 +362,9 @@ namespace SelteFen {
         if ((_license.Status != LicenseStatus.Valid) && (_license.Status != LicenseStatus.Evaluation)) {
           var ex = _license.GetStatusException(_license.Status);
           var msgEx = _license.Status.ToNullString() + ex.ToNullString();
-          var msg = AppSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen;
-          msg += "\n\n " + AppSettings.Localization.AppSettings.LizenzNichtGültigStatus + _license.Status + "\n" + AppSettings.Localization.AppSettings.Grund + msgEx;
-          msg += "\n\n" + AppSettings.Localization.AppSettings.BitteInformierenSieUnserenSupport;
+          var msg = AppDataSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen;
+          msg += "\n\n " + AppDataSettings.Localization.AppSettings.LizenzNichtGültigStatus + _license.Status + "\n" + AppDataSettings.Localization.AppSettings.Grund + msgEx;
+          msg += "\n\n" + AppDataSettings.Localization.AppSettings.BitteInformierenSieUnserenSupport;
           Common.WriteToLogfile("LSVA", _license);
           UsageReporter.LogLicenseInfo("LSVA", _license, ex);
           win = new DemoExpiredWindow();
@@ -374,9 +374,9 @@ namespace SelteFen {
         // Check linker timestamp, won't run if system clock is incorrectly set
         if (VersionSettings.RetrieveLinkerTimestamp() > DateTime.Now) {
           UsageReporter.LogLicenseInfo("LITS", _license);
-          var msg = AppSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen;
-          msg += "\n\n" + AppSettings.Localization.AppSettings.UhrzeitInkorrekt;
-          msg += "\n\n" + AppSettings.Localization.AppSettings.KorrigierenSieDieUhrzeitIhresSystems;
+          var msg = AppDataSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen;
+          msg += "\n\n" + AppDataSettings.Localization.AppSettings.UhrzeitInkorrekt;
+          msg += "\n\n" + AppDataSettings.Localization.AppSettings.KorrigierenSieDieUhrzeitIhresSystems;
           Common.WriteToLogfile("LITS", _license);
           Task.Run(() => { MessageBox.ShowError(msg); });
           Environment.Exit(-17);
@@ -414,8 +414,8 @@ namespace SelteFen {
         }
       } catch (Exception exception) {
         Common.HandleException(exception);
-        var msg = AppSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen + "\n\n " + AppSettings.Localization.AppSettings.EsKamZumFehler +
-                  exception.Message + "\n\n" + AppSettings.Localization.AppSettings.BitteInformierenSieUnserenSupport;
+        var msg = AppDataSettings.Localization.AppSettings.FehlerBeimStartVonSelteFen + "\n\n " + AppDataSettings.Localization.AppSettings.EsKamZumFehler +
+                  exception.Message + "\n\n" + AppDataSettings.Localization.AppSettings.BitteInformierenSieUnserenSupport;
 
         Common.HideSplash();
         Common.ShowExceptionMessageBox(new Exception(msg));

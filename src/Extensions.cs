@@ -1335,6 +1335,52 @@ namespace SelteFen
         }
 
         /// <summary>
+        /// The running assembly's folder itself (GetExecutingAssemblyPath for an empty name).
+        /// </summary>
+        public static string GetExecutingAssemblyPath()
+        {
+            return string.Empty.GetExecutingAssemblyPath();
+        }
+
+        /// <summary>
+        /// The receipts folder itself (GetBelegePath for an empty name).
+        /// </summary>
+        public static string GetBelegePath()
+        {
+            return string.Empty.GetBelegePath();
+        }
+
+        /// <summary>
+        /// Opens and closes the connection; false with the cause in pException when it cannot be
+        /// opened.
+        /// </summary>
+        public static bool IsConnOpened(this System.Data.SqlClient.SqlConnection pConnection, ref Exception? pException)
+        {
+            try
+            {
+                pConnection.Open();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                pException = ex;
+                return false;
+            }
+            finally
+            {
+                pConnection.Close();
+            }
+        }
+
+        /// <summary>
+        /// Sets the tooltip of the element.
+        /// </summary>
+        public static void SetToolTip(this FrameworkElement pElement, object pToolTip)
+        {
+            pElement.ToolTip = pToolTip;
+        }
+
+        /// <summary>
         /// Cache for the layout folder; it stays empty until GetSettingsPath first runs and then
         /// holds the folder for the rest of the process.
         /// </summary>

@@ -10,7 +10,6 @@
 using System.Configuration;
 using System.Runtime.CompilerServices;
 using SelteFen.AppDataSettings.Localization;
-using SelteFen.DB;
 using SelteFen.UserControls.Localization;
 
 namespace SelteFen.AppDataSettings

@@ -19,9 +19,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using SelteFen.DAL;
-using SelteFen;
 using SelteFen.Konfig;
-using SelteFen.ViewModel;
 
 namespace SelteFen.AppDataSettings
 {
@@ -320,9 +318,51 @@ namespace SelteFen.AppDataSettings
             }
         }
 
+        /// <summary>
+        /// Typed form used by the designer-style properties: hands on to the reader for T, so the
+        /// stored text is read exactly as by the non-generic readers.
+        /// </summary>
+        private static T GetValue<T>(T pDefaultValue, [CallerMemberName] string? pPropertyName = null)
+        {
+            var vType = typeof(T);
+            object? vDefault = pDefaultValue;
+            object? vValue;
+
+            if (vType == typeof(bool)) vValue = GetValue((bool)vDefault!, pPropertyName);
+            else if (vType == typeof(int)) vValue = GetValue((int)vDefault!, pPropertyName);
+            else if (vType == typeof(int?)) vValue = GetValue((int?)vDefault, pPropertyName);
+            else if (vType == typeof(decimal?) || vType == typeof(decimal)) vValue = GetValue((decimal?)vDefault, pPropertyName);
+            else if (vType == typeof(DateTime?) || vType == typeof(DateTime)) vValue = GetValue((DateTime?)vDefault, pPropertyName);
+            else if (vType == typeof(byte[])) vValue = GetValue((byte[]?)vDefault, pPropertyName);
+            else vValue = GetValue((string?)vDefault, pPropertyName);
+
+            // A stored null for a non-nullable T gives the default.
+            return vValue is T vResult ? vResult : (vValue == null && default(T) == null ? default! : pDefaultValue);
+        }
+
         #endregion
 
         #region SetValue
+
+        /// <summary>
+        /// Typed form of the writers; the value is stored as the non-generic writer for T stores it.
+        /// </summary>
+        private static void SetValue<T>(T pValue, [CallerMemberName] string? pPropertyName = null)
+        {
+            switch (pValue)
+            {
+                case bool vBool: SetValue(vBool, pPropertyName); break;
+                case int vInt: SetValue(vInt, pPropertyName); break;
+                case decimal vDecimal: SetValue((decimal?)vDecimal, pPropertyName); break;
+                case DateTime vDate: SetValue((DateTime?)vDate, pPropertyName); break;
+                case byte[] vBytes: SetValue(vBytes, pPropertyName); break;
+                default:
+                    if (typeof(T) == typeof(DateTime?)) SetValue((DateTime?)null, pPropertyName);
+                    else if (typeof(T) == typeof(decimal?) || typeof(T) == typeof(int?)) SetValue((decimal?)null, pPropertyName);
+                    else SetValue(pValue?.ToString(), pPropertyName);
+                    break;
+            }
+        }
 
         /// <summary>
         /// Stores bytes as Base64 text, or a null value for null; the byte reader turns a null

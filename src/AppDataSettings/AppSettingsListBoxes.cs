@@ -19,7 +19,7 @@ using SelteFen.AppDataSettings.Localization;
 using SelteFen.DAL;
 using SelteFen.DataAccessLogic;
 using SelteFen.Konfig;
-using SelteFen.Konfig.Helpers;
+using static SelteFen.Konfig.Helpers;
 using SelteFen.Zugferd.StaticLists;
 
 namespace SelteFen.AppDataSettings

@@ -313,7 +313,7 @@ namespace SelteFen.Konfig
 		/// into each subfolder with the same flags; with pOverwrite false, CopyTo throws on the
 		/// first file that already exists.
 		/// </summary>
-		internal static void DirectoryCopy(string pSourceDirName, string pDestDirName, bool pCopySubDirs, bool pOverwrite)
+		internal static void DirectoryCopy(string pSourceDirName, string pDestDirName, bool pCopySubDirs, bool pOverwrite = true)
 		{
 			var vDir = new DirectoryInfo(pSourceDirName);
 

@@ -1312,7 +1312,7 @@ namespace SelteFen.Konfig
         /// and drops blanks. It then puts one empty string first, so the list always starts with a
         /// single empty entry.
         /// </summary>
-        public static List<string> RemoveNullAndInsertStringEmpty(List<string> pList)
+        public static List<string> RemoveNullAndInsertStringEmpty(this List<string> pList)
         {
             // Distinct runs after CleanUp, so entries that differ only in what CleanUp removes
             // become one.
@@ -1328,7 +1328,7 @@ namespace SelteFen.Konfig
         /// Same as RemoveNullAndInsertStringEmpty but without the leading empty entry; the passed
         /// list is changed and also returned.
         /// </summary>
-        public static List<string> RemoveNullAndWhitespace(List<string> pList)
+        public static List<string> RemoveNullAndWhitespace(this List<string> pList)
         {
             List<string> vDistinct = pList.Select(vX => vX.CleanUp()).Distinct().OrderBy(pX => pX).ToList();
             pList.Clear();
@@ -1663,7 +1663,7 @@ namespace SelteFen.Konfig
         /// <summary>
         /// A null source gives an empty set instead of throwing.
         /// </summary>
-        public static HashSet<T> ToHashSet<T>(this IEnumerable<T> source) => new(source ?? Array.Empty<T>());
+        public static HashSet<T> ToHashSet<T>(IEnumerable<T> source) => new(source ?? Array.Empty<T>());
 
         /// <summary>
         /// Quotes and the slash are first replaced by similar-looking typographic characters so the

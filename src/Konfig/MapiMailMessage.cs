@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
 using System.Runtime.InteropServices;
-using MapiMailMessage;
 
 namespace SelteFen.Konfig
 {

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
-using SelteFen.Extensions;
+using static SelteFen.Extensions;
 using SelteFen.Extensions.AppData;
 using SelteFen.Konfig;
 using SelteFen.Reports;
@@ -344,7 +344,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
 
     private DevExpress.XtraReports.UI.XtraReport GetReport(string pReportName, bool pFilterDatum = false)
     {
-        var vReport = ReportHelper.ReadReport(Extensions.AppData.Extensions.GetVorlagenPath(pReportName, true),
+        var vReport = ReportHelper.ReadReport(Extensions.GetVorlagenPath(pReportName, true),
             pReportName, DokumentTyp.Rechnung);
 
         reportsVorschau?.InitReport(vReport);

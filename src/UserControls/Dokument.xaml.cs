@@ -15,7 +15,6 @@ using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
 using SelteFen.AppDataSettings.AppData;
-using SelteFen.AppDataSettings.AppData.MapAndCopy;
 using SelteFen.DAL;
 using SelteFen.EasyMail;
 using SelteFen.EasyMail.interfaces;

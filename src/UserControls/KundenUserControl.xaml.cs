@@ -350,7 +350,7 @@ namespace SelteFen.UserControls
                     // Only the customer cache is reloaded here, so RefreshView is given false and
                     // does not read the changed customers a second time.
                     await AppData.RefreshAsync(AppData.CacheToRefresh.Kunde);
-                    AppSettings.Save(refreshDefaultFilters: true);
+                    AppSettings.Save(pNeedUiUpdate: true);
                     await RefreshView(null, false);
                     MessageBox.ShowInformation(AppDataSettings.Localization.AppSettings.ImportErfolgreich);
                 }
@@ -499,7 +499,7 @@ namespace SelteFen.UserControls
                     }
 
                     await AppData.RefreshAsync(AppData.CacheToRefresh.Kunde);
-                    AppSettings.Save(refreshDefaultFilters: true);
+                    AppSettings.Save(pNeedUiUpdate: true);
                     await RefreshView(null, false);
                     MessageBox.ShowInformation(AppDataSettings.Localization.AppSettings.ImportErfolgreich);
                 }

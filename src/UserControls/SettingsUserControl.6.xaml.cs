@@ -450,7 +450,7 @@ namespace SelteFen.UserControls
 
                 // A file that exists but is not recognised as a SelteFen database is rejected
                 // here, before the connection string is touched.
-                if (DbHelpers.CheckCyriVelVersion(vNewPath) != DbHelpers.CyriVelVersion.SelteFen)
+                if (DbHelpers.CheckEasyFirmaVersion(vNewPath) != DbHelpers.EasyFirmaVersion.SelteFen)
                 {
                     MessageBox.ShowWarning($"{SettingsUserControlResource.AusgewDatenbankIstNichtSelteFen}".ToStringWithNewLine());
                     return;

@@ -699,16 +699,16 @@ namespace SelteFen.UserControls
                     // The detected kind selects one of three restore routines. Each is awaited
                     // before the cleanup and reload below, so those steps work on the restored
                     // data.
-                    switch (DbHelpers.CheckCyriVelVersion(vSavePath))
+                    switch (DbHelpers.CheckEasyFirmaVersion(vSavePath))
                     {
-                        case DbHelpers.CyriVelVersion.SelteFen:
+                        case DbHelpers.EasyFirmaVersion.SelteFen:
                             await DbHelpers.RestoreSelteFenDb(vSavePath);
                             break;
-                        case DbHelpers.CyriVelVersion.CyriVel2:
-                            await DbHelpers.RestoreCyriVel2Db(vSavePath);
+                        case DbHelpers.EasyFirmaVersion.EasyFirma2:
+                            await DbHelpers.RestoreEasyFirma2Db(vSavePath);
                             break;
-                        case DbHelpers.CyriVelVersion.CyriVel1:
-                            await DbHelpers.RestoreCyriVel1Db(vSavePath);
+                        case DbHelpers.EasyFirmaVersion.EasyFirma1:
+                            await DbHelpers.RestoreEasyFirma1Db(vSavePath);
                             break;
                         // Any other kind ends here with a message. Returning skips the cleanup and
                         // reload, and the finally still closes the loading window and resets the

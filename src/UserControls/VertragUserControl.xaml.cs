@@ -1269,7 +1269,7 @@ namespace SelteFen.UserControls
                 {
                     AppSettings.VertragsNummer = 1;
                 }
-                AppSettings.Save(null, saveOnlyNumbers: true);
+                AppSettings.Save(null, true);
 
                 // The remembered handle is clamped to the remaining rows; handle 7 with 5 rows
                 // left becomes 4.
@@ -1357,7 +1357,7 @@ namespace SelteFen.UserControls
                 {
                     AppSettings.VertragsNummer = 1;
                 }
-                AppSettings.Save(null, saveOnlyNumbers: true);
+                AppSettings.Save(null, true);
 
                 vRowHandle = Math.Max(Math.Min(vRowHandle, _view.Cast<VertragViewItem>().Count() - 1), 0);
 

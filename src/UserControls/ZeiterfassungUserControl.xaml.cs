@@ -397,7 +397,7 @@ namespace SelteFen.UserControls
                 // case-insensitively) are imported; anything else shows a warning.
                 System.Windows.Forms.OpenFileDialog vUpdateFileDialog = new System.Windows.Forms.OpenFileDialog
                 {
-                    Title = AppSettings.Localization.AppSettings.PleaseSelectTheImportFile,
+                    Title = AppDataSettings.Localization.AppSettings.PleaseSelectTheImportFile,
                     Filter = "Excel Files | *.xls; *.xlsx"
                 };
 
@@ -412,7 +412,7 @@ namespace SelteFen.UserControls
                     }
                     else
                     {
-                        MessageBox.ShowWarning(AppSettings.Localization.AppSettings.DateitypWirdNichtUnterstützt);
+                        MessageBox.ShowWarning(AppDataSettings.Localization.AppSettings.DateitypWirdNichtUnterstützt);
                     }
 
                     // The cache is reloaded in both branches, so the grid shows any rows the
@@ -439,7 +439,7 @@ namespace SelteFen.UserControls
                 // localized title plus a timestamp accurate to the second.
                 const string extension = "xlsx";
                 var s = " *." + extension + " | *." + extension + " ";
-                var vFileName = $"{AppSettings.Localization.AppSettings.Zeiterfassung}-{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.{extension}";
+                var vFileName = $"{AppDataSettings.Localization.AppSettings.Zeiterfassung}-{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.{extension}";
 
                 string vMsg = null;
                 var vDlg = new System.Windows.Forms.SaveFileDialog();
@@ -454,7 +454,7 @@ namespace SelteFen.UserControls
                     // the computed Stunden column go into the sheet.
                     mainDataGridTableView.ExportToXlsx(vDlg.FileName, new XlsxExportOptions
                     {
-                        SheetName = AppSettings.Localization.AppSettings.Zeiterfassung,
+                        SheetName = AppDataSettings.Localization.AppSettings.Zeiterfassung,
                         ShowGridLines = false,
                         DocumentOptions =
                         {
@@ -462,7 +462,7 @@ namespace SelteFen.UserControls
                             Company = "Northwind Software EasyFirma 3"
                         }
                     });
-                    vMsg = AppSettings.Localization.AppSettings.ExportSuccessful + ": " + vDlg.FileName + " " + Environment.NewLine + Environment.NewLine + AppSettings.Localization.AppSettings.DoYouWantToOpen;
+                    vMsg = AppDataSettings.Localization.AppSettings.ExportSuccessful + ": " + vDlg.FileName + " " + Environment.NewLine + Environment.NewLine + AppDataSettings.Localization.AppSettings.DoYouWantToOpen;
                 }
 
                 // vMsg is set only after a confirmed, successful export, so the open prompt
@@ -583,7 +583,7 @@ namespace SelteFen.UserControls
                 // The exporter reads the appointments from the scheduler, which is bound to the
                 // same view as the grid.
                 var vExporter = new ICalendarExporter(schedulerControl1);
-                var vSaveFileDialog = new SaveFileDialog() { FileName = $"{AppSettings.Localization.AppSettings.Zeiterfassung}_{DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss")}", Filter = "iCalendar files (*.ics)|*.ics", FilterIndex = 1 };
+                var vSaveFileDialog = new SaveFileDialog() { FileName = $"{AppDataSettings.Localization.AppSettings.Zeiterfassung}_{DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss")}", Filter = "iCalendar files (*.ics)|*.ics", FilterIndex = 1 };
                 if (vSaveFileDialog.ShowDialog() == true)
                 {
                     using (Stream stream = vSaveFileDialog.OpenFile())
@@ -594,7 +594,7 @@ namespace SelteFen.UserControls
                         stream.Flush();
                     }
 
-                    MessageBox.ShowInformation(AppSettings.Localization.AppSettings.ExportSuccessful);
+                    MessageBox.ShowInformation(AppDataSettings.Localization.AppSettings.ExportSuccessful);
                 }
             }
             catch (Exception ex)
@@ -616,7 +616,7 @@ namespace SelteFen.UserControls
                 // The importer adds the appointments to the scheduler, which passes them to its
                 // bound source, the cached list.
                 var vImporter = new ICalendarImporter(schedulerControl1);
-                var vOpenFiledialog = new OpenFileDialog() { FileName = $"{AppSettings.Localization.AppSettings.Zeiterfassung}_{DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss")}", Filter = "iCalendar files (*.ics)|*.ics", FilterIndex = 1 };
+                var vOpenFiledialog = new OpenFileDialog() { FileName = $"{AppDataSettings.Localization.AppSettings.Zeiterfassung}_{DateTime.Now.ToString("yyyy-dd-M--HH-mm-ss")}", Filter = "iCalendar files (*.ics)|*.ics", FilterIndex = 1 };
                 if (vOpenFiledialog.ShowDialog() == true)
                 {
                     using (Stream stream = vOpenFiledialog.OpenFile())
@@ -633,7 +633,7 @@ namespace SelteFen.UserControls
                     // Reloads the cache so the grid and the calendar show the stored state.
                     await DataBindAsync();
 
-                    MessageBox.ShowInformation(AppSettings.Localization.AppSettings.ImportErfolgreich);
+                    MessageBox.ShowInformation(AppDataSettings.Localization.AppSettings.ImportErfolgreich);
                 }
             }
             catch (Exception ex)
@@ -722,11 +722,11 @@ namespace SelteFen.UserControls
                         if (vSpaltenIds.IndexOf(vLocation) != -1) vNeueZeiterfassung.Ort_Location = vRow.Cells[vSpaltenIds.IndexOf(vLocation)].Value?.ToString();
                         string vBeschreibung = ProduktResource.Description;
                         if (vSpaltenIds.IndexOf(vBeschreibung) != -1) vNeueZeiterfassung.Beschreibung = vRow.Cells[vSpaltenIds.IndexOf(vBeschreibung)].Value?.ToString();
-                        string vGanztägig = AppSettings.Localization.AppSettings.AllDay;
+                        string vGanztägig = AppDataSettings.Localization.AppSettings.AllDay;
                         // AllDay becomes true only when the cell text parses as a boolean true; a
                         // blank or other text gives false.
                         if (vSpaltenIds.IndexOf(vGanztägig) != -1) vNeueZeiterfassung.AllDay = bool.TryParse(vRow.Cells[vSpaltenIds.IndexOf(vGanztägig)].Value?.ToString(), out var vAlways) && vAlways;
-                        string vWiederholung = AppSettings.Localization.AppSettings.Recurring;
+                        string vWiederholung = AppDataSettings.Localization.AppSettings.Recurring;
                         // The Recurring column maps to Type 1 when its text parses as true,
                         // otherwise 0.
                         if (vSpaltenIds.IndexOf(vWiederholung) != -1) vNeueZeiterfassung.Type = bool.TryParse(vRow.Cells[vSpaltenIds.IndexOf(vWiederholung)].Value?.ToString(), out bool vReccuring) && vReccuring ? 1 : 0;
@@ -773,7 +773,7 @@ namespace SelteFen.UserControls
 
             // Deletion, reload and clearing the grid selection happen only on Yes; the caller's
             // finally block resets the cursor.
-            if (MessageBox.ShowQuestion(vMsg, AppSettings.Localization.AppSettings.DeleteCustomers) == MessageBoxResult.Yes)
+            if (MessageBox.ShowQuestion(vMsg, AppDataSettings.Localization.AppSettings.DeleteCustomers) == MessageBoxResult.Yes)
             {
                 Mouse.OverrideCursor = Cursors.Wait;
 
@@ -790,7 +790,7 @@ namespace SelteFen.UserControls
 
         private static string CreateDeleteQuestionString(Zeiterfassung[] pSelectedItems)
         {
-            var vMsg = AppSettings.Localization.AppSettings.AreYouSure + Environment.NewLine + Environment.NewLine;
+            var vMsg = AppDataSettings.Localization.AppSettings.AreYouSure + Environment.NewLine + Environment.NewLine;
             // Lists at most ten subjects: with 25 entries it shows subjects 1–9, then "...", then
             // subject 25 and "Total: 25"; with ten or fewer, every subject is listed.
             if (pSelectedItems.Length > 10)
@@ -803,7 +803,7 @@ namespace SelteFen.UserControls
 
                 vMsg += "...\n";
                 vMsg += pSelectedItems[pSelectedItems.Length - 1].Betreff + "\n\n";
-                vMsg += AppSettings.Localization.AppSettings.Total + ": " + pSelectedItems.Length;
+                vMsg += AppDataSettings.Localization.AppSettings.Total + ": " + pSelectedItems.Length;
             }
             else
             {
@@ -813,7 +813,7 @@ namespace SelteFen.UserControls
                 }
             }
 
-            vMsg += Environment.NewLine + AppSettings.Localization.AppSettings.ToDelete;
+            vMsg += Environment.NewLine + AppDataSettings.Localization.AppSettings.ToDelete;
             return vMsg;
         }
 

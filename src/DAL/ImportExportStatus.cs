@@ -17,7 +17,7 @@ namespace SelteFen.Import
             Text = pText;
         }
 
-        public int? Aktueller { get; set; }
+        public long? Aktueller { get; set; }
         public int? Anzahl { get; set; }
         public string Text { get; set; }
     }

@@ -166,7 +166,7 @@ namespace SelteFen.Import
                 if (_clearOld == true)
                 {
                     KundeDal.RemoveOldValues();
-                    _worker.ReportProgress(0, new ImportExportStatus(0, 0, AppSettings.DieDatensätzeWurdenErfolgreichGelöscht));
+                    _worker.ReportProgress(0, new ImportExportStatus(0, 0, AppDataSettings.Localization.AppSettings.DieDatensätzeWurdenErfolgreichGelöscht));
                 }
 
                 // The DoWork arguments and the worker are passed on so the DAL can report progress

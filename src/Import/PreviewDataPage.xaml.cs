@@ -16,6 +16,7 @@ using SelteFen.Import.Localization;
 using SelteFen.Import.Providers;
 using SelteFen.UserControls.Localization;
 using SelteFen.Windows;
+using MessageBox = SelteFen.Windows.MessageBox;
 
 namespace SelteFen.Import
 {

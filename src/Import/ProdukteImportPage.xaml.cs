@@ -131,7 +131,7 @@ namespace SelteFen.Import
                 if (_clearOld ?? false)
                 {
                     ProduktDal.RemoveOldValues();
-                    _worker.ReportProgress(0, new ImportExportStatus(0, 0, AppSettings.DieDatensätzeWurdenErfolgreichGelöscht));
+                    _worker.ReportProgress(0, new ImportExportStatus(0, 0, AppDataSettings.Localization.AppSettings.DieDatensätzeWurdenErfolgreichGelöscht));
                 }
                 // The worker and the event args are handed over; this method itself never checks
                 // CancellationPending.

@@ -8,7 +8,6 @@
  * strings. ReportDaten, ReportMahnung, ReportMandant and ReportAdresse are serializable data
  * holders with only a few derived read-only properties.
  */
-using CyriVel.Reports;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
 using System;

@@ -61,7 +61,7 @@ namespace SelteFen.Reports {
                     // already in place when the report is opened.
                     designController.AddService(typeof(ReportTypeService), new ReportService());
                     XtraReport newreport = ReadReport(pDokumentTyp);
-                    newreport.DisplayName = pDokumentTyp.GetDokumentName();
+                    newreport.DisplayName = LanguageHelper.GetDokumentName(pDokumentTyp);
 
                     if (pDataSouce != null) {
                         newreport.DataSource = pDataSouce;
@@ -167,7 +167,7 @@ namespace SelteFen.Reports {
         /// same two-way rule, so a document type without its own case ends up in the default
         /// branch.
         /// </summary>
-        internal static string GetPath(DokumentTyp pDokumentTyp, bool pNeedErrorMessageBox) {
+        internal static string GetPath(DokumentTyp pDokumentTyp, bool pNeedErrorMessageBox = true) {
             string path;
             switch (pDokumentTyp) {
             case DokumentTyp.Angebot:
@@ -411,13 +411,13 @@ namespace SelteFen.Reports {
                         + Helpers.ToStringWithNewLine(AppDataSettings.Localization.AppSettings.WählenSieUnterEinstellungVorlagen);
                     Common.HandleException(readEx, false);
                     MessageBox.ShowError(text, AppDataSettings.Localization.AppSettings.FehlerBeimLesenDerVorlage);
-                    currentReport = new EasyFirma.Reports.RechnungReport();
+                    currentReport = new RechnungReport();
                 }
                 // A load that returned null without throwing gets the same fallback, with a fixed
                 // text instead of the file details.
                 if (currentReport == null) {
                     MessageBox.ShowError("Fehler", AppDataSettings.Localization.AppSettings.FehlerBeimLesenDerVorlage);
-                    currentReport = new EasyFirma.Reports.RechnungReport();
+                    currentReport = new RechnungReport();
                 }
 
                 // Tag is set even on a fallback report, so the designer overloads still save to
@@ -453,7 +453,7 @@ namespace SelteFen.Reports {
                 Common.HandleException(ex);
                 Common.ShowExceptionMessageBox(ex);
                 
-                return new EasyFirma.Reports.RechnungReport();
+                return new RechnungReport();
             }
         }
 

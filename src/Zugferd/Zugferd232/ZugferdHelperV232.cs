@@ -8,6 +8,7 @@
  * file that the report export then embeds. MapCIIToZugferdMappedClassZf23 fills a flat
  * ZugferdMapped view instead of an entity.
  */
+using MimeTypes;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.DataAccessLogic;

@@ -283,6 +283,8 @@ namespace System.Data.SqlServerCe
 
         private static readonly Regex Identity = new Regex(@"\b(?:int|integer|bigint)\s+IDENTITY\s*(?:\(\s*\d+\s*,\s*\d+\s*\))?", Options);
 
+        private static readonly Regex IdentityKey = new Regex(@"(INTEGER PRIMARY KEY AUTOINCREMENT[^,]*?)\s+PRIMARY\s+KEY", Options);
+
         private static readonly Regex Top = new Regex(@"^(?<lead>\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*(?:\(\s*(?<n>\d+)\s*\)|(?<n>\d+))\s+(?<rest>.*?)\s*;?\s*$", Options);
 
         private static readonly Regex InformationSchemaColumns = new Regex(@"\bINFORMATION_SCHEMA\s*\.\s*COLUMNS\b", Options);
@@ -303,7 +305,9 @@ namespace System.Data.SqlServerCe
                 return null;
             }
 
-            var vSql = Identity.Replace(pSql, "INTEGER PRIMARY KEY AUTOINCREMENT");
+            // An IDENTITY column becomes SQLite's auto-increment key; a PRIMARY KEY written on the
+            // same column is then already there.
+            var vSql = IdentityKey.Replace(Identity.Replace(pSql, "INTEGER PRIMARY KEY AUTOINCREMENT"), "$1");
             vSql = Top.Replace(vSql, "${lead}${rest} LIMIT ${n}");
             return InformationSchemaColumns.Replace(vSql,
                 "(SELECT vM.name AS TABLE_NAME, vC.name AS COLUMN_NAME, vC.cid + 1 AS ORDINAL_POSITION, vC.type AS DATA_TYPE " +

@@ -18,6 +18,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Windows;
 using DevExpress.Xpf.Editors;
+using DevExpress.Xpf.Editors.Helpers;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;

@@ -543,7 +543,7 @@ namespace SelteFen.AppDataSettings
         {
             try
             {
-                var vQuery = pCtx.Zeiterfassungen.AsNoTracking();
+                IQueryable<Zeiterfassung> vQuery = pCtx.Zeiterfassungen.AsNoTracking();
                 if (pLastDateRefreshed.HasValue)
                     vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed.Value);
                 return vQuery.ToList();
@@ -562,7 +562,7 @@ namespace SelteFen.AppDataSettings
         {
             try
             {
-                var vQuery = pCtx.Wiederholungen.AsNoTracking();
+                IQueryable<Wiederholung> vQuery = pCtx.Wiederholungen.AsNoTracking();
                 if (pLastDateRefreshed.HasValue)
                     vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed);
                 return vQuery.ToList();

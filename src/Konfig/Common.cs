@@ -48,7 +48,10 @@ namespace SelteFen.Konfig
         private static readonly object _logLock = new object();
         private static readonly Stopwatch _dbgTimer = new Stopwatch();
 
-        private static Window _splashWindow;
+        /// <summary>
+        /// The splash window (a Window, held as object so Common loads without WPF).
+        /// </summary>
+        private static object _splashWindow;
         private static bool _languageSet;
 
         #endregion
@@ -409,7 +412,7 @@ namespace SelteFen.Konfig
 
         public static void HideSplash()
         {
-            var vWindow = _splashWindow;
+            var vWindow = _splashWindow as Window;
             _splashWindow = null;
             vWindow?.Dispatcher.BeginInvoke(new Action(vWindow.Close));
         }

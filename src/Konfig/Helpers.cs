@@ -578,7 +578,7 @@ namespace SelteFen.Konfig
         /// Rounds to the number of price decimals set in AppSettings, using the half-away-from-zero
         /// scheme of RoundToDecimal.
         /// </summary>
-        public static decimal? RoundToPreisDecimal(decimal? pValue)
+        public static decimal? RoundToPreisDecimal(this decimal? pValue)
         {
             return RoundToDecimal(pValue, AppSettings.NachkommastellenPreis);
         }
@@ -611,7 +611,7 @@ namespace SelteFen.Konfig
             return RoundToDecimal(pValue, AppSettings.ZugferdDecimalRounding);
         }
 
-        public static decimal? RoundTo2Decimal(decimal? pValue)
+        public static decimal? RoundTo2Decimal(this decimal? pValue)
         {
             return RoundToDecimal(pValue, 2);
         }
@@ -890,7 +890,7 @@ namespace SelteFen.Konfig
         /// Inverse of FillWithValuesFromListSemicolon: splits on every semicolon without trimming
         /// or dropping empty parts.
         /// </summary>
-        internal static List<string> GetListValuesFromString(string pList)
+        internal static List<string> GetListValuesFromString(this string pList)
         {
             return pList.Split(';').ToList();
         }
@@ -1760,7 +1760,7 @@ namespace SelteFen.Konfig
         /// arrive wrapped in a Convert node, as in x =&gt; (object)x.Nummer, and the node is
         /// unwrapped.
         /// </summary>
-        public static MemberExpression GetMemberInfo(System.Linq.Expressions.Expression method)
+        public static MemberExpression GetMemberInfo(this System.Linq.Expressions.Expression method)
         {
             LambdaExpression vLambda = method as LambdaExpression;
             if (vLambda == null)
@@ -1854,7 +1854,7 @@ namespace SelteFen.Konfig
         /// line breaks, script and style blocks are removed with their content, all other tags are
         /// removed, and entities are decoded last.
         /// </summary>
-        public static string HtmlToPlainText(string html)
+        public static string HtmlToPlainText(this string html)
         {
             string formated;
 

@@ -212,11 +212,12 @@ namespace SelteFen.Konfig
         /// </summary>
         public static string RtfText(string pText, ParagraphAlignment pAlignment, string pFontName, int pFontSize)
         {
-            var vAlignment = pAlignment switch
+            // By name, as ParagraphAlignment is DevExpress's enum.
+            var vAlignment = pAlignment.ToString() switch
             {
-                ParagraphAlignment.Center => @"\qc",
-                ParagraphAlignment.Right => @"\qr",
-                ParagraphAlignment.Justify => @"\qj",
+                "Center" => @"\qc",
+                "Right" => @"\qr",
+                "Justify" => @"\qj",
                 _ => @"\ql"
             };
 

@@ -73,4 +73,20 @@ namespace SelteFen.DAL
     {
         Ignoriert = BuchungsStatus.Entwurf
     }
+
+    /// <summary>
+    /// Document status as compared with Dokument.Status in the turnover panels: each base status
+    /// and its locked variant (base + 10), which can only be reversed by a cancellation.
+    /// </summary>
+    public enum EDokumentStatus
+    {
+        Neu = DokumentStatus.Offen,
+        Fällig = DokumentStatus.Fällig,
+        Bezahlt = DokumentStatus.Bezahlt,
+        Storniert = DokumentStatus.Storniert,
+        NeuZumStorno = DokumentStatus.GesperrtOffen,
+        FälligZumStorno = DokumentStatus.GesperrtFällig,
+        BezahltZumStorno = DokumentStatus.GesperrtBezahlt,
+        Teilstorno = DokumentStatus.GesperrtStorniert
+    }
 }

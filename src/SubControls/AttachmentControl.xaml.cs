@@ -117,11 +117,11 @@ namespace SelteFen.SubControls
         {
             if (IsERechnung)
             {
-                TbFolderPath.Text = Konfig.Extensions.GetERechnungPath("");
+                TbFolderPath.Text = Extensions.GetERechnungPath("");
             }
             else
             {
-                TbFolderPath.Text = Konfig.Extensions.GetAttachmentsPath("");
+                TbFolderPath.Text = Extensions.GetAttachmentsPath("");
             }
         }
 
@@ -309,9 +309,9 @@ namespace SelteFen.SubControls
 
                 string vPath;
                 if (pErechnung)
-                    vPath = Konfig.Extensions.GetERechnungPath(vShortFileName);
+                    vPath = Extensions.GetERechnungPath(vShortFileName);
                 else
-                    vPath = Konfig.Extensions.GetAttachmentsPath(vShortFileName);
+                    vPath = Extensions.GetAttachmentsPath(vShortFileName);
 
                 // The file is copied before the string is updated, so a failed copy throws before
                 // the entry is added. An existing file with the same name is overwritten.
@@ -333,14 +333,14 @@ namespace SelteFen.SubControls
             // The timestamp is applied first, then the customer folder prefix. The stored name
             // then becomes a relative path such as customer folder plus file name.
             if (UserSettings.AttachmentsNameUseTimestamp)
-                pShortFileName = Konfig.Extensions.AppendTimeStamp(pShortFileName);
+                pShortFileName = Extensions.AppendTimeStamp(pShortFileName);
 
             if (pNeedAttachmentsFolderByCustomer && UserSettings.AttachmentsFolderByCustomer && !String.IsNullOrWhiteSpace(pKundeName))
             {
                 // The folder name also ends up in the stored string, so ';' is replaced here as
                 // well.
-                string vCustomerFolder = Konfig.Extensions.MakePathName(pKundeName).Replace(";", "_");
-                string vCustomerPath = Konfig.Extensions.GetAttachmentsPath(vCustomerFolder);
+                string vCustomerFolder = Extensions.MakePathName(pKundeName).Replace(";", "_");
+                string vCustomerPath = Extensions.GetAttachmentsPath(vCustomerFolder);
                 if (!Directory.Exists(vCustomerPath))
                     Directory.CreateDirectory(vCustomerPath);
 
@@ -354,9 +354,9 @@ namespace SelteFen.SubControls
         {
             string vPath;
             if (pErechnung)
-                vPath = Konfig.Extensions.GetERechnungPath(vAnhang.Name);
+                vPath = Extensions.GetERechnungPath(vAnhang.Name);
             else
-                vPath = Konfig.Extensions.GetAttachmentsPath(vAnhang.Name);
+                vPath = Extensions.GetAttachmentsPath(vAnhang.Name);
 
             // A file missing on disk is first written from the Anhang bytes if it has any. It is
             // then opened with the shell's default program for that file type.
@@ -408,9 +408,9 @@ namespace SelteFen.SubControls
             {
                 string vPath;
                 if (IsERechnung)
-                    vPath = Konfig.Extensions.GetERechnungPath("");
+                    vPath = Extensions.GetERechnungPath("");
                 else
-                    vPath = Konfig.Extensions.GetAttachmentsPath("");
+                    vPath = Extensions.GetAttachmentsPath("");
                 // Errors here are logged and shown, not thrown, so the button handler cannot crash
                 // the window.
                 Helpers.OpenFolderIfExists(vPath);

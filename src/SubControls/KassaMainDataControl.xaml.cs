@@ -12,7 +12,7 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
-using SelteFen.Extensions;
+using static SelteFen.Extensions;
 using SelteFen.Konfig;
 using SelteFen.Windows;
 using LogicNP.CryptoLicensing;

@@ -40,6 +40,7 @@ namespace SelteFen.SubControls
     using Common = Konfig.Common;
     using DbHelpers = Konfig.DbHelpers;
     using Helpers = Konfig.Helpers;
+    using AnhangTyp = Konfig.AnhangTyp;
 
     #endregion
 
@@ -74,7 +75,7 @@ namespace SelteFen.SubControls
         public event EventHandler<ProduktPositionHistorieRoutedEventArgs> OpenProduktClick;
 
         /// <summary>
-        /// These are file names, not paths: Konfig.Extensions.GetSettingsPath turns each into the
+        /// These are file names, not paths: Extensions.GetSettingsPath turns each into the
         /// full location used by RestoreLayoutFromXml and SaveLayoutFromXml. One holds the dock
         /// layout and the other the history grid layout.
         /// </summary>
@@ -237,8 +238,7 @@ namespace SelteFen.SubControls
                 Mouse.OverrideCursor = Cursors.Wait;
 
                 // UidCheck is very slow
-                // ReSharper disable once UnusedVariable
-                var vResult = Helpers.CheckUid(tbUid.Text);
+                Helpers.CheckUid(tbUid.Text);
             }
             catch (Exception vExc)
             {
@@ -860,14 +860,14 @@ namespace SelteFen.SubControls
         {
             try
             {
-                if (File.Exists(Konfig.Extensions.GetSettingsPath(KundeUserControlSettingsK)))
+                if (File.Exists(Extensions.GetSettingsPath(KundeUserControlSettingsK)))
                 {
-                    dockLayoutManager.RestoreLayoutFromXml(Konfig.Extensions.GetSettingsPath(KundeUserControlSettingsK));
+                    dockLayoutManager.RestoreLayoutFromXml(Extensions.GetSettingsPath(KundeUserControlSettingsK));
                 }
 
-                if (File.Exists(Konfig.Extensions.GetSettingsPath(KundeHistoryGridSettingsK)))
+                if (File.Exists(Extensions.GetSettingsPath(KundeHistoryGridSettingsK)))
                 {
-                    historieGrid.RestoreLayoutFromXml(Konfig.Extensions.GetSettingsPath(KundeHistoryGridSettingsK));
+                    historieGrid.RestoreLayoutFromXml(Extensions.GetSettingsPath(KundeHistoryGridSettingsK));
                 }
             }
             catch (Exception vExc)
@@ -884,8 +884,8 @@ namespace SelteFen.SubControls
         {
             try
             {
-                dockLayoutManager.SaveLayoutToXml(Konfig.Extensions.GetSettingsPath(KundeUserControlSettingsK));
-                historieGrid.SaveLayoutToXml(Konfig.Extensions.GetSettingsPath(KundeHistoryGridSettingsK));
+                dockLayoutManager.SaveLayoutToXml(Extensions.GetSettingsPath(KundeUserControlSettingsK));
+                historieGrid.SaveLayoutToXml(Extensions.GetSettingsPath(KundeHistoryGridSettingsK));
             }
             catch (Exception vExc)
             {

@@ -16,7 +16,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Editors;
 using SelteFen.AppDataSettings;
-using SelteFen.ControlFormats;
 using SelteFen.DAL;
 using SelteFen.DataAccessLogic;
 using SelteFen.Konfig;

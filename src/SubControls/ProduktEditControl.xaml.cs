@@ -9,7 +9,6 @@
  */
 namespace SelteFen.SubControls
 {
-  using DateBox;
   using DevExpress.Data;
   using DevExpress.Data.Filtering;
   using DevExpress.Xpf.Bars;

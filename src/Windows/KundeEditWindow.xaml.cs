@@ -29,6 +29,11 @@ namespace SelteFen.Windows
 		/// Set by any edit in the control and cleared after the save question, whatever the answer.
 		/// </summary>
 		private bool _isDirty;
+		/// <summary>
+		/// Set by the first edit in the control and kept: after a save the caller then takes the
+		/// changed customer's address into its document instead of only reloading.
+		/// </summary>
+		public bool RoutedActionChanged { get; private set; }
 		public static event EventHandler<ShowEventsArgs> ShowControl;
 
 		public KundeEditWindow()
@@ -170,6 +175,7 @@ namespace SelteFen.Windows
 		private void KundeEditControl_OnEditValueChanged(object pSender, DevExpress.Xpf.Editors.EditValueChangedEventArgs pE)
 		{
 			_isDirty = true;
+			RoutedActionChanged = true;
 		}
 
 		internal async Task AskSaveIfDirty()

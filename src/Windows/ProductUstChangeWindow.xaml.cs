@@ -9,9 +9,7 @@ using System.Collections.Generic;
 using DevExpress.Xpf.Bars;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
-using SelteFen.Enums;
 using SelteFen.Konfig;
-using SelteFen.Logic;
 
 namespace SelteFen.Windows
 {

@@ -20,7 +20,7 @@ namespace SelteFen.Windows
         public SQLLocalListWindow()
         {
             // Set in code because the XAML sets no Title.
-            Title = Localization.AppSettings.SQLServerInstance;
+            Title = AppDataSettings.Localization.AppSettings.SQLServerInstance;
 
             InitializeComponent();
             Loaded += SQLLocalListWindow_Loaded;

@@ -8,8 +8,6 @@
  */
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
-using SelteFen.Enums;
-using SelteFen.Logic;
 using SelteFen.Windows;
 using Newtonsoft.Json.Linq;
 using System;

@@ -21,7 +21,6 @@ using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.Reports;
-using SelteFen.ViewModel;
 
 namespace SelteFen.Windows
 {
@@ -42,7 +41,7 @@ namespace SelteFen.Windows
             // The link text and its tooltip get the same path string; clicking the link opens the
             // folder through BtnOpenVorlageFolder.
             TbVorlagePath.ToolTip =
-            TbVorlagePath.Text = Reports.Extensions.GetVorlagenPath("", false);
+            TbVorlagePath.Text = Extensions.GetVorlagenPath("", false);
 
             Loaded += VorlageGridWindow_Loaded;
         }
@@ -229,7 +228,7 @@ namespace SelteFen.Windows
                                 ID = vAnhang.ID,
                                 Datum = vVorlage.Datum,
                                 Name = vVorlage.Name,
-                                Value = File.ReadAllBytes(SelteFen.Reports.Extensions.GetVorlagenPath(vVorlage.Name, true)),
+                                Value = File.ReadAllBytes(Extensions.GetVorlagenPath(vVorlage.Name, true)),
                                 Typ = (short)AnhangTyp.Vorlage,
                             });
                         }
@@ -238,7 +237,7 @@ namespace SelteFen.Windows
                             {
                                 Datum = vVorlage.Datum,
                                 Name = vVorlage.Name,
-                                Value = File.ReadAllBytes(SelteFen.Reports.Extensions.GetVorlagenPath(vVorlage.Name, true)),
+                                Value = File.ReadAllBytes(Extensions.GetVorlagenPath(vVorlage.Name, true)),
                                 Typ = (short)AnhangTyp.Vorlage,
                             });
                     }
@@ -292,7 +291,7 @@ namespace SelteFen.Windows
                     foreach (var v in vListToBeCopy)
                     {
                         // Entries for which GetVorlagenPath gives null are skipped.
-                        var vPath = Reports.Extensions.GetVorlagenPath(v.Name, true);
+                        var vPath = Extensions.GetVorlagenPath(v.Name, true);
                         if (vPath != null)
                         {
                             File.WriteAllBytes(vPath, v.Value);
@@ -487,7 +486,7 @@ namespace SelteFen.Windows
         {
             try
             {
-                var vPath = Reports.Extensions.GetVorlagenPath("", true);
+                var vPath = Extensions.GetVorlagenPath("", true);
                 Konfig.Helpers.OpenFolderIfExists(vPath);
             }
             catch (Exception ex)

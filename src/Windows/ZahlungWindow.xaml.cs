@@ -156,7 +156,7 @@ namespace SelteFen.Windows
                         var vToDeleteItem = AppData.BuchungList.GetById(vItem.BuchungId);
                         if (null != vToDeleteItem)
                         {
-                            await BuchungDal.DeleteAsync(vToDeleteItem);
+                            await BuchungDal.DeleteAsync(new[] { vToDeleteItem });
                             AppData.BuchungList.Remove(vToDeleteItem);
                         }
                     }

@@ -150,6 +150,12 @@ namespace DevExpress.Utils.Extensions
             foreach (var vItem in items)
                 collection.Add(vItem);
         }
+
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+        {
+            foreach (var vItem in source)
+                action(vItem);
+        }
     }
 }
 

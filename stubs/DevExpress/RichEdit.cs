@@ -145,12 +145,43 @@ namespace DevExpress.Xpf.RichEdit
 
         public RichEditDocumentExportOptions ExportOptions { get; } = new RichEditDocumentExportOptions();
 
-        public object SpellChecker { get; set; }
+        /// <summary>The assigned checker turns on the WPF spell check of the editor.</summary>
+        public object SpellChecker
+        {
+            get => _spellChecker;
+            set
+            {
+                _spellChecker = value;
+                SpellCheck.SetIsEnabled(_editor, value != null);
+            }
+        }
+
+        private object _spellChecker;
 
         public SpellCheckerOptions SpellCheckerOptions { get; } = new SpellCheckerOptions();
 
         protected override int VisualChildrenCount => 1;
 
         protected override Visual GetVisualChild(int index) => _editor;
+    }
+}
+
+namespace DevExpress.Xpf.SpellChecker
+{
+    /// <summary>
+    /// The spell checker of the rich text editors: assigned to an editor or handed to Check, it
+    /// underlines misspelled words through the WPF spell check of that editor.
+    /// </summary>
+    public class SpellChecker
+    {
+        public System.Globalization.CultureInfo Culture { get; set; }
+
+        public void Check(object control)
+        {
+            if (control is DevExpress.Xpf.RichEdit.RichEditControl vEditor)
+                vEditor.SpellChecker = this;
+            else if (control is System.Windows.Controls.Primitives.TextBoxBase vTextBox)
+                SpellCheck.SetIsEnabled(vTextBox, true);
+        }
     }
 }

@@ -338,6 +338,20 @@ namespace SelteFen.Konfig {
         Teilrechnung = 29,
         /// <summary>Abschlagsrechnung</summary>
         Abschlagsrechnung = 30,
+        /// <summary>Mahnung durch den Anwalt</summary>
+        Mahnung_Anwalt = 31,
+        /// <summary>Vollstreckungsbescheid</summary>
+        Vollstreckungsbescheid = 32,
+        /// <summary>Titel</summary>
+        Titel = 33,
+        /// <summary>Liefernachweis</summary>
+        Liefernachweis = 34,
+        /// <summary>Registrierkasse Bestellung</summary>
+        KasseOrder = 35,
+        /// <summary>Registrierkasse Kopie</summary>
+        KasseCopy = 36,
+        /// <summary>Registrierkasse Bar</summary>
+        KasseCash = 37,
         /// <summary>wie Registrierkasse</summary>
         Registrierkassenbeleg = Registrierkasse
     }
@@ -419,7 +433,11 @@ namespace SelteFen.Konfig {
         /// <summary>
         /// Keine Mahnung
         /// </summary>
-        KeineMahnung = 8
+        KeineMahnung = 8,
+        /// <summary>
+        /// Mahnung durch den Anwalt
+        /// </summary>
+        Mahnanwalt = 10
     }
 
     #endregion

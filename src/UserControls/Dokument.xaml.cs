@@ -12,21 +12,9 @@ using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
-using SelteFen.AppDataSettings.AppData;
 using SelteFen.DAL;
-using SelteFen.EasyMail;
-using SelteFen.EasyMail.interfaces;
-using SelteFen.Enums;
-using SelteFen.Factories.UserControls;
 using SelteFen.Konfig;
-using SelteFen.UserControls.EventHandling.Mail;
-using SelteFen.UserControls.EventHandling.Numbers;
-using SelteFen.Utility;
 using SelteFen.Windows;
-using SelteFen.Windows.Mail;
-using SelteFen.Windows.Mail.Template;
-using SelteFen.Windows.Pdf;
-using SelteFen.Windows.Schnellauswahl;
 using GemBox.Spreadsheet;
 using IdentityModel.Client;
 using System;
@@ -43,7 +31,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
-using static SelteFen.Konfig.Reports;
 
 namespace SelteFen.UserControls
 {
@@ -64,6 +51,39 @@ namespace SelteFen.UserControls
         /// control can handle it.
         /// </summary>
         public static RoutedEvent LoadControl = EventManager.RegisterRoutedEvent("LoadControl", RoutingStrategy.Bubble, typeof(ShowEventHandler), typeof(DokumentUserControl));
+
+        /// <summary>
+        /// Raised with the edited customer (AddAdressEventArgs.Value) when the customer dialog
+        /// asks for the address to be taken over.
+        /// </summary>
+        public static RoutedEvent AddAdressVonKunde = EventManager.RegisterRoutedEvent("AddAdressVonKunde", RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(DokumentUserControl));
+
+        /// <summary>
+        /// The document the view currently points at.
+        /// </summary>
+        private Dokument? CurrentItem => GetCurrentItem();
+
+        /// <summary>
+        /// The customer last taken over into the current document.
+        /// </summary>
+        private Kunde? CurrentDokumentAktuellerKunde { get; set; }
+
+        /// <summary>
+        /// Customer data taken over into the controls count as an unsaved change of the document.
+        /// </summary>
+        private void SetKundenlisteDirty(bool pIsDirty)
+        {
+            _isDirty = pIsDirty;
+        }
+
+        /// <summary>
+        /// Copies the selected documents into pDokumentTyp (Ctrl+K, the copy menu, the copy
+        /// buttons and the order button) through the collective-document dialog.
+        /// </summary>
+        private async Task CopyClick(DokumentTyp pDokumentTyp, bool pIsBestellungenButton = false)
+        {
+            await HandleSammelrechnung(pDokumentTyp, pIsBestellungenButton);
+        }
 
         #region ControlsIsInitilaized
         /// <summary>
@@ -213,13 +233,22 @@ namespace SelteFen.UserControls
         }
         #endregion
 
-        #region BtnSaveClick
+        #region DoSave
         /// <summary>
-        /// Event wenn der Save-Button im Tab "Dokument" geklickt wird.
+        /// Where a save was started from; DoSaveAndReload passes Save.
         /// </summary>
-        /// <param name="pSender"></param>
-        /// <param name="pE"></param>
-        private async Task BtnSaveClick(object pSender, RoutedEventArgs pE, bool pNeedPosSave)
+        private enum InsiderSource
+        {
+            Save
+        }
+
+        /// <summary>
+        /// Saves the current document, and its selected position on the positions tab or when
+        /// pNeedPosSave asks for it (save button, customer assignment, product edit).
+        /// </summary>
+        /// <param name="pSource"></param>
+        /// <param name="pNeedPosSave"></param>
+        private async Task DoSave(InsiderSource pSource, bool pNeedPosSave)
         {
             try
             {
@@ -242,7 +271,7 @@ namespace SelteFen.UserControls
                 _isDirty = false;
 
                 // Rebinds with the same document ID so that the saved document stays selected.
-                await DataBindAsync(true, vDokument.ID, changeList:false);
+                await DataBindAsync(true, vDokument.ID, pNeedSearch: false);
                 if(dgSteps.SelectedTabIndex == 1 || pNeedPosSave)
                 {
                     if (vPosition?.ProduktID.HasValue == true)
@@ -260,18 +289,20 @@ namespace SelteFen.UserControls
         }
         #endregion
 
-        #region BtnPositionNewClick
+        #region DoPositionNew
         /// <summary>
         /// Inserts a new position after the selected one, or at the end when nothing is selected. A
         /// pending edit is first saved via AskSaveIfDirty.
         /// </summary>
-        private async Task BtnPositionNewClick(object pSender, RoutedEventArgs pE)
+        private async Task DoPositionNew()
         {
             ShowLoadingPanel();
+            try
+            {
             // Captured before AskSaveIfDirty so that the product of the previously edited position
             // can be refreshed later.
             Position? vPosition = GetCurrentPosition();
-            bool vNewCreated = await AskSaveIfDirty(handleNewInEdit: true);
+            bool vNewCreated = await AskSaveIfDirty(pDataBind: false);
             Common.Dbg("BtnPositionNewClick");
             var vCurrentDokument = GetCurrentItem();
             if (vCurrentDokument == null)
@@ -319,8 +350,12 @@ namespace SelteFen.UserControls
                 // Refreshes the view with the new position and, if the earlier position was saved
                 // and has a product, that product as well.
                 await RefreshPositionAndDokument(vCurrentDokument, currentPosition, postionsProdukteToRefresh);
-                HideLoadingPanel();
             Common.Dbg("BtnPositionNewClick End");
+            }
+            finally
+            {
+                HideLoadingPanel();
+            }
         }
         #endregion
     }

@@ -29,15 +29,12 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using System.Web;
-using System.Web.UI;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
-using SelteFen.Helper;
-using SelteFen.Helper.Print;
 using Exception = System.Exception;
 using FileOptions = DevExpress.XtraRichEdit.FileOptions;
 using Clipboard = System.Windows.Clipboard;
@@ -46,20 +43,11 @@ using DevExpress.Data;
 using DevExpress.XtraReports.UI;
 using System.Windows.Input.StylusPlugIns;
 using Font = System.Drawing.Font;
-using SelteFen.API_Calls.Responses;
-using SelteFen.API_Calls.Requests;
 using Newtonsoft.Json.Linq;
-using SelteFen.Export.XRechnung;
 using DevExpress.Drawing;
 using System.Dynamic;
 using System.Diagnostics.Eventing.Reader;
 using System.Windows.Media;
-using SelteFen.Customization.GemBox;
-using SelteFen.UserControls.Elements;
-using SelteFen.UserControls.Elements.Header;
-using SelteFen.UserControls.Elements.Footer;
-using SelteFen.UserControls.Elements.Empfaenger;
-using SelteFen.UserControls.Elements.Signaturzeile;
 using ColorDrawing = System.Windows.Media.Color;
 
 #pragma warning disable 1591
@@ -560,7 +548,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             ShowLoadingPanel();
             // The search handler is passed along, so the date editors can be set without it firing
             // once for each date.
-            cbDatumFilter.ComputeDateValues(tbDatumVon, tbDatumBis, TbDatumSearchEditValueChanged);
+            Helpers.ComputeDateValues(cbDatumFilter, tbDatumVon, tbDatumBis, TbDatumSearchEditValueChanged);
             await AppData.RefreshAll();
             // Fetches documents of the current type, from the recycle bin when it is active.
             var t = await AppData.GetDokument(_currentDokumentTyp, IsRecycleBinActive, true, true);

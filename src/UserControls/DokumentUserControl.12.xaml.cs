@@ -23,7 +23,6 @@ using System.Windows.Input;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
-using SelteFen.AppDataSettings.pdfSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.Windows;
@@ -200,7 +199,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 
             // bei Änderung: nachfragen und speichern
             if (_isDirty && pE.RemovedItems.Count > 0)
-                if (Helpers.GetQuestionSaveResult() == MessageBoxResult.Yes)
+                if (Helpers.GetQuestionSaveResult(false) == MessageBoxResult.Yes)
                 {
                     // RemovedItems[0] is the previously selected position, whose values are still
                     // in the edit controls because MapPositionToControls has not yet run for the
@@ -534,7 +533,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             await Task.Run(() =>
             {
                 vSearchResult = Helpers
-                    .SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend, produkte: vProduktListe, slow: true)
+                    .SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend, false, pUseLieferantProduktList: vProduktListe)
                     .ToList();
             });
 
@@ -734,7 +733,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             Common.Dbg("ViewCurrentChanging Start");
             if (_isDirty)
             {
-                if (Helpers.GetQuestionSaveResult() == MessageBoxResult.Yes)
+                if (Helpers.GetQuestionSaveResult(false) == MessageBoxResult.Yes)
                 {
                     await SaveDokument(vRemoveItem!);
                 }

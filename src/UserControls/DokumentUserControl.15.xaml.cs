@@ -185,7 +185,7 @@ namespace SelteFen.UserControls
                 {
                     // If a collective document was created, it is selected; otherwise the current
                     // document stays selected.
-                    await DataBindAsync(suppressDokumentAnzeigen: true, pPrimaryKeyValue: x.NewDokId ?? currentDok.ID);
+                    await DataBindAsync(true, x.NewDokId ?? currentDok.ID);
                     await DataBindProdukt(ProduktLB.SelectedItem as Produkt);
                     if (x.NewDokId != null) SetPanel(2, 0);
                 }
@@ -207,7 +207,7 @@ namespace SelteFen.UserControls
 
                     ShowEventsArgs args = new ShowEventsArgs
                     {
-                        ControlType = pDokumentTyp.GetUserControlName(),
+                        ControlType = Helpers.GetUserControlName(pDokumentTyp),
                         Action = action,
                         OpenId = x.NewDokId,
                         SelectId = selectId,
@@ -253,7 +253,7 @@ namespace SelteFen.UserControls
 
                         // The Position and LicenceKeys caches are refreshed even when no free key
                         // was found. The position is then selected again.
-                        await DataBindAsync(suppressDokumentAnzeigen: true, pPrimaryKeyValue: GetCurrentItem()?.ID, refreshPosition: false, refreshDokument: false, AppData.CacheToRefresh.Position, AppData.CacheToRefresh.LicenceKeys);
+                        await DataBindAsync(true, GetCurrentItem()?.ID, false, false, AppData.CacheToRefresh.Position, AppData.CacheToRefresh.LicenceKeys);
                         SetPosition(pos);
                     }
                 }

@@ -24,7 +24,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.XtraRichEdit;
 using SelteFen.AppDataSettings;
 using SelteFen.AppDataSettings.Localization;
-using SelteFen.Components;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.UserControls.Localization;
@@ -692,13 +691,13 @@ namespace SelteFen.UserControls
             if (deleteDoks.Any())
             {
                 Common.Dbg("ReNewOrDeleteItems Delete 1");
-                _dokumenteList.RemoveItems(deleteDoks);
+                _dokumenteList.RemoveItems(deleteDoks, true);
                 Common.Dbg("ReNewOrDeleteItems Delete 2");
             }
 
             if (otherDoks.Any())
             {
-                _dokumenteList.ReNewItems(otherDoks);
+                _dokumenteList.ReNewItems(otherDoks, true);
             }
             
             Common.Dbg("ReNewOrDeleteItems 2");

@@ -9,21 +9,11 @@
  * line dirty nor starts another load.
  */
 using SelteFen.AppDataSettings;
-using SelteFen.Book;
-using SelteFen.Book.Render;
-using SelteFen.Book.Tools.Helpers;
-using SelteFen.Controllers.DokumentController;
 using SelteFen.DAL;
 using SelteFen.DataAccessLogic;
-using SelteFen.Export.PrintHelpers;
 using SelteFen.Konfig;
-using SelteFen.Log;
-using SelteFen.Provisionen;
-using SelteFen.Services;
 using SelteFen.UserControls.Localization;
 using SelteFen.Windows;
-using SelteFen.XmlXtraForms;
-using SelteFen.XmlXtraReportBase;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -36,14 +26,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Effects;
-using SelteFen.Export.PDFHelpers;
-using SelteFen.ModulHelpers;
-using SelteFen.UserControls.Partials;
-using SelteFen.ViewModel;
-using SelteFen.Windows.Conracs;
-using SelteFen.Workflow;
-using SelteFen.Workflow.Event;
-using SelteFen.XmlReportGenerator;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.RichEdit;
 using TextBlock = System.Windows.Controls.TextBlock;
@@ -227,7 +209,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 		else
 		{
 			positionenLb.SelectionChanged -= PositionenLbSelectionChanged;
-			SetProdukt();
+			SetProdukt(null);
 			positionenLb.SelectionChanged += PositionenLbSelectionChanged;
 		}
 

@@ -61,7 +61,7 @@ namespace SelteFen.UserControls
 
                 if (vProduktToBeUpdated.Any())
                 {
-                    _produkteListe.ReplaceItems(vProduktToBeUpdated);
+                    _produkteListe.ReplaceItems(vProduktToBeUpdated, true);
                 }
 
                 ProduktLB.IsWaitIndicatorVisible = false;
@@ -669,7 +669,7 @@ namespace SelteFen.UserControls
                         {
                             Dokument vNewDok = await DokumentDal.CreatePhysicalAsync(vSelectedDok.DokumentTyp);
 
-                            await DokumentDal.CopyDokPlain(vSelectedDok, vNewDok, vNewDok.DokumentTyp, true, true, true, false, doPosPreisCopy: true, generateUID: true, changeSock: AppSettings.ChangeStock);
+                            await DokumentDal.CopyDokPlain(vSelectedDok, vNewDok, vNewDok.DokumentTyp, true, true, true, false, pNeedStockHandling: AppSettings.ChangeStock, pDokumentIsStorno: true);
 
                             vNewDok.SetStatus(DokumentStatus.Storniert);
                             vSelectedDok.SetStatus(DokumentStatus.Storniert);
@@ -776,9 +776,9 @@ namespace SelteFen.UserControls
                         vReportName = vOldName.Replace(".repx", "").Replace(AppSettings.FilterDokumente, "");
                     }
 
-                    XtraReport vReport = await GetReport(vReportPath, GetCurrentItem());
+                    XtraReport vReport = await GetReport(vReportPath, new[] { GetCurrentItem() });
 
-                    ReportDokumentDataSource vReportDokumentDataSource = await GetReportDataSource(GetCurrentItem());
+                    ReportDokumentDataSource vReportDokumentDataSource = await GetReportDataSource(new[] { GetCurrentItem() });
                     ReportHelper.LoadReportDesigner(vReportPath.GetVorlagenPath(true), vReportName, vReportDokumentDataSource, vReport);
 
                     reportVorschau.InitReport(vReport);

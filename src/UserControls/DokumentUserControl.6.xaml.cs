@@ -31,10 +31,7 @@ using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.SubControls;
 using SelteFen.Windows;
-using SelteFen.Windows.Export;
 using SelteFen.Windows.Import;
-using SelteFen.Windows.Preview;
-using SelteFen.Windows.Produkt;
 using MixERP.Net.VCards.Serializer;
 using DevExpress.XtraPrinting;
 
@@ -79,7 +76,7 @@ namespace SelteFen.UserControls
                 }
                 else
                 {
-                    var vIndex = DokumentDal.ImportDataFormDataTable(Import.Providers.DelimitedTextReader.ReadFile(vOpenFileDialog.FileName));
+                    DokumentDal.ImportDataFormDataTable(Import.Providers.DelimitedTextReader.ReadFile(vOpenFileDialog.FileName, ";"));
                 }
                 
                 // Runs after either import path so the grid shows the new documents.
@@ -339,7 +336,7 @@ namespace SelteFen.UserControls
                 var vArgs = new ShowEventsArgs()
                 {
                     ControlType = ControlType.ProduktControl,
-                    CallingControl = _currentDokumentTyp.GetUserControlName(),
+                    CallingControl = Helpers.GetUserControlName(_currentDokumentTyp),
                     Action = ControlAction.ActionOpen,
                     RoutedEvent = LoadControl,
                 };
@@ -384,7 +381,7 @@ namespace SelteFen.UserControls
                 // rebound and the same position is selected again.
                 await DataBindAsync(true, vCurrentItem.ID, false, false, AppData.CacheToRefresh.Position, AppData.CacheToRefresh.Produkt);
 
-                await DataBindProdukt();
+                await DataBindProdukt(ProduktLB.SelectedItem as Produkt);
                 
                 SetPosition(vPosition);
             }
@@ -801,7 +798,7 @@ namespace SelteFen.UserControls
                     SaveLayout(_controlType);
                     var vArgs = new ShowEventsArgs()
                     {
-                        ControlType = DokumentTyp.Zahlungserinnerung.GetUserControlName(),
+                        ControlType = Helpers.GetUserControlName(DokumentTyp.Zahlungserinnerung),
                         Action = ControlAction.ActionAlle,
                         OpenId = vWindow.MahnungId,
                         RoutedEvent = LoadControl,

@@ -13,7 +13,6 @@ using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
-using SelteFen.Command;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.UserControls.Localization;
@@ -228,12 +227,45 @@ public partial class DokumentUserControl : INotifyPropertyChanged
 
             // Rebinds with the first locked document's ID, so that document stays the current one
             // after the reload.
-            await DataBindAsync(currententId: vSelectedDoks.FirstOrDefault()?.ID);
+            await DataBindAsync(pIdToSet: vSelectedDoks.FirstOrDefault()?.ID);
         }
         catch (Exception vException)
         {
             Common.HandleException(vException);
             Common.ShowExceptionMessageBox(vException);
+        }
+        finally
+        {
+            HideLoadingPanel();
+        }
+    }
+
+    /// <summary>
+    /// Farbe von dem Dokument wird gesetzt (ändern)
+    /// </summary>
+    private async void MenuItemColor_Click(object pSender, RoutedEventArgs pE)
+    {
+        try
+        {
+            ShowLoadingPanel();
+            // The clicked bar item's name is used as a ColorTyp member name; an empty name
+            // clears the colour.
+            var lBarButtonItem = ((DevExpress.Xpf.Bars.BarButtonItem)pSender)?.BarItemName;
+            var lSelectedItem = GetSelectedItems(true)?.FirstOrDefault();
+            if (lSelectedItem == null) return;
+
+            // Enum.Parse throws for a name that is no ColorTyp member, and the catch below
+            // reports it.
+            lSelectedItem.Color = !string.IsNullOrEmpty(lBarButtonItem) ? (int)Enum.Parse(typeof(ColorTyp), lBarButtonItem) : (int?)null;
+            await DokumentDal.UpdateAsync(lSelectedItem);
+
+            await DataBindAsync(false, lSelectedItem.ID, false, false);
+
+        }
+        catch (Exception lException)
+        {
+            Common.HandleException(lException);
+            Common.ShowExceptionMessageBox(lException);
         }
         finally
         {
@@ -301,7 +333,7 @@ public partial class DokumentUserControl : INotifyPropertyChanged
 
             // forceRefresh is passed so the list is rebuilt to include documents the import may
             // have added.
-            await DataBindAsync(forceRefresh: true);
+            await DataBindAsync(pHasToRefreshAllCache: true);
 
             // Both searches are rerun with an empty term after the reload. The product search is
             // awaited; the customer search is a plain call.
@@ -331,7 +363,7 @@ public partial class DokumentUserControl : INotifyPropertyChanged
 
             ShowLoadingPanel();
 
-            await DataBindAsync(forceRefresh: true);
+            await DataBindAsync(pHasToRefreshAllCache: true);
 
             SearchKundeInContext(string.Empty);
             await SearchProdukteInContext(string.Empty);
@@ -361,7 +393,7 @@ public partial class DokumentUserControl : INotifyPropertyChanged
 
             ShowLoadingPanel();
 
-            await DataBindAsync(forceRefresh: true);
+            await DataBindAsync(pHasToRefreshAllCache: true);
 
             SearchKundeInContext(string.Empty);
             await SearchProdukteInContext(string.Empty);
@@ -390,7 +422,7 @@ public partial class DokumentUserControl : INotifyPropertyChanged
 
             ShowLoadingPanel();
 
-            await DataBindAsync(forceRefresh: true);
+            await DataBindAsync(pHasToRefreshAllCache: true);
 
             SearchKundeInContext(string.Empty);
             await SearchProdukteInContext(string.Empty);

@@ -20,10 +20,7 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Printing;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
-using SelteFen.Email;
 using SelteFen.Konfig;
-using SelteFen.Konfig.SQLite;
-using SelteFen.Properties;
 using SelteFen.UserControls.Localization;
 using System.Windows.Controls;
 using System.ComponentModel.DataAnnotations;
@@ -57,7 +54,7 @@ namespace SelteFen.UserControls
         /// A null pStepsTabIndex leaves the steps group on whatever tab it already shows; only the
         /// main panel tab is always set.
         /// </summary>
-        private void SetPanel(int pSelectedTabIndex, int? pStepsTabIndex)
+        private void SetPanel(int pSelectedTabIndex, int? pStepsTabIndex = null)
         {
             panelsDocumentGroup.SelectedTabIndex = pSelectedTabIndex;
             if (pStepsTabIndex != null)

@@ -10,14 +10,9 @@
 using SelteFen.DAL;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
-using SelteFen.Services;
 using SelteFen.Reports;
 using SelteFen.SubControls;
-using SelteFen.Layouts;
 using SelteFen.Windows;
-using SelteFen.Pages;
-using SelteFen.Clipboard;
-using SelteFen.Pages.Localization;
 
 using LogicNP.CryptoLicensing;
 
@@ -32,7 +27,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Bars;
-using SelteFen.DAL.ef;
 using SelteFen.UserControls.Localization;
 
 namespace SelteFen.UserControls;
@@ -259,16 +253,16 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
     private void DataBindTexte()
     {
         SettingsUserControl.DataBindTexte(
-            null, this.cbKopftext, this._currentDokumentTyp, DokumentTextTyp.Kopftext, AppData.DokTextList
+            null, this.cbKopftext, this._currentDokumentTyp, DokumentTextTyp.Kopftext, AppData.DokTextList, false, true
         );
         SettingsUserControl.DataBindTexte(
-            null, this.cbHaupttext, this._currentDokumentTyp, DokumentTextTyp.Haupttext, AppData.DokTextList
+            null, this.cbHaupttext, this._currentDokumentTyp, DokumentTextTyp.Haupttext, AppData.DokTextList, false, true
         );
         SettingsUserControl.DataBindTexte(
-            null, this.cbExtratext, this._currentDokumentTyp, DokumentTextTyp.Extratext, AppData.DokTextList
+            null, this.cbExtratext, this._currentDokumentTyp, DokumentTextTyp.Extratext, AppData.DokTextList, false, true
         );
         SettingsUserControl.DataBindTexte(
-            null, this.cbSchlusstext, this._currentDokumentTyp, DokumentTextTyp.Schlusstext, AppData.DokTextList
+            null, this.cbSchlusstext, this._currentDokumentTyp, DokumentTextTyp.Schlusstext, AppData.DokTextList, false, true
         );
     }
 

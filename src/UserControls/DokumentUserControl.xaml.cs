@@ -21,26 +21,12 @@ using DevExpress.Xpf.Printing;
 using DevExpress.XtraReports.Parameters;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraRichEdit;
-using SelteFen.AppHelper;
-using SelteFen.HelperClasses;
 using SelteFen.Konfig;
-using SelteFen.LicenseClasses;
-using SelteFen.Models;
 using SelteFen.Reports;
-using SelteFen.ScopeLists;
-using SelteFen.SubControls.DokumentPdfView;
 using SelteFen.Windows;
-using SelteFen.Windows.Abteilung;
-using SelteFen.Windows.Dokument;
-using SelteFen.Windows.Email;
-using SelteFen.Windows.Hauptgruppen;
-using SelteFen.Windows.Kunde;
-using SelteFen.Windows.Produkt;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Attachment = SelteFen.Models.Attachment;
 using MenuItem = System.Windows.Controls.MenuItem;
-using ProgressControl = SelteFen.SubControls.ProgressControl;
 
 namespace SelteFen.UserControls
 {

@@ -73,8 +73,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         {
             // Every failure, including a bad connection string or an unreachable server, is first
             // handled and then shown in a message box.
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
     }
 
@@ -105,8 +105,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
     }
 
@@ -151,8 +151,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
     }
 
@@ -191,8 +191,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
     }
 
@@ -218,8 +218,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
     }
 
@@ -238,7 +238,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             ShowLoadingPanel();
             
             var sfd = new SaveFileDialog();
-            sfd.Title = AppSettings.PleaseSelectAName;
+            sfd.Title = AppDataSettings.Localization.AppSettings.PleaseSelectAName;
             sfd.Filter = "JSON files (*.json)|*.json|All files (*.*)|*.*";
             sfd.FileName = Helpers.GetFileNameDate("JSON Export");
 
@@ -261,8 +261,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
         finally
         {
@@ -316,8 +316,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
         finally
         {
@@ -404,8 +404,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch (Exception exception)
         {
-            HandleException(exception);
-            ShowExceptionMessageBox(exception);
+            Common.HandleException(exception);
+            Common.ShowExceptionMessageBox(exception);
         }
         finally
         {

@@ -34,6 +34,16 @@ namespace DevExpress.Xpf.Bars
             set => SetValue(ContentProperty, value);
         }
 
+        public static readonly DependencyProperty IsVisibleProperty =
+            DependencyProperty.Register(nameof(IsVisible), typeof(bool), typeof(BarItem), new PropertyMetadata(true));
+
+        /// <summary>Whether the item is shown in its menu or bar.</summary>
+        public bool IsVisible
+        {
+            get => (bool)GetValue(IsVisibleProperty);
+            set => SetValue(IsVisibleProperty, value);
+        }
+
         public string BarItemName { get; set; }
 
         public object CommandParameter { get; set; }
@@ -49,6 +59,7 @@ namespace DevExpress.Xpf.Bars
             pMenuItem.SetBinding(HeaderedItemsControl.HeaderProperty, new Binding { Source = this, Path = new PropertyPath(ContentProperty) });
             pMenuItem.Tag = this;
             pMenuItem.IsCheckable = this is BarCheckItem;
+            pMenuItem.SetBinding(UIElement.VisibilityProperty, new Binding { Source = this, Path = new PropertyPath(IsVisibleProperty), Converter = new BooleanToVisibilityConverter() });
             pMenuItem.ItemsSource = SubItems;
             pMenuItem.Click -= OnMenuItemClick;
             pMenuItem.Click += OnMenuItemClick;

@@ -866,6 +866,9 @@ namespace DevExpress.Xpf.Grid
         /// <summary>Bar items shown in the context menu of a row.</summary>
         public ObservableCollection<object> RowCellMenuCustomizations { get; } = new ObservableCollection<object>();
 
+        /// <summary>Asks for the appearance of a row under conditional formatting, which this stand-in does not draw.</summary>
+        public event EventHandler<CustomRowAppearanceEventArgs> CustomRowAppearance;
+
         internal override bool ShowsCheckBoxSelector => ShowCheckBoxSelectorColumn;
     }
 }

@@ -81,6 +81,14 @@ namespace SelteFen.AppDataSettings {
         public static bool IsDemo => Version == VersionCodes.Demo;
 
         /// <summary>
+        /// The product names that screens compare Version with: the product without a licensed
+        /// edition is the Normal code.
+        /// </summary>
+        public static class VersionType {
+            public const VersionCodes EasyFirma = VersionCodes.Normal;
+        }
+
+        /// <summary>
         /// Demo shows its remaining days only from 1 to 29. For example, 12 days gives "Demo 12",
         /// while 0 or 45 days gives an empty string. Paid editions show their enum name.
         /// </summary>

@@ -98,5 +98,11 @@ namespace SelteFen.DAL
             public bool? AllDay { get; set; } // LV_AllDay
             public int? PositionID { get; set; } // PositionID
             public virtual Position Position { get; set; }
+
+            /// <summary>
+            /// Not stored: the scheduler's resources of the appointment. The scheduler maps no
+            /// resources, so a change of them is not written through.
+            /// </summary>
+            public object ResourceIds { get; set; }
     }
 }

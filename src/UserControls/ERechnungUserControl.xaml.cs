@@ -39,7 +39,7 @@ using SelteFen.Zugferd;
 using Microsoft.Win32;
 using ButtonEdit = DevExpress.Xpf.Editors.ButtonEdit;
 using DateEdit = DevExpress.Xpf.Editors.DateEdit;
-using Extensions = SelteFen.Konfig.Extensions;
+using Extensions = SelteFen.Extensions;
 using Image = System.Drawing.Image;
 using MessageBox = SelteFen.Windows.MessageBox;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
@@ -269,7 +269,7 @@ namespace SelteFen.UserControls
 
                 var vBinAttachment = vAnhangs.FirstOrDefault()!;
 
-                var vFileName = SelteFen.Konfig.Extensions.GetERechnungPath(vBinAttachment.Name!);
+                var vFileName = SelteFen.Extensions.GetERechnungPath(vBinAttachment.Name!);
                 AttachmentControl.TryDownloadAttachmentFromDb(vBinAttachment, vFileName);
 
                 var vMapped = ImportERechnungWindow.CheckFileFormatAndRead(vFileName).Item2!;
@@ -357,12 +357,12 @@ namespace SelteFen.UserControls
             if (vDoksToDelete.Any())
             {
                 Common.Dbg("ReNewOrDeleteItems Delete 1");
-                _dokumenteList.RemoveItems(vDoksToDelete);
+                _dokumenteList.RemoveItems(vDoksToDelete, true);
                 Common.Dbg("ReNewOrDeleteItems Delete 2");
             }
             if (vDoksToChange.Any())
             {
-                _dokumenteList.ReNewItems(vDoksToChange);
+                _dokumenteList.ReNewItems(vDoksToChange, true);
             }
 
             Common.Dbg("ReNewOrDeleteItems 2");

@@ -1003,13 +1003,13 @@ namespace SelteFen.UserControls
             if (vToDeleteFromList.Any())
             {
                 Common.Dbg("ReNewOrDeleteItems Delete 1");
-                _kundenlist.RemoveItems(vToDeleteFromList);
+                _kundenlist.RemoveItems(vToDeleteFromList, true);
                 Common.Dbg("ReNewOrDeleteItems Delete 2");
             }
 
             if (toInsert.Any())
             {
-                _kundenlist.ReNewItems(toInsert);
+                _kundenlist.ReNewItems(toInsert, true);
             }
 
             RefreshDetailAndListendruckLists();
@@ -1454,7 +1454,7 @@ namespace SelteFen.UserControls
 
                 var vBaseAction = new ShowEventsArgs
                 {
-                    ControlType = ((DokumentTyp)vDokument.Typ!).GetUserControlName(),
+                    ControlType = Helpers.GetUserControlName((DokumentTyp)vDokument.Typ!),
                     Action = ControlAction.ActionOpen,
                     OpenId = vDokument.ID,
                     RoutedEvent = LoadControl
@@ -1507,7 +1507,7 @@ namespace SelteFen.UserControls
 
                 var vBaseAction = new ShowEventsArgs
                 {
-                    ControlType = ((DokumentTyp)vDokument.Typ!).GetUserControlName(),
+                    ControlType = Helpers.GetUserControlName((DokumentTyp)vDokument.Typ!),
                     Action = ControlAction.ActionOpen,
                     OpenId = vDokument.ID,
                     RoutedEvent = LoadControl
@@ -1579,7 +1579,7 @@ namespace SelteFen.UserControls
                 {
                     var vBaseAction = new ShowEventsArgs
                     {
-                        ControlType = ((DokumentTyp)vDokument.Typ).GetUserControlName(),
+                        ControlType = Helpers.GetUserControlName((DokumentTyp)vDokument.Typ),
                         Action = ControlAction.ActionOpen,
                         OpenId = vDokument.ID,
                         RoutedEvent = LoadControl
@@ -2697,7 +2697,7 @@ namespace SelteFen.UserControls
             _view.CurrentChanging -= ViewCurrentChanging;
             _view.CurrentChanged -= ViewCurrentChanged;
 
-            _kundenlist.AddItems(pKunden);
+            _kundenlist.AddItems(pKunden, true);
             _view.CurrentChanging += ViewCurrentChanging;
             _view.CurrentChanged += ViewCurrentChanged;
             mainDataGrid.SelectionChanged += MainDataGrid_OnSelectionChanged;

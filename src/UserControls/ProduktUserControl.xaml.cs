@@ -1528,7 +1528,7 @@ namespace SelteFen.UserControls
                 {
                     ShowEventsArgs vArg = new ShowEventsArgs
                                           {
-                                              ControlType = vItem.Dokument.Typ.Value.GetUserControlName(),
+                                              ControlType = Helpers.GetUserControlName(vItem.Dokument.Typ.Value),
                                               Action = ControlAction.ActionOpen,
                                               OpenId = vItem.Dokument.ID,
                                               RoutedEvent = LoadControl
@@ -2366,5 +2366,34 @@ namespace SelteFen.UserControls
         #endregion
 
         #endregion
+
+        /// <summary>
+        /// Sort order for the view, as the search returns it: highest Nummer first. A null Nummer
+        /// counts as 0, and an item that is not a Produkt sorts before every product.
+        /// </summary>
+        public class ProduktSorter : System.Collections.IComparer
+        {
+            public int Compare(object pX, object pY)
+            {
+                var vProduktX = pX as Produkt;
+                var vProduktY = pY as Produkt;
+                if (vProduktX == null && vProduktY == null)
+                {
+                    return 0;
+                }
+
+                if (vProduktX == null)
+                {
+                    return -1;
+                }
+
+                if (vProduktY == null)
+                {
+                    return 1;
+                }
+
+                return (vProduktY.Nummer ?? 0).CompareTo(vProduktX.Nummer ?? 0);
+            }
+        }
     }
 }

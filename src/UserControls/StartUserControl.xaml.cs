@@ -10,15 +10,12 @@
  * host window.
  */
 using SelteFen.AppDataSettings;
-using SelteFen.AppDataSettings.Localization;
+using AppSettings = SelteFen.AppDataSettings.Localization.AppSettings;
 using SelteFen.Import;
 using SelteFen.UserControls.Localization;
 using SelteFen.DataAccessLogic;
-using SelteFen.Dialoge;
-using SelteFen.DTOs;
 using SelteFen.Konfig;
 using SelteFen.Windows;
-using SelteFen.Windows.EasyShop;
 using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
@@ -28,7 +25,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SelteFen.DAL;
-using SelteFen.IO;
 using MessageBox = SelteFen.Windows.MessageBox;
 using System.Threading.Tasks;
 

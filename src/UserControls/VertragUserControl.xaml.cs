@@ -26,8 +26,6 @@ using DevExpress.Xpf.Grid;
 using SelteFen.AppDataSettings;
 using SelteFen.AppDataSettings.Localization;
 using SelteFen.DAL;
-using SelteFen.DAL.Exceptions;
-using SelteFen.DAL.Export.Zugferd.Models;
 using SelteFen.DAL.ViewItems;
 using SelteFen.Konfig;
 using SelteFen.UserControls.Localization;

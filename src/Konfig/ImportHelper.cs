@@ -24,7 +24,7 @@ namespace SelteFen.Konfig
             pManger.IgnoreCase = true;
             // LINQ's OrderBy is stable, so the reversal only decides the order among entries that
             // share a display name.
-            foreach (var lItem in Enumerable.Reverse(pType.GetProperties()))
+            foreach (var lItem in pType.GetProperties().Reverse())
             {
                 if (lItem.CanWrite == false)
                     continue;

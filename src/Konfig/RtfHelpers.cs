@@ -42,6 +42,15 @@ namespace SelteFen.Konfig
         }
 
         /// <summary>
+        /// Fills the placeholders from the report document, its document data and the customer
+        /// (texts without dunning data, such as register receipts).
+        /// </summary>
+        public static string ReplaceTextRtf(string pText, ReportDokument pReportDokument, ReportDaten pDokument, Kunde pKunde)
+        {
+            return Replace(pText, pReportDokument, pDokument, pKunde);
+        }
+
+        /// <summary>
         /// Fills the placeholders from the report document, the customer and the dunning data.
         /// </summary>
         public static string ReplaceTextRtf(string pText, ReportDokument pReportDokument, Kunde pKunde, ReportMahnung pMahnung)

@@ -351,19 +351,6 @@ namespace SelteFen.Konfig {
         Small = 2
     }
 
-    /// <summary>
-    /// IReNewItemsCollection
-    /// </summary>
-    /// <typeparam name="T">The type used for refreshing the UI</typeparam>
-    public interface IReNewItemsCollection<in T> {
-        /// <summary>
-        /// Refreshes the ItemsSource data
-        /// </summary>
-        /// <param name="pNewSource">IEnumerable containing all new items (default type)</param>
-        /// <param name="pNotifyUi">Notify UI about new data?</param>
-        void ReNewItems(IEnumerable<T> pNewSource, Boolean pNotifyUi);
-    }
-
     #region Languages
 
     /// <summary>
@@ -492,6 +479,7 @@ namespace SelteFen.Konfig {
 namespace SelteFen.Nini.Config {
     using System;
     using System.Collections;
+    using global::Nini.Config;
 
 
     [Serializable]

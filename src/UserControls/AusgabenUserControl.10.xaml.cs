@@ -26,9 +26,7 @@ using System.Data;
 using System.Windows.Input;
 using SelteFen.UserControls.Localization;
 using SelteFen.AppDataSettings;
-using SelteFen.BaseSettings;
 using SelteFen.DAL;
-using SelteFen.Services;
 using System.Diagnostics;
 using System.Resources;
 using System.Reflection.Emit;
@@ -36,15 +34,10 @@ using DevExpress.Data;
 using SelteFen.Reports.DataSources;
 using System.Threading.Tasks;
 using System.Web.UI.WebControls;
-using SelteFen.Common;
-using SelteFen.Communication.Auth0;
-using SelteFen.Konfig.Services;
-using SelteFen.Services.StbForms.Models;
 using MessageBox = System.Windows.MessageBox;
 using Button = System.Windows.Controls.Button;
 using UserControl = System.Windows.Controls.UserControl;
 using DevExpress.Xpf.Docking;
-using FileHelper = SelteFen.Common.FileHelper;
 using System.Net.Http.Headers;
 
 namespace SelteFen.UserControls
@@ -210,9 +203,10 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// This is an iterator, so nothing runs until it is enumerated, and each enumeration reads
-        /// the date editors and AppData.BuchungList again. It keeps bookings whose Status is
-        /// StatusEnum.Nothing, whose Typ is 3, 4, 6, 7, 8, 9, 11, 18 or 19 and whose Datum lies in
-        /// the chosen range. A missing editor value leaves that side of the range open.
+        /// the date editors and AppData.BuchungList again. It keeps bookings that are not deleted
+        /// (in the recycle bin only the deleted ones), whose Typ is 3, 4, 6, 7, 8, 9, 11, 18 or 19
+        /// and whose Datum lies in the chosen range. A missing editor value leaves that side of the
+        /// range open.
         /// </summary>
         private IEnumerable<Buchung> GetBuchungen(bool pIsShowJustDeleted = false)
         {
@@ -227,8 +221,8 @@ namespace SelteFen.UserControls
             var query = AppData.BuchungList
                 .Where(pX =>
                     (
-                     (!pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing)) ||
-                     (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing))
+                     (!pIsShowJustDeleted && (pX.Status != (int)BaseObservableList.StatusEnum.Deleted)) ||
+                     (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Deleted))
                      ) &&
                      ((pX.Typ == 3) ||
                       (pX.Typ == 6) ||
@@ -338,10 +332,10 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Refreshes the asset cache and returns a deferred query over
-        /// AppData.AnlagenBuchaltungList. It keeps assets with Status Nothing whose Inbetriebnahme
-        /// lies between pDatumVon and one day past pDatumBis, and a null bound leaves that side
-        /// open. The query runs only when enumerated, against the list as it is then. An asset
-        /// without Inbetriebnahme fails any bound that is set.
+        /// AppData.AnlagenBuchaltungList. It keeps assets with Status Nothing (in the recycle bin the
+        /// deleted ones) whose Inbetriebnahme lies between pDatumVon and one day past pDatumBis,
+        /// and a null bound leaves that side open. The query runs only when enumerated, against the
+        /// list as it is then. An asset without Inbetriebnahme fails any bound that is set.
         /// </summary>
         private async Task<IEnumerable<Anlagenbuchhaltung>> GetPlanBuchungenReport(DateTime? pDatumVon, DateTime? pDatumBis, bool pIsShowJustDeleted = false)
         {
@@ -352,7 +346,7 @@ namespace SelteFen.UserControls
             var query = AppData.AnlagenBuchaltungList
                 .Where(pX =>
                     ((!pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing)) ||
-                    (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing))) &&
+                    (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Deleted))) &&
                     (((pDatumVon == null) || (pX.Inbetriebnahme >= pDatumVon)) &&
                     ((vAnzeigeBis == null) || (pX.Inbetriebnahme <= vAnzeigeBis))));
             return query;
@@ -400,15 +394,15 @@ namespace SelteFen.UserControls
 
                 decimal? vAfaAkt = 0;
 
-                var vAfaAlt = lAnlagebuchhaltung.Afa * vAfaBDiff;
+                var vAfaAlt = lAnlagebuchhaltung.JahresAfA * vAfaBDiff;
 
-                vAfaAkt = lAnlagebuchhaltung.Afa;
+                vAfaAkt = lAnlagebuchhaltung.JahresAfA;
                 vSollHabenViewItem.AfaAktuell = vAfaAkt.RoundTo2Decimal();
 
                 if (vAfaAlt != null)
                     vSollHabenViewItem.AfaBisher = vAfaAlt.RoundTo2Decimal();
 
-                vSollHabenViewItem.AnlageId = lAnlagebuchhaltung.Id;
+                vSollHabenViewItem.AnlageId = lAnlagebuchhaltung.ID;
 
                 // Text starts as "-". A positive KontoNr replaces it with the number and a space,
                 // and a non-blank Bezeichnung is appended to whatever is there.
@@ -419,14 +413,14 @@ namespace SelteFen.UserControls
                     vSollHabenViewItem.Text = lAnlagebuchhaltung.KontoNr + " ";
                 }
 
-                if (!string.IsNullOrWhiteSpace(lAnlagebuchhaltung.Bezeichnung))
+                if (!string.IsNullOrWhiteSpace(lAnlagebuchhaltung.Name))
                 {
-                    vSollHabenViewItem.Text += lAnlagebuchhaltung.Bezeichnung;
+                    vSollHabenViewItem.Text += lAnlagebuchhaltung.Name;
                 }
 
                 // Konto always joins KontoNr and Bezeichnung with a space, even when the number is
                 // zero or the name is empty.
-                vSollHabenViewItem.Konto = lAnlagebuchhaltung.KontoNr + " " + lAnlagebuchhaltung.Bezeichnung;
+                vSollHabenViewItem.Konto = lAnlagebuchhaltung.KontoNr + " " + lAnlagebuchhaltung.Name;
 
                 vSollHabenViewItem.GkontoAfa = lAnlagebuchhaltung.PAfA;
                 vSollHabenViewItem.Buchungsdatum = lAnlagebuchhaltung.Inbetriebnahme;
@@ -504,8 +498,8 @@ namespace SelteFen.UserControls
                     vSollHabenViewItem.AfaBisher = vBuchung.UstBetrag;
                     vSollHabenViewItem.AfaAktuell = 0;
                     vSollHabenViewItem.GkontoAfa = vBuchung.GKonto;
-                    vSollHabenViewItem.AnlageId = vBuchung.Id;
-                    vSollHabenViewItem.Text = vBuchung.Buchungstext;
+                    vSollHabenViewItem.AnlageId = vBuchung.ID;
+                    vSollHabenViewItem.Text = vBuchung.Text;
                     vSollHabenViewItem.BuchungType = "GKONTO";
                     vSollHabenViewItem.Buchungsdatum = vBuchung.Datum;
                     vSollHabenViewItem.Konto = vBuchung.Konto;

@@ -1,30 +1,19 @@
 /*
  * Builds the ledger grid and the fixed-asset list for this screen. DataBindEa reads its filter
  * controls on the calling thread and awaits the AppData refresh. It then gathers entries on a
- * worker task from bookings, open invoices, till receipts and AfA positions, and sorts them. It
+ * worker task from bookings, open invoices, till receipts and planned AfA bookings, and sorts them. It
  * classifies each entry by matching Konto or GKonto against expense and revenue account sets
  * through CheckKontoNummer, then loads the search-filtered result into _buchungenComputedList. The
- * asset list is filled by DataBindAnlagenBuchaultung from an XPO query. DataBindComboBoxes and the
+ * asset list is filled by DataBindAnlagenBuchaultung from the asset cache. DataBindComboBoxes and the
  * Ust show and hide helpers switch the account pickers and amount fields to suit the chosen
  * booking type text.
  */
 using DevExpress.Xpf.PivotGrid;
 using DevExpress.Xpo;
 using SelteFen.AppDataSettings;
-using SelteFen.Classes.Reports;
-using SelteFen.Controller;
 using SelteFen.DAL;
-using SelteFen.DAL.Settings;
-using SelteFen.Html.Abrechnung_Und_Rechnung_In_HTML;
 using SelteFen.Konfig;
-using SelteFen.Logic;
-using SelteFen.Logic.BMD;
-using SelteFen.Logic.Csv;
-using SelteFen.Pdf;
-using SelteFen.UserControls.ChartControl;
-using SelteFen.UserControls.Help;
 using SelteFen.UserControls.Localization;
-using SelteFen.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -94,16 +83,16 @@ namespace SelteFen.UserControls
                         .Where(vDok =>
                             (vDok.Typ == DokumentTyp.AusgangsRechnung.GetIntValue() ||
                              vDok.Typ == DokumentTyp.Auftrag.GetIntValue() && AppSettings.AusgabenAlsoAuftrage||
-                             vDok.Typ == DokumentTyp.Rechnung_1.GetIntValue() && UserSettings.UseRK1 ||
-                             vDok.Typ == DokumentTyp.Rechnung_2.GetIntValue() && UserSettings.UseRK2 ||
-                             vDok.Typ == DokumentTyp.Rechnung_3.GetIntValue() && UserSettings.UseRK3 ||
-                             vDok.Typ == DokumentTyp.Rechnung_4.GetIntValue() && UserSettings.UseRK4 ||
-                             vDok.Typ == DokumentTyp.Rechnung_5.GetIntValue() && UserSettings.UseRK5 ||
-                             vDok.Typ == DokumentTyp.Rechnung_6.GetIntValue() && UserSettings.UseRK6 ||
-                             vDok.Typ == DokumentTyp.Rechnung_7.GetIntValue() && UserSettings.UseRK7 ||
-                             vDok.Typ == DokumentTyp.Rechnung_8.GetIntValue() && UserSettings.UseRK8 ||
-                             vDok.Typ == DokumentTyp.Rechnung_9.GetIntValue() && UserSettings.UseRK9 ||
-                             vDok.Typ == DokumentTyp.Rechnung_10.GetIntValue() && UserSettings.UseRK10) &&
+                             vDok.Typ == DokumentTyp.Rechnung.GetIntValue() && UserSettings.UseRK1 ||
+                             vDok.Typ == DokumentTyp.Rechnung2.GetIntValue() && UserSettings.UseRK2 ||
+                             vDok.Typ == DokumentTyp.Rechnung3.GetIntValue() && UserSettings.UseRK3 ||
+                             vDok.Typ == DokumentTyp.Rechnung4.GetIntValue() && UserSettings.UseRK4 ||
+                             vDok.Typ == DokumentTyp.Rechnung5.GetIntValue() && UserSettings.UseRK5 ||
+                             vDok.Typ == DokumentTyp.Rechnung6.GetIntValue() && UserSettings.UseRK6 ||
+                             vDok.Typ == DokumentTyp.Rechnung7.GetIntValue() && UserSettings.UseRK7 ||
+                             vDok.Typ == DokumentTyp.Rechnung8.GetIntValue() && UserSettings.UseRK8 ||
+                             vDok.Typ == DokumentTyp.Rechnung9.GetIntValue() && UserSettings.UseRK9 ||
+                             vDok.Typ == DokumentTyp.Rechnung10.GetIntValue() && UserSettings.UseRK10) &&
                             vDok.Status != Status.Best.GetIntValue() && vDok.Status != Status.Park.GetIntValue() &&
                             vDok.Status != Status.Storno.GetIntValue()).ToList();
                     // The search below runs with an empty search text, so only the date bounds and
@@ -123,7 +112,7 @@ namespace SelteFen.UserControls
                 {
                     var pDocumentCol = AppData.DokumentList
                         .Where(vDok =>
-                            vDok.Typ == DokumentTyp.RKBonRechnung.GetIntValue()).ToList();
+                            vDok.Typ == DokumentTyp.Registrierkasse.GetIntValue()).ToList();
                     var pFilteredDokumentCol = new List<Dokument>(pDocumentCol.Count);
                     pFilteredDokumentCol.AddRange(pDocumentCol.Select(pDokument => pDokument));
 
@@ -146,7 +135,7 @@ namespace SelteFen.UserControls
                         vDatumBis = new DateTime(vNow.Year, 12, 31);
                     }
 
-                    var pAnlagenAbschreibungen = await GenerateAnlagenAfAEntriesInRange(vDatumVon, vDatumBis);
+                    var pAnlagenAbschreibungen = await GetPlanBuchungen(vDatumVon, vDatumBis);
                     vBuchungenFinal.AddRange(pAnlagenAbschreibungen);
                 }
 
@@ -251,8 +240,8 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Turns every non-zero, non-reversed AfA position in range into two Buchung rows with
-        /// identical amounts and accounts. The returned list is appended to the ledger by
-        /// DataBindEa.
+        /// identical amounts and accounts, read through XPO, which holds no data in this program;
+        /// DataBindEa books the depreciation through GetPlanBuchungen.
         /// </summary>
         private async Task<List<Buchung>> GenerateAnlagenAfAEntriesInRange(DateTime? pDatumVon, DateTime? pDatumBis)
         {
@@ -263,7 +252,7 @@ namespace SelteFen.UserControls
             // null AfAReverse counts as not reversed. The date bounds below are applied in memory
             // to the materialized list.
             var vAfaPositionenCol = vAnlagenbuchhaltungAfAPositionDal
-                .Where(pX => pX.AfABetrag != 0.0 && (pX.AfAReverse == false || pX.AfAReverse == null)).OrderBy(pX => pX.AfADatum).ToList();
+                .Where(pX => pX.AfABetrag != 0 && (pX.AfAReverse == false || pX.AfAReverse == null)).OrderBy(pX => pX.AfADatum).ToList();
 
             // Lower bound is the start of the Von day. Upper bound is midnight of the day after
             // Bis, inclusive, so any time on the Bis day passes. When a bound is given, positions
@@ -281,20 +270,19 @@ namespace SelteFen.UserControls
             {
                 // Prefers the cached asset from AppData, matched by ID, and falls back to the
                 // position's own Anlagenbuchhaltung reference.
-                var vAnlagenbuchhaltung = vAnlagenList.GetByKeyGuid(pAfaPosition.Anlagenbuchhaltung.ID) ?? pAfaPosition.Anlagenbuchhaltung;
+                var vAnlagenbuchhaltung = vAnlagenList.FirstOrDefault(pX => pX.ID == pAfaPosition.Anlagenbuchhaltung.ID) ?? pAfaPosition.Anlagenbuchhaltung;
                 // IDs come from the current count. The first position gets -1 and 0, the second
-                // gets 1 and 2. DataBindEa renumbers all entries afterwards anyway.
+                // gets 1 and 2.
                 var vId = vResult.Object.Count;
                 // First row of the pair: its UstCode is the formatted AfA text built with the
-                // asset account. When called from DataBindEa, Typ, UstCode and ID are overwritten
-                // by the classification loop.
+                // asset account.
                 vResult.Object.Add(new Buchung
                 {
                     ID = vId - 1,
                     Konto = vAnlagenbuchhaltung.AfASachkonto ?? string.Empty,
                     BelegDatum = pAfaPosition.AfADatum,
                     Datum = pAfaPosition.AfADatum,
-                    Bezeichnung = vAnlagenbuchhaltung.AfABezeichnung ?? string.Empty,
+                    Text = vAnlagenbuchhaltung.AfABezeichnung ?? string.Empty,
                     GKonto = vAnlagenbuchhaltung.AfAAufwandskonto ?? string.Empty,
                     Netto = pAfaPosition.AfABetrag ?? 0,
                     UstCode = string.Format(AusgabenUserControlResource.AfaUStBuchungstext, vAnlagenbuchhaltung.AfASachkonto ?? string.Empty),
@@ -313,7 +301,7 @@ namespace SelteFen.UserControls
                     Konto = vAnlagenbuchhaltung.AfASachkonto ?? string.Empty,
                     BelegDatum = pAfaPosition.AfADatum,
                     Datum = pAfaPosition.AfADatum,
-                    Bezeichnung = vAnlagenbuchhaltung.AfABezeichnung ?? string.Empty,
+                    Text = vAnlagenbuchhaltung.AfABezeichnung ?? string.Empty,
                     GKonto = vAnlagenbuchhaltung.AfAAufwandskonto ?? string.Empty,
                     Netto = pAfaPosition.AfABetrag ?? 0,
                     UstCode = vAnlagenbuchhaltung.AfAAufwandskonto ?? string.Empty,
@@ -374,7 +362,7 @@ namespace SelteFen.UserControls
             DateTime? vDatumBis = cbDatumBisAnlagen.EditValue as DateTime?;
 
             var vAnlagenList =
-                (await GetAnlagenBuchaultungFilterByDateAndRecycleBin(vDatumVon, vDatumBis, IsRecycleBinActive))
+                (await GetPlanBuchungenReport(vDatumVon, vDatumBis, IsRecycleBinActive))
                 .ToList();
             // Replaces the list contents with the assets read for the date range and the
             // recycle-bin state.

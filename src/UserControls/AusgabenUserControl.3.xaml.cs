@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SelteFen.AppDataSettings;
-using SelteFen.CustomControl;
 using SelteFen.DAL;
 using System.Windows.Controls;
 using SelteFen.Konfig;
@@ -23,9 +22,7 @@ using DragEventArgs = System.Windows.DragEventArgs;
 using MenuItem = System.Windows.Controls.MenuItem;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
-using SelteFen.MyControl;
 using SelteFen.UserControls.Localization;
-using SelteFen.UserControls.Navigation;
 
 
 namespace SelteFen.UserControls
@@ -419,7 +416,7 @@ namespace SelteFen.UserControls
                     if (pBuchungForDoks.TryGetValue((int)pBuchung.DokumentID, out var vValue))
                     {
                         var vValue2 = vValue.Where(pX =>
-                            pX.ID != pBuchung.ID && pX.Status != (int)BuchungStatus.Gebucht &&
+                            pX.ID != pBuchung.ID && pX.Status != (int)BuchungsStatus.Gebucht &&
                             (pBuchung.Text == "Amazon Fees" || pBuchung.Text == "Gebühr" ||
                              pBuchung.Text == AppSettings.KontenplanGebühr));
 

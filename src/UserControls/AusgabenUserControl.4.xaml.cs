@@ -62,6 +62,7 @@ namespace SelteFen.UserControls
                 vNewItem.Beleg = vBuchung.Beleg;
                 vNewItem.BelegDatum = vBuchung.BelegDatum;
                 vNewItem.Uid = vBuchung.Uid;
+                vNewItem.Buchung = vBuchung;
 
                 // The credit-side line shares the booking's date, text and receipt data, but its
                 // accounts and amount depend on the branch below.
@@ -73,6 +74,7 @@ namespace SelteFen.UserControls
                 vNewItemHaben.Beleg = vBuchung.Beleg;
                 vNewItemHaben.BelegDatum = vBuchung.BelegDatum;
                 vNewItemHaben.Uid = vBuchung.Uid;
+                vNewItemHaben.Buchung = vBuchung;
 
                 // Label used as Typ for the tax lines, so they can be told apart from the booking
                 // lines.
@@ -86,11 +88,11 @@ namespace SelteFen.UserControls
                     vNewItem.GegenKonto = vBuchung.GKonto;
                     // Abs keeps both sides positive, so the side of a line is shown only by
                     // whether Soll or Haben is filled.
-                    vNewItem.Soll = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
+                    vNewItem.Soll = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
 
                     vNewItemHaben.Konto = vBuchung.GKonto;
                     vNewItemHaben.GegenKonto = vBuchung.Konto;
-                    vNewItemHaben.Haben = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
+                    vNewItemHaben.Haben = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
 
                     // A zero tax amount adds no tax lines, even when pWithUst is true.
                     if (pWithUst && vBuchung.UstBetrag != 0)
@@ -102,7 +104,7 @@ namespace SelteFen.UserControls
                         vNewItemUstSoll.Typ = vUmsatzsteuer;
                         vNewItemUstSoll.Datum = vBuchung.Datum;
                         vNewItemUstSoll.Text = vBuchung.Text;
-                        vNewItemUstSoll.Soll = vBuchung.UstBetrag.Abs();
+                        vNewItemUstSoll.Soll = Helpers.Abs(vBuchung.UstBetrag);
                         vNewItemUstSoll.Beleg = vBuchung.Beleg;
                         vNewItemUstSoll.BelegDatum = vBuchung.BelegDatum;
 
@@ -115,7 +117,7 @@ namespace SelteFen.UserControls
                         vNewItemUstHaben.Typ = vUmsatzsteuer;
                         vNewItemUstHaben.Datum = vBuchung.Datum;
                         vNewItemUstHaben.Text = vBuchung.Text;
-                        vNewItemUstHaben.Haben = vBuchung.UstBetrag.Abs();
+                        vNewItemUstHaben.Haben = Helpers.Abs(vBuchung.UstBetrag);
                         vNewItemUstHaben.Beleg = vBuchung.Beleg;
                         vNewItemUstHaben.BelegDatum = vBuchung.BelegDatum;
 
@@ -130,11 +132,11 @@ namespace SelteFen.UserControls
                     // to a VAT account chosen by rate.
                     vNewItem.Konto = vBuchung.Konto;
                     vNewItem.GegenKonto = vBuchung.GKonto;
-                    vNewItem.Soll = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
+                    vNewItem.Soll = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
 
                     vNewItemHaben.Konto = vBuchung.GKonto;
                     vNewItemHaben.GegenKonto = vBuchung.Konto;
-                    vNewItemHaben.Haben = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
+                    vNewItemHaben.Haben = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
 
                     if (pWithUst && vBuchung.UstBetrag != 0)
                     {
@@ -143,7 +145,7 @@ namespace SelteFen.UserControls
                         vNewItemUstSoll.Typ = vUmsatzsteuer;
                         vNewItemUstSoll.Datum = vBuchung.Datum;
                         vNewItemUstSoll.Text = vBuchung.Text;
-                        vNewItemUstSoll.Soll = vBuchung.UstBetrag.Abs();
+                        vNewItemUstSoll.Soll = Helpers.Abs(vBuchung.UstBetrag);
                         vNewItemUstSoll.Beleg = vBuchung.Beleg;
                         vNewItemUstSoll.BelegDatum = vBuchung.BelegDatum;
                         vNewItemUstSoll.Konto = vBuchung.Konto;
@@ -157,7 +159,7 @@ namespace SelteFen.UserControls
                         vNewItemUstHaben.Typ = vUmsatzsteuer;
                         vNewItemUstHaben.Datum = vBuchung.Datum;
                         vNewItemUstHaben.Text = vBuchung.Text;
-                        vNewItemUstHaben.Haben = vBuchung.UstBetrag.Abs();
+                        vNewItemUstHaben.Haben = Helpers.Abs(vBuchung.UstBetrag);
                         vNewItemUstHaben.Beleg = vBuchung.Beleg;
                         vNewItemUstHaben.BelegDatum = vBuchung.BelegDatum;
                         // The tax credit line mirrors the tax debit line by swapping its two
@@ -173,11 +175,11 @@ namespace SelteFen.UserControls
                     // values.
                     vNewItem.Konto = vBuchung.GKonto;
                     vNewItem.GegenKonto = vBuchung.Konto;
-                    vNewItem.Soll = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
+                    vNewItem.Soll = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
 
                     vNewItemHaben.Konto = vBuchung.Konto;
                     vNewItemHaben.GegenKonto = vBuchung.GKonto;
-                    vNewItemHaben.Haben = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
+                    vNewItemHaben.Haben = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
 
                     if (pWithUst && vBuchung.UstBetrag != 0)
                     {
@@ -186,7 +188,7 @@ namespace SelteFen.UserControls
                         vNewItemUstSoll.Typ = vUmsatzsteuer;
                         vNewItemUstSoll.Datum = vBuchung.Datum;
                         vNewItemUstSoll.Text = vBuchung.Text;
-                        vNewItemUstSoll.Soll = vBuchung.UstBetrag.Abs();
+                        vNewItemUstSoll.Soll = Helpers.Abs(vBuchung.UstBetrag);
                         vNewItemUstSoll.Beleg = vBuchung.Beleg;
                         vNewItemUstSoll.BelegDatum = vBuchung.BelegDatum;
                         // The VAT account now takes the debit side and Konto the credit side,
@@ -199,7 +201,7 @@ namespace SelteFen.UserControls
                         vNewItemUstHaben.Typ = vUmsatzsteuer;
                         vNewItemUstHaben.Datum = vBuchung.Datum;
                         vNewItemUstHaben.Text = vBuchung.Text;
-                        vNewItemUstHaben.Haben = vBuchung.UstBetrag.Abs();
+                        vNewItemUstHaben.Haben = Helpers.Abs(vBuchung.UstBetrag);
                         vNewItemUstHaben.Beleg = vBuchung.Beleg;
                         vNewItemUstHaben.BelegDatum = vBuchung.BelegDatum;
                         vNewItemUstHaben.Konto = vNewItemUstSoll.GegenKonto;
@@ -212,11 +214,11 @@ namespace SelteFen.UserControls
                     // the full Brutto without a tax split, whatever pWithUst is.
                     vNewItem.Konto = vBuchung.Konto;
                     vNewItem.GegenKonto = vBuchung.GKonto;
-                    vNewItem.Soll = vBuchung.Brutto.Abs();
+                    vNewItem.Soll = Helpers.Abs(vBuchung.Brutto);
 
                     vNewItemHaben.Konto = vBuchung.GKonto;
                     vNewItemHaben.GegenKonto = vBuchung.Konto;
-                    vNewItemHaben.Haben = vBuchung.Brutto.Abs();
+                    vNewItemHaben.Haben = Helpers.Abs(vBuchung.Brutto);
                 }
             }
 

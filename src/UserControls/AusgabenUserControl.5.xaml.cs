@@ -22,18 +22,10 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
-using SelteFen.Classes;
-using SelteFen.Classes.BankImport;
 using SelteFen.DAL;
-using SelteFen.Enum;
 using SelteFen.Konfig;
-using SelteFen.Pages;
-using SelteFen.Properties;
 using SelteFen.SubControls;
-using SelteFen.TemplateSelectors;
-using SelteFen.ViewModels;
 using SelteFen.Windows;
-using SelteFen.Xsd;
 using GemBox.Spreadsheet;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -83,7 +75,7 @@ namespace SelteFen.UserControls
 
             // Rows are grouped by Konto and ordered by GetKontoNummer, with the account key itself
             // breaking ties between equal numbers.
-            var vGroups = GetSollHabenDataSource(vFilterdBuchungen, AppDataSettings.UserSettings.SaldoWithUst).GroupBy(pX => pX.Konto).OrderBy(pX => pX.Key.GetKontoNummer()).ThenBy(pX => pX.Key).ToList();
+            var vGroups = GetSollHabenDataSource(vFilterdBuchungen, AppDataSettings.UserSettings.SaldoWithUst).GroupBy(pX => pX.Konto).OrderBy(pX => Helpers.GetKontoNummer(pX.Key)).ThenBy(pX => pX.Key).ToList();
 
 
             #region Filter end the new list by selected konten
@@ -230,7 +222,7 @@ namespace SelteFen.UserControls
             List<AusgabenChartViewItem> vAusgaben = _buchungenList
                                                   .Where(vX => vX.TypTextEA == Buchung.AusgabeK)
                                                   .GroupBy(vX => vChartbyDay ? GetDayString(vX) : vChartByWeek ? GetWeekString(vX) : GetMonthString(vX))
-                                                  .Select(vG => new AusgabenChartViewItem { Konto = vG.Key, Betrag = -vG.Sum(pX => pX.Netto.Abs()) })
+                                                  .Select(vG => new AusgabenChartViewItem { Konto = vG.Key, Betrag = -vG.Sum(pX => Helpers.Abs(pX.Netto)) })
                                                   .OrderBy(pX => pX.Konto)
                                                   .ToList();
 
@@ -245,7 +237,7 @@ namespace SelteFen.UserControls
 
             // The expense series is shown as positive amounts, so a copy with absolute values is
             // made. The negative list feeds only the balance calculation above.
-            List<AusgabenChartViewItem> vAusgabenLocal = vAusgaben.Select(vX => new AusgabenChartViewItem { Konto = vX.Konto, Betrag = vX.Betrag.Abs() }).OrderBy(pX => pX.Konto).ToList();
+            List<AusgabenChartViewItem> vAusgabenLocal = vAusgaben.Select(vX => new AusgabenChartViewItem { Konto = vX.Konto, Betrag = Helpers.Abs(vX.Betrag) }).OrderBy(pX => pX.Konto).ToList();
 
             List<AusgabenChartViewItem> vSaldoSum = new List<AusgabenChartViewItem>();
 
@@ -364,7 +356,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                cbDatumBuchungFilter.ComputeDateValues(cbDatumVonBuchung, cbDatumBisBuchung,DatumVonBis_EditValueChanged);
+                Helpers.ComputeDateValues(cbDatumBuchungFilter, cbDatumVonBuchung, cbDatumBisBuchung, DatumVonBis_EditValueChanged);
 
                 await CheckPanelAndRefresh(pSender);
             }
@@ -388,7 +380,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                cbDatumAnlagenFilter.ComputeDateValues(cbDatumVonAnlagen, cbDatumBisAnlagen, DatumVonBis_EditValueChanged);
+                Helpers.ComputeDateValues(cbDatumAnlagenFilter, cbDatumVonAnlagen, cbDatumBisAnlagen, DatumVonBis_EditValueChanged);
 
                 await DataBindAnlagenBuchaultung(null);
             }

@@ -19,7 +19,6 @@ using SelteFen.Konfig;
 using SelteFen.Reports;
 using SelteFen.SubControls;
 using SelteFen.UserControls.Localization;
-using SelteFen.ViewModels;
 using SelteFen.Windows;
 using System;
 using System.Collections.Generic;

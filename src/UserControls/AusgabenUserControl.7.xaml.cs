@@ -20,13 +20,10 @@ using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using SelteFen.Attributes;
-using SelteFen.Communication;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.Konfig.Export.OSS;
 using SelteFen.Windows;
-using SelteFen.Windows.FileAccess;
 using SelteFen.Windows.Import;
 using Microsoft.Win32;
 using MessageBox = SelteFen.Windows.MessageBox;
@@ -34,8 +31,6 @@ using OSS = SelteFen.Konfig.Export.OSS.OSS;
 using System.Windows.Documents;
 using SelteFen.AppDataSettings;
 using Buchungsart = SelteFen.Konfig.Buchungsart;
-using UstKonfig = SelteFen.Konfig.Ust;
-using SelteFen.BusinessLogic;
 using SelteFen.UserControls.Localization;
 using SaveFileDialog = System.Windows.Forms.SaveFileDialog;
 using DialogResult = System.Windows.Forms.DialogResult;
@@ -327,7 +322,7 @@ namespace SelteFen.UserControls
                     vOldDokumentId = vBuchung.DokumentID;
                 }
 
-                BuchungDal.Delete(vBuchung);
+                BuchungDal.Delete(new[] { vBuchung });
                 // Only the booking cache is refreshed before the view is rebound.
                 await AppData.RefreshAsync(AppData.CacheToRefresh.Buchung);
 

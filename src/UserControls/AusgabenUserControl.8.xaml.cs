@@ -30,7 +30,6 @@ using DevExpress.XtraReports.UI;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;
-using SelteFen.Trash;
 using SelteFen.Windows;
 using MessageBox = SelteFen.Windows.MessageBox;
 using Path = System.IO.Path;
@@ -39,7 +38,7 @@ using DevExpress.Xpf.Charts;
 using SelteFen.AppDataSettings.Localization;
 using SelteFen.UserControls.Localization;
 using SelectionChangedEventArgs = System.Windows.Controls.SelectionChangedEventArgs;
-using SelteFen.Release;
+using AppSettings = SelteFen.AppDataSettings.Localization.AppSettings;
 
 namespace SelteFen.UserControls
 {
@@ -822,7 +821,7 @@ namespace SelteFen.UserControls
             {
                 Mouse.OverrideCursor = Cursors.Wait;
 
-                Helpers.ComputeDateValues(cbDatumFilter, cbDatumVon, cbDatumBis);
+                Helpers.ComputeDateValues(cbDatumFilter, cbDatumVon, cbDatumBis, null);
             }
             catch (Exception ex)
             {

@@ -14,7 +14,6 @@ using System.Linq;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using static SelteFen.Extensions;
-using SelteFen.Extensions.AppData;
 using SelteFen.Konfig;
 using SelteFen.Reports;
 namespace SelteFen.UserControls;
@@ -161,8 +160,17 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         }
     }
 
+    /// <summary>
+    /// Narrows the bookings view to the accounts chosen in cbKontoSelect, by the rules of
+    /// FilterdBuchungen; bookings on the open-receivables account stay only while
+    /// chkOffeneForderungen is checked.
+    /// </summary>
     private void DataBindKontoFilter()
     {
+        bool vMitOffenenForderungen = chkOffeneForderungen.IsChecked.GetValueOrDefault(false);
+        _viewBuchungenList.Filter = pX => pX is Buchung vBuchung
+                                          && (vMitOffenenForderungen || vBuchung.Konto != AppSettings.KontenplanOffeneForderung)
+                                          && FilterdBuchungen(new List<Buchung> { vBuchung }).Count > 0;
     }
 
     private Buchung GetCurrentItem()
@@ -359,7 +367,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
             // day, so the end bound is the day after the chosen end date: an entry at 14:00 on
             // that date still passes.
             vBuchungenFiltered = vBuchungenFiltered.Where(pX =>
-                pX.Status != (int)EAStatus.Entwurf
+                pX.Status != (int)BuchungsStatus.Entwurf
                 &&
                 (vDatumVon == null || vDatumVon <= pX.Datum)
                 &&

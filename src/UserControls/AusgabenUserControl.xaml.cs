@@ -28,18 +28,11 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraRichEdit.API.Native;
 using SelteFen.AppDataSettings;
-using SelteFen.BusinessLogic;
-using SelteFen.Command;
-using SelteFen.Converter;
 using SelteFen.DAL;
-using SelteFen.Enums;
 using SelteFen.Konfig;
-using SelteFen.Konfig.Enums;
-using SelteFen.ReportServices;
 using SelteFen.SubControls;
 using SelteFen.UserControls.Localization;
 using Microsoft.Win32;
-using ImportType = SelteFen.Konfig.ImportType;
 
 #pragma warning disable 1591
 

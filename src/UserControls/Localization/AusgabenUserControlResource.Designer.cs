@@ -77,6 +77,15 @@ namespace SelteFen.UserControls.Localization {
         }
         
         /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die AfA {0} ähnelt.
+        /// </summary>
+        public static string AfaUStBuchungstext {
+            get {
+                return ResourceManager.GetString("AfaUStBuchungstext", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge, die Alle ähnelt.
         /// </summary>
         public static string Alle {

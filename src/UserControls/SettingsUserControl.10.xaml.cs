@@ -374,7 +374,7 @@ namespace SelteFen.UserControls
                                 {
                                     Datum = DateTime.Now,
                                     Value = File.ReadAllBytes(vFileInfo.FullName),
-                                    Typ = (short)AnhangTypKonst.NurAnhang
+                                    Typ = (short)AnhangTyp.Buchung
                                 };
 
                                 AnhangDal.AddAnhang(vBuchung, vAnhang);
@@ -413,7 +413,7 @@ namespace SelteFen.UserControls
                                             Datum = DateTime.Now,
                                             Name = Path.GetFileName(vAttachment.Name),
                                             Value = File.ReadAllBytes(vFileInfo.FullName),
-                                            Typ = (short)AnhangTypKonst.Projekt
+                                            Typ = (short)AnhangTyp.Produkt
                                         };
 
                                         // Products are saved with the synchronous AddAnhang,
@@ -441,7 +441,7 @@ namespace SelteFen.UserControls
                                             Datum = DateTime.Now,
                                             Name = Path.GetFileName(vAttachment.Name),
                                             Value = File.ReadAllBytes(vFileInfo.FullName),
-                                            Typ = (short)AnhangTypKonst.KundeProjektAenderung
+                                            Typ = (short)AnhangTyp.Kunde
                                         };
 
                                         // Each customer attachment is awaited before the next one
@@ -455,7 +455,7 @@ namespace SelteFen.UserControls
 
                         //Rechnungs-Dokumente mit Anhängen aktualieren
                         var vDokumente = AppData.DokumentList
-                            .Where(x => x.Status != (int)DokStatus.StatusAngebot && !string.IsNullOrWhiteSpace(x.Anhang))
+                            .Where(x => x.DokumentTyp != DokumentTyp.Angebot && !string.IsNullOrWhiteSpace(x.Anhang))
                             .ToList();
                         foreach (var vDok in vDokumente)
                         {
@@ -474,7 +474,7 @@ namespace SelteFen.UserControls
                                             Name = vAttachment.Name,
                                             Value = File.ReadAllBytes(vFileInfo.FullName),
                                             AttachToEmail = vAttachment.AttachToEmail,
-                                            Typ = (short)AnhangTypKonst.RechnungAngebotAnhang
+                                            Typ = (short)AnhangTyp.Dokument
                                         };
 
                                         await AnhangDal.AddAnhangAsync(vDok, vNewAnhang);

@@ -9,8 +9,6 @@ using System.Dynamic;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Grid;
-using SelteFen.MessageBoxes;
-using SelteFen.Modules;
 using System.Runtime.CompilerServices;
 using DevExpress.Xpf.Printing;
 using Color = System.Windows.Media.Color;

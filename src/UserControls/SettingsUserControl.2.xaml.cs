@@ -26,18 +26,13 @@ using DevExpress.Xpf.Editors;
 using DevExpress.XtraRichEdit;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
-using SelteFen.DAL.Context.SqlServerCe;
 using SelteFen.DAL.TestData;
 using SelteFen.Konfig;
 using SelteFen.Reports;
 using SelteFen.Reports.DataSources;
-using SelteFen.Reports.Tabellen;
-using SelteFen.Reports.ViewModels;
 using SelteFen.SubControls;
 using SelteFen.UserControls.Localization;
 using SelteFen.Windows.Import;
-using SelteFen.Windows.ProzessDialog;
-using SelteFen.Windows.ProzessDialog.ViewModels;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using ItemClickEventArgs = DevExpress.Xpf.Bars.ItemClickEventArgs;
@@ -57,6 +52,25 @@ namespace SelteFen.UserControls
     public partial class SettingsUserControl : INotifyPropertyChanged
     {
         #region Attribute, Properties, Delegates, Konstruktor
+
+        private XtraReport _currentReport;
+        private XtraReport _currentReportMahnung;
+        private bool _isDirty;
+        private bool isDataNormModePreviousValue;
+        /// <summary>
+        /// A new dialog is created on every text-import click and kept in this field, so after the
+        /// dialog closes it still holds the last chosen file name.
+        /// </summary>
+        private OpenFileDialog vOfdImportTexte;
+        // Kontentplan
+        private OpenFileDialog _ofdImportKonten;
+        /// <summary>
+        /// Replaced on every export click, like _ofdImportKonten on every import click; only the
+        /// FileName of a confirmed dialog is used.
+        /// </summary>
+        private SaveFileDialog _sfdExportKonten;
+        // Load Flag
+        private bool _isLoading;
 
         /// <summary>
         /// Type whose texts and template are shown on the document tabs. It starts at Rechnung, and
@@ -153,6 +167,8 @@ namespace SelteFen.UserControls
 
             // Entity-Objekt mit ID-1 aus App-Data holen, falls sich etwas geändert haben sollte.
             await AppData.ReloadEinstellungenAsync();
+            // The editors show the reloaded settings, so a later Save writes them back unchanged.
+            FillFromSettings();
             // This code only ever makes the register-cash group visible and never collapses it.
             ShowAustriaOrGermanRegisterKasse();
 
@@ -804,7 +820,7 @@ namespace SelteFen.UserControls
             if (_isDirty)
             {
                 Mouse.OverrideCursor = null;
-                MessageBoxResult vResult = Helpers.GetQuestionSaveResult();
+                MessageBoxResult vResult = Helpers.GetQuestionSaveResult(false);
                 if (vResult == MessageBoxResult.Yes)
                 {
                     await Save();

@@ -30,7 +30,6 @@ using SelteFen.DAL;
 using SelteFen.Konfig;
 using SelteFen.SubControls;
 using SelteFen.UserControls.Localization;
-using SelteFen.ViewModels.DtoViewModel;
 using SelteFen.Windows;
 
 namespace SelteFen.UserControls
@@ -231,7 +230,7 @@ namespace SelteFen.UserControls
 
             // Passes the new record's ID so the rebuilt list for this document and text type can
             // target the new entry.
-            DataBindTexte(vNewDokText.ID, pComboBoxEdit, pDokumentTyp, pDokumentTextTyp, AppData.DokTextList);
+            DataBindTexte(vNewDokText.ID, pComboBoxEdit, pDokumentTyp, pDokumentTextTyp, AppData.DokTextList, true, false);
         }
 
         /// <summary>
@@ -317,7 +316,7 @@ namespace SelteFen.UserControls
 
             // Rebinds with the saved text's ID so the same text is targeted again after the list
             // is rebuilt.
-            DataBindTexte(vDokText.ID, pComboBoxEdit, pDokumentTyp, pDokumentTextTyp, AppData.DokTextList);
+            DataBindTexte(vDokText.ID, pComboBoxEdit, pDokumentTyp, pDokumentTextTyp, AppData.DokTextList, true, false);
         }
 
         #region Mahnung Kopftext

@@ -20,7 +20,6 @@ using DevExpress.Xpf.Editors;
 using SelteFen.AppDataSettings;
 using SelteFen.Database.Converters;
 using SelteFen.Konfig;
-using SelteFen.Properties;
 using SelteFen.Windows;
 using Microsoft.Win32;
 using Mouse = System.Windows.Input.Mouse;

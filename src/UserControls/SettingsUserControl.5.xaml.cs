@@ -32,7 +32,7 @@ using Microsoft.Win32;
 
 namespace SelteFen.UserControls
 {
-    public partial class SettingsUserControl : UserControl, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+    public partial class SettingsUserControl : UserControl, INotifyPropertyChanged
     {
         /// <summary>
         /// Each flag turns true when OnRichTextOrTextBoxContentChanged sees its editor change while
@@ -1008,7 +1008,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                this.OpenVorlagePfad(tbMahnungVorlagenPfad);
+                OpenVorlagePfad(tbMahnungVorlagenPfad);
                 await this.Save();
                 await this.RefeshReportWithTextsMahnung();
             }
@@ -1030,7 +1030,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                this.ImportVorlage(tbMahnungVorlagenPfad);
+                ImportVorlage(tbMahnungVorlagenPfad);
                 await this.Save();
                 await this.RefeshReportWithTextsMahnung();
             }

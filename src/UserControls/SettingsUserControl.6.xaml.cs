@@ -12,10 +12,6 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraReports.UI;
 using SelteFen.AppDataSettings;
-using SelteFen.Attributes;
-using SelteFen.Controls;
-using SelteFen.DB;
-using SelteFen.Exceptions;
 using SelteFen.Konfig;
 using SelteFen.Reports;
 using SelteFen.SubControls;
@@ -40,17 +36,6 @@ namespace SelteFen.UserControls
 {
     public partial class SettingsUserControl : UserControl
     {
-        #region Public Static Constructors
-
-        /// <summary>
-        /// The event bubbles, so it travels from this control up through its ancestors; whichever
-        /// parent handles it gets the ShowEventsArgs that BtnGoToEaClick builds with the target
-        /// control type and action.
-        /// </summary>
-        public static RoutedEvent LoadControl = EventManager.RegisterRoutedEvent(nameof(LoadControl), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SettingsUserControl));
-
-        #endregion Public Static Constructors
-
         /// <summary>
         /// Exports the report shown on the selected panel to a PDF, builds a MAPI message with that
         /// PDF and an optional terms file, and shows it. There is no catch here, so any failure

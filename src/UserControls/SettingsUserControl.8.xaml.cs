@@ -17,21 +17,12 @@ using System.Windows.Controls;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;
-using SelteFen.Z_AppData.WPF_Designs;
+using SelteFen.SubControls;
 using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using DevExpress.Xpf.Editors;
 using DevExpress.XtraReports.UI;
-using SelteFen.Manager;
-using SelteFen.Manager.AmazonSpApi;
-using SelteFen.Modules;
-using SelteFen.MyReports;
-using SelteFen.Tools;
-using SelteFen.Tools.Logging;
-using SelteFen.Tools.Reports;
-using SelteFen.Views;
-using SelteFen.Tools.Mail;
 
 namespace SelteFen.UserControls
 {
@@ -336,6 +327,145 @@ namespace SelteFen.UserControls
                 AppSettings.MahnungLetzteMahnungZinsen = tbMahnungZinsen.EditValue as decimal?;
                 AppSettings.MahnungLetzteMahnungGebühr = tbMahnungGebühr.EditValue as decimal?;
             }
+        }
+
+        /// <summary>
+        /// The counterpart of Save: puts into each editor that Save reads the value of the setting
+        /// Save writes from it, so a Save without edits stores the settings unchanged. The
+        /// semicolon lists are shown as stored; the dunning editors follow the checked level
+        /// (MahnungChanged), the pick lists their bindings (BindListboxFillValues). The folder and
+        /// connection boxes show the settings their buttons write before they call Init.
+        /// </summary>
+        private void FillFromSettings()
+        {
+            tbKontenplanAusgaben.Text = AppSettings.KontenplanAusgaben;
+            tbKontenplanBuchungen.Text = AppSettings.KontenplanAnfangBuchungen;
+            tbKontenplanGutschriften.Text = AppSettings.KontenplanGutschrift;
+            tbKontenplaZahlungsmittel.Text = AppSettings.KontenplanZahlungsmittel;
+            tbKontenplanErtrag.Text = AppSettings.KontenplanErtragskonto;
+            tbKontenplanSonstigerErtrag.Text = AppSettings.KontenplanSonstigeErtragskonto;
+            tbKontenplanOffeneForderung.Text = AppSettings.KontenplanOffeneForderung;
+            tbKontenplanVerbindlichkeitenGutschrift.Text = AppSettings.KontenplanVerbindlichkeitGutschrift;
+            tbKontenplanGebühren.Text = AppSettings.KontenplanGebühr;
+            tbKontenplanPrivat.Text = AppSettings.KontenplanPrivat;
+            tbKontenplanVorsteuer.Text = AppSettings.KontenplanVorsteuer;
+            tbKontenplanUmsatzsteuer.Text = AppSettings.KontenplanUmsatzsteuer;
+            tbGeleisteteAnzahlungen.Text = AppSettings.KontenplanAnzahlungenBestellungen;
+            tbKontenplanErtragskontoAusland0Prozent.Text = AppSettings.KontenplanErtragskontoAusland0Prozent;
+            tbKontenplanErtragskontoEu0Prozent.Text = AppSettings.KontenplanErtragskontoEu0Prozent;
+            tbAnlagenkonten.Text = AppSettings.Anlagenkonten;
+
+            tbRegistrierkasseKopftext.SetRtfText(AppSettings.RegistrierkasseKopftext);
+            tbRegistrierkasseFusstext.SetRtfText(AppSettings.RegistrierkasseFusstext);
+            tbRegKassaBezahlarten.Text = AppSettings.RegKassenBezahlarten;
+            tbRegKassenZahlGrund.Text = AppSettings.RegKassenBezahlGrund;
+            KassaMainDataControl.tbRegKassennummer.Text = AppSettings.RegKassennummer;
+
+            tbKultur.Text = UserSettings.CurrentLanguage;
+            cbMailPersoenlicheAnrede2.IsChecked = AppSettings.MailPersoenlicheAnrede;
+            tbAnredeDefault.Text = AppSettings.AnredeDefault;
+            tbAnredeFrau.Text = AppSettings.AnredeFrau;
+            tbAnredeMann.Text = AppSettings.AnredeMann;
+
+            tbVorlagenVerzeichnisPfad.Text = AppSettings.VorlagenVerzeichnisPfad;
+            tbSicherungVerzeichnisPfad.Text = AppSettings.SicherungVerzeichnisPfad;
+            tbAngebotVorlagenPfad.Text = AppSettings.AngebotVorlagePfad;
+            tbRechnungVorlagenPfad.Text = AppSettings.RechnungVorlagePfad;
+            Rk2Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung2VorlagePfad;
+            Rk3Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung3VorlagePfad;
+            Rk4Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung4VorlagePfad;
+            Rk5Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung5VorlagePfad;
+            Rk6Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung6VorlagePfad;
+            Rk7Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung7VorlagePfad;
+            Rk8Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung8VorlagePfad;
+            Rk9Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung9VorlagePfad;
+            Rk10Control.tbRechnungVorlagenPfad.Text = AppSettings.Rechnung10VorlagePfad;
+            tbERechnungVorlagenPfad.Text = AppSettings.ERechnungVorlagePfad;
+            tbAuftragVorlagenPfad.Text = AppSettings.AuftragVorlagePfad;
+            tbLieferscheinVorlagenPfad.Text = AppSettings.LieferscheinVorlagePfad;
+            tbGutschriftVorlagenPfad.Text = AppSettings.GutschriftVorlagePfad;
+            tbBestellungVorlagenPfad.Text = AppSettings.BestellungVorlagePfad;
+            tbBriefVorlagenPfad.Text = AppSettings.BriefVorlagePfad;
+            tbWareneingangVorlagenPfad.Text = AppSettings.WareneingangVorlagePfad;
+            tbOffenerAuftragVorlagenPfad.Text = AppSettings.OffenerAuftragVorlagePfad;
+            tbMahnungVorlagenPfad.Text = AppSettings.MahnungVorlagePfad;
+
+            CbAmazonKopftext.Text = AppSettings.AmazonKopftextValue;
+            CbAmazonHaupttext.Text = AppSettings.AmazonHaupttextValue;
+            CbAmazonExtratext2.Text = AppSettings.AmazonExtratextValue;
+            CbAmazonSchlusstext.Text = AppSettings.AmazonSchlusstextValue;
+
+            tbVorlagenFilterKasse.Text = AppSettings.FilterKasse;
+            tbVorlagenFilterAusgaben.Text = AppSettings.FilterAusgaben;
+            tbVorlagenFilterDokumente.Text = AppSettings.FilterDokumente;
+            tbVorlagenFilterKunden.Text = AppSettings.FilterKunden;
+            tbVorlagenFilterProdukte.Text = AppSettings.FilterProdukte;
+            tbVorlagenFilterReports.Text = AppSettings.FilterReports;
+
+            tbRegistrierkasseVorlagePfadEntnahme.Text = AppSettings.RegistrierkasseVorlagePfadEntnahme;
+            tbRegistrierkasseVorlagePfad.Text = AppSettings.RegistrierkasseVorlagePfad;
+            CbMarketplaceIds.EditValue = AppSettings.AmazonMarketplaceID;
+
+            tbAttachmentsVerzeichnis.Text = AppSettings.AttachmentsFolder;
+            tbBelegeVerzeichnis.Text = AppSettings.BelegeVerzeichnis;
+            tbERechnungVerzeichnis.Text = AppSettings.ERechnungFolder;
+            tbWorkingPfadApp.Text = AppSettings.WorkingPath;
+            tbAttachmentsVerzeichnis2.Text = UserSettings.AttachmentsFolder;
+            tbSicherungVerzeichnisPfad2.Text = UserSettings.SicherungVerzeichnisPfad;
+            tbBelegeVerzeichnis2.Text = UserSettings.BelegeVerzeichnis;
+            tbWorkingPfad.Text = UserSettings.WorkingPath;
+            tbAgbsPath.Text = AppSettings.AgbPath;
+            tbDatabasePath.Text = AppSettings.SqlCePath;
+            TeSqlLocalDConnString.Text = AppSettings.SqlLocalDbPath;
+        }
+
+        /// <summary>
+        /// Gives every pick-list control the ListBoxName its fill button switches on and binds its
+        /// list to the setting that button and Save write, so the stored list shows and a filled
+        /// list appears at once.
+        /// </summary>
+        private void BindListboxFillValues()
+        {
+            BindListbox(tEAndrede, "Anrede", nameof(AppSettings.Anrede));
+            BindListbox(TeTitel, "Titel", nameof(AppSettings.Titel));
+            BindListbox(TeZahlungsziel, "Zahlungsziel", nameof(AppSettings.Zahlungsziel));
+            BindListbox(TePLZ, "PLZ", nameof(AppSettings.PLZ));
+            BindListbox(TeOrt, "Ort", nameof(AppSettings.Ort));
+            BindListbox(TeLand, "Land", nameof(AppSettings.Land));
+            BindListbox(TeGruppe, "Gruppe", nameof(AppSettings.Gruppe));
+            BindListbox(TeKategorie, "Kategorie", nameof(AppSettings.Kategorie));
+            BindListbox(TeEinheit, "Einheit", nameof(AppSettings.Einheit));
+            BindListbox(TeLieferbedingungen, "Lieferbedingungen", nameof(AppSettings.Lieferbedingungen));
+            BindListbox(TeRabattFixbetrag, "RabattFixbetrag", nameof(AppSettings.RabattFixbetragList));
+            BindListbox(TeRabattPercentages, "RabattPercentages", nameof(AppSettings.RabattPercentagesList));
+            BindListbox(TeSachbearbeiter, "Sachbearbeiter", nameof(AppSettings.SachbearbeiterList));
+            BindListbox(TeKontonummer, "Kontonummer", nameof(AppSettings.KontonummerList));
+            BindListbox(TeZeiterfassungOrt, "ZeiterfassungOrt", nameof(AppSettings.ZeiterfassungOrtList));
+            BindListbox(TeZeiterfassungBeschreibung, "ZeiterfassungBeschreibung", nameof(AppSettings.ZeiterfassungBeschreibungList));
+            BindListbox(TeZeiterfassungBetreff, "ZeiterfassungBetreff", nameof(AppSettings.ZeiterfassungBetreffList));
+
+            var vDokFelder = new[] { TeDokFeld1, TeDokFeld2, TeDokFeld3, TeDokFeld4, TeDokFeld5, TeDokFeld6, TeDokFeld7,
+                TeDokFeld8, TeDokFeld9, TeDokFeld10, TeDokFeld11, TeDokFeld12, TeDokFeld13, TeDokFeld14, TeDokFeld15,
+                TeDokFeld16, TeDokFeld17, TeDokFeld18, TeDokFeld19, TeDokFeld20 };
+            var vProdFelder = new[] { TeProdFeld1, TeProdFeld2, TeProdFeld3, TeProdFeld4, TeProdFeld5, TeProdFeld6,
+                TeProdFeld7, TeProdFeld8, TeProdFeld9, TeProdFeld10, TeProdFeld11, TeProdFeld12, TeProdFeld13,
+                TeProdFeld14, TeProdFeld15, TeProdFeld16, TeProdFeld17, TeProdFeld18, TeProdFeld19, TeProdFeld20 };
+            var vKundeFelder = new[] { TeKundeFeld1, TeKundeFeld2, TeKundeFeld3, TeKundeFeld4, TeKundeFeld5,
+                TeKundeFeld6, TeKundeFeld7, TeKundeFeld8, TeKundeFeld9, TeKundeFeld10, TeKundeFeld11, TeKundeFeld12,
+                TeKundeFeld13, TeKundeFeld14, TeKundeFeld15, TeKundeFeld16, TeKundeFeld17, TeKundeFeld18,
+                TeKundeFeld19, TeKundeFeld20 };
+            for (int i = 0; i < 20; i++)
+            {
+                BindListbox(vDokFelder[i], $"DokumentFeld{i + 1}", $"DokFeld{i + 1}List");
+                BindListbox(vProdFelder[i], $"ProduktFeld{i + 1}", $"ProdFeld{i + 1}List");
+                BindListbox(vKundeFelder[i], $"KundeFeld{i + 1}", $"KundeFeld{i + 1}List");
+            }
+        }
+
+        private static void BindListbox(ListboxFillValuesControl pControl, string pListBoxName, string pSetting)
+        {
+            pControl.ListBoxName = pListBoxName;
+            pControl.SetBinding(ListboxFillValuesControl.TextOfListProperty, SettingBinding(pSetting, System.Windows.Data.BindingMode.OneWay));
         }
 
         /// <summary>

@@ -271,7 +271,7 @@ namespace SelteFen.UserControls
       {
         _ofdImportKonten = new OpenFileDialog
         {
-          InitialDirectory = Konfig.Extensions.GetImportBeispielPath(""),
+          InitialDirectory = SelteFen.Extensions.GetImportBeispielPath(""),
           Title = UserControls.Localization.SettingsUserControlResource.BitteWählenSieEineKontenplandatei,
           Filter = "*.zip|*.zip|" + AppDataSettings.Localization.AppSettings.AlleDateien + @"|*.*"
         };
@@ -365,7 +365,7 @@ namespace SelteFen.UserControls
     }
 
     /// <summary>
-    /// Collects the accounts of all bookings typed Betriebsausgabe or ZahlungsausgangEc, without
+    /// Collects the accounts of all expense bookings (typed Ausgabe or AusgabeNeu), without
     /// duplicates and sorted, appends them to KontenplanAusgaben, then saves and confirms. Any
     /// failure is logged and shown instead of the confirmation.
     /// </summary>
@@ -374,7 +374,7 @@ namespace SelteFen.UserControls
       try
       {
         List<string> lListExisting = AppDataSettings.AppData.BuchungList
-          .Where(x => x.Typ == (int) BuchungsTyp.Betriebsausgabe || x.Typ == (int) BuchungsTyp.ZahlungsausgangEc)
+          .Where(x => x.Typ == (int) BuchungTyp.Ausgabe || x.Typ == (int) BuchungTyp.AusgabeNeu)
           .Select(x => x.Konto)
           .Distinct()
           .OrderBy(x => x)
@@ -599,7 +599,7 @@ namespace SelteFen.UserControls
     {
       try
       {
-        var lBackupPath = Konfig.Extensions.GetBackupPath("");
+        var lBackupPath = SelteFen.Extensions.GetBackupPath("");
 
         if (!string.IsNullOrWhiteSpace(AppDataSettings.AppSettings.SicherungVerzeichnisPfad))
         {

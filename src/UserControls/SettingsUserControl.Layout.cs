@@ -7,12 +7,15 @@
  * get their Click handlers through WithClick, CreateButton or CreateLink. Many controls are
  * created without being kept in a field and are reachable only through the visual tree.
  */
+using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Data;
 using System.Windows.Documents;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
+using SelteFen.AppDataSettings;
 using SelteFen.SubControls;
 
 namespace SelteFen.UserControls
@@ -330,6 +333,8 @@ namespace SelteFen.UserControls
             NewPage(dpBasisEinstellungen);
             ZugferdKositStandardNamespace = Add(new TextBox());
             Add(CreateButton(BtnRechnung1PreviewClick));
+            Add(CreateLogoControl(BtnAddBildClick, ""));
+            Add(CreateButton(BtnRegenerateKopfFubzAbsClick));
 
             #endregion
 
@@ -341,13 +346,19 @@ namespace SelteFen.UserControls
             dpTexte = new DocumentPanel();
             NewPage(dpTexte);
             DokumentZeilenSelectControl = Add(new DokumentSelectControl());
+            DokumentZeilenSelectControl.SelectionChanged += DokumentZeilenSelectControl_OnSelectionChanged;
             lgTextGroup = new LayoutGroup();
             NewGroup(lgTextGroup);
             KopftextUc = Add(new RichTextOrTextBoxEditorUc());
             HaupttextUc = Add(new RichTextOrTextBoxEditorUc());
             ExtratextUc = Add(new RichTextOrTextBoxEditorUc());
             SchlusstextUc = Add(new RichTextOrTextBoxEditorUc());
-            EmailUc = Add(new RichTextOrTextBoxEditorUc());
+            EmailUc = Add(new RichTextOrTextBoxEditorUc { IsTextBoxEditor = true });
+            WireTextEditor(KopftextUc, KopftextNewClick, KopftextDeleteClick, KopftextStandardClick);
+            WireTextEditor(HaupttextUc, HaupttextNewClick, HaupttextDeleteClick, HaupttextStandardClick);
+            WireTextEditor(ExtratextUc, ExtratextNewClick, ExtratextDeleteClick, ExtratextStandardClick);
+            WireTextEditor(SchlusstextUc, SchlusstextNewClick, SchlusstextDeleteClick, SchlusstextStandardClick);
+            WireTextEditor(EmailUc, EMailNewClick, EMailDeleteClick, EMailStandardClick);
             btnImportTexte = CreateButton(BtnImportTexte_OnClick);
             btnExportTexte = CreateButton(BtnExportTexte_OnClick);
             Add(CreateRow(btnImportTexte, btnExportTexte));
@@ -632,6 +643,7 @@ namespace SelteFen.UserControls
             LgLicenseModules = new LayoutGroup();
             NewGroup(LgLicenseModules);
             enterLicenceControl = Add(new EnterLicenceControl());
+            enterLicenceControl.LicenceValidated += EnterLicenceControl_OnLicenceValidated;
 
             chkEasyFirmaStandard = Add(new CheckEdit());
             for (int i = 0; i < 5; i++)
@@ -959,7 +971,12 @@ namespace SelteFen.UserControls
             MahnungHaupttextUc = Add(new RichTextOrTextBoxEditorUc());
             MahnungExtratextUc = Add(new RichTextOrTextBoxEditorUc());
             MahnungSchlusstexUc = Add(new RichTextOrTextBoxEditorUc());
-            MahnungEmailUc = Add(new RichTextOrTextBoxEditorUc());
+            MahnungEmailUc = Add(new RichTextOrTextBoxEditorUc { IsTextBoxEditor = true });
+            WireTextEditor(MahnungKopftextUc, MahnungKopftextNewClick, MahnungKopftextDeleteClick, MahnungKopftextStandardClick);
+            WireTextEditor(MahnungHaupttextUc, MahnungHaupttextNewClick, MahnungHaupttextDeleteClick, MahnungHaupttextStandardClick);
+            WireTextEditor(MahnungExtratextUc, MahnungExtratextNewClick, MahnungExtratextDeleteClick, MahnungExtratextStandardClick);
+            WireTextEditor(MahnungSchlusstexUc, MahnungSchlusstextNewClick, MahnungSchlusstextDeleteClick, MahnungSchlusstextStandardClick);
+            WireTextEditor(MahnungEmailUc, MahnungEMailNewClick, MahnungEMailDeleteClick, MahnungEMailStandardClick);
 
             #endregion
 
@@ -1010,6 +1027,7 @@ namespace SelteFen.UserControls
             group = LGRegKasseAustriaSettings;
 
             KassaMainDataControl = Add(new SelteFen.SubControls.KassaMainDataControl());
+            KassaMainDataControl.EditValueChanged += TextEditMarkDirty;
 
             tbRegistrierkasseVorlagePfad = MarkDirtyOnEdit(new TextEdit());
             Add(CreateRow(tbRegistrierkasseVorlagePfad,
@@ -1017,6 +1035,8 @@ namespace SelteFen.UserControls
 
             tbRegistrierkasseKopftext = Add(new RtfTextControl());
             tbRegistrierkasseFusstext = Add(new RtfTextControl());
+            tbRegistrierkasseKopftext.ContentChanged += RtfControlMarkDirty;
+            tbRegistrierkasseFusstext.ContentChanged += RtfControlMarkDirty;
             tbRegKassaBezahlarten = Add(MarkDirtyOnEdit(new TextEdit()));
             tbRegKassenZahlGrund = Add(MarkDirtyOnEdit(new TextEdit()));
             tbRegKassenKontonummer = Add(MarkDirtyOnEdit(new TextEdit()));
@@ -1041,10 +1061,10 @@ namespace SelteFen.UserControls
                 Add(MarkDirtyOnEdit(new TextEdit()));
             CbMarketplaceIds = Add(MarkDirtyOnEdit(new ComboBoxEdit()));
             Add(CreateRow(CreateButton(ImportAWSSPAPICredentials), CreateButton(ExportAWSSPAPICredentials)));
-            CbAmazonKopftext = Add(new ComboBox());
-            CbAmazonHaupttext = Add(new ComboBox());
-            CbAmazonExtratext2 = Add(new ComboBox());
-            CbAmazonSchlusstext = Add(new ComboBox());
+            CbAmazonKopftext = Add(new ComboBox { DisplayMemberPath = "Name" });
+            CbAmazonHaupttext = Add(new ComboBox { DisplayMemberPath = "Name" });
+            CbAmazonExtratext2 = Add(new ComboBox { DisplayMemberPath = "Name" });
+            CbAmazonSchlusstext = Add(new ComboBox { DisplayMemberPath = "Name" });
 
             #endregion
 
@@ -1061,6 +1081,15 @@ namespace SelteFen.UserControls
             Rk8Control = Add(new RechnungkreiseControl());
             Rk9Control = Add(new RechnungkreiseControl());
             Rk10Control = Add(new RechnungkreiseControl());
+            WireRechnungkreis(Rk2Control, BtnRechnung2VorlageClick, BtnRechnung2EditClick, BtnRechnung2PreviewClick, Rechnung2ImportClick, BtnAddBildRechnung2Click, "2");
+            WireRechnungkreis(Rk3Control, BtnRechnung3VorlageClick, BtnRechnung3EditClick, BtnRechnung3PreviewClick, Rechnung3ImportClick, BtnAddBildRechnung3Click, "3");
+            WireRechnungkreis(Rk4Control, Rechnung4VorlageClick, BtnRechnung4EditClick, BtnRechnung4PreviewClick, Rechnung4ImportClick, BtnAddBildRechnung4Click, "4");
+            WireRechnungkreis(Rk5Control, BtnRechnung5VorlageClick, BtnRechnung5EditClick, BtnRechnung5PreviewClick, BtnRechnung5ImportClick, BtnAddBildRechnung5Click, "5");
+            WireRechnungkreis(Rk6Control, BtnRechnung6VorlageClick, BtnRechnung6EditClick, BtnRechnung6PreviewClick, BtnRechnung6ImportClick, BtnAddBildRechnung6Click, "6");
+            WireRechnungkreis(Rk7Control, BtnRechnung7VorlageClick, BtnRechnung7EditClick, BtnRechnung7PreviewClick, BtnRechnung7ImportClick, BtnAddBildRechnung7Click, "7");
+            WireRechnungkreis(Rk8Control, BtnRechnung8VorlageClick, BtnRechnung8EditClick, BtnRechnung8PreviewClick, BtnRechnung8ImportClick, BtnAddBildRechnung8Click, "8");
+            WireRechnungkreis(Rk9Control, BtnRechnung9VorlageClick, BtnRechnung9EditClick, BtnRechnung9PreviewClick, BtnRechnung9ImportClick, BtnAddBildRechnung9Click, "9");
+            WireRechnungkreis(Rk10Control, BtnRechnung10VorlageClick, BtnRechnung10EditClick, BtnRechnung10PreviewClick, BtnRechnung10ImportClick, BtnAddBildRechnung10Click, "10");
 
             #endregion
 
@@ -1102,7 +1131,69 @@ namespace SelteFen.UserControls
 
             footer.Children.Add(CreateButton(BtnSaveClick));
             Vorschau = new DokumentVorschauToolBar();
+            Vorschau.EditVorlage += VorschauEditVorlage;
+            Vorschau.SendMail += SendMailClick;
             footer.Children.Add(Vorschau);
+
+            BindListboxFillValues();
+        }
+
+        /// <summary>
+        /// Hands the editor's New, Delete and Standard buttons to the screen's text handlers, and
+        /// its content changes to OnRichTextOrTextBoxContentChanged, which sets the change flag of
+        /// the editor that sent it.
+        /// </summary>
+        private void WireTextEditor(RichTextOrTextBoxEditorUc pEditor, RoutedEventHandler pNew,
+            RoutedEventHandler pDelete, RoutedEventHandler pStandard)
+        {
+            pEditor.Create += pNew;
+            pEditor.Delete += pDelete;
+            pEditor.StandardClicked += pStandard;
+            pEditor.RichTextContentChanged += OnRichTextOrTextBoxContentChanged;
+            pEditor.TextBoxContentChanged += OnRichTextOrTextBoxContentChanged;
+        }
+
+        /// <summary>
+        /// Hands one invoice series' template buttons to its handlers, marks the screen dirty on
+        /// its edits and gives it a logo control for the logo and texts of that series.
+        /// </summary>
+        private void WireRechnungkreis(RechnungkreiseControl pControl, EventHandler<RoutedEventArgs> pVorlage,
+            EventHandler<RoutedEventArgs> pEdit, EventHandler<RoutedEventArgs> pPreview,
+            EventHandler<RoutedEventArgs> pImport, EventHandler<RoutedEventArgs> pAddBild, string pNummer)
+        {
+            pControl.RechnungVorlageClick += pVorlage;
+            pControl.RechnungEditVorlageClick += pEdit;
+            pControl.RechnungPreviewClick += pPreview;
+            pControl.RechnungImportClick += pImport;
+            pControl.ValueChanged += TextEditMarkDirty;
+            pControl.MandantLogoTexteControl = CreateLogoControl(pAddBild, pNummer);
+        }
+
+        /// <summary>
+        /// Logo, header, sender and footer are bound two-way to AppSettings.Logo, Kopfzeile,
+        /// Absender and Fusszeile followed by pNummer ("" for the main ones), so a chosen logo
+        /// shows at once and the remove button's null reaches the setting.
+        /// </summary>
+        private MandantLogoTexteControl CreateLogoControl(EventHandler<RoutedEventArgs> pAddBild, string pNummer)
+        {
+            var vControl = new MandantLogoTexteControl();
+            vControl.SetBinding(MandantLogoTexteControl.LogoProperty, SettingBinding("Logo" + pNummer, BindingMode.TwoWay));
+            vControl.SetBinding(MandantLogoTexteControl.KopfzeileProperty, SettingBinding("Kopfzeile" + pNummer, BindingMode.TwoWay));
+            vControl.SetBinding(MandantLogoTexteControl.AbsenderProperty, SettingBinding("Absender" + pNummer, BindingMode.TwoWay));
+            vControl.SetBinding(MandantLogoTexteControl.FusszeileProperty, SettingBinding("Fusszeile" + pNummer, BindingMode.TwoWay));
+            vControl.AddBildClick += pAddBild;
+            vControl.DeleteBildClick += BtnDeleteBildClick;
+            vControl.ValueChanged += RtfControlMarkDirty;
+            return vControl;
+        }
+
+        /// <summary>
+        /// A binding to the static AppSettings property of that name; AppSettings raises
+        /// StaticPropertyChanged, so the target follows every change of the setting.
+        /// </summary>
+        private static Binding SettingBinding(string pName, BindingMode pMode)
+        {
+            return new Binding { Path = new PropertyPath("(0)", typeof(AppSettings).GetProperty(pName)), Mode = pMode };
         }
 
         /// <summary>

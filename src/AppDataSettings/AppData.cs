@@ -167,59 +167,58 @@ namespace SelteFen.AppDataSettings
 
             ReloadEinstellungen(true);
 
-            using (var vCtx = new DbDal("DbDal"))
-            {
-                LastDateRefreshedKunde = DateTime.Now;
-                var vKunden = KundeDal.Read(null, vCtx);
-                LastDateRefreshedProdukt = DateTime.Now;
-                var vProdukte = ProduktDal.Read(null, vCtx);
-                LastDateRefreshedDokument = DateTime.Now;
-                var vDokumente = DokumentDal.Read(FullReadDate, vCtx);
-                LastDateRefreshedPosition = DateTime.Now;
-                var vPositionen = PositionDal.Read(null, vCtx);
-                LastDateRefreshedBuchung = DateTime.Now;
-                var vBuchungen = BuchungDal.Read(null, vCtx);
-                LastDateRefreshedText = DateTime.Now;
-                var vTexte = TexteDal.Read(null, vCtx);
-                LastDateRefreshedDokText = DateTime.Now;
-                var vDokTexte = DokTextDal.Read(null, vCtx);
-                LastDateRefreshedLicenseKey = DateTime.Now;
-                var vLicenseKeys = LicenseKeyDal.Read(null, vCtx);
-                LastDateRefreshedAnlagenbuchhaltung = DateTime.Now;
-                var vAnlagen = AnlangenBuchaltungDal.Read(null, vCtx);
-                LastDateRefreshedZeiterfassung = DateTime.Now;
-                var vZeiten = ReadZeiterfassungen(null, vCtx);
-                LastDateRefreshedWiederholung = DateTime.Now;
-                var vWiederholungen = ReadWiederholungen(null, vCtx);
+            // Each table is read with a context of its own, as the data layer does by default, so the
+            // cached entities are not linked into one graph.
+            LastDateRefreshedKunde = DateTime.Now;
+            var vKunden = KundeDal.Read(null) ?? new List<Kunde>();
+            LastDateRefreshedProdukt = DateTime.Now;
+            var vProdukte = ProduktDal.Read(null) ?? new List<Produkt>();
+            LastDateRefreshedDokument = DateTime.Now;
+            var vDokumente = DokumentDal.Read(FullReadDate) ?? new List<Dokument>();
+            LastDateRefreshedPosition = DateTime.Now;
+            var vPositionen = PositionDal.Read(null) ?? new List<Position>();
+            LastDateRefreshedBuchung = DateTime.Now;
+            var vBuchungen = BuchungDal.Read(null) ?? new List<Buchung>();
+            LastDateRefreshedText = DateTime.Now;
+            var vTexte = TexteDal.Read(null) ?? new List<Text>();
+            LastDateRefreshedDokText = DateTime.Now;
+            var vDokTexte = DokTextDal.Read(null) ?? new List<DokText>();
+            LastDateRefreshedLicenseKey = DateTime.Now;
+            var vLicenseKeys = LicenseKeyDal.Read(null) ?? new List<LicenseKey>();
+            LastDateRefreshedAnlagenbuchhaltung = DateTime.Now;
+            var vAnlagen = AnlangenBuchaltungDal.Read(null) ?? new List<Anlagenbuchhaltung>();
+            LastDateRefreshedZeiterfassung = DateTime.Now;
+            var vZeiten = ReadZeiterfassungen(null, null);
+            LastDateRefreshedWiederholung = DateTime.Now;
+            var vWiederholungen = ReadWiederholungen(null, null);
 
-                if (pNotify)
-                {
-                    KundeList.Load(vKunden);
-                    ProduktList.Load(vProdukte);
-                    DokumentList.Load(vDokumente);
-                    PositionDict.Load(vPositionen);
-                    BuchungList.Load(vBuchungen);
-                    TexteList.Load(vTexte);
-                    DokTextList.Load(vDokTexte);
-                    LicenseKeyList.Load(vLicenseKeys);
-                    AnlagenBuchaltungList.Load(vAnlagen);
-                    ZeiterFassungList.Load(vZeiten);
-                    WiederholungList.Load(vWiederholungen);
-                }
-                else
-                {
-                    KundeList.Fill(vKunden);
-                    ProduktList.Fill(vProdukte);
-                    DokumentList.Fill(vDokumente);
-                    PositionDict.Fill(vPositionen);
-                    BuchungList.Fill(vBuchungen);
-                    TexteList.Fill(vTexte);
-                    DokTextList.Fill(vDokTexte);
-                    LicenseKeyList.Fill(vLicenseKeys);
-                    AnlagenBuchaltungList.Fill(vAnlagen);
-                    ZeiterFassungList.Fill(vZeiten);
-                    WiederholungList.Fill(vWiederholungen);
-                }
+            if (pNotify)
+            {
+                KundeList.Load(vKunden);
+                ProduktList.Load(vProdukte);
+                DokumentList.Load(vDokumente);
+                PositionDict.Load(vPositionen);
+                BuchungList.Load(vBuchungen);
+                TexteList.Load(vTexte);
+                DokTextList.Load(vDokTexte);
+                LicenseKeyList.Load(vLicenseKeys);
+                AnlagenBuchaltungList.Load(vAnlagen);
+                ZeiterFassungList.Load(vZeiten);
+                WiederholungList.Load(vWiederholungen);
+            }
+            else
+            {
+                KundeList.Fill(vKunden);
+                ProduktList.Fill(vProdukte);
+                DokumentList.Fill(vDokumente);
+                PositionDict.Fill(vPositionen);
+                BuchungList.Fill(vBuchungen);
+                TexteList.Fill(vTexte);
+                DokTextList.Fill(vDokTexte);
+                LicenseKeyList.Fill(vLicenseKeys);
+                AnlagenBuchaltungList.Fill(vAnlagen);
+                ZeiterFassungList.Fill(vZeiten);
+                WiederholungList.Fill(vWiederholungen);
             }
 
             Common.Dbg("AppData LoadAll End");
@@ -236,10 +235,9 @@ namespace SelteFen.AppDataSettings
 
             await Task.Run(() =>
             {
-                using var vCtx = new DbDal("DbDal");
                 foreach (var vCache in vCaches)
                 {
-                    Refresh(vCache, vCtx);
+                    Refresh(vCache, null);
                 }
             });
         }
@@ -352,6 +350,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = KundeDal.Read(pForceReload ? null : LastDateRefreshedKunde, pCtx);
+            if (vChanged == null)
+                return new List<Kunde>();
+
             LastDateRefreshedKunde = vNow;
 
             if (pForceReload)
@@ -378,6 +379,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = ProduktDal.Read(LastDateRefreshedProdukt, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedProdukt = vNow;
             ProduktList.ReNewItems(vChanged, pNotifyUi);
         }
@@ -400,6 +404,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = DokumentDal.Read(pForceReload ? FullReadDate : LastDateRefreshedDokument ?? FullReadDate, pCtx);
+            if (vChanged == null)
+                return new List<Dokument>();
+
             LastDateRefreshedDokument = vNow;
 
             if (pForceReload)
@@ -460,6 +467,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = PositionDal.Read(LastDateRefreshedPosition, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedPosition = vNow;
             PositionDict.ReNewItems(vChanged, true);
         }
@@ -468,6 +478,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = BuchungDal.Read(LastDateRefreshedBuchung, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedBuchung = vNow;
             BuchungList.ReNewItems(vChanged, true);
         }
@@ -479,6 +492,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = TexteDal.Read(LastDateRefreshedText, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedText = vNow;
             TexteList.ReNewItems(vChanged, true);
         }
@@ -487,6 +503,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = DokTextDal.Read(pForceReload ? null : LastDateRefreshedDokText, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedDokText = vNow;
 
             if (pForceReload)
@@ -508,6 +527,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = LicenseKeyDal.Read(LastDateRefreshedLicenseKey, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedLicenseKey = vNow;
             LicenseKeyList.ReNewItems(vChanged, true);
         }
@@ -516,6 +538,9 @@ namespace SelteFen.AppDataSettings
         {
             var vNow = DateTime.Now;
             var vChanged = AnlangenBuchaltungDal.Read(LastDateRefreshedAnlagenbuchhaltung, pCtx);
+            if (vChanged == null)
+                return;
+
             LastDateRefreshedAnlagenbuchhaltung = vNow;
             AnlagenBuchaltungList.ReNewItems(vChanged, true);
         }
@@ -538,12 +563,15 @@ namespace SelteFen.AppDataSettings
 
         /// <summary>
         /// Time entries changed since the date (all without one); no data layer class reads them.
+        /// A given context stays open, one made here is disposed.
         /// </summary>
         private static List<Zeiterfassung> ReadZeiterfassungen(DateTime? pLastDateRefreshed, DbDal pCtx)
         {
+            DbDal vCtx = null;
             try
             {
-                IQueryable<Zeiterfassung> vQuery = pCtx.Zeiterfassungen.AsNoTracking();
+                vCtx = pCtx ?? new DbDal("DbDal");
+                IQueryable<Zeiterfassung> vQuery = vCtx.Zeiterfassungen.AsNoTracking();
                 if (pLastDateRefreshed.HasValue)
                     vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed.Value);
                 return vQuery.ToList();
@@ -553,16 +581,24 @@ namespace SelteFen.AppDataSettings
                 Common.LogException(ex);
                 return new List<Zeiterfassung>();
             }
+            finally
+            {
+                if (pCtx == null)
+                    vCtx?.Dispose();
+            }
         }
 
         /// <summary>
         /// Repetitions changed since the date (all without one); no data layer class reads them.
+        /// A given context stays open, one made here is disposed.
         /// </summary>
         private static List<Wiederholung> ReadWiederholungen(DateTime? pLastDateRefreshed, DbDal pCtx)
         {
+            DbDal vCtx = null;
             try
             {
-                IQueryable<Wiederholung> vQuery = pCtx.Wiederholungen.AsNoTracking();
+                vCtx = pCtx ?? new DbDal("DbDal");
+                IQueryable<Wiederholung> vQuery = vCtx.Wiederholungen.AsNoTracking();
                 if (pLastDateRefreshed.HasValue)
                     vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed);
                 return vQuery.ToList();
@@ -571,6 +607,11 @@ namespace SelteFen.AppDataSettings
             {
                 Common.LogException(ex);
                 return new List<Wiederholung>();
+            }
+            finally
+            {
+                if (pCtx == null)
+                    vCtx?.Dispose();
             }
         }
 

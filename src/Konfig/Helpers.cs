@@ -644,7 +644,7 @@ namespace SelteFen.Konfig
         /// detached first and attached again afterwards, so setting Von and Bis in code does not
         /// run the handler twice, once per editor.
         /// </summary>
-        internal static void ComputeDateValues(ComboBoxEdit pCbDatumFilter, DevExpress.Xpf.Editors.DateEdit pTbDatumVon, DevExpress.Xpf.Editors.DateEdit pTbDatumBis, EditValueChangedEventHandler pTbDatumVonOnEditValueChanged)
+        internal static void ComputeDateValues(ComboBoxEdit pCbDatumFilter, DevExpress.Xpf.Editors.DateEdit pTbDatumVon, DevExpress.Xpf.Editors.DateEdit pTbDatumBis, EditValueChangedEventHandler pTbDatumVonOnEditValueChanged = null)
         {
             if (pTbDatumVonOnEditValueChanged != null)
             {
@@ -895,7 +895,7 @@ namespace SelteFen.Konfig
             return pList.Split(';').ToList();
         }
 
-        public static decimal? Divide(decimal? pDividend, decimal? pDivisior, decimal? pDefaultNullValue)
+        public static decimal? Divide(decimal? pDividend, decimal? pDivisior, decimal? pDefaultNullValue = null)
         {
             // A zero divisor returns pDefaultNullValue. A null divisor makes the comparison false,
             // so the division with null returns null instead of the default.
@@ -1069,13 +1069,13 @@ namespace SelteFen.Konfig
         /// Asks whether to save changes, with an optional cancel button. The caller decides from
         /// the returned MessageBoxResult.
         /// </summary>
-        internal static MessageBoxResult GetQuestionSaveResult(bool pShowCancel, bool pHideMouseCursor = true)
+        internal static MessageBoxResult GetQuestionSaveResult(bool showCancel = false, bool pHideMouseCursor = true)
         {
             return MessageBox.ShowQuestion(
                 AppDataSettings.Localization.AppSettings.WollenSieDieÄnderungenSpeichern,
                 "",
                 "",
-                pShowCancel);
+                showCancel);
         }
 
         /// <summary>
@@ -1186,7 +1186,7 @@ namespace SelteFen.Konfig
         /// text exactly, and the other filters are not applied. Otherwise it builds a filter
         /// expression and loads through ProduktDataAccess.GetAll.
         /// </summary>
-        public static IEnumerable<Produkt> SearchInProdukte(string pSearch, bool pProduktSortDescending, bool pShowGesperrt, bool pIsMeldeschwelleClicked = false, bool pNeedJustDeletedOrJustNotDeleted = false, List<Produkt> pUseLieferantProduktList = null, bool pNeedOrdering = true)
+        public static IEnumerable<Produkt> SearchInProdukte(string pSearch, bool pProduktSortDescending, bool pShowGesperrt = false, bool pIsMeldeschwelleClicked = false, bool pNeedJustDeletedOrJustNotDeleted = false, List<Produkt> pUseLieferantProduktList = null, bool pNeedOrdering = true)
         {
             List<Produkt> vData = new();
             if (UserSettings.ProduktSearchArtikelnummerOrBarcode && !string.IsNullOrEmpty(pSearch))

@@ -127,7 +127,9 @@ public class SolmeRelKeyedKundeCollection : KeyedCollection<int, SelteFen.DAL.Ku
 
 public class ViewableCollection<T> : ObservableCollection<T>, IReNewItemsCollection<T> where T : SelteFen.DAL.Zeiterfassung
 {
-    private ListCollectionView _View;
+    // Held as ICollectionView (WindowsBase), so the collection can be created where
+    // PresentationFramework is not loaded, as in the tests.
+    private System.ComponentModel.ICollectionView _View;
     /// <summary>
     /// While true, CollectionChanged from Clear, Add and Remove is swallowed so a bulk change ends
     /// in a single Reset. PropertyChanged for Count still goes out.
@@ -148,7 +150,7 @@ public class ViewableCollection<T> : ObservableCollection<T>, IReNewItemsCollect
             // filtering set on it persists across reloads.
             if (_View == null)
                 _View = new ListCollectionView(this);
-            return _View;
+            return (ListCollectionView)_View;
         }
     }
 

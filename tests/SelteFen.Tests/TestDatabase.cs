@@ -21,7 +21,7 @@ namespace SelteFen.Tests
                 if (_created) return;
                 // App.config names DbDal.Effort.ssdl relative to the test output folder.
                 Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-                Database.SetInitializer<DbDal>(null);
+                System.Data.Entity.Database.SetInitializer<DbDal>(null);
                 using (var vDal = new DbDal("DbDal"))
                     vDal.Database.CreateIfNotExists();
                 _created = true;

@@ -109,7 +109,7 @@ namespace SelteFen {
               UserSettings.SqlServerAuth = true;
 
               UserPassDataDal.Create(userPassData.CompanyName, userPassData.DbName, userPassData.Password,
-                userPassData.Username);
+                userPassData.Username, null);
 
               var efSqlServerConnectionString = DbHelpers.GetSqlServerConnectionString(userPassData.Username,
                 userPassData.Password, serverAdress, userPassData.DbName, UserSettings.SqlServerAuth,

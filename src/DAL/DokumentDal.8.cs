@@ -580,7 +580,7 @@ namespace SelteFen.DAL
 
                             if (vProdukt.Ust != null && vProdukt.Ust.Value != 0)
                             {
-                                vProdukt.Nettopreis = vProdukt.Nettopreis / vProdukt.Ust;
+                                vProdukt.Nettopreis = vProdukt.Nettopreis / (1 + vProdukt.Ust);
                             }
 
                             vProdukt.Artikelnummer = vOrderItem.Id;

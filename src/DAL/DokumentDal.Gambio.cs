@@ -14,7 +14,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Gambio;
 using SelteFen.API.GambioAPI;
-using SelteFen.API.GambioAPI.Extensions;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
 

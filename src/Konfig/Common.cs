@@ -457,7 +457,7 @@ namespace SelteFen.Konfig
         /// <summary>
         /// "19,0 %" or "19.0%" gives 0.19; text without a number gives null.
         /// </summary>
-        public static decimal? GetDecimalFromPercent(string pPercent)
+        public static decimal? GetDecimalFromPercent(this string pPercent)
         {
             if (string.IsNullOrWhiteSpace(pPercent))
                 return null;
@@ -476,7 +476,7 @@ namespace SelteFen.Konfig
         /// Whole number from a number or a text; a text with decimals is cut to its whole part.
         /// Empty or other text gives null.
         /// </summary>
-        public static int? GetInteger(object pValue)
+        public static int? GetInteger(this object pValue)
         {
             switch (pValue)
             {

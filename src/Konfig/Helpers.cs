@@ -895,7 +895,7 @@ namespace SelteFen.Konfig
             return pList.Split(';').ToList();
         }
 
-        public static decimal? Divide(decimal? pDividend, decimal? pDivisior, decimal? pDefaultNullValue = null)
+        public static decimal? Divide(this decimal? pDividend, decimal? pDivisior, decimal? pDefaultNullValue = null)
         {
             // A zero divisor returns pDefaultNullValue. A null divisor makes the comparison false,
             // so the division with null returns null instead of the default.
@@ -908,7 +908,7 @@ namespace SelteFen.Konfig
         }
 
         // gibt die Nummer aus, von der Form: xxxx
-        public static string GetKontoNummer(string pKonto)
+        public static string GetKontoNummer(this string pKonto)
         {
             // Blank input returns "0000". Otherwise the first "(digits)" match is returned without
             // its parentheses, so "Miete (4500)" gives "4500". Digit runs outside 4 to 6 digits,

@@ -414,8 +414,8 @@ namespace SelteFen.DAL
 
                 // Each of the two parts is rounded on its own before they are added, so here the
                 // gross total is derived from net plus VAT.
-                Netto = ((ArtikelNetto ?? 0) + (DokumentRabattNetto ?? 0)).RoundTo2Decimal();
-                Ust = ((ArtikelUst ?? 0) + (DokumentRabattUst ?? 0)).RoundTo2Decimal();
+                Netto = ((decimal?)((ArtikelNetto ?? 0) + (DokumentRabattNetto ?? 0))).RoundTo2Decimal();
+                Ust = ((decimal?)((ArtikelUst ?? 0) + (DokumentRabattUst ?? 0))).RoundTo2Decimal();
                 Brutto = Netto + Ust;
             }
 

@@ -39,6 +39,17 @@ public class Anlagenbuchhaltung : IEquatable<Anlagenbuchhaltung>
     public string Konto { get; set; }
     public DateTime? Abgang { get; set; }
 
+    // Angaben der Bilanzansicht, nicht gespeichert.
+    public int KontoNr { get; set; }
+    public string PAfA { get; set; }
+    public string UnterkontoAfa { get; set; }
+    public string AfASachkonto { get; set; }
+    public string AfABezeichnung { get; set; }
+    public string AfAAufwandskonto { get; set; }
+    public bool Inventar { get; set; }
+    public bool Deleted { get; set; }
+    public DateTime? AnlagenDatum { get; set; }
+
     /// <summary>
     /// Gives the yearly rate as a fraction, not a percentage: a 5-year life gives 100 / 5 = 20, and
     /// 20 / 100 = 0.2.

@@ -258,6 +258,32 @@ namespace SelteFen.DAL
         [NotMapped] public decimal? Betrag => Brutto;
 
         /// <summary>
+        /// Buchungsart der Bilanzansicht (BuchungsArtEnum); nicht gespeichert.
+        /// </summary>
+        [NotMapped] public int? Art { get; set; }
+
+        /// <summary>Buchungsarten der Bilanzansicht.</summary>
+        public enum BuchungsArtEnum
+        {
+            Anlagevermögen = 1
+        }
+
+        /// <summary>
+        /// Buchungstypen der Bilanzansicht; wo BuchungTyp denselben Typ kennt, mit dessen Wert.
+        /// </summary>
+        public enum BuchungsTypenEnum
+        {
+            Ausgabe = BuchungTyp.Ausgabe,
+            Entnahme = BuchungTyp.Entnahme,
+            Privateinlage = BuchungTyp.Einlage,
+            Anlagenzugang = 100,
+            Anlagenabgang = 101,
+            KreditkarteAusgabe = 102,
+            BuchungLrw = 103,
+            Obliegenheitsverletzung = 104
+        }
+
+        /// <summary>
         /// Not persisted; only CopyValuesInNewBuchung carries it over.
         /// </summary>
         [NotMapped]

@@ -65,7 +65,8 @@ namespace SelteFen.DAL
     /// <summary>Booking status stored in Buchung.Status: a draft booking does not count.</summary>
     public enum BuchungsStatus
     {
-        Entwurf = 3
+        Entwurf = 3,
+        Gebucht = 8
     }
 
     /// <summary>The draft status under its older name.</summary>

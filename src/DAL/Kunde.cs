@@ -299,6 +299,10 @@ namespace SelteFen.DAL
         [JsonIgnore]
         public bool IsOffen => Status == null || Status == 1;
 
+        /// <summary>Whether the customer's e-invoice data still has to be checked; not stored.</summary>
+        [JsonIgnore]
+        public bool NeedSchemaTest { get; set; }
+
         [JsonIgnore]
         public bool IsYellow => Status != null && Status == 101;
 

@@ -112,6 +112,27 @@ namespace SelteFen.DAL
             return await Task.Run(() => Read(pLastDateRefreshed, vCtx));
         }
 
+        /// <summary>
+        /// Reads the customer with the given ID fresh from the database (no proxy), or null when
+        /// there is none; errors are logged and give null.
+        /// </summary>
+        public static async Task<Kunde> GetItemAsync(int pId)
+        {
+            try
+            {
+                using (var vCtx = new DbDal("DbDal"))
+                {
+                    vCtx.Configuration.ProxyCreationEnabled = false;
+                    return await vCtx.Kunden.FirstOrDefaultAsync(pX => pX.ID == pId);
+                }
+            }
+            catch (Exception e)
+            {
+                Common.LogException(e);
+                return null;
+            }
+        }
+
         #endregion Get
 
         #region Update

@@ -606,7 +606,7 @@ namespace SelteFen.Konfig
         /// Uses the ZUGFeRD decimal count from AppSettings; all other rounding rules are those of
         /// RoundToDecimal.
         /// </summary>
-        public static decimal? RoundZugferdDecimal(decimal? pValue)
+        public static decimal? RoundZugferdDecimal(this decimal? pValue)
         {
             return RoundToDecimal(pValue, AppSettings.ZugferdDecimalRounding);
         }

@@ -2,6 +2,9 @@ using System;
 using System.Data.Entity;
 using SelteFen.DAL;
 
+// The program keeps its data in static caches (AppData, AppSettings) over one database: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SelteFen.Tests
 {
     /// <summary>

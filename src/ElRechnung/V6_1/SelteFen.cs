@@ -196,6 +196,36 @@ namespace SelteFen.Konfig {
         Zahlungserinnerung = 28,
         /// <summary>Urlaubsantrag</summary>
         Urlaubsantrag = 29,
+        /// <summary>Gutschrift auf der Ausgabenseite</summary>
+        GutschriftAusgabe = 30,
+        /// <summary>Anlage buchen (Ware)</summary>
+        AnlageBuchenWare = 31,
+        /// <summary>Neue Anlage buchen (Verschiedenes)</summary>
+        NewAnlageBuchenVersch = 32,
+        /// <summary>Anlage buchen (Verschiedenes)</summary>
+        AnlageBuchenVersch = 33,
+        /// <summary>Reisekosten mit USt</summary>
+        ReisekostenUst = 34,
+        /// <summary>Reisekosten mit USt (Fremdwährung)</summary>
+        ReisekostenUstFefu = 35,
+        /// <summary>Anlage buchen (netto)</summary>
+        AnlageBuchenNetto = 36,
+        /// <summary>Ausgabe neu (Einnahme)</summary>
+        AusgabeNeuEinnahme = 37,
+        /// <summary>Ausgabe Restbetrag netto</summary>
+        AusgabeRestNetto = 38,
+        /// <summary>Anlage buchen (Ware, Einnahme)</summary>
+        AnlageBuchenWareEinnahme = 39,
+        /// <summary>ausgehende Gutschrift</summary>
+        GutschriftAusgang = 40,
+        /// <summary>Ausgabe neu (Ausgabe)</summary>
+        AusgabeNeuAusgabe = 41,
+        /// <summary>Ausgabe neu aus E-Rechnung (Einnahme)</summary>
+        AusgabeNeuAusgabeEinnahme = 42,
+        /// <summary>Ausgabe neu aus E-Rechnung (Ausgabe)</summary>
+        AusgabeNeuAusgabeAusgabe = 43,
+        /// <summary>Storno einer Ausgabe</summary>
+        AusgabeStorno = 44,
         /// <summary>Gutschrift, wie ZahlungGutschrift</summary>
         Gutschrift = ZahlungGutschrift,
         /// <summary>Forderung, wie OffeneForderung</summary>
@@ -352,6 +382,18 @@ namespace SelteFen.Konfig {
         KasseCopy = 36,
         /// <summary>Registrierkasse Bar</summary>
         KasseCash = 37,
+        /// <summary>Ausgangsrechnung</summary>
+        AusgangsRechnung = 38,
+        /// <summary>Auftrag</summary>
+        Auftrag = 39,
+        /// <summary>Auftrag auf der Ausgabenseite</summary>
+        AusgabeAuftrag = 40,
+        /// <summary>Angebot als Auftrag</summary>
+        AngebotAuftrag = 41,
+        /// <summary>Quittung</summary>
+        Quittung = 42,
+        /// <summary>Eingangsrechnung</summary>
+        Eingangsrechnung = 43,
         /// <summary>wie Registrierkasse</summary>
         Registrierkassenbeleg = Registrierkasse
     }
@@ -750,7 +792,11 @@ namespace SelteFen.UserControls {
         /// <summary>
         /// Die Freien Kunden Felder zeigen
         /// </summary>
-        SettingsFreieFelder
+        SettingsFreieFelder,
+        /// <summary>
+        /// Nach dem Speichern nichts weiter tun
+        /// </summary>
+        ActionNothingSave
 
     }
 

@@ -30,4 +30,15 @@ internal class ReportDokumentDataSource : System.Collections.Generic.List<Report
     ///     Summe aller Nettobeträge der Ausgaben-Einnahme-Rechnungen bzw. Umsatzsteuerzugabe.
     /// </summary>
     public System.Decimal? Kassenstand { get; set; }
+
+    /// <summary>
+    ///     Kunde des aktuellen Dokuments, wie zuletzt mit SetKundeAsync übergeben (null: keiner).
+    /// </summary>
+    public SelteFen.DAL.Kunde CurrentKunde { get; private set; }
+
+    public System.Threading.Tasks.Task SetKundeAsync(SelteFen.DAL.Kunde pKunde)
+    {
+        CurrentKunde = pKunde;
+        return System.Threading.Tasks.Task.FromResult(0);
+    }
 }

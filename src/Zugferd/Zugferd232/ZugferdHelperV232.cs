@@ -820,7 +820,7 @@ namespace SelteFen.Zugferd.Zugferd232
 
             // This report document is used only as the placeholder source when the RTF text blocks
             // below are expanded.
-            var vReportD = pDok.GenerateReportDokument(forEDoc: true, forZugferd: true);
+            var vReportD = pDok.GenerateReportDokument(true, true);
 
             // Note text is collected in this order: the imported ZfIncludeNote, then the head,
             // main, extra and closing text blocks. All of it is placed in one note. An imported

@@ -29,9 +29,7 @@ namespace SelteFen.Tests.Resources
                 // Mono has no WPF: the types deriving from it do not load, the resource classes do.
                 vTypes = e.Types.Where(pT => pT != null).ToArray();
             }
-            var vClasses = vTypes
-                .Where(pT => pT.GetProperty("ResourceManager", Static)?.PropertyType == typeof(ResourceManager))
-                .ToList();
+            var vClasses = vTypes.Where(IsResourceClass).ToList();
             Assert.NotEmpty(vClasses);
 
             var vFehler = new List<string>();
@@ -52,6 +50,19 @@ namespace SelteFen.Tests.Resources
             }
 
             Assert.True(vFehler.Count == 0, string.Join(Environment.NewLine, vFehler.Take(40)) + $"{Environment.NewLine}({vFehler.Count} in all)");
+        }
+
+        private static bool IsResourceClass(Type pT)
+        {
+            try
+            {
+                return pT.GetProperty("ResourceManager", Static)?.PropertyType == typeof(ResourceManager);
+            }
+            catch (TypeLoadException)
+            {
+                // a type whose members name WPF types (Mono has no WPF)
+                return false;
+            }
         }
     }
 }

@@ -18,8 +18,10 @@ namespace SelteFen.Tests.ApiData
 {
     /// <summary>
     /// Shop orders in each service's own JSON or XML shape, mapped into documents and customers by
-    /// the import code the import windows call, on the test database.
+    /// the import code the import windows call, on the test database. The imports read and fill
+    /// the static AppData cache, so the class runs in the collection of the other tests that use it.
     /// </summary>
+    [Collection("TestDatabase")]
     public class ShopImportTests
     {
         public ShopImportTests()

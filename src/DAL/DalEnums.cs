@@ -69,10 +69,13 @@ namespace SelteFen.DAL
         Gebucht = 8
     }
 
-    /// <summary>The draft status under its older name.</summary>
+    /// <summary>
+    /// Status of a booking or document that the payment sums pass over: a booking in the recycle
+    /// bin (BuchungDal.Delete sets 200), as for documents.
+    /// </summary>
     public enum BuchungsartStatus
     {
-        Ignoriert = BuchungsStatus.Entwurf
+        Ignoriert = DokumentStatus.Deleted
     }
 
     /// <summary>

@@ -1,0 +1,147 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using Xunit;
+
+namespace SelteFen.Tests.Dal
+{
+    /// <summary>
+    /// Documents through DokumentDal, PositionDal and BuchungDal as the document screen and the
+    /// payment dialog join them: numbered creation, positions, payments, the open amount, stock.
+    /// </summary>
+    public class DokumentDalTests
+    {
+        private static Position NeuePosition(Dokument pDok, int pIdx, string pName, decimal pMenge, decimal pNetto, int? pProduktId = null)
+        {
+            var vPos = PositionDal.CreateDefault(pDok, pIdx);
+            vPos.Name = pName;
+            vPos.Menge = pMenge;
+            vPos.Netto = pNetto;
+            vPos.Ustprozent = 0.19m;
+            vPos.ProduktID = pProduktId;
+            vPos.RenewPreise();
+            return vPos;
+        }
+
+        private static async Task Zahlung(Dokument pDok, decimal pBetrag)
+        {
+            var vBuchung = BuchungDal.CreateDefault(BuchungTyp.Zahlung);
+            vBuchung.Konto = "Bank";
+            vBuchung.GKonto = pDok.Name;
+            vBuchung.Netto = pBetrag;
+            vBuchung.Ust = 0.00m;
+            vBuchung.DokumentID = pDok.ID;
+            await BuchungDal.AddOrUpdateAsync(vBuchung);
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Buchung);
+        }
+
+        [Fact]
+        public async Task Rechnung_NumberedWithPositionsAndPayments_OpenAmountFollowsThePayments()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+
+            var vNummer = DokumentDal.GetLatestDokNumberForDokTypeAndIncreaseInDb(DokumentTyp.Rechnung, false);
+            var vDok = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Rechnung);
+
+            Assert.True(vDok.ID > 0);
+            Assert.Equal(vNummer, vDok.Nummer);
+            Assert.Equal(vNummer + 1, DokumentDal.GetLatestDokNumberForDokTypeAndIncreaseInDb(DokumentTyp.Rechnung, false));
+            Assert.Equal(DalHelpers.MakeName(AppSettings.Rechnungtext, vNummer, DateTime.Now), vDok.Name);
+            Assert.Equal((int)DokumentStatus.Offen, vDok.Status);
+
+            // A position inserted before another one moves it down.
+            await PositionDal.CreateAsync(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Beratung", 2, 100m), false);
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+            await PositionDal.CreateAsync(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Anfahrt", 1, 50m), false);
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+            Assert.Equal(new[] { "Anfahrt", "Beratung" }, vDok.PositionList.Select(pX => pX.Name));
+            Assert.Equal(new[] { 1, 2 }, vDok.PositionList.Select(pX => pX.Index));
+
+            vDok.CalcAll();
+            Assert.Equal(250m, vDok.GesamtPreisNetto);
+            Assert.Equal(297.50m, vDok.GesamtPreisBrutto);
+
+            await Zahlung(vDok, 100m);
+            vDok.CalcAll();
+            Assert.Equal(197.50m, vDok.OffenerBetrag);
+            Assert.Null(vDok.Zahldatum);
+
+            await Zahlung(vDok, 197.50m);
+            vDok.CalcAll();
+            Assert.Equal(0m, vDok.OffenerBetrag);
+            Assert.NotNull(vDok.Zahldatum);
+            vDok.SetStatus(DokumentStatus.Bezahlt);
+            await DokumentDal.UpdateAsync(vDok);
+
+            using (var vCtx = new DbDal("DbDal"))
+            {
+                var vGespeichert = vCtx.Dokumente.Single(pX => pX.ID == vDok.ID);
+                Assert.Equal(297.50m, vGespeichert.Brutto);
+                Assert.Equal(297.50m, vGespeichert.Offen);
+                Assert.Equal((int)DokumentStatus.Bezahlt, vGespeichert.Status);
+                Assert.Equal(2, vCtx.Buchungen.Count(pX => pX.DokumentID == vDok.ID));
+            }
+
+            // A payment deleted in the payment dialog no longer counts, also after the next full load.
+            var vErste = vDok.GetBuchungen().Single(pX => pX.Netto == 100m);
+            await BuchungDal.DeleteAsync(new[] { vErste });
+            AppData.BuchungList.Remove(vErste);
+            vDok.CalcZahlungen();
+            Assert.Equal(197.50m, vDok.Offen);
+            AppData.LoadAllDataAndNotify();
+            vDok.CalcZahlungen();
+            Assert.Equal(197.50m, vDok.Offen);
+        }
+
+        [Fact]
+        public async Task Positionen_WithAStockProduct_BookTheStockOnCreateChangeAndDelete()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vAlt = AppSettings.LagerRechnung;
+            AppSettings.LagerRechnung = true;
+            try
+            {
+                var vProdukt = ProduktDal.CreatePhysical();
+                vProdukt.Lager = true;
+                vProdukt.Bestand = 10;
+                ProduktDal.Update(vProdukt);
+                var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
+
+                var vPos = PositionDal.Create(vDok, 1, 0.19m, NeuePosition(vDok, 1, vProdukt.Name, 3, 10m, vProdukt.ID));
+                Assert.Equal(7, Bestand(vProdukt));
+
+                vPos.Menge = 5;
+                PositionDal.UpdateWithLager(vPos, DokumentTyp.Rechnung);
+                Assert.Equal(5, Bestand(vProdukt));
+
+                await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+                PositionDal.DeletePhysical(vDok.PositionList, vDok);
+                Assert.Equal(10, Bestand(vProdukt));
+                using (var vCtx = new DbDal("DbDal"))
+                    Assert.False(vCtx.Positionen.Any(pX => pX.DokumentID == vDok.ID));
+
+                // A goods receipt adds to the stock.
+                var vEingang = DokumentDal.CreatePhysical(DokumentTyp.Wareneingang);
+                AppSettings.LagerWareneingang = true;
+                PositionDal.Create(vEingang, 1, 0.19m, NeuePosition(vEingang, 1, vProdukt.Name, 4, 10m, vProdukt.ID));
+                Assert.Equal(14, Bestand(vProdukt));
+            }
+            finally
+            {
+                AppSettings.LagerRechnung = vAlt;
+                AppSettings.Save();
+            }
+        }
+
+        private static decimal? Bestand(Produkt pProdukt)
+        {
+            using (var vCtx = new DbDal("DbDal"))
+                return vCtx.Produkte.Single(pX => pX.ID == pProdukt.ID).Bestand;
+        }
+    }
+}

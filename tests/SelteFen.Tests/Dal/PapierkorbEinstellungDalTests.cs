@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using Xunit;
+
+namespace SelteFen.Tests.Dal
+{
+    /// <summary>
+    /// The recycle bin (Status 200) of products, documents and bookings with the number counters
+    /// it recomputes, the final delete, and the settings rows of EinstellungDal. (Documents are
+    /// purged with raw SQL, which the in-memory test database does not run; KundeDal.RestoreAsync
+    /// saves with EF's async API, which the net40 EntityFramework build of the tests lacks.)
+    /// </summary>
+    public class PapierkorbEinstellungDalTests
+    {
+        private static T Gespeichert<T>(Func<DbDal, T> pRead)
+        {
+            using (var vCtx = new DbDal("DbDal"))
+                return pRead(vCtx);
+        }
+
+        [Fact]
+        public async Task Produkt_DeletedAndRestored_TheProductCounterFollows_ThenPurged()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vProdukt = ProduktDal.CreatePhysical();
+            vProdukt.Nummer = 900000 + new Random().Next(90000);
+            ProduktDal.Update(vProdukt);
+
+            await ProduktDal.DeleteAsync(new[] { vProdukt });
+            Assert.Equal(200, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Status));
+            Assert.True(AppSettings.Produktnummer <= vProdukt.Nummer);
+
+            var vKundennummer = AppSettings.Kundennummer;
+            await ProduktDal.RestoreAsync(new[] { vProdukt });
+            Assert.Equal(1, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Status));
+            Assert.Equal(vProdukt.Nummer + 1, AppSettings.Produktnummer);
+            Assert.Equal(vProdukt.Nummer + 1, ProduktDal.GetLatestProdNumberAndIncreaseInDb(false));
+            Assert.Equal(vKundennummer, AppSettings.Kundennummer);
+
+            await ProduktDal.DeletePhysicalAsync(new[] { vProdukt });
+            Assert.False(Gespeichert(pX => pX.Produkte.Any(pP => pP.ID == vProdukt.ID)));
+            Assert.Null(AppData.ProduktList.GetById(vProdukt.ID));
+        }
+
+        [Fact]
+        public async Task Kunde_Archived_LeavesTheFilteredList_ThenPurged()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vKunde = KundeDal.CreatePhysical();
+            var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
+            vDok.KundeID = vKunde.ID;
+            DokumentDal.Update(vDok);
+
+            await KundeDal.DeleteAsync(new[] { vKunde });
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Kunde);
+            Assert.Equal(200, Gespeichert(pX => pX.Kunden.Single(pK => pK.ID == vKunde.ID).Status));
+            Assert.DoesNotContain(AppData.KundeListFilterd, pX => pX.ID == vKunde.ID);
+            Assert.Equal(AppData.KundeListFilterd.Max(pX => pX.Nummer) + 1, AppSettings.Kundennummer);
+
+            // The final delete unlinks the customer's documents.
+            await KundeDal.DeletePhysicalAsync(new[] { vKunde });
+            Assert.False(Gespeichert(pX => pX.Kunden.Any(pK => pK.ID == vKunde.ID)));
+            Assert.Null(Gespeichert(pX => pX.Dokumente.Single(pD => pD.ID == vDok.ID).KundeID));
+        }
+
+        [Fact]
+        public async Task Dokument_DeletedAndRestored_TheCounterIsRecomputedFromTheNewestDocument()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vErster = DokumentDal.CreatePhysical(DokumentTyp.Lieferschein);
+            var vLetzter = DokumentDal.CreatePhysical(DokumentTyp.Lieferschein);
+
+            DokumentDal.Delete(new[] { vLetzter });
+            Assert.Contains(await AppData.GetDokument(DokumentTyp.Lieferschein, true, true), pX => pX.ID == vLetzter.ID);
+            Assert.DoesNotContain(await AppData.GetDokument(DokumentTyp.Lieferschein), pX => pX.ID == vLetzter.ID);
+            AppData.ReloadEinstellungen(true);
+            Assert.Equal(vErster.Nummer + 1, AppSettings.Lieferscheinnummer);
+
+            await DokumentDal.RestoreAsync(new[] { vLetzter });
+            Assert.Contains(await AppData.GetDokument(DokumentTyp.Lieferschein, false, true), pX => pX.ID == vLetzter.ID);
+            AppData.ReloadEinstellungen(true);
+            Assert.Equal(vLetzter.Nummer + 1, AppSettings.Lieferscheinnummer);
+        }
+
+        [Fact]
+        public async Task Buchung_DeletedRestoredAndPurged_TheExpenseCounterFollows()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vBuchung = BuchungDal.Create(BuchungTyp.Ausgabe);
+
+            BuchungDal.Delete(new[] { vBuchung });
+            Assert.Equal(200, Gespeichert(pX => pX.Buchungen.Single(pB => pB.ID == vBuchung.ID).Status));
+            Assert.DoesNotContain(BuchungDal.ReadBuchungenAll(null, null), pX => pX.ID == vBuchung.ID);
+
+            await BuchungDal.RestoreAsync(new[] { vBuchung });
+            Assert.Equal(1, Gespeichert(pX => pX.Buchungen.Single(pB => pB.ID == vBuchung.ID).Status));
+            var vAktive = Gespeichert(pX => pX.Buchungen.Count(pB => pB.Status != 200 && pB.Typ != null && pB.Typ != (int)BuchungTyp.Urlaubsantrag));
+            Assert.Equal(vAktive + 1, AppSettings.Ausgabennummer);
+
+            BuchungDal.DeletePhysically(new[] { vBuchung });
+            Assert.False(Gespeichert(pX => pX.Buchungen.Any(pB => pB.ID == vBuchung.ID)));
+            Assert.Equal(vAktive, AppSettings.Ausgabennummer);
+        }
+
+        [Fact]
+        public void Einstellungen_ChangedRowsAreReadByDate_DuplicateNamesKeepTheNewestRow()
+        {
+            TestDatabase.EnsureCreated();
+            var vName = "Test" + Guid.NewGuid().ToString("N");
+            var vSeit = DateTime.Now;
+            using (var vCtx = new DbDal("DbDal"))
+            {
+                vCtx.Einstellungen.Add(new Einstellung { Name = vName, Value = "alt", LastDateChanged = vSeit.AddMinutes(1) });
+                vCtx.Einstellungen.Add(new Einstellung { Name = vName, Value = "neu", LastDateChanged = vSeit.AddMinutes(2) });
+                vCtx.Einstellungen.Add(new Einstellung { Name = null, Value = "ohne Namen", LastDateChanged = vSeit });
+                vCtx.SaveChanges();
+            }
+            Assert.Equal(2, EinstellungDal.Read(vSeit).Count(pX => pX.Name == vName));
+            Assert.DoesNotContain(EinstellungDal.Read(vSeit.AddMinutes(3)), pX => pX.Name == vName);
+
+            EinstellungDal.DeleteDuplicateEinstellungenKeys();
+
+            Assert.Equal("neu", Assert.Single(EinstellungDal.Read(null), pX => pX.Name == vName).Value);
+            Assert.DoesNotContain(EinstellungDal.Read(null), pX => pX.Name == null);
+        }
+    }
+}

@@ -193,7 +193,7 @@ namespace SelteFen.DAL
                 {
                     // The old text is kept so it can be removed once the row points at its
                     // replacement.
-                    var vOldText = vDokText.RtfText;
+                    var vOldText = vDokText.RtfTextMem;
                     var vNewText = TexteDal.Create(vDokText.Text, pCtx);
                     ctx.Entry(vDokText).State = System.Data.Entity.EntityState.Modified;
                     vDokText.LastDateChanged = DateTime.Now;

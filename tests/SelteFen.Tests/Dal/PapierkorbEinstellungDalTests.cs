@@ -61,7 +61,7 @@ namespace SelteFen.Tests.Dal
             await AppData.RefreshAsync(AppData.CacheToRefresh.Kunde);
             Assert.Equal(200, Gespeichert(pX => pX.Kunden.Single(pK => pK.ID == vKunde.ID).Status));
             Assert.DoesNotContain(AppData.KundeListFilterd, pX => pX.ID == vKunde.ID);
-            Assert.Equal(AppData.KundeListFilterd.Max(pX => pX.Nummer) + 1, AppSettings.Kundennummer);
+            Assert.Equal((AppData.KundeListFilterd.Max(pX => pX.Nummer) ?? 0) + 1, AppSettings.Kundennummer);
 
             // The final delete unlinks the customer's documents.
             await KundeDal.DeletePhysicalAsync(new[] { vKunde });

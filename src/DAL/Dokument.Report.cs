@@ -1105,6 +1105,8 @@ public partial class Dokument : IEquatable<Dokument>{
             }
 
             //Umsatzsteuer
+            // Callers that only ran Calc (exports, the document list report) have no rate list yet.
+            if (UStItemList == null) CalcUStItemList(false);
             var mwstList = UStItemList;
 
             // The document's full rate list goes to the report unchanged; the slots further below

@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DevExpress.XtraReports.UI;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using SelteFen.Reports;
+using SelteFen.Reports.DataSources;
+using SelteFen.Tests.EInvoice;
+using Xunit;
+
+namespace SelteFen.Tests.Reports
+{
+    /// <summary>
+    /// What a report layout prints from, computed by the program's report data sources for the
+    /// invoice of TestInvoice (2 x 100.00 at 19 %, 3 x 20.00 at 7 %, less 10 %).
+    /// </summary>
+    public class ReportDataTests
+    {
+        [Fact]
+        public void PrintedInvoice_HasPositionsVatGroupsTotalsDiscountAndPaymentQrText()
+        {
+            var vDok = TestInvoice.Make();
+            var vReport = new XtraReport();
+
+            // The print-to-PDF path of the mail and DATEV upload: calculate, bind, export.
+            Common.WriteToPdf(vDok, vReport, Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".pdf"));
+
+            var vData = ((ReportDokumentDataSource)vReport.DataSource).Single();
+            Assert.Equal(new[] { "Beratung", "Fachbuch" }, vData.ArtikelPositionen.Select(pX => pX.Name));
+            Assert.Equal(new[] { 1, 2 }, vData.ArtikelPositionen.Select(pX => pX.Index));
+            Assert.Equal(new decimal?[] { 200m, 60m }, vData.ArtikelPositionen.Select(pX => pX.GesamtNettoBetrag));
+            Assert.Equal(new decimal?[] { 38m, 4.2m }, vData.ArtikelPositionen.Select(pX => pX.GesamtMwStBetrag));
+            Assert.Equal(new decimal?[] { 119m, 21.4m }, vData.ArtikelPositionen.Select(pX => pX.BruttoPreis));
+
+            // VAT groups after the discount, in the list and in the two mixed-rate slots (the
+            // shares are kept unrounded; a layout prints two places).
+            Assert.Equal(new[] { 0.07m, 0.19m }, vData.UStListe.Select(pX => pX.Prozent));
+            Assert.Equal(new[] { 54m, 180m }, vData.UStListe.Select(pX => Math.Round(pX.Netto, 2)));
+            Assert.Equal(new[] { 3.78m, 34.20m }, vData.UStListe.Select(pX => Math.Round(pX.Betrag, 2)));
+            var vSummen = vData.Summen;
+            Assert.Equal(new decimal?[] { 0.07m, 54m, 3.78m }, new[] { vSummen.GesamtMwSt1Prozent, vSummen.GesamtMwSt1Summe, vSummen.GesamtMwSt1Betrag }.Select(Helpers.RoundTo2Decimal));
+            Assert.Equal(new decimal?[] { 0.19m, 180m, 34.20m }, new[] { vSummen.GesamtMwSt2Prozent, vSummen.GesamtMwSt2Summe, vSummen.GesamtMwSt2Betrag }.Select(Helpers.RoundTo2Decimal));
+
+            Assert.Equal(260m, vSummen.ArtikelNettoBetrag);
+            Assert.Equal(234m, vSummen.GesamtNettoBetrag);
+            Assert.Equal(37.98m, vSummen.GesamtMwStSumme);
+            Assert.Equal(271.98m, vSummen.GesamtBruttoBetrag);
+            Assert.Equal(271.98m, vSummen.OffenBetrag);
+            Assert.Equal("-10.00 % Rabatt:", vSummen.ZuAbschlagText1);
+            Assert.Equal(-30.22m, vSummen.ZuAbschlagBetrag1);
+            Assert.Equal(26m, vSummen.GesamtRabattBetragNetto);
+            Assert.True(vData.Dokument.HatZuOderAbschlag);
+
+            Assert.Equal("Lieferant AG", vData.Mandant.Name);
+            Assert.Equal("Hauptstraße 1", vData.Kunde.ReAd.Strasse);
+            Assert.Equal(TestInvoice.Faellig, vData.Dokument.Faellig);
+
+            // The QR-bill payment part a layout reads: the coded text field by field, then the print texts.
+            var vQr = vData.QRBillPaymentPartData;
+            Assert.Equal(new[]
+            {
+                "SPC", "0200", "1", "AT611904300234573201",
+                "S", "Lieferant AG", "Lieferweg", "5", "1010", "Wien", "AT",
+                "", "", "", "", "", "", "",
+                "271.98", "EUR",
+                "S", "Muster Handel GmbH", "Hauptstraße", "1", "80331", "München", "DE",
+                "NON", "", vDok.Referenz, "EPD"
+            }, vQr.QRCodeData.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+            Assert.Equal("AT61 1904 3002 3457 3201", vQr.Account);
+            Assert.Equal(271.98m, vQr.Amount);
+            Assert.Equal("EUR", vQr.Currency);
+            Assert.Equal(TestInvoice.Faellig, vQr.DueDate);
+        }
+
+        [Fact]
+        public void DocumentListReport_RowCarriesTotalsVatGroupsAndPayments()
+        {
+            var vDok = TestInvoice.Make();
+            var vZahlung = BuchungDal.CreateDefault(BuchungTyp.Zahlung);
+            vZahlung.Datum = new DateTime(2026, 3, 10);
+            vZahlung.Konto = "Bank (1200)";
+            vZahlung.GKonto = vDok.Name;
+            vZahlung.Beleg = vDok.Name;
+            vZahlung.Netto = 100m;
+            vZahlung.Ust = 0m;
+            vZahlung.DokumentID = vDok.ID;
+            BuchungDal.Update(vZahlung);
+            AppData.FillAllData();
+            vDok = AppData.DokumentList.GetById(vDok.ID);
+
+            // As ReportsUserControl.GetDataSource builds a row of a "Dokument..." list report.
+            var vBuchungDict = AppData.BuchungList.GetDictionaryByDokumentId();
+            vDok.Calc(false);
+            vBuchungDict.TryGetValue(vDok.ID, out var vBuchungen);
+            var vRd = vDok.GenerateReportDokument(true, false, vBuchungen ?? new List<Buchung>());
+            var vItem = new DokumentReportDataSourceItem(vRd, AppData.KundeList.GetById(vDok.KundeID), vBuchungDict);
+            vDok.CalcAll();
+            vItem.SetValue(vDok);
+            var vSource = new DokumentDataSource { vItem };
+
+            Assert.Equal(234m, vItem.Netto);
+            Assert.Equal(37.98m, vItem.USt);
+            Assert.Equal(271.98m, vItem.Brutto);
+            Assert.Equal(0.07m, vItem.USt2Prozent);
+            Assert.Equal(0.19m, vItem.USt3Prozent);
+            Assert.Equal(vItem.USt3Netto + vItem.USt3Betrag, vItem.USt3Brutto);
+            Assert.Equal(new decimal?[] { 100m }, vItem.Zahlungen.Select(pX => pX.Netto));
+            Assert.Equal(171.98m, vDok.OffenerBetrag);
+            Assert.Equal("Muster Handel GmbH", vItem.Firma);
+            Assert.Equal(TestInvoice.Datum, vSource.GetMaxDate());
+        }
+    }
+}

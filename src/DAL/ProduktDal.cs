@@ -907,8 +907,8 @@ namespace SelteFen.DAL
             AppData.ReloadEinstellungen(false);
 
             // The mapping named Nummer tells which source column holds the product number; its
-            // DisplayName is the column header used to index each row.
-            var vNummerMappingItem = pMappingList.FirstOrDefault(pX => pX.Name == "Nummer");
+            // Field is the column assigned to it, used to index each row.
+            var vNummerMappingItem = pMappingList.FirstOrDefault(pX => pX.Name == "Nummer" && !string.IsNullOrEmpty(pX.Field));
 
             HashSet<int?> vNummers = new HashSet<int?>();
 
@@ -925,7 +925,7 @@ namespace SelteFen.DAL
             {
                 foreach (DataRow vRow in pData.Rows)
                 {
-                    string vField = vNummerMappingItem.DisplayName;
+                    string vField = vNummerMappingItem.Field;
                     var vNummerObject = vRow[vField];
 
                     //leere Nummer, wird neu eingetragen
@@ -976,15 +976,15 @@ namespace SelteFen.DAL
 
                     Produkt vExistingProdukt = null;
 
-                    if (pUpdateOld && vNummerMappingItem != null && vRow[vNummerMappingItem.DisplayName] != DBNull.Value &&
-                        vRow[vNummerMappingItem.DisplayName].ToNullString() != string.Empty)
+                    if (pUpdateOld && vNummerMappingItem != null && vRow[vNummerMappingItem.Field] != DBNull.Value &&
+                        vRow[vNummerMappingItem.Field].ToNullString() != string.Empty)
                     {
-                        var vNummerString = vRow[vNummerMappingItem.DisplayName].ToNullString();
+                        var vNummerString = vRow[vNummerMappingItem.Field].ToNullString();
 
                         //Nummer muss gesetzt sein
                         if (int.TryParse(vNummerString, out var vNummer))
                         {
-                            vNummer = Convert.ToInt32(vRow[vNummerMappingItem.DisplayName]);
+                            vNummer = Convert.ToInt32(vRow[vNummerMappingItem.Field]);
                             // With no match, vExistingProdukt stays null and the row becomes a new
                             // product below.
                             vExistingProdukts.TryGetValue(vNummer, out vExistingProdukt);

@@ -156,26 +156,17 @@ namespace SelteFen.Konfig
         #region Vorlagen
 
         /// <summary>
-        /// Asks for an archive and writes all report templates into it; null when cancelled.
+        /// Opens the template export form, which writes the chosen report templates into a
+        /// package; true when it was written.
         /// </summary>
         public static bool? BackupVorlagenDialog(Window pOwner)
         {
-            var vDialog = new SaveFileDialog { Filter = ZipFilter, FileName = AppSettingsLoc.SicherungVorlagenSelteFen + ".zip" };
-            if (vDialog.ShowDialog(pOwner) != true)
-                return null;
-
-            using (var vArchive = OpenNew(vDialog.FileName))
-            {
-                AddFolder(vArchive, Extensions.GetVorlagenPath(string.Empty), string.Empty);
-            }
-
-            MessageBox.ShowInformation(pOwner, AppSettingsLoc.DieSicherungDerVorlagenWurdeErfolgreichErstellt, AppSettingsLoc.SicherungDerVorlagenErfolgreichErstellt);
-            return true;
+            return new Windows.Import.ImportVorlagenForm(string.Empty, true) { Owner = pOwner }.ShowDialog();
         }
 
         /// <summary>
-        /// Asks for a template archive and, once confirmed, unpacks it into the template folder,
-        /// replacing templates of the same name; null when cancelled.
+        /// Asks for a template package and opens the template import form on it, which unpacks
+        /// the chosen templates into the template folder; null when cancelled.
         /// </summary>
         public static bool? RestoreVorlagenDialog(Window pOwner)
         {
@@ -183,12 +174,7 @@ namespace SelteFen.Konfig
             if (vDialog.ShowDialog(pOwner) != true)
                 return null;
 
-            if (MessageBox.ShowQuestion(pOwner, AppSettingsLoc.BestehendeVorlagenÜberschreiben) != MessageBoxResult.Yes)
-                return false;
-
-            ExtractZip(vDialog.FileName, Extensions.GetVorlagenPath(string.Empty));
-            MessageBox.ShowInformation(pOwner, AppSettingsLoc.DieGewähltenVorlagenWurdeErfolgreichEingepielt, AppSettingsLoc.VorlagenEingespielt);
-            return true;
+            return new Windows.Import.ImportVorlagenForm(vDialog.FileName, false) { Owner = pOwner }.ShowDialog();
         }
 
         #endregion

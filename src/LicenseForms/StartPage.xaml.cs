@@ -1,17 +1,14 @@
 /*
  * The start window of the demo: it shows the edition with the days left, lets the user go on
  * testing (into the first-run setup while it has not run yet, else into the main window), enter a
- * licence key, or open the shop. Closing it any other way ends the program, as the demo-expired
- * window does.
+ * licence key in the licence window, or open the shop. Closing it any other way ends the program,
+ * as the demo-expired window does.
  */
 using System;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using SelteFen.AppDataSettings;
 using SelteFen.Konfig;
-using SelteFen.LicenseForms.Localization;
-using SelteFen.SubControls;
 
 namespace SelteFen.LicenseForms
 {
@@ -49,31 +46,17 @@ namespace SelteFen.LicenseForms
             }
         }
 
-        private async void BtnKeyEingebenClick(object pSender, RoutedEventArgs pE)
+        private void BtnKeyEingebenClick(object pSender, RoutedEventArgs pE)
         {
             try
             {
-                Mouse.OverrideCursor = Cursors.Wait;
-                btnKeyEingeben.IsEnabled = false;
-                tbErrorMsg.Text = StartPageResource.ÜberprüfungDesKeyIstGestartet;
-
-                // Lets the dispatcher draw the message before the validation blocks the UI thread.
-                await Task.Delay(1);
-
-                if (EnterLicenceControl.ValidateLicence(tbLizenzKey.Text, string.Empty, tbErrorMsg))
-                {
-                    ShowInstead(new MainWindow());
-                }
+                // The licence window's back button returns to a new start page.
+                ShowInstead(new EnterLicenceWindow());
             }
             catch (Exception ex)
             {
                 Common.HandleException(ex);
                 Common.ShowExceptionMessageBox(ex);
-            }
-            finally
-            {
-                btnKeyEingeben.IsEnabled = true;
-                Mouse.OverrideCursor = null;
             }
         }
 

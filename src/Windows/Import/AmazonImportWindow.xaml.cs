@@ -317,6 +317,20 @@ public partial class AmazonImportWindow
 
     private void MainDataGrid_OnMouseDoubleClick(object pSender, MouseButtonEventArgs pE)
     {
+        try
+        {
+            // Shows the items of the focused order, as the Gambio import does.
+            if (mainDataGrid.GetFocusedRow() is OrderAndShipmentFee vRow)
+            {
+                Window vWindow = new AmazonOrderItemsWindow(vRow.OrderWithOrderItems.Order, vRow.OrderWithOrderItems.OrderItems) { Owner = GetWindow(this) };
+                vWindow.ShowDialog();
+            }
+        }
+        catch (Exception vEx)
+        {
+            Common.HandleException(vEx);
+            Common.ShowExceptionMessageBox(vEx);
+        }
     }
 
     private void SaveUserData()

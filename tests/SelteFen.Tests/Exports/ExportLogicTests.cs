@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using SelteFen.Konfig.Export;
+using SelteFen.Konfig.Export.OSS;
+using SelteFen.Tests.EInvoice;
+using Xunit;
+
+namespace SelteFen.Tests.Exports
+{
+    /// <summary>
+    /// The export logic the expense and document screens' export dialogs call, on bookings and
+    /// documents made through the data layer, with the written files checked field by field.
+    /// Not reachable under Mono: the BMD rows (BmdExport.MakeRows calls the static
+    /// AusgabenUserControl.CheckKontoNummer of a WPF class), and the Mesonic lines and the ZM
+    /// declaration mapping, which lie in ExportMesonicWindow.Refresh and
+    /// ExportErklarungWindow.MapBuchungenToEnklarungObject.
+    /// </summary>
+    public class ExportLogicTests
+    {
+        private static string TempFile(string pName) => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "-" + pName);
+
+        /// <summary>
+        /// A booking stored through the data layer, held as the expense screen's list holds it
+        /// (with its VAT amount, which is not stored).
+        /// </summary>
+        private static Buchung MakeBuchung(BuchungTyp pTyp, DateTime pDatum, string pKonto, string pGKonto, decimal pNetto, decimal pUst, string pBeleg, string pUstLand = null)
+        {
+            TestDatabase.EnsureCreated();
+            var vBuchung = BuchungDal.CreateDefault(pTyp);
+            vBuchung.Datum = pDatum;
+            vBuchung.Konto = pKonto;
+            vBuchung.GKonto = pGKonto;
+            vBuchung.Netto = pNetto;
+            vBuchung.Ust = pUst;
+            vBuchung.Beleg = pBeleg;
+            vBuchung.Text = "Beleg " + pBeleg;
+            vBuchung.UstLand = pUstLand;
+            BuchungDal.Create(vBuchung);
+            vBuchung.UstBetrag = Math.Round(pNetto * pUst, 2);
+            return vBuchung;
+        }
+
+        [Fact]
+        public void DatevExtf_OfExpenseBookings_HasAccountsSidesPeriodAndReceiptLink()
+        {
+            var vAusgabe = MakeBuchung(BuchungTyp.AusgabeNeu, new DateTime(2025, 11, 20), "Bürobedarf (4930)", "Bank (1200)", 100m, 0.19m, "ER-17");
+            vAusgabe.DatevDokID = "a1b2c3d4";
+            var vGutschrift = MakeBuchung(BuchungTyp.AusgabeNeu, new DateTime(2025, 11, 3), "Wareneingang (3400)", "Kasse (1000)", -50m, 0.07m, "GS-4");
+            AppSettings.DatevBerater = "1001";
+            AppSettings.DatevMandant = "20002";
+            AppSettings.DatevSachkontennummernlänge = "4";
+            AppSettings.DatevWjBeginn = new DateTime(2020, 7, 1);
+            var vPath = TempFile("EXTF.csv");
+
+            // As ExportDatevWindow: bind the bookings (no period chosen), then write the file.
+            DatevExtfMapper.MakeFile(new List<Buchung> { vAusgabe, vGutschrift }, null, null).Write(vPath);
+
+            var vLines = File.ReadAllLines(vPath, Encoding.GetEncoding(1252));
+            Assert.Equal(4, vLines.Length);
+            var vHeader = vLines[0].Split(';');
+            Assert.Equal(new[] { "1001", "20002", "20250701", "4", "20251103", "20251120" }, vHeader.Skip(10).Take(6));
+            // Sorted by date: the credit first, on the credit side with its amount unsigned.
+            var vErste = vLines[2].Split(';');
+            Assert.Equal(new[] { "53,50", "\"H\"", "\"EUR\"" }, vErste.Take(3));
+            Assert.Equal(new[] { "3400", "1000", "\"\"", "0311", "\"GS-4\"" }, vErste.Skip(6).Take(5));
+            Assert.Equal("\"\"", vErste[19]);
+            var vZweite = vLines[3].Split(';');
+            Assert.Equal(new[] { "119,00", "\"S\"", "\"EUR\"" }, vZweite.Take(3));
+            Assert.Equal(new[] { "4930", "1200", "\"\"", "2011", "\"ER-17\"" }, vZweite.Skip(6).Take(5));
+            Assert.Equal("\"Beleg ER-17\"", vZweite[13]);
+            Assert.Equal("\"BEDI \"\"a1b2c3d4\"\"\"", vZweite[19]);
+        }
+
+        [Fact]
+        public void SalesLedger_OfSelectedInvoices_HasOneLinePerDocumentWithTotals()
+        {
+            var vDok = TestInvoice.Make();
+            // The document screen saves documents with their totals calculated.
+            vDok.CalcAll();
+            var vKunde = AppData.KundeList.GetById(vDok.KundeID);
+            var vPath = TempFile("Rechnungsausgangsbuch.csv");
+
+            // The document screen's DATEV menu item (MiExportDatevClick).
+            SelteFen.UserControls.DatevRechnungsausgangsbuch.WriteToFile(vPath, new List<Dokument> { vDok });
+
+            var vLines = File.ReadAllLines(vPath, Encoding.Default);
+            Assert.Equal("Belegdatum;Belegnummer;Kundennummer;Kunde;UID;Nettobetrag;Steuer;Bruttobetrag", vLines[0]);
+            Assert.Equal(2, vLines.Length);
+            Assert.Equal(new[]
+            {
+                TestInvoice.Datum.ToString("d"), vDok.Name, vKunde.Nummer.ToString(), vKunde.Name, vDok.Uid,
+                234m.ToString("N2"), 37.98m.ToString("N2"), 271.98m.ToString("N2")
+            }, vLines[1].Split(';'));
+        }
+
+        [Fact]
+        public void OssXml_OfBookings_SumsForeignEuSalesPerCountryAndRate()
+        {
+            AppSettings.MandantLand = "Österreich";
+            AppSettings.MandantUid = "ATU99999999";
+            AppSettings.MandantSteuernummer = "12 345/6789";
+            var vBuchungen = new List<Buchung>
+            {
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 4, 2), "Erlöse (4000)", "Bank (1200)", 100m, 0.22m, "AR-1", "Italien"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 5, 15), "Erlöse (4000)", "Bank (1200)", 50.50m, 0.22m, "AR-2", "Italien"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 6, 30), "Erlöse (4000)", "Bank (1200)", 80.00m, 0.19m, "AR-3", "Deutschland"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 3, 1), "Erlöse (4000)", "Bank (1200)", 999m, 0.2m, "AR-4", "Österreich"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 7, 1), "Erlöse (4000)", "Bank (1200)", 10m, 0.2m, "AR-5")
+            };
+            var vPath = TempFile("OSS.xml");
+
+            // As the expense screen's OSS export (BtnExportOSSÖsterreichClick).
+            OSSMapper.WriteOSSXml(OSSMapper.MakeOssXml(vBuchungen), vPath);
+
+            var vRoot = XDocument.Load(vPath).Root;
+            Assert.Equal("ATU99999999", vRoot.Element("Uid").Value);
+            Assert.Equal("12 345/6789", vRoot.Element("Steuernummer").Value);
+            Assert.Equal("2025-04", vRoot.Element("ZeitraumVon").Value);
+            Assert.Equal("2025-06", vRoot.Element("ZeitraumBis").Value);
+            Assert.Equal(new[] { "DE|19.00|80.00|15.20", "IT|22.00|150.50|33.11" }, vRoot.Elements("Umsatz").Select(pX => string.Join("|", pX.Attribute("Land").Value,
+                pX.Element("Steuersatz").Value, pX.Element("Bemessungsgrundlage").Value, pX.Element("Steuerbetrag").Value)));
+            Assert.Equal("48.31", vRoot.Element("SummeSteuerbetrag").Value);
+        }
+    }
+}

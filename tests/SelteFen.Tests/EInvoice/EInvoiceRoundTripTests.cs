@@ -58,32 +58,32 @@ namespace SelteFen.Tests.EInvoice
             // As ImportZugferdClick (DokumentUserControl.14): read, find the customer, link products.
             // (Its last step, DokumentDal.CreateFromAsync, needs EF's SaveChangesAsync, which the
             // EntityFramework build the tests run on does not have.)
-            var vStored = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vXmlPath }).Single();
-            ZugferdCommonBLL.CheckCustomerAndAdd(vStored, true, false);
-            await ZugferdCommonBLL.SetPositionsProdukt(vStored);
+            var vRead = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vXmlPath }).Single();
+            ZugferdCommonBLL.CheckCustomerAndAdd(vRead, true, false);
+            await ZugferdCommonBLL.SetPositionsProdukt(vRead);
 
-            var vPositionen = vStored.Position.OrderBy(pX => pX.Index).ToList();
-            Assert.Equal(vDok.KundeID, vStored.KundeID);
-            Assert.Equal(vDok.Name, vStored.Name);
-            Assert.Equal((int)DokumentTyp.Rechnung, vStored.Typ);
-            Assert.Equal(TestInvoice.Datum, vStored.Datum);
-            Assert.Equal(TestInvoice.Leistungsdatum, vStored.Leistungsdatum);
-            Assert.Equal(TestInvoice.Faellig, vStored.Nextmahnung);
-            Assert.Equal(TestInvoice.Zahlungsbedingungen, vStored.ZfZahlungsbedingungen);
-            Assert.Equal("Muster Handel GmbH", vStored.Firma);
-            Assert.Equal(vDok.Uid, vStored.Uid);
-            Assert.Equal("München", vStored.AdrOrt);
-            Assert.Equal("Lieferant AG", vStored.ZfName);
-            Assert.Equal("ATU12345678", vStored.ZfUid);
-            Assert.Equal("AT611904300234573201", vStored.ZfIban);
+            var vPositionen = vRead.Position.OrderBy(pX => pX.Index).ToList();
+            Assert.Equal(vDok.KundeID, vRead.KundeID);
+            Assert.Equal(vDok.Name, vRead.Name);
+            Assert.Equal((int)DokumentTyp.Rechnung, vRead.Typ);
+            Assert.Equal(TestInvoice.Datum, vRead.Datum);
+            Assert.Equal(TestInvoice.Leistungsdatum, vRead.Leistungsdatum);
+            Assert.Equal(TestInvoice.Faellig, vRead.Nextmahnung);
+            Assert.Equal(TestInvoice.Zahlungsbedingungen, vRead.ZfZahlungsbedingungen);
+            Assert.Equal("Muster Handel GmbH", vRead.Firma);
+            Assert.Equal(vDok.Uid, vRead.Uid);
+            Assert.Equal("München", vRead.AdrOrt);
+            Assert.Equal("Lieferant AG", vRead.ZfName);
+            Assert.Equal("ATU12345678", vRead.ZfUid);
+            Assert.Equal("AT611904300234573201", vRead.ZfIban);
             // The two lines, then the discount booked per VAT rate as allowance positions.
             Assert.Equal(new[] { "Beratung", "Fachbuch", "Rabatt", "Rabatt" }, vPositionen.Select(pX => pX.Name));
             Assert.Equal(new decimal?[] { 100m, 20m, -6m, -20m }, vPositionen.Select(pX => pX.Netto));
             Assert.Equal(new decimal?[] { 0.19m, 0.07m, 0.07m, 0.19m }, vPositionen.Select(pX => pX.Ustprozent));
             Assert.Equal("Stunde", vPositionen[0].Einheit);
-            AssertTaxLines(vStored.UStItemList);
-            Assert.Equal(234.00m, vStored.Netto);
-            Assert.Equal(271.98m, vStored.Brutto);
+            AssertTaxLines(vRead.UStItemList);
+            Assert.Equal(234.00m, vRead.Netto);
+            Assert.Equal(271.98m, vRead.Brutto);
         }
 
         [Fact]

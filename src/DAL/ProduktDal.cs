@@ -649,7 +649,7 @@ namespace SelteFen.DAL
 
         /// <summary>
         /// Sets each non-null product back to Status 1 and saves it through the shared context,
-        /// then reloads the product cache.
+        /// then reloads the product cache and sets the next product number past the highest active one.
         /// </summary>
         public static async Task RestoreAsync(IEnumerable<Produkt> pProdukts)
         {
@@ -680,9 +680,9 @@ namespace SelteFen.DAL
             // saved.
             await AppData.RefreshAsync(AppData.CacheToRefresh.Produkt);
 
-            var vMaxProduktNummer = AppData.KundeListFilterd.OrderByDescending(pX => pX.Nummer).FirstOrDefault()?.Nummer;
+            var vMaxProduktNummer = AppData.ProduktList.Where(pX => pX.Status != 200).OrderByDescending(pX => pX.Nummer).FirstOrDefault()?.Nummer;
 
-            AppSettings.Kundennummer = vMaxProduktNummer.GetValueOrDefault() + 1;
+            AppSettings.Produktnummer = vMaxProduktNummer.GetValueOrDefault() + 1;
             AppSettings.Save(null, true);
         }
 

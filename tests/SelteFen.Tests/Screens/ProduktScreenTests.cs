@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using Xunit;
+
+namespace SelteFen.Tests.Screens
+{
+    /// <summary>
+    /// The product screen's jobs through the data layer it calls (New, Save, Copy), and the
+    /// document screen's adding of a bill-of-materials product (BtnPositionDazuClick): the parent
+    /// line books no stock, its component lines book theirs.
+    /// </summary>
+    public class ProduktScreenTests
+    {
+        private static async Task<Produkt> NewProdukt(string pName, decimal pBestand)
+        {
+            var vProdukt = await ProduktDal.CreatePhysicalAsync();
+            vProdukt.Name = pName;
+            vProdukt.Lager = true;
+            vProdukt.Bestand = pBestand;
+            vProdukt.Nettopreis = 10m;
+            await ProduktDal.UpdateAsync(vProdukt);
+            return vProdukt;
+        }
+
+        private static decimal? Bestand(int pId)
+        {
+            AppData.ReadChangedProdukt();
+            return AppData.ProduktList.Single(pX => pX.ID == pId).Bestand;
+        }
+
+        [Fact]
+        public async Task ProductWithTierPricesAndBillOfMaterialsIsCopiedAndBooksComponentStock()
+        {
+            TestDatabase.EnsureCreated();
+            var vTag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            AppSettings.LagerRechnung = true;
+            AppSettings.LagerFromStueckliste = true;
+            AppData.ReadChangedProdukt();
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+
+            var vTeilA = await NewProdukt("Teil A " + vTag, 10m);
+            var vTeilB = await NewProdukt("Teil B " + vTag, 10m);
+            var vSet = await NewProdukt("Set " + vTag, 5m);
+            vSet.Staffelpreise = "10:9.5;50:8.9";
+            vSet.StueckListe = vTeilA.Nummer + ":2;" + vTeilB.Nummer + ":0.5;";
+            await ProduktDal.UpdateAsync(vSet);
+
+            // Copy
+            var vKopie = await ProduktDal.CopyAsync(vSet);
+            AppData.ReadChangedProdukt();
+            var vKopieGelesen = AppData.ProduktList.Single(pX => pX.ID == vKopie.ID);
+            Assert.Equal(AppDataSettings.Localization.AppSettings.KopieVon + vSet.Name, vKopieGelesen.Name);
+            Assert.NotEqual(vSet.Nummer, vKopieGelesen.Nummer);
+            Assert.Equal("10:9.5;50:8.9", vKopieGelesen.Staffelpreise);
+            Assert.Equal(vSet.StueckListe, vKopieGelesen.StueckListe);
+            Assert.True(vKopieGelesen.IsStücklisteProdukt());
+
+            // The set added to an invoice, 3 pieces: parent without stock booking, then its components
+            var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
+            var vParent = PositionDal.CreateDefault(vDok, 1);
+            vParent.ProduktID = vSet.ID;
+            vParent.Name = vSet.Name;
+            vParent.Menge = 3;
+            vParent = PositionDal.Create(vDok, 1, 20m, vParent, false);
+            var vElemente = vSet.StueckListe.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            for (var vIndex = 0; vIndex < vElemente.Length; vIndex++)
+            {
+                var vLine = vElemente[vIndex].Split(':');
+                var vTeil = AppData.ProduktList.Single(pX => pX.Nummer == int.Parse(vLine[0]) && pX.Name.EndsWith(vTag));
+                var vSub = PositionDal.CreateDefault(vDok, 3 + vIndex);
+                vSub.ProduktID = vTeil.ID;
+                vSub.Menge = decimal.Parse(vLine[1], System.Globalization.CultureInfo.InvariantCulture) * vParent.Menge;
+                vSub.HiddenInfo = "#STPARID_" + vParent.ID;
+                PositionDal.Create(vDok, vSub.Index, 20m, vSub, true);
+                vParent.HiddenInfo = "#ST_" + vSet.StueckListe;
+                PositionDal.UpdateWithLager(vParent, vDok.DokumentTyp, true);
+            }
+
+            Assert.Equal(4m, Bestand(vTeilA.ID));
+            Assert.Equal(8.5m, Bestand(vTeilB.ID));
+            Assert.Equal(5m, Bestand(vSet.ID));
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+            Assert.Equal(2, vParent.GetChildrenForStücklistePos(vDok.PositionList).Count);
+            Assert.True(vDok.PositionList.Single(pX => pX.ID == vParent.ID).IsStücklisteParent());
+
+            // A changed quantity on the parent line books no stock while stock follows the list
+            vParent.Menge = 4;
+            PositionDal.UpdateWithLager(vParent, vDok.DokumentTyp, true);
+            Assert.Equal(5m, Bestand(vSet.ID));
+        }
+
+        [Fact]
+        public async Task WithStockFromTheSetItself_ParentLineBooksAndComponentLinesDoNot()
+        {
+            TestDatabase.EnsureCreated();
+            var vTag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            AppSettings.LagerRechnung = true;
+            AppSettings.LagerFromStueckliste = false;
+            try
+            {
+                await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+                var vTeil = await NewProdukt("Teil " + vTag, 10m);
+                var vSet = await NewProdukt("Set " + vTag, 5m);
+                var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
+                var vParent = PositionDal.Create(vDok, 1, 20m, new Position { ProduktID = vSet.ID, Menge = 2, HiddenInfo = "#ST_" + vTeil.Nummer + ":1;" });
+                PositionDal.Create(vDok, 2, 20m, new Position { ProduktID = vTeil.ID, Menge = 2, HiddenInfo = "#STPARID_" + vParent.ID });
+
+                Assert.Equal(3m, Bestand(vSet.ID));
+                Assert.Equal(10m, Bestand(vTeil.ID));
+            }
+            finally
+            {
+                AppSettings.LagerFromStueckliste = true;
+            }
+        }
+
+        [Fact]
+        public async Task ProductRestoredFromTheRecycleBinKeepsItsNumberOutOfTheNextNew()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.ReadChangedProdukt();
+            var vProdukt = await ProduktDal.CreatePhysicalAsync();
+
+            await ProduktDal.DeleteAsync(new[] { vProdukt });
+            await ProduktDal.RestoreAsync(new[] { vProdukt });
+
+            Assert.NotEqual(vProdukt.Nummer, (await ProduktDal.CreatePhysicalAsync()).Nummer);
+        }
+    }
+}

@@ -65,7 +65,7 @@ namespace SelteFen.Tests.Screens
             vParent.ProduktID = vSet.ID;
             vParent.Name = vSet.Name;
             vParent.Menge = 3;
-            vParent = PositionDal.Create(vDok, 1, 20m, vParent, false);
+            vParent = PositionDal.Create(vDok, 1, 0.2m, vParent, false);
             var vElemente = vSet.StueckListe.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
             for (var vIndex = 0; vIndex < vElemente.Length; vIndex++)
             {
@@ -75,7 +75,7 @@ namespace SelteFen.Tests.Screens
                 vSub.ProduktID = vTeil.ID;
                 vSub.Menge = decimal.Parse(vLine[1], System.Globalization.CultureInfo.InvariantCulture) * vParent.Menge;
                 vSub.HiddenInfo = "#STPARID_" + vParent.ID;
-                PositionDal.Create(vDok, vSub.Index, 20m, vSub, true);
+                PositionDal.Create(vDok, vSub.Index, 0.2m, vSub, true);
                 vParent.HiddenInfo = "#ST_" + vSet.StueckListe;
                 PositionDal.UpdateWithLager(vParent, vDok.DokumentTyp, true);
             }
@@ -106,8 +106,8 @@ namespace SelteFen.Tests.Screens
                 var vTeil = await NewProdukt("Teil " + vTag, 10m);
                 var vSet = await NewProdukt("Set " + vTag, 5m);
                 var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
-                var vParent = PositionDal.Create(vDok, 1, 20m, new Position { ProduktID = vSet.ID, Menge = 2, HiddenInfo = "#ST_" + vTeil.Nummer + ":1;" });
-                PositionDal.Create(vDok, 2, 20m, new Position { ProduktID = vTeil.ID, Menge = 2, HiddenInfo = "#STPARID_" + vParent.ID });
+                var vParent = PositionDal.Create(vDok, 1, 0.2m, new Position { ProduktID = vSet.ID, Menge = 2, HiddenInfo = "#ST_" + vTeil.Nummer + ":1;" });
+                PositionDal.Create(vDok, 2, 0.2m, new Position { ProduktID = vTeil.ID, Menge = 2, HiddenInfo = "#STPARID_" + vParent.ID });
 
                 Assert.Equal(3m, Bestand(vSet.ID));
                 Assert.Equal(10m, Bestand(vTeil.ID));

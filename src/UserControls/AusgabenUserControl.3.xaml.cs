@@ -44,8 +44,10 @@ namespace SelteFen.UserControls
         {
             var vFaktor = 1;
 
-            // Payments and the VAT item list are recalculated first so that OffeneSumme and
-            // UStItemList reflect the current document before they are read.
+            // Totals, payments and the VAT item list are recalculated first so that OffeneSumme
+            // and UStItemList reflect the current document before they are read; the cached
+            // document carries no article totals until Calc runs.
+            pDokument.Calc(false);
             pDokument.CalcZahlungen(null);
             pDokument.CalcUStItemList();
 
@@ -182,6 +184,7 @@ namespace SelteFen.UserControls
             if (pDokument == null)
                 return;
 
+            pDokument.Calc(false);
             pDokument.CalcZahlungen(null);
             pDokument.CalcUStItemList();
 
@@ -385,6 +388,7 @@ namespace SelteFen.UserControls
                     // what PerformMultiUSt receives.
                     var vBuchungTmp = pBuchung;
                     pBuchung.UstCode = "Sonstige";
+                    vDokument.Calc(false);
                     vDokument.CalcUStItemList();
                     PerformMultiUSt(vBuchungTmp, pBuchungenFinal, vDokument, pIsSollBesteuerung);
                 }
@@ -398,6 +402,7 @@ namespace SelteFen.UserControls
                 // account before it is split by rate.
                 if (pIsSollBesteuerung)
                     pBuchung.Konto = AppSettings.KontenplanVerbindlichkeitGutschrift;
+                vDokument.Calc(false);
                 vDokument.CalcUStItemList();
                 PerformMultiUSt(vBuchungTmp, pBuchungenFinal, vDokument, pIsSollBesteuerung);
             }

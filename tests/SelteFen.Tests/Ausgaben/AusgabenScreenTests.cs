@@ -1,0 +1,149 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using Xunit;
+
+namespace SelteFen.Tests.Ausgaben
+{
+    /// <summary>
+    /// The income and expenses screen through the data layer and the entity rules it calls. The
+    /// ledger's own steps (ComputeBuchungen, PerformMultiUSt, GetSollHabenDataSource and the
+    /// account balances of RefreshKontenPanel, AnlagenBuchen, CalcAnlagen) are members of the
+    /// AusgabenUserControl (WPF) and are not reached here.
+    /// </summary>
+    public class AusgabenScreenTests
+    {
+        private static Buchung Buchen(BuchungTyp pTyp, string pText, DateTime pDatum, decimal pNetto, decimal pUst, string pKonto = "Miete (4500)", string pGKonto = "Bank (2800)", int? pDokumentId = null)
+        {
+            return BuchungDal.Create(new Buchung
+            {
+                Typ = (int)pTyp, Text = pText, Datum = pDatum, Netto = pNetto, Ust = pUst,
+                Konto = pKonto, GKonto = pGKonto, DokumentID = pDokumentId, LastDateChanged = DateTime.Now
+            });
+        }
+
+        [Fact]
+        public async Task ExpenseOfAReceiptIsSplitIntoOneEntryPerVatRate()
+        {
+            TestDatabase.EnsureCreated();
+            var vTag = "Au" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var vBeleg = DokumentDal.CreatePhysical(DokumentTyp.Quittung);
+            foreach (var (vIndex, vNetto, vUst) in new[] { (1, 20m, 0.2m), (2, 5m, 0.1m) })
+            {
+                var vPos = PositionDal.CreateDefault(vBeleg, vIndex);
+                vPos.IstPreisBrutto = false;
+                vPos.Netto = vNetto;
+                vPos.Menge = 1;
+                vPos.RenewPreise();
+                PositionDal.Create(vBeleg, vIndex, vUst, vPos, false);
+            }
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+            vBeleg.CalcAll();
+            DokumentDal.Update(vBeleg);
+            Buchen(BuchungTyp.Ausgabe, vTag, new DateTime(2024, 2, 10), 25m, 0.18m, pDokumentId: vBeleg.ID);
+
+            // DataBindEa: bookings of the period, VAT amount from the stored rate
+            var vZahlung = BuchungDal.ReadBuchungenAll(new DateTime(2024, 2, 1), new DateTime(2024, 2, 29)).Single(pX => pX.Text == vTag);
+            vZahlung.UstBetrag = vZahlung.Netto * vZahlung.Ust;
+            Assert.Equal(29.5m, vZahlung.Brutto);
+
+            // ComputeBuchungen -> PerformMultiUSt: the receipt's VAT items, one copied entry each (whole payment)
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Dokument);
+            var vDokument = AppData.DokumentList.GetById(vZahlung.DokumentID);
+            vDokument.Calc(false);
+            vDokument.CalcUStItemList();
+            Assert.Equal(vDokument.GesamtPreisBrutto, vZahlung.Brutto);
+            var vEintraege = vDokument.UStItemList
+                .Select(pX => new Buchung(vZahlung) { Ust = pX.Prozent, UstBetrag = pX.Betrag, Netto = pX.Netto })
+                .OrderByDescending(pX => pX.Ust).ToList();
+
+            Assert.Equal(new decimal?[] { 24m, 5.5m }, vEintraege.Select(pX => pX.Brutto));
+            Assert.Equal(new[] { 4m, 0.5m }, vEintraege.Select(pX => decimal.Round(pX.UstBetrag.Value, 2)));
+            Assert.All(vEintraege, pX =>
+            {
+                Assert.Equal(vZahlung.ID, pX.ID);
+                Assert.Equal("Miete (4500)", pX.Konto);
+                Assert.Equal(vBeleg.ID, pX.DokumentID);
+                Assert.Equal(new DateTime(2024, 2, 10), pX.Leistungsdatum);
+            });
+            Assert.Equal(vZahlung.Brutto, vEintraege.Sum(pX => pX.Brutto));
+        }
+
+        [Fact]
+        public void StatementOfAPeriodTotalsIncomeAndExpensesOfItsDays()
+        {
+            TestDatabase.EnsureCreated();
+            var vTag = "Ea" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Buchen(BuchungTyp.Einnahme, "Honorar " + vTag, new DateTime(2023, 3, 1), 100m, 0.2m, "Bank (2800)", "Erlöse (4000)");
+            Buchen(BuchungTyp.Ausgabe, "Miete " + vTag, new DateTime(2023, 3, 20), 50m, 0.1m);
+            Buchen(BuchungTyp.Gutschrift, "Gutschrift " + vTag, new DateTime(2023, 3, 31, 23, 0, 0), 10m, 0m);
+            Buchen(BuchungTyp.Ausgabe, "April " + vTag, new DateTime(2023, 4, 1), 70m, 0m);
+            var vGeloescht = Buchen(BuchungTyp.Ausgabe, "Storniert " + vTag, new DateTime(2023, 3, 15), 30m, 0m);
+            BuchungDal.Delete(new[] { vGeloescht });
+
+            var vListe = BuchungDal.ReadBuchungenAll(new DateTime(2023, 3, 1), new DateTime(2023, 3, 31));
+            foreach (var vBuchung in vListe)
+                vBuchung.UstBetrag = vBuchung.Netto * vBuchung.Ust;
+            var vPeriode = Helpers.SearchInAusgaben(vTag, vListe).ToList();
+
+            Assert.Equal(3, vPeriode.Count);
+            var vEinnahmen = vPeriode.Where(pX => pX.TypTextEA == Buchung.EinnahmeK).Sum(pX => pX.Brutto);
+            var vAusgaben = vPeriode.Where(pX => pX.TypTextEA == Buchung.AusgabeK).Sum(pX => pX.Brutto);
+            Assert.Equal(120m, vEinnahmen);
+            Assert.Equal(65m, vAusgaben);
+        }
+
+        [Fact]
+        public async Task FixedAssetShowsItsYearlyDepreciationAndBookValue()
+        {
+            TestDatabase.EnsureCreated();
+            var vAnlage = AnlangenBuchaltungDal.CreatePhysical();
+            await AppData.RefreshAsync(AppData.CacheToRefresh.AnlagenBuchaltung);
+            Assert.Contains(AppData.AnlagenBuchaltungListFilterd, pX => pX.ID == vAnlage.ID);
+
+            vAnlage.Name = "Lieferwagen";
+            vAnlage.Anschaffungswert = 10000m;
+            vAnlage.NutzungsdauerJahr = 5;
+            vAnlage.Inbetriebnahme = new DateTime(DateTime.Now.Year - 2, 7, 1);
+            await AnlangenBuchaltungDal.UpdateAsync(vAnlage);
+            await AppData.RefreshAsync(AppData.CacheToRefresh.AnlagenBuchaltung);
+
+            var vGelesen = AnlangenBuchaltungDal.Read(null).Single(pX => pX.ID == vAnlage.ID);
+            Assert.Equal(0.2m, vGelesen.AfASatz);
+            Assert.Equal(2000m, vGelesen.JahresAfA);
+            Assert.Equal(3m, vGelesen.Restjahre);
+            Assert.Equal(6000m, vGelesen.Buchwert);
+            Assert.Equal("Lieferwagen", AppData.AnlagenBuchaltungList.Single(pX => pX.ID == vAnlage.ID).Name);
+
+            // a life of 3 years rounds the yearly amount to cents; without a start date no book value
+            var vOhneStart = new Anlagenbuchhaltung { Anschaffungswert = 1000m, NutzungsdauerJahr = 3 };
+            Assert.Equal(333.33m, vOhneStart.JahresAfA);
+            Assert.Null(vOhneStart.Restjahre);
+            Assert.Null(vOhneStart.Buchwert);
+        }
+
+        [Fact]
+        public void AccountViewSortsAccountsByNumberAndSidesBookingsByKind()
+        {
+            // the account tabs are ordered by the number in brackets, accounts without one come first
+            var vKonten = new[] { "Miete (4500)", "Kasse", "Bank (2800)", "Erlöse (4000) alt (9999)", "Privat (12)" };
+            Assert.Equal(new[] { "Kasse", "Privat (12)", "Bank (2800)", "Erlöse (4000) alt (9999)", "Miete (4500)" },
+                vKonten.OrderBy(Helpers.GetKontoNummer).ThenBy(pX => pX).ToArray());
+            Assert.Equal("4000", "Erlöse (4000) alt (9999)".GetKontoNummer());
+
+            // the lines show amounts without sign on either side
+            Assert.Equal(12.5m, Helpers.Abs(-12.5m));
+            Assert.Null(Helpers.Abs(null));
+
+            // the kind decides the side: credit notes and depreciation count as expenses, claims as income
+            Assert.Equal(Buchung.AusgabeK, new Buchung { Typ = (int)BuchungTyp.Gutschrift }.TypTextEA);
+            Assert.Equal(Buchung.AusgabeK, new Buchung { Typ = (int)BuchungTyp.Abschreibung }.TypTextEA);
+            Assert.Equal(Buchung.EinnahmeK, new Buchung { Typ = (int)BuchungTyp.Forderung }.TypTextEA);
+            Assert.Equal(Buchung.BuchungK, new Buchung { Typ = null }.TypTextEA);
+            Assert.Equal(-40m, new SollHabenViewItem { Haben = 40m }.Bewegung);
+        }
+    }
+}

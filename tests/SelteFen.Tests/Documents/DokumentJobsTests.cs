@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using SelteFen.AppDataSettings;
+using SelteFen.DAL;
+using SelteFen.Konfig;
+using Xunit;
+
+namespace SelteFen.Tests.Documents
+{
+    /// <summary>
+    /// The jobs of the document screen (DokumentUserControl) through the data-layer calls it makes,
+    /// in its order: new invoice, copy along the document flow, cancellation, GoB lock.
+    /// </summary>
+    [Collection("TestDatabase")]
+    public class DokumentJobsTests
+    {
+        public DokumentJobsTests()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+        }
+
+        [Fact]
+        public async Task NewInvoice_PositionsVatPerRateAndTotals_AreSavedWithNextNumber()
+        {
+            var vKunde = await Belege.NeuerKundeAsync();
+
+            var vRechnung = await Belege.NeuesDokumentAsync(DokumentTyp.Rechnung, vKunde,
+                ("Beratung", 2m, 100m, 0.19m), ("Buch", 3m, 10m, 0.07m));
+            var vNaechste = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Rechnung);
+
+            var (vDok, vPositionen) = Belege.Laden(vRechnung.ID);
+            Assert.Equal(vKunde.ID, vDok.KundeID);
+            Assert.Equal((int)DokumentStatus.Offen, vDok.Status);
+            Assert.Equal(new[] { "Beratung", "Buch" }, vPositionen.Select(pX => pX.Name));
+            Assert.Equal(new[] { 1, 2 }, vPositionen.Select(pX => pX.Index));
+            Assert.Equal(230m, vDok.Netto);
+            Assert.Equal(40.10m, vDok.Ust);
+            Assert.Equal(270.10m, vDok.Brutto);
+            Assert.Equal(270.10m, vDok.OffenerBetrag);
+            Assert.Contains(vDok.Nummer.ToString(), vDok.Name);
+            Assert.Equal(vDok.Nummer + 1, vNaechste.Nummer);
+
+            Assert.Equal(new[] { 0.07m, 0.19m }, vRechnung.UStItemList.Select(pX => pX.Prozent));
+            Assert.Equal(new[] { 30m, 200m }, vRechnung.UStItemList.Select(pX => Math.Round(pX.Netto, 2)));
+            Assert.Equal(new[] { 2.10m, 38m }, vRechnung.UStItemList.Select(pX => Math.Round(pX.Betrag, 2)));
+        }
+            /// <summary>
+        /// Copy to another type (CopyClick -> HandleSammelrechnung -> SammelrechnungWindow "1:1",
+        /// texts and reference ticked), then the screen's rebind.
+        /// </summary>
+        private static async Task<Dokument> KopierenAsync(Dokument pQuelle, DokumentTyp pZiel)
+        {
+            var vNeu = await DokumentDal.CreatePhysicalAsync(pZiel);
+            await DokumentDal.CopyDokPlain(pQuelle, vNeu, pZiel, true, true, false, false, false, false, false, false, false, false);
+            vNeu.Referenz = pQuelle.Name;
+            if (string.IsNullOrEmpty(pQuelle.Referenz))
+                pQuelle.Referenz = vNeu.Name;
+            vNeu.Calc();
+            await DokumentDal.UpdateAsync(vNeu);
+            await DokumentDal.UpdateAsync(pQuelle);
+            await PositionDal.UpdateBulkAsync(pQuelle.PositionList);
+            await AppData.RefreshAll();
+            return vNeu;
+        }
+
+        [Fact]
+        public async Task OfferToOrderToInvoice_KeepsPositionsTotalsAndLinks_WithEachTypesNumber()
+        {
+            var vKunde = await Belege.NeuerKundeAsync();
+            var vAngebot = await Belege.NeuesDokumentAsync(DokumentTyp.Angebot, vKunde,
+                ("Planung", 4m, 80m, 0.19m), ("Material", 10m, 2.5m, 0.07m));
+
+            var vAuftrag = await KopierenAsync(vAngebot, DokumentTyp.Auftragsbestätigung);
+            var vRechnung = await KopierenAsync(AppData.DokumentList.GetById(vAuftrag.ID), DokumentTyp.Rechnung);
+
+            var (vA, vAPos) = Belege.Laden(vAngebot.ID);
+            var (vB, vBPos) = Belege.Laden(vAuftrag.ID);
+            var (vR, vRPos) = Belege.Laden(vRechnung.ID);
+
+            Assert.Equal((int)DokumentTyp.Auftragsbestätigung, vB.Typ);
+            Assert.Equal((int)DokumentTyp.Rechnung, vR.Typ);
+            foreach (var vDok in new[] { vB, vR })
+            {
+                Assert.Equal(vKunde.ID, vDok.KundeID);
+                Assert.Equal(vA.Brutto, vDok.Brutto);
+                Assert.Equal(vA.Netto, vDok.Netto);
+                Assert.Contains(vDok.Nummer.ToString(), vDok.Name);
+            }
+            Assert.NotEqual(vA.Name, vB.Name);
+            Assert.NotEqual(vB.Name, vR.Name);
+
+            foreach (var vPositionen in new[] { vBPos, vRPos })
+            {
+                Assert.Equal(vAPos.Select(pX => (pX.Name, pX.Menge, pX.Netto, pX.Ustprozent)), vPositionen.Select(pX => (pX.Name, pX.Menge, pX.Netto, pX.Ustprozent)));
+                Assert.Equal(new[] { 1, 2 }, vPositionen.Select(pX => pX.Index));
+            }
+
+            // each copy names its source; the source names its first copy
+            Assert.Equal(vA.Name, vB.Referenz);
+            Assert.Equal(vB.Name, vR.Referenz);
+            Assert.Equal(vB.Name, vA.Referenz);
+        }
+
+        [Fact]
+        public async Task CancelInvoice_CopiesNegatedLinesAndDiscount_BothCancelledAndLinked()
+        {
+            var vKunde = await Belege.NeuerKundeAsync();
+            var vRechnung = await Belege.NeuesDokumentAsync(DokumentTyp.Rechnung, vKunde, ("Montage", 2m, 50m, 0.19m));
+            vRechnung.ZuAbSchlagBetrag2 = -10m;
+            vRechnung.CalcAll();
+            await DokumentDal.UpdateAsync(vRechnung);
+
+            // BtnStornoAsNewClick
+            var vStorno = await DokumentDal.CreatePhysicalAsync(vRechnung.DokumentTyp);
+            await DokumentDal.CopyDokPlain(vRechnung, vStorno, vStorno.DokumentTyp, true, true, true, false, pNeedStockHandling: AppSettings.ChangeStock, pDokumentIsStorno: true);
+            vStorno.SetStatus(DokumentStatus.Storniert);
+            vRechnung.SetStatus(DokumentStatus.Storniert);
+            vStorno.Referenz = vRechnung.Name;
+            vRechnung.Referenz = vStorno.Name;
+            vStorno.Calc(true);
+            await DokumentDal.UpdateAsync(new List<Dokument> { vStorno, vRechnung });
+
+            var (vR, _) = Belege.Laden(vRechnung.ID);
+            var (vS, vSPos) = Belege.Laden(vStorno.ID);
+            Assert.Equal(109m, vR.Brutto);
+            Assert.Equal(-109m, vS.Brutto);
+            Assert.Equal(-vR.Netto, vS.Netto);
+            Assert.Equal(-vR.Ust, vS.Ust);
+            Assert.Equal(new decimal?[] { -2m }, vSPos.Select(pX => pX.Menge));
+            Assert.Equal(10m, vS.ZuAbSchlagBetrag2);
+            Assert.Equal((int)DokumentStatus.Storniert, vR.Status);
+            Assert.Equal((int)DokumentStatus.Storniert, vS.Status);
+            Assert.Equal(vS.Name, vR.Referenz);
+            Assert.Equal(vR.Name, vS.Referenz);
+            Assert.Equal(-109m, vS.OffenerBetrag);
+        }
+
+        [Fact]
+        public async Task LockDocument_StaysLockedThroughLaterStatusChanges_WithLockDateInHistory()
+        {
+            var vKultur = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = Constants.DefCul;
+            try
+            {
+                var vRechnung = await Belege.NeuesDokumentAsync(DokumentTyp.Rechnung, await Belege.NeuerKundeAsync(), ("Wartung", 1m, 100m, 0.19m));
+
+                // BtnGobLockClick
+                vRechnung.SetGesperrt();
+                await DokumentDal.UpdateAsync(new List<Dokument> { vRechnung });
+
+                var (vDok, _) = Belege.Laden(vRechnung.ID);
+                Assert.True(vDok.IstGesperrt);
+                Assert.Equal((int)DokumentStatus.OffenGesperrt, vDok.Status);
+                Assert.Equal(DateTime.Now.Date, vDok.GoBGeperrt?.Date);
+
+                // a locked document keeps its lock when it is paid, due, cancelled or reopened
+                foreach (var (vNeu, vGesperrt) in new[] {
+                             (DokumentStatus.Bezahlt, DokumentStatus.BezahltGesperrt), (DokumentStatus.Fällig, DokumentStatus.FälligGesperrt),
+                             (DokumentStatus.Storniert, DokumentStatus.StorniertGesperrt), (DokumentStatus.Offen, DokumentStatus.OffenGesperrt) })
+                {
+                    vDok.SetStatus(vNeu);
+                    Assert.Equal((int)vGesperrt, vDok.Status);
+                    Assert.True(vDok.IstGesperrt);
+                }
+
+                vDok.SetGesperrt();
+                Assert.Equal((int)DokumentStatus.OffenGesperrt, vDok.Status);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = vKultur;
+            }
+        }
+    }
+}

@@ -357,7 +357,7 @@ namespace SelteFen.DAL
                 else
                 {
                     if (ZuAbSchlagBetrag2 != null)
-                        RabattProzent = Konfig.Helpers.Divide(ZuAbSchlagBetrag2, ArtikelNetto + (RabattProzentBetragBrutto ?? 0), vRgl);
+                        RabattProzent = Konfig.Helpers.Divide(ZuAbSchlagBetrag2, ArtikelNetto + (RabattProzentBetragNetto ?? 0), vRgl);
 
                     RabattFixBetragNetto = ZuAbSchlagBetrag2;
 

@@ -381,8 +381,8 @@ namespace SelteFen.Windows
                     }
 
                     // Totals are recalculated once all positions are in place, before the reminder
-                    // is stored.
-                    vMahnungDokument.CalcAll(null, false);
+                    // is stored, from the positions added to it above.
+                    vMahnungDokument.CalcAll(null, true);
 
                     foreach (var vDokument in _dokumentList)
                     {

@@ -384,6 +384,7 @@ public partial class ProvisionWindow : DXWindow, IComponentConnector
     vPosition.RenewPreise();
 
     await PositionDal.UpdateAsync(vPosition, DokumentTyp.Gutschrift, true);
+    vDokument.Position.Add(vPosition);
 
     vDokument.Calc();
     vDokument.Betreff = pBetreff;

@@ -875,6 +875,7 @@ namespace SelteFen.Windows
 
                         // The stock change applies only if the stock dialog left vChangeStock on.
                         PositionDal.Add(vPosition, vDokument.DokumentTyp, vChangeStock);
+                        vDokument.Position.Add(vPosition);
                     }
 
                     // Totals are calculated before payments are copied; each CopyZahlungenAndCalc

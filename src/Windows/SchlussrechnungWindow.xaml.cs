@@ -219,8 +219,9 @@ namespace SelteFen.Windows
 					foreach (Dokument vSingleDoc in _dokumentsList)
 					{
 						// Must run before UStItemList is read; it yields one entry per tax rate,
-						// and each entry becomes its own negative line.
-						vSingleDoc.CalcUStItemList();
+						// and each entry becomes its own negative line. The whole calculation runs,
+						// since the rates are shares of the article totals that Calc computes.
+						vSingleDoc.CalcAll();
 
 						foreach (var vUStItem in vSingleDoc.UStItemList)
 						{

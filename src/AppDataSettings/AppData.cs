@@ -168,7 +168,8 @@ namespace SelteFen.AppDataSettings
             ReloadEinstellungen(true);
 
             // Each table is read with a context of its own, as the data layer does by default, so the
-            // cached entities are not linked into one graph.
+            // cached entities are not linked into one graph; LinkPositionen hands each document its
+            // positions.
             LastDateRefreshedKunde = DateTime.Now;
             var vKunden = KundeDal.Read(null) ?? new List<Kunde>();
             LastDateRefreshedProdukt = DateTime.Now;
@@ -220,6 +221,8 @@ namespace SelteFen.AppDataSettings
                 ZeiterFassungList.Fill(vZeiten);
                 WiederholungList.Fill(vWiederholungen);
             }
+
+            LinkPositionen(DokumentList);
 
             Common.Dbg("AppData LoadAll End");
         }
@@ -414,7 +417,23 @@ namespace SelteFen.AppDataSettings
             else
                 DokumentList.ReNewItems(vChanged, true);
 
+            LinkPositionen(vChanged);
             return vChanged;
+        }
+
+        /// <summary>
+        /// Calc, the preview and the print paths read a cached document's positions from
+        /// Dokument.Position: each cached document holds its list of PositionDict there, so the
+        /// positions read later show in it as well.
+        /// </summary>
+        private static void LinkPositionen(IEnumerable<Dokument> pDokumente)
+        {
+            foreach (var vDokument in pDokumente)
+            {
+                if (!PositionDict.TryGetValue(vDokument.ID, out var vPositionen))
+                    PositionDict.Add(vDokument.ID, vPositionen = new List<Position>());
+                vDokument.Position = vPositionen;
+            }
         }
 
         /// <summary>

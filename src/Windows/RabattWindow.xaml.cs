@@ -467,7 +467,7 @@ public partial class RabattWindow
                 _dokument.ZuAbSchlagBetrag4 = Fixbetrag2Netto;
             }
 
-            _dokument.CalcAll();
+            _dokument.Calc();
 
             // Awaited, so the dialog closes only once the update has completed.
             await DokumentDal.UpdateAsync(_dokument);

@@ -200,7 +200,7 @@ namespace SelteFen.Tests.Dialogs
             vDok.IstBrutto = false;
             vDok.ZuAbSchlagBetrag2 = -40m;
             vDok.ZuAbSchlagBetrag4 = 20m;
-            vDok.CalcAll();
+            vDok.Calc();
             await DokumentDal.UpdateAsync(vDok);
 
             var (vGespeichert, _) = Belege.Laden(vDok.ID);

@@ -33,6 +33,13 @@ namespace SelteFen.Tests.Documents
                 ("Beratung", 2m, 100m, 0.19m), ("Buch", 3m, 10m, 0.07m));
             var vNaechste = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Rechnung);
 
+            // the details preview recalculates the current (cached) document; a later save stores it
+            var vAktuell = AppData.DokumentList.GetById(vRechnung.ID);
+            vAktuell.Calc();
+            vAktuell.CalcZahlungen();
+            vAktuell.CalcUStItemList();
+            await DokumentDal.UpdateAsync(new List<Dokument> { vAktuell });
+
             var (vDok, vPositionen) = Belege.Laden(vRechnung.ID);
             Assert.Equal(vKunde.ID, vDok.KundeID);
             Assert.Equal((int)DokumentStatus.Offen, vDok.Status);
@@ -45,9 +52,9 @@ namespace SelteFen.Tests.Documents
             Assert.Contains(vDok.Nummer.ToString(), vDok.Name);
             Assert.Equal(vDok.Nummer + 1, vNaechste.Nummer);
 
-            Assert.Equal(new[] { 0.07m, 0.19m }, vRechnung.UStItemList.Select(pX => pX.Prozent));
-            Assert.Equal(new[] { 30m, 200m }, vRechnung.UStItemList.Select(pX => Math.Round(pX.Netto, 2)));
-            Assert.Equal(new[] { 2.10m, 38m }, vRechnung.UStItemList.Select(pX => Math.Round(pX.Betrag, 2)));
+            Assert.Equal(new[] { 0.07m, 0.19m }, vAktuell.UStItemList.Select(pX => pX.Prozent));
+            Assert.Equal(new[] { 30m, 200m }, vAktuell.UStItemList.Select(pX => Math.Round(pX.Netto, 2)));
+            Assert.Equal(new[] { 2.10m, 38m }, vAktuell.UStItemList.Select(pX => Math.Round(pX.Betrag, 2)));
         }
             /// <summary>
         /// Copy to another type (CopyClick -> HandleSammelrechnung -> SammelrechnungWindow "1:1",

@@ -455,6 +455,7 @@ namespace SelteFen.Windows
                     // Stores the filled reminder document together with its positions and
                     // references.
                     DokumentDal.Update(vMahnungDokument);
+                    MahnungId = vMahnungDokument.ID;
 
 
                     AppDataSettings.UserSettings.Save();

@@ -197,35 +197,35 @@ namespace SelteFen.Konfig {
         /// <summary>Urlaubsantrag</summary>
         Urlaubsantrag = 29,
         /// <summary>Gutschrift auf der Ausgabenseite</summary>
-        GutschriftAusgabe = 30,
+        GutschriftAusgabe = 40,
         /// <summary>Anlage buchen (Ware)</summary>
-        AnlageBuchenWare = 31,
+        AnlageBuchenWare = 41,
         /// <summary>Neue Anlage buchen (Verschiedenes)</summary>
-        NewAnlageBuchenVersch = 32,
+        NewAnlageBuchenVersch = 42,
         /// <summary>Anlage buchen (Verschiedenes)</summary>
-        AnlageBuchenVersch = 33,
+        AnlageBuchenVersch = 43,
         /// <summary>Reisekosten mit USt</summary>
-        ReisekostenUst = 34,
+        ReisekostenUst = 44,
         /// <summary>Reisekosten mit USt (Fremdwährung)</summary>
-        ReisekostenUstFefu = 35,
+        ReisekostenUstFefu = 45,
         /// <summary>Anlage buchen (netto)</summary>
-        AnlageBuchenNetto = 36,
+        AnlageBuchenNetto = 46,
         /// <summary>Ausgabe neu (Einnahme)</summary>
-        AusgabeNeuEinnahme = 37,
+        AusgabeNeuEinnahme = 47,
         /// <summary>Ausgabe Restbetrag netto</summary>
-        AusgabeRestNetto = 38,
+        AusgabeRestNetto = 48,
         /// <summary>Anlage buchen (Ware, Einnahme)</summary>
-        AnlageBuchenWareEinnahme = 39,
+        AnlageBuchenWareEinnahme = 49,
         /// <summary>ausgehende Gutschrift</summary>
-        GutschriftAusgang = 40,
+        GutschriftAusgang = 50,
         /// <summary>Ausgabe neu (Ausgabe)</summary>
-        AusgabeNeuAusgabe = 41,
+        AusgabeNeuAusgabe = 51,
         /// <summary>Ausgabe neu aus E-Rechnung (Einnahme)</summary>
-        AusgabeNeuAusgabeEinnahme = 42,
+        AusgabeNeuAusgabeEinnahme = 52,
         /// <summary>Ausgabe neu aus E-Rechnung (Ausgabe)</summary>
-        AusgabeNeuAusgabeAusgabe = 43,
+        AusgabeNeuAusgabeAusgabe = 53,
         /// <summary>Storno einer Ausgabe</summary>
-        AusgabeStorno = 44,
+        AusgabeStorno = 54,
         /// <summary>Gutschrift, wie ZahlungGutschrift</summary>
         Gutschrift = ZahlungGutschrift,
         /// <summary>Forderung, wie OffeneForderung</summary>

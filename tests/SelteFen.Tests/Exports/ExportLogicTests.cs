@@ -80,25 +80,25 @@ namespace SelteFen.Tests.Exports
         }
 
         [Fact]
-        public void SalesLedger_OfSelectedInvoices_HasOneLinePerDocumentWithTotals()
+        public void SalesLedger_OfSelectedInvoices_IsADatevBatchWithOneReceivablePerDocument()
         {
             var vDok = TestInvoice.Make();
             // The document screen saves documents with their totals calculated.
             vDok.CalcAll();
-            var vKunde = AppData.KundeList.GetById(vDok.KundeID);
+            AppSettings.KontenplanOffeneForderung = "Forderungen (2000)";
+            AppSettings.KontenplanErtragskonto = "Erlöse (4000)";
             var vPath = TempFile("Rechnungsausgangsbuch.csv");
 
             // The document screen's DATEV menu item (MiExportDatevClick).
-            SelteFen.UserControls.DatevRechnungsausgangsbuch.WriteToFile(vPath, new List<Dokument> { vDok });
+            DatevRechnungsausgangsbuch.WriteToFile(vPath, new List<Dokument> { vDok });
 
-            var vLines = File.ReadAllLines(vPath, Encoding.Default);
-            Assert.Equal("Belegdatum;Belegnummer;Kundennummer;Kunde;UID;Nettobetrag;Steuer;Bruttobetrag", vLines[0]);
-            Assert.Equal(2, vLines.Length);
-            Assert.Equal(new[]
-            {
-                TestInvoice.Datum.ToString("d"), vDok.Name, vKunde.Nummer.ToString(), vKunde.Name, vDok.Uid,
-                234m.ToString("N2"), 37.98m.ToString("N2"), 271.98m.ToString("N2")
-            }, vLines[1].Split(';'));
+            var vLines = File.ReadAllLines(vPath, Encoding.GetEncoding(1252));
+            Assert.Equal(3, vLines.Length);
+            Assert.StartsWith("\"EXTF\"", vLines[0]);
+            var vBuchung = vLines[2].Split(';');
+            Assert.Equal(new[] { "271,98", "\"S\"", "\"EUR\"" }, vBuchung.Take(3));
+            Assert.Equal(new[] { "2000", "4000" }, vBuchung.Skip(6).Take(2));
+            Assert.Equal("\"" + vDok.Name + "\"", vBuchung[10]);
         }
 
         [Fact]

@@ -381,8 +381,8 @@ namespace SelteFen.Windows
                     }
 
                     // Totals are recalculated once all positions are in place, before the reminder
-                    // is stored.
-                    vMahnungDokument.CalcAll(null, false);
+                    // is stored, from the positions added to it above.
+                    vMahnungDokument.CalcAll(null, true);
 
                     foreach (var vDokument in _dokumentList)
                     {
@@ -455,6 +455,7 @@ namespace SelteFen.Windows
                     // Stores the filled reminder document together with its positions and
                     // references.
                     DokumentDal.Update(vMahnungDokument);
+                    MahnungId = vMahnungDokument.ID;
 
 
                     AppDataSettings.UserSettings.Save();

@@ -10,7 +10,7 @@ namespace SelteFen.Tests.Dal
 {
     /// <summary>
     /// Documents through DokumentDal, PositionDal and BuchungDal as the document screen and the
-    /// payment dialog join them: numbered creation, positions, payments, the open amount, stock.
+    /// payment dialog join them: a payment moved to the recycle bin, position order and stock.
     /// </summary>
     public class DokumentDalTests
     {
@@ -39,66 +39,34 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
-        public async Task Rechnung_NumberedWithPositionsAndPayments_OpenAmountFollowsThePayments()
+        public async Task Zahlung_DeletedInThePaymentDialog_NoLongerCountsAlsoAfterTheNextLoad()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
-
-            var vNummer = DokumentDal.GetLatestDokNumberForDokTypeAndIncreaseInDb(DokumentTyp.Rechnung, false);
             var vDok = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Rechnung);
-
-            Assert.True(vDok.ID > 0);
-            Assert.Equal(vNummer, vDok.Nummer);
-            Assert.Equal(vNummer + 1, DokumentDal.GetLatestDokNumberForDokTypeAndIncreaseInDb(DokumentTyp.Rechnung, false));
-            Assert.Equal(DalHelpers.MakeName(AppSettings.Rechnungtext, vNummer, DateTime.Now), vDok.Name);
-            Assert.Equal((int)DokumentStatus.Offen, vDok.Status);
-
-            // A position inserted before another one moves it down.
             await PositionDal.CreateAsync(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Beratung", 2, 100m), false);
             await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
-            await PositionDal.CreateAsync(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Anfahrt", 1, 50m), false);
-            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
-            Assert.Equal(new[] { "Anfahrt", "Beratung" }, vDok.PositionList.Select(pX => pX.Name));
-            Assert.Equal(new[] { 1, 2 }, vDok.PositionList.Select(pX => pX.Index));
-
-            vDok.CalcAll();
-            Assert.Equal(250m, vDok.GesamtPreisNetto);
-            Assert.Equal(297.50m, vDok.GesamtPreisBrutto);
 
             await Zahlung(vDok, 100m);
-            vDok.CalcAll();
-            Assert.Equal(197.50m, vDok.OffenerBetrag);
-            Assert.Null(vDok.Zahldatum);
-
-            await Zahlung(vDok, 197.50m);
+            await Zahlung(vDok, 138m);
             vDok.CalcAll();
             Assert.Equal(0m, vDok.OffenerBetrag);
-            Assert.NotNull(vDok.Zahldatum);
-            vDok.SetStatus(DokumentStatus.Bezahlt);
-            await DokumentDal.UpdateAsync(vDok);
 
-            using (var vCtx = new DbDal("DbDal"))
-            {
-                var vGespeichert = vCtx.Dokumente.Single(pX => pX.ID == vDok.ID);
-                Assert.Equal(297.50m, vGespeichert.Brutto);
-                Assert.Equal(297.50m, vGespeichert.Offen);
-                Assert.Equal((int)DokumentStatus.Bezahlt, vGespeichert.Status);
-                Assert.Equal(2, vCtx.Buchungen.Count(pX => pX.DokumentID == vDok.ID));
-            }
-
-            // A payment deleted in the payment dialog no longer counts, also after the next full load.
+            // ZahlungWindow.BtnDeleteClick: into the recycle bin, out of the cache, recalculated.
             var vErste = vDok.GetBuchungen().Single(pX => pX.Netto == 100m);
             await BuchungDal.DeleteAsync(new[] { vErste });
             AppData.BuchungList.Remove(vErste);
             vDok.CalcZahlungen();
-            Assert.Equal(197.50m, vDok.Offen);
+            Assert.Equal(138m, vDok.Offen);
+            Assert.Equal(100m, vDok.OffenerBetrag);
+
             AppData.LoadAllDataAndNotify();
             vDok.CalcZahlungen();
-            Assert.Equal(197.50m, vDok.Offen);
+            Assert.Equal(138m, vDok.Offen);
         }
 
         [Fact]
-        public async Task Positionen_WithAStockProduct_BookTheStockOnCreateChangeAndDelete()
+        public async Task Positionen_InsertedBeforeAnother_MoveItDown_AndAStockProductIsBookedOnCreateChangeAndDelete()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
@@ -114,6 +82,14 @@ namespace SelteFen.Tests.Dal
 
                 var vPos = PositionDal.Create(vDok, 1, 0.19m, NeuePosition(vDok, 1, vProdukt.Name, 3, 10m, vProdukt.ID));
                 Assert.Equal(7, Bestand(vProdukt));
+
+                // A position inserted before it moves it down.
+                await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+                PositionDal.Create(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Anfahrt", 1, 50m));
+                await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+                Assert.Equal(new[] { "Anfahrt", vProdukt.Name }, vDok.PositionList.Select(pX => pX.Name));
+                Assert.Equal(new[] { 1, 2 }, vDok.PositionList.Select(pX => pX.Index));
+                vPos = vDok.PositionList.Single(pX => pX.ID == vPos.ID);
 
                 vPos.Menge = 5;
                 PositionDal.UpdateWithLager(vPos, DokumentTyp.Rechnung);

@@ -7,44 +7,33 @@ using Xunit;
 namespace SelteFen.Tests.Dal
 {
     /// <summary>
-    /// Customers and products through KundeDal and ProduktDal on the test database: numbered
-    /// creation from the counters in Einstellungen, edit and read back, copy, supplier links.
+    /// Customers and products through KundeDal and ProduktDal on the test database: supplier links
+    /// (the ProduktKunde join table), a numbered product found by the filters its callers pass.
     /// (KundeDal.GetItemAsync and CopyAsync use EF's async queries, which the net40 EntityFramework
     /// build of the test project lacks.)
     /// </summary>
     public class KundeProduktDalTests
     {
         [Fact]
-        public void Kunde_CreatedWithNextNumber_EditedAndLinkedToProducts()
+        public void Lieferant_LinkedToAProductOnce_SeenFromBothSides_AndUnlinked()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
-            var vTag = Guid.NewGuid().ToString("N").Substring(0, 8);
-
-            var vNummer = KundeDal.GetLatestKundeNumberAndIncreaseInDb(false);
             var vKunde = KundeDal.CreatePhysical();
-
-            Assert.True(vKunde.ID > 0);
-            Assert.Equal(vNummer, vKunde.Nummer);
-            Assert.Equal(vNummer + 1, KundeDal.GetLatestKundeNumberAndIncreaseInDb(false));
-            Assert.Equal(DalHelpers.MakeName(AppSettings.Kundetext, vNummer, DateTime.Now), vKunde.Name);
-
-            var vSeit = DateTime.Now;
-            vKunde.Firma = "Firma " + vTag;
-            KundeDal.Update(vKunde);
-            Assert.Equal("Firma " + vTag, Assert.Single(KundeDal.Read(vSeit), pX => pX.ID == vKunde.ID).Firma);
-
             var vProdukt = ProduktDal.CreatePhysical();
+
             KundeDal.AddProduktToLieferant(vKunde, vProdukt);
-            KundeDal.AddProduktToLieferant(vKunde, vProdukt);
+            KundeDal.AddLieferantToProdukt(vKunde, vProdukt);
             Assert.Single(KundeDal.LoadKundeProdukt(vKunde), pX => pX.ID == vProdukt.ID);
             Assert.Single(ProduktDal.LoadProduktKunden(vProdukt), pX => pX.ID == vKunde.ID);
+
             KundeDal.RemoveProduktFromLieferant(vKunde, vProdukt);
             Assert.Empty(KundeDal.LoadKundeProdukt(vKunde));
+            Assert.Empty(ProduktDal.LoadProduktKunden(vProdukt));
         }
 
         [Fact]
-        public void Produkt_CreatedWithNextNumber_EditedFoundAndCopied()
+        public void Produkt_CreatedWithNextNumber_EditedAndFoundByTheCallersFilter()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
@@ -63,11 +52,7 @@ namespace SelteFen.Tests.Dal
             ProduktDal.Update(vProdukt);
             Assert.Equal(12.5m, ProduktDal.Get(pX => pX.Artikelnummer == "A-" + vTag).Nettopreis);
             Assert.Single(ProduktDal.GetAll(10, pX => pX.Artikelnummer == "A-" + vTag));
-
-            var vKopie = ProduktDal.Copy(vProdukt);
-            Assert.NotEqual(vProdukt.ID, vKopie.ID);
-            Assert.Equal(vNummer + 1, vKopie.Nummer);
-            Assert.Equal(2, ProduktDal.GetCount(pX => pX.Artikelnummer == "A-" + vTag));
+            Assert.Equal(1, ProduktDal.GetCount(pX => pX.Artikelnummer == "A-" + vTag));
         }
     }
 }

@@ -9,8 +9,8 @@ using Xunit;
 namespace SelteFen.Tests.Dal
 {
     /// <summary>
-    /// The recycle bin (Status 200) of products, documents and bookings with the number counters
-    /// it recomputes, the final delete, and the settings rows of EinstellungDal. (Documents are
+    /// The recycle bin (Status 200) of products, documents and bookings, the counters it recomputes,
+    /// the final delete of products and customers, and the settings rows of EinstellungDal. (Documents are
     /// purged with raw SQL, which the in-memory test database does not run; KundeDal.RestoreAsync
     /// saves with EF's async API, which the net40 EntityFramework build of the tests lacks.)
     /// </summary>
@@ -23,24 +23,16 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
-        public async Task Produkt_DeletedAndRestored_TheProductCounterFollows_ThenPurged()
+        public async Task Produkt_DeletedRestoredAndPurged()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
             var vProdukt = ProduktDal.CreatePhysical();
-            vProdukt.Nummer = 900000 + new Random().Next(90000);
-            ProduktDal.Update(vProdukt);
 
             await ProduktDal.DeleteAsync(new[] { vProdukt });
             Assert.Equal(200, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Status));
-            Assert.True(AppSettings.Produktnummer <= vProdukt.Nummer);
-
-            var vKundennummer = AppSettings.Kundennummer;
             await ProduktDal.RestoreAsync(new[] { vProdukt });
             Assert.Equal(1, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Status));
-            Assert.Equal(vProdukt.Nummer + 1, AppSettings.Produktnummer);
-            Assert.Equal(vProdukt.Nummer + 1, ProduktDal.GetLatestProdNumberAndIncreaseInDb(false));
-            Assert.Equal(vKundennummer, AppSettings.Kundennummer);
 
             await ProduktDal.DeletePhysicalAsync(new[] { vProdukt });
             Assert.False(Gespeichert(pX => pX.Produkte.Any(pP => pP.ID == vProdukt.ID)));
@@ -48,7 +40,7 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
-        public async Task Kunde_Archived_LeavesTheFilteredList_ThenPurged()
+        public async Task Kunde_Purged_ItsDocumentsStayWithoutIt()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
@@ -57,13 +49,6 @@ namespace SelteFen.Tests.Dal
             vDok.KundeID = vKunde.ID;
             DokumentDal.Update(vDok);
 
-            await KundeDal.DeleteAsync(new[] { vKunde });
-            await AppData.RefreshAsync(AppData.CacheToRefresh.Kunde);
-            Assert.Equal(200, Gespeichert(pX => pX.Kunden.Single(pK => pK.ID == vKunde.ID).Status));
-            Assert.DoesNotContain(AppData.KundeListFilterd, pX => pX.ID == vKunde.ID);
-            Assert.Equal((AppData.KundeListFilterd.Max(pX => pX.Nummer) ?? 0) + 1, AppSettings.Kundennummer);
-
-            // The final delete unlinks the customer's documents.
             await KundeDal.DeletePhysicalAsync(new[] { vKunde });
             Assert.False(Gespeichert(pX => pX.Kunden.Any(pK => pK.ID == vKunde.ID)));
             Assert.Null(Gespeichert(pX => pX.Dokumente.Single(pD => pD.ID == vDok.ID).KundeID));

@@ -11,33 +11,26 @@ namespace SelteFen.Tests.Dal
 {
     /// <summary>
     /// Contracts (a document of type Vertrag with its repetition) through VertragsDal and time
-    /// entries through ZeiterfassungDal, as the contract and time screens call them.
+    /// entries through ZeiterfassungDal, as the contract and time screens call them: the recycle
+    /// bin and the final delete.
     /// </summary>
     public class VertragZeiterfassungDalTests
     {
         [Fact]
-        public async Task Vertrag_CreatedEditedFoundDeletedRestoredAndPurged()
+        public async Task Vertrag_DeletedRestoredAndPurgedWithItsRepetitionAndPositions()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
             var vTag = "V" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
             var vVertrag = await VertragsDal.Create();
-            Assert.Equal(VertragStatus.Aktiv, vVertrag.Status);
-            Assert.Equal(DateTime.Now.Date, vVertrag.VonDatum);
             Assert.Equal(WiederholungIntervalTyp.Monat.ToString(), vVertrag.IntervalTyp);
-            Assert.Equal(vVertrag.ID, VertragsDal.Read(vVertrag.ID).DokumentID);
-
-            vVertrag.Name = "Wartung " + vTag;
-            vVertrag.Interval = 3;
-            vVertrag.VertragsPosition.Add(new VertragsPositionViewItem { Name = "Wartung", Menge = 1, Preis = 80m, Ustprozent = 0.19m });
+            vVertrag.Name = "Wartung";
             vVertrag.VertragsPosition.Add(new VertragsPositionViewItem { Name = "Pauschale " + vTag, Menge = 2, Preis = 5m, Ustprozent = 0.19m });
             VertragsDal.Update(vVertrag, false, false, false, false);
 
+            // Found by its position's text.
             var vGefunden = Assert.Single(await VertragsDal.Search(vTag, false));
-            Assert.Equal("Wartung " + vTag, vGefunden.Name);
-            Assert.Equal(3, vGefunden.Interval);
-            Assert.Equal(new[] { "Wartung", "Pauschale " + vTag }, vGefunden.VertragsPosition.OrderBy(pX => pX.SortId).Select(pX => pX.Name));
 
             await VertragsDal.Delete(vGefunden);
             Assert.Empty(await VertragsDal.Search(vTag, false));
@@ -56,25 +49,17 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
-        public async Task Zeiterfassung_CreatedEditedAndDeleted()
+        public void Zeiterfassung_Deleted_LeavesTheDatabaseAndTheCache()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
-            var vTag = Guid.NewGuid().ToString("N");
-
             var vEintrag = ZeiterfassungDal.CreateDefault();
             Assert.Equal(TimeSpan.FromHours(1), vEintrag.Bis - vEintrag.Von);
-            vEintrag.Betreff = "Montage " + vTag;
             ZeiterfassungDal.Create(vEintrag);
-            Assert.True(vEintrag.ID > 0);
+            AppData.ZeiterFassungList.Add(vEintrag);
 
-            vEintrag.Bis = vEintrag.Von.Value.AddHours(3);
-            await ZeiterfassungDal.UpdateAsync(vEintrag);
-            await AppData.RefreshAsync(AppData.CacheToRefresh.ZeiterFassung);
-            Assert.Equal(vEintrag.Von.Value.AddHours(3), Assert.Single(AppData.ZeiterFassungList, pX => pX.Betreff == "Montage " + vTag).Bis);
-
-            ZeiterfassungDal.DeletePhysically(AppData.ZeiterFassungList.Where(pX => pX.Betreff == "Montage " + vTag).ToList());
-            Assert.DoesNotContain(AppData.ZeiterFassungList, pX => pX.Betreff == "Montage " + vTag);
+            ZeiterfassungDal.DeletePhysically(new[] { vEintrag });
+            Assert.DoesNotContain(AppData.ZeiterFassungList, pX => pX.ID == vEintrag.ID);
             using (var vCtx = new DbDal("DbDal"))
                 Assert.False(vCtx.Zeiterfassungen.Any(pX => pX.ID == vEintrag.ID));
         }

@@ -189,9 +189,9 @@ namespace SelteFen.AppDataSettings
             LastDateRefreshedAnlagenbuchhaltung = DateTime.Now;
             var vAnlagen = AnlangenBuchaltungDal.Read(null) ?? new List<Anlagenbuchhaltung>();
             LastDateRefreshedZeiterfassung = DateTime.Now;
-            var vZeiten = ReadZeiterfassungen(null, null);
+            var vZeiten = ZeiterfassungDal.Read(null);
             LastDateRefreshedWiederholung = DateTime.Now;
-            var vWiederholungen = ReadWiederholungen(null, null);
+            var vWiederholungen = WiederholungDal.Read(null);
 
             if (pNotify)
             {
@@ -567,7 +567,7 @@ namespace SelteFen.AppDataSettings
         private static void ReadChangedZeiterfassung(DbDal pCtx)
         {
             var vNow = DateTime.Now;
-            var vChanged = ReadZeiterfassungen(LastDateRefreshedZeiterfassung, pCtx);
+            var vChanged = ZeiterfassungDal.Read(LastDateRefreshedZeiterfassung, pCtx);
             LastDateRefreshedZeiterfassung = vNow;
             ZeiterFassungList.ReNewItems(vChanged, true);
         }
@@ -575,63 +575,9 @@ namespace SelteFen.AppDataSettings
         private static void ReadChangedWiederholung(DbDal pCtx)
         {
             var vNow = DateTime.Now;
-            var vChanged = ReadWiederholungen(LastDateRefreshedWiederholung, pCtx);
+            var vChanged = WiederholungDal.Read(LastDateRefreshedWiederholung, pCtx);
             LastDateRefreshedWiederholung = vNow;
             WiederholungList.ReNewItems(vChanged, true);
-        }
-
-        /// <summary>
-        /// Time entries changed since the date (all without one); no data layer class reads them.
-        /// A given context stays open, one made here is disposed.
-        /// </summary>
-        private static List<Zeiterfassung> ReadZeiterfassungen(DateTime? pLastDateRefreshed, DbDal pCtx)
-        {
-            DbDal vCtx = null;
-            try
-            {
-                vCtx = pCtx ?? new DbDal("DbDal");
-                IQueryable<Zeiterfassung> vQuery = vCtx.Zeiterfassungen.AsNoTracking();
-                if (pLastDateRefreshed.HasValue)
-                    vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed.Value);
-                return vQuery.ToList();
-            }
-            catch (Exception ex)
-            {
-                Common.LogException(ex);
-                return new List<Zeiterfassung>();
-            }
-            finally
-            {
-                if (pCtx == null)
-                    vCtx?.Dispose();
-            }
-        }
-
-        /// <summary>
-        /// Repetitions changed since the date (all without one); no data layer class reads them.
-        /// A given context stays open, one made here is disposed.
-        /// </summary>
-        private static List<Wiederholung> ReadWiederholungen(DateTime? pLastDateRefreshed, DbDal pCtx)
-        {
-            DbDal vCtx = null;
-            try
-            {
-                vCtx = pCtx ?? new DbDal("DbDal");
-                IQueryable<Wiederholung> vQuery = vCtx.Wiederholungen.AsNoTracking();
-                if (pLastDateRefreshed.HasValue)
-                    vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed);
-                return vQuery.ToList();
-            }
-            catch (Exception ex)
-            {
-                Common.LogException(ex);
-                return new List<Wiederholung>();
-            }
-            finally
-            {
-                if (pCtx == null)
-                    vCtx?.Dispose();
-            }
         }
 
         #endregion

@@ -478,27 +478,7 @@ namespace SelteFen.Konfig
         /// </summary>
         public static int? GetInteger(this object pValue)
         {
-            switch (pValue)
-            {
-                case null:
-                    return null;
-                case int vInt:
-                    return vInt;
-                case decimal vDecimal:
-                    return (int)vDecimal;
-                case double vDouble:
-                    return (int)vDouble;
-                case long vLong:
-                    return (int)vLong;
-            }
-
-            var vText = pValue.ToString().Trim();
-            if (int.TryParse(vText, NumberStyles.Integer, CultureInfo.CurrentCulture, out var vResult))
-                return vResult;
-            if (decimal.TryParse(vText, NumberStyles.Number, CultureInfo.CurrentCulture, out var vNumber))
-                return (int)vNumber;
-
-            return null;
+            return pValue.ToInteger() ?? (int?)pValue.ToDecimal();
         }
 
         /// <summary>
@@ -572,10 +552,7 @@ namespace SelteFen.Konfig
 
         public static string UppercaseFirst(string pText)
         {
-            if (string.IsNullOrEmpty(pText))
-                return pText;
-
-            return char.ToUpper(pText[0]) + pText.Substring(1);
+            return pText.FirstLetterToUpperCase();
         }
 
         /// <summary>

@@ -8,7 +8,7 @@
  * QR and OCR forms (RKWrapper) go into the document's Feld4 and Feld2.
  * A software key pair with a self-signed certificate stands in for the signature creation device
  * (smart card) that is not rebuilt. The register's keys, counter and last line are kept in
- * RK.json, the protocol in DEP.txt, both in the settings folder.
+ * RK.json, the protocol in DEP.txt, both in the register folder (RK beside the program).
  */
 using System;
 using System.IO;
@@ -52,9 +52,9 @@ namespace SelteFen.Konfig
 
         public static string DEPLastLine => _state.DEPLastLine;
 
-        public static string DEPPath => "DEP.txt".GetSettingsPath();
+        public static string DEPPath => "DEP.txt".GetRegKassenPath();
 
-        private static string StatePath => "RK.json".GetSettingsPath();
+        private static string StatePath => "RK.json".GetRegKassenPath();
 
         /// <summary>Reads the register state; without a stored state the register stays uninitialised.</summary>
         public static void Load()

@@ -36,7 +36,7 @@ namespace SelteFen.Konfig
         /// </summary>
         public static Task LogInfoAsync(string pCode, string pInfo, LogType pLogType = LogType.I)
         {
-            return Task.Run(() => Common.WriteToLogfile($"{pLogType} {pCode} {pInfo}{GetLicenseText(_license)}"));
+            return Task.Run(() => Common.WriteToLogfile($"{pLogType} {pCode} {pInfo}", _license));
         }
 
         /// <summary>
@@ -44,23 +44,7 @@ namespace SelteFen.Konfig
         /// </summary>
         public static void LogLicenseInfo(string pCode, CryptoLicense pLicense, Exception pException = null)
         {
-            Common.WriteToLogfile($"{LogType.I} {pCode}{GetLicenseText(pLicense ?? _license)}"
-                                  + (pException != null ? " " + pException.Message : string.Empty));
-        }
-
-        private static string GetLicenseText(CryptoLicense pLicense)
-        {
-            if (pLicense == null)
-                return string.Empty;
-
-            try
-            {
-                return $" (Status: {pLicense.Status}, Tage: {pLicense.RemainingUsageDays})";
-            }
-            catch (Exception)
-            {
-                return string.Empty;
-            }
+            Common.WriteToLogfile($"{LogType.I} {pCode}" + (pException != null ? " " + pException.Message : string.Empty), pLicense ?? _license);
         }
     }
 }

@@ -28,10 +28,6 @@ namespace SelteFen.Konfig
     /// </summary>
     public class MapiMailMessage
     {
-        public MapiMailMessage()
-        {
-        }
-
         public MapiMailMessage(string pSubject)
         {
             Subject = pSubject;

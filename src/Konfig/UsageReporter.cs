@@ -12,13 +12,11 @@ namespace SelteFen.Konfig
     public static class UsageReporter
     {
         /// <summary>
-        /// Kind of an event: information, warning or error.
+        /// Kind of an event; the callers log information.
         /// </summary>
         public enum LogType
         {
-            I,
-            W,
-            E
+            I
         }
 
         private static CryptoLicense _license;

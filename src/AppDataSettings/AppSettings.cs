@@ -331,9 +331,7 @@ namespace SelteFen.AppDataSettings
             if (vType == typeof(bool)) vValue = GetValue((bool)vDefault!, pPropertyName);
             else if (vType == typeof(int)) vValue = GetValue((int)vDefault!, pPropertyName);
             else if (vType == typeof(int?)) vValue = GetValue((int?)vDefault, pPropertyName);
-            else if (vType == typeof(decimal?) || vType == typeof(decimal)) vValue = GetValue((decimal?)vDefault, pPropertyName);
-            else if (vType == typeof(DateTime?) || vType == typeof(DateTime)) vValue = GetValue((DateTime?)vDefault, pPropertyName);
-            else if (vType == typeof(byte[])) vValue = GetValue((byte[]?)vDefault, pPropertyName);
+            else if (vType == typeof(DateTime?)) vValue = GetValue((DateTime?)vDefault, pPropertyName);
             else vValue = GetValue((string?)vDefault, pPropertyName);
 
             // A stored null for a non-nullable T gives the default.
@@ -353,12 +351,10 @@ namespace SelteFen.AppDataSettings
             {
                 case bool vBool: SetValue(vBool, pPropertyName); break;
                 case int vInt: SetValue(vInt, pPropertyName); break;
-                case decimal vDecimal: SetValue((decimal?)vDecimal, pPropertyName); break;
                 case DateTime vDate: SetValue((DateTime?)vDate, pPropertyName); break;
-                case byte[] vBytes: SetValue(vBytes, pPropertyName); break;
                 default:
                     if (typeof(T) == typeof(DateTime?)) SetValue((DateTime?)null, pPropertyName);
-                    else if (typeof(T) == typeof(decimal?) || typeof(T) == typeof(int?)) SetValue((decimal?)null, pPropertyName);
+                    else if (typeof(T) == typeof(int?)) SetValue((decimal?)null, pPropertyName);
                     else SetValue(pValue?.ToString(), pPropertyName);
                     break;
             }

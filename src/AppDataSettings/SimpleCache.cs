@@ -43,17 +43,9 @@ namespace SelteFen.AppDataSettings
             try
             {
                 vType ??= typeof(T);
-                object vValue;
-                if (vType == typeof(string))
-                    vValue = vText;
-                else if (vType == typeof(DateTime))
-                    vValue = DateTime.Parse(vText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
-                else if (vType == typeof(bool))
-                    vValue = bool.Parse(vText);
-                else if (vType.IsEnum)
-                    vValue = Enum.Parse(vType, vText);
-                else
-                    vValue = Convert.ChangeType(vText, vType, CultureInfo.InvariantCulture);
+                var vValue = vType == typeof(DateTime)
+                    ? DateTime.Parse(vText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                    : Convert.ChangeType(vText, vType, CultureInfo.InvariantCulture);
 
                 return (T)vValue;
             }

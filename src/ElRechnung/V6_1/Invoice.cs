@@ -132,8 +132,6 @@ namespace SelteFen.ElRechnung.V6_1
     {
         [XmlAttribute]
         public CountryCodeType CountryCode { get; set; }
-        [XmlText]
-        public string Value { get; set; }
     }
 
     [Serializable]

@@ -26,7 +26,6 @@ namespace SelteFen.Konfig.Export
         public string SollHaben { get; set; }
         public string Konto { get; set; }
         public string Gegenkonto { get; set; }
-        public string BuSchluessel { get; set; }
         public DateTime? Belegdatum { get; set; }
         public string Belegfeld1 { get; set; }
         public string Buchungstext { get; set; }
@@ -91,7 +90,7 @@ namespace SelteFen.Konfig.Export
             var vFields = new[]
             {
                 pBuchung.Umsatz.ToString("0.00", CultureInfo.GetCultureInfo("de-DE")), Text(pBuchung.SollHaben), Text("EUR"), "", "", Text(""),
-                pBuchung.Konto, pBuchung.Gegenkonto, Text(pBuchung.BuSchluessel), pBuchung.Belegdatum?.ToString("ddMM"), Text(Cut(pBuchung.Belegfeld1, 36)), Text(""), "",
+                pBuchung.Konto, pBuchung.Gegenkonto, Text(""), pBuchung.Belegdatum?.ToString("ddMM"), Text(Cut(pBuchung.Belegfeld1, 36)), Text(""), "",
                 Text(Cut(pBuchung.Buchungstext, 60)), "", Text(""), "", "", "", Text(string.IsNullOrEmpty(pBuchung.BelegId) ? "" : $"BEDI \"{pBuchung.BelegId}\"")
             };
             return string.Join(";", vFields);

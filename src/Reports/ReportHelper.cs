@@ -167,7 +167,7 @@ namespace SelteFen.Reports {
         /// same two-way rule, so a document type without its own case ends up in the default
         /// branch.
         /// </summary>
-        internal static string GetPath(DokumentTyp pDokumentTyp, bool pNeedErrorMessageBox = true) {
+        internal static string GetPath(DokumentTyp pDokumentTyp, bool pNeedErrorMessageBox) {
             string path;
             switch (pDokumentTyp) {
             case DokumentTyp.Angebot:

@@ -13,16 +13,6 @@ using System.Text;
 namespace SelteFen.Import.Providers {
     public class DelimitedTextReader {
         /// <summary>
-        /// Reads in a file delimited by semicolons, the import wizard's default delimiter, with
-        /// the first line as the header.
-        /// </summary>
-        /// <param name="filename">Fully qualified path to the file</param>
-        /// <returns>a DataTable of all the records in the file</returns>
-        public static DataTable ReadFile(string filename) {
-            return ReadFile(filename, ";");
-        }
-
-        /// <summary>
         /// Reads in a delimited file and converts it to a DataTable
         /// </summary>
         /// <param name="filename">Fully qualified path to the file</param>

@@ -57,12 +57,7 @@ namespace SelteFen.Konfig.Export
         /// <summary>
         /// Consultant, client and period, e.g. "29098_55003_20240101_20240331".
         /// </summary>
-        public string ExtfID => MakeExtfID(Berater, Mandant, DatumVon, DatumBis);
-
-        public static string MakeExtfID(string pBerater, string pMandant, DateTime pVon, DateTime pBis)
-        {
-            return $"{pBerater?.Trim()}_{pMandant?.Trim()}_{pVon:yyyyMMdd}_{pBis:yyyyMMdd}";
-        }
+        public string ExtfID => $"{Berater?.Trim()}_{Mandant?.Trim()}_{DatumVon:yyyyMMdd}_{DatumBis:yyyyMMdd}";
 
         /// <summary>
         /// The fiscal year start for the period: day and month of pWjBeginn (1 January when unset)

@@ -511,7 +511,7 @@ namespace SelteFen.Zugferd.Zugferd1
                             // billed quantity is kept unchanged rather than divided by zero.
                             if (lDivisor.HasValue && lDivisor.Value != 0)
                             {
-                                lNewItem.Menge = Helpers.Divide(lNewItem.Menge, lDivisor.Value, lNewItem.Menge);
+                                lNewItem.Menge = lNewItem.Menge.Divide(lDivisor.Value, lNewItem.Menge);
                             }
 
                             // The unit code is mapped back by the V2.3.2 helper, mirroring

@@ -1,10 +1,8 @@
 /*
- * Data access for the recurrence rules of contracts (Wiederholungen): reading for the cache,
- * creating, saving and bulk deletion by document, and the step from one billing date to the next
- * by interval type.
+ * Data access for the recurrence rules of contracts (Wiederholungen): creating, saving and bulk
+ * deletion by document, and the step from one billing date to the next by interval type.
  */
 using System;
-using System.Collections.Generic;
 using System.Data.Entity.Migrations;
 using System.Linq;
 using SelteFen.AppDataSettings;
@@ -14,33 +12,6 @@ namespace SelteFen.DAL
 {
     public static class WiederholungDal
     {
-        /// <summary>
-        /// A null pLastDateRefreshed reads every row, otherwise only rows changed since then.
-        /// Errors are logged and give an empty list.
-        /// </summary>
-        public static List<Wiederholung> Read(DateTime? pLastDateRefreshed, DbDal pCtx = null)
-        {
-            var vList = new List<Wiederholung>();
-            DbDal vCtx = null;
-            try
-            {
-                vCtx = pCtx ?? new DbDal("DbDal");
-                IQueryable<Wiederholung> vQuery = vCtx.Wiederholungen;
-                if (pLastDateRefreshed.HasValue) vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed);
-                vList = vQuery.ToList();
-            }
-            catch (Exception ex)
-            {
-                Common.LogException(ex);
-            }
-            finally
-            {
-                if (pCtx == null) vCtx?.Dispose();
-            }
-
-            return vList;
-        }
-
         /// <summary>
         /// A new rule, active or not, repeating once a month from today; it is not saved.
         /// </summary>

@@ -1,6 +1,6 @@
 /*
- * Data access for time entries (Zeiterfassungen): reading for the cache, creating, saving, deleting
- * and unlinking entries from document positions that are deleted.
+ * Data access for time entries (Zeiterfassungen): creating, saving, deleting and unlinking entries
+ * from document positions that are deleted.
  */
 using System;
 using System.Collections.Generic;
@@ -14,33 +14,6 @@ namespace SelteFen.DAL
 {
     public static class ZeiterfassungDal
     {
-        /// <summary>
-        /// A null pLastDateRefreshed reads every row, otherwise only rows changed since then.
-        /// Errors are logged and give an empty list.
-        /// </summary>
-        public static List<Zeiterfassung> Read(DateTime? pLastDateRefreshed, DbDal pCtx = null)
-        {
-            var vList = new List<Zeiterfassung>();
-            DbDal vCtx = null;
-            try
-            {
-                vCtx = pCtx ?? new DbDal("DbDal");
-                IQueryable<Zeiterfassung> vQuery = vCtx.Zeiterfassungen;
-                if (pLastDateRefreshed.HasValue) vQuery = vQuery.Where(pX => pX.LastDateChanged >= pLastDateRefreshed);
-                vList = vQuery.ToList();
-            }
-            catch (Exception ex)
-            {
-                Common.LogException(ex);
-            }
-            finally
-            {
-                if (pCtx == null) vCtx?.Dispose();
-            }
-
-            return vList;
-        }
-
         /// <summary>
         /// A new entry for the current hour; it is not saved.
         /// </summary>

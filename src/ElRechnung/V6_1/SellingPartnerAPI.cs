@@ -4,8 +4,8 @@
  * API classes with their builders and the model classes the import reads. Each call is sent for
  * real: JSON over HTTPS to Configuration.BasePath, signed in with the x-amz-access-token header
  * (the token the caller set, else one exchanged with the Login with Amazon credentials). An
- * error answer throws an ApiException whose message holds the service's error body, such as
- * QuotaExceeded.
+ * error answer throws an HttpRequestException whose message holds the service's error body, such
+ * as QuotaExceeded.
  */
 using System;
 using System.Collections.Generic;
@@ -49,26 +49,13 @@ namespace SellingPartnerAPI
                 {
                     var vContent = vResponse.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     if (!vResponse.IsSuccessStatusCode)
-                        throw new ApiException((int)vResponse.StatusCode, "Error calling " + pPath + ": " + vContent, vContent);
+                        throw new HttpRequestException("Error calling " + pPath + ": " + vContent);
                     return JsonConvert.DeserializeObject<T>(vContent);
                 }
             }
         }
 
         internal static string IsoDate(DateTime? pDate) => pDate?.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
-    }
-
-    public class ApiException : Exception
-    {
-        public ApiException(int pErrorCode, string pMessage, string pErrorContent) : base(pMessage)
-        {
-            ErrorCode = pErrorCode;
-            ErrorContent = pErrorContent;
-        }
-
-        public int ErrorCode { get; }
-
-        public string ErrorContent { get; }
     }
 }
 
@@ -78,11 +65,9 @@ namespace SellingPartnerAPI.FinanceAPI.Client
     {
     }
 
+    /// <summary>Named by the interfaces in SelteFen.cs, which no client implements.</summary>
     public class ApiResponse<T>
     {
-        public int StatusCode { get; set; }
-        public IDictionary<string, string> Headers { get; set; }
-        public T Data { get; set; }
     }
 }
 
@@ -170,7 +155,6 @@ namespace SellingPartnerAPI.FinanceAPI.Model
 
     public class Currency
     {
-        public string CurrencyCode { get; set; }
         public decimal? CurrencyAmount { get; set; }
     }
 
@@ -216,7 +200,6 @@ namespace SellingPartnerAPI.OrderAPI.Model
 
     public class Money
     {
-        public string CurrencyCode { get; set; }
         /// <summary>A decimal number as text with a point, e.g. "12.50".</summary>
         public string Amount { get; set; }
     }
@@ -319,11 +302,9 @@ namespace SellingPartnerAPI.TokenAPI.Client
     {
     }
 
+    /// <summary>Named by the interfaces in SelteFen.cs, which no client implements.</summary>
     public class ApiResponse<T>
     {
-        public int StatusCode { get; set; }
-        public IDictionary<string, string> Headers { get; set; }
-        public T Data { get; set; }
     }
 }
 
@@ -414,8 +395,5 @@ namespace SellingPartnerAPI.TokenAPI.Model
     {
         [JsonProperty("restrictedDataToken")]
         public string RestrictedDataToken { get; set; }
-
-        [JsonProperty("expiresIn")]
-        public int? ExpiresIn { get; set; }
     }
 }

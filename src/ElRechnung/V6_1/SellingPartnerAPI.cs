@@ -57,16 +57,42 @@ namespace SellingPartnerAPI
 
         internal static string IsoDate(DateTime? pDate) => pDate?.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
     }
+
+    /// <summary>The builder of each client: the credentials go into a new configuration that Build hands to the client.</summary>
+    public class ApiBuilder<TConfiguration, TApi> where TConfiguration : ApiConfiguration, new()
+    {
+        private readonly TConfiguration mConfiguration = new TConfiguration();
+        private readonly Func<TConfiguration, TApi> mCreate;
+
+        protected ApiBuilder(Func<TConfiguration, TApi> pCreate)
+        {
+            mCreate = pCreate;
+        }
+
+        public ApiBuilder<TConfiguration, TApi> SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+        {
+            mConfiguration.AuthenticationCredentials = pCredentials;
+            return this;
+        }
+
+        public ApiBuilder<TConfiguration, TApi> SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
+        {
+            mConfiguration.AuthorizationCredentials = pCredentials;
+            return this;
+        }
+
+        public TApi Build() => mCreate(mConfiguration);
+    }
+
+    /// <summary>Named by the interfaces in SelteFen.cs, which no client implements.</summary>
+    public class ApiResponse<T>
+    {
+    }
 }
 
 namespace SellingPartnerAPI.FinanceAPI.Client
 {
     public class Configuration : ApiConfiguration
-    {
-    }
-
-    /// <summary>Named by the interfaces in SelteFen.cs, which no client implements.</summary>
-    public class ApiResponse<T>
     {
     }
 }
@@ -97,23 +123,11 @@ namespace SellingPartnerAPI.FinanceAPI.Api
             });
         }
 
-        public class Builder
+        public class Builder : ApiBuilder<Configuration, DefaultApi>
         {
-            private readonly Configuration mConfiguration = new Configuration();
-
-            public Builder SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+            public Builder() : base(pConfiguration => new DefaultApi(pConfiguration))
             {
-                mConfiguration.AuthenticationCredentials = pCredentials;
-                return this;
             }
-
-            public Builder SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
-            {
-                mConfiguration.AuthorizationCredentials = pCredentials;
-                return this;
-            }
-
-            public DefaultApi Build() => new DefaultApi(mConfiguration);
         }
     }
 }
@@ -275,23 +289,11 @@ namespace SelteFen.API.AmazonAPI.SP_API.OrderAPI.Api
                 new Dictionary<string, string> { { "NextToken", nextToken } });
         }
 
-        public class Builder
+        public class Builder : ApiBuilder<Configuration, OrdersV0Api>
         {
-            private readonly Configuration mConfiguration = new Configuration();
-
-            public Builder SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+            public Builder() : base(pConfiguration => new OrdersV0Api(pConfiguration))
             {
-                mConfiguration.AuthenticationCredentials = pCredentials;
-                return this;
             }
-
-            public Builder SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
-            {
-                mConfiguration.AuthorizationCredentials = pCredentials;
-                return this;
-            }
-
-            public OrdersV0Api Build() => new OrdersV0Api(mConfiguration);
         }
     }
 }
@@ -299,11 +301,6 @@ namespace SelteFen.API.AmazonAPI.SP_API.OrderAPI.Api
 namespace SellingPartnerAPI.TokenAPI.Client
 {
     public class Configuration : ApiConfiguration
-    {
-    }
-
-    /// <summary>Named by the interfaces in SelteFen.cs, which no client implements.</summary>
-    public class ApiResponse<T>
     {
     }
 }
@@ -328,23 +325,11 @@ namespace SellingPartnerAPI.TokenAPI.Api
             return Configuration.Send<CreateRestrictedDataTokenResponse>(HttpMethod.Post, "/tokens/2021-03-01/restrictedDataToken", null, body);
         }
 
-        public class Builder
+        public class Builder : ApiBuilder<Configuration, TokensApi>
         {
-            private readonly Configuration mConfiguration = new Configuration();
-
-            public Builder SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+            public Builder() : base(pConfiguration => new TokensApi(pConfiguration))
             {
-                mConfiguration.AuthenticationCredentials = pCredentials;
-                return this;
             }
-
-            public Builder SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
-            {
-                mConfiguration.AuthorizationCredentials = pCredentials;
-                return this;
-            }
-
-            public TokensApi Build() => new TokensApi(mConfiguration);
         }
     }
 }

@@ -488,14 +488,15 @@ namespace SelteFen.DAL
         /// <summary>
         /// Deletes every attachment of the listed documents with one raw SQL statement on the
         /// caller's context, so entities already tracked there are not updated. The list is put
-        /// into the SQL text as is, so it must be null-free and hold only digits, commas, spaces
-        /// and minus signs; otherwise the method returns without deleting. For example, "3, 7,12"
-        /// gives DELETE [Anhaenge] WHERE [DokumentID] IN (3, 7,12).
+        /// into the SQL text as is, so it must be null-free and hold only digits, quotes, commas,
+        /// spaces and minus signs; otherwise the method returns without deleting. For example,
+        /// "'3','7'" as DbHelpers.GetIdsFormatted writes it gives DELETE [Anhaenge] WHERE
+        /// [DokumentID] IN ('3','7').
         /// </summary>
         internal static void DeleteBulkForDok(string vFormattedDokIds, DbDal vCtx)
         {
             Common.Dbg("DeleteBulkForDok 1");
-            if (vFormattedDokIds == null || vFormattedDokIds.Any(pC => (pC < '0' || pC > '9') && pC != ',' && pC != ' ' && pC != '-'))
+            if (vFormattedDokIds == null || vFormattedDokIds.Any(pC => (pC < '0' || pC > '9') && pC != '\'' && pC != ',' && pC != ' ' && pC != '-'))
             {
                 return;
             }

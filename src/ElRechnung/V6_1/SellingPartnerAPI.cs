@@ -4,8 +4,8 @@
  * API classes with their builders and the model classes the import reads. Each call is sent for
  * real: JSON over HTTPS to Configuration.BasePath, signed in with the x-amz-access-token header
  * (the token the caller set, else one exchanged with the Login with Amazon credentials). An
- * error answer throws an ApiException whose message holds the service's error body, such as
- * QuotaExceeded.
+ * error answer throws an HttpRequestException whose message holds the service's error body, such
+ * as QuotaExceeded.
  */
 using System;
 using System.Collections.Generic;
@@ -49,7 +49,7 @@ namespace SellingPartnerAPI
                 {
                     var vContent = vResponse.Content.ReadAsStringAsync().GetAwaiter().GetResult();
                     if (!vResponse.IsSuccessStatusCode)
-                        throw new ApiException((int)vResponse.StatusCode, "Error calling " + pPath + ": " + vContent, vContent);
+                        throw new HttpRequestException("Error calling " + pPath + ": " + vContent);
                     return JsonConvert.DeserializeObject<T>(vContent);
                 }
             }
@@ -58,17 +58,35 @@ namespace SellingPartnerAPI
         internal static string IsoDate(DateTime? pDate) => pDate?.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss'Z'", CultureInfo.InvariantCulture);
     }
 
-    public class ApiException : Exception
+    /// <summary>The builder of each client: the credentials go into a new configuration that Build hands to the client.</summary>
+    public class ApiBuilder<TConfiguration, TApi> where TConfiguration : ApiConfiguration, new()
     {
-        public ApiException(int pErrorCode, string pMessage, string pErrorContent) : base(pMessage)
+        private readonly TConfiguration mConfiguration = new TConfiguration();
+        private readonly Func<TConfiguration, TApi> mCreate;
+
+        protected ApiBuilder(Func<TConfiguration, TApi> pCreate)
         {
-            ErrorCode = pErrorCode;
-            ErrorContent = pErrorContent;
+            mCreate = pCreate;
         }
 
-        public int ErrorCode { get; }
+        public ApiBuilder<TConfiguration, TApi> SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+        {
+            mConfiguration.AuthenticationCredentials = pCredentials;
+            return this;
+        }
 
-        public string ErrorContent { get; }
+        public ApiBuilder<TConfiguration, TApi> SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
+        {
+            mConfiguration.AuthorizationCredentials = pCredentials;
+            return this;
+        }
+
+        public TApi Build() => mCreate(mConfiguration);
+    }
+
+    /// <summary>Named by the interfaces in SelteFen.cs, which no client implements.</summary>
+    public class ApiResponse<T>
+    {
     }
 }
 
@@ -76,13 +94,6 @@ namespace SellingPartnerAPI.FinanceAPI.Client
 {
     public class Configuration : ApiConfiguration
     {
-    }
-
-    public class ApiResponse<T>
-    {
-        public int StatusCode { get; set; }
-        public IDictionary<string, string> Headers { get; set; }
-        public T Data { get; set; }
     }
 }
 
@@ -112,23 +123,11 @@ namespace SellingPartnerAPI.FinanceAPI.Api
             });
         }
 
-        public class Builder
+        public class Builder : ApiBuilder<Configuration, DefaultApi>
         {
-            private readonly Configuration mConfiguration = new Configuration();
-
-            public Builder SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+            public Builder() : base(pConfiguration => new DefaultApi(pConfiguration))
             {
-                mConfiguration.AuthenticationCredentials = pCredentials;
-                return this;
             }
-
-            public Builder SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
-            {
-                mConfiguration.AuthorizationCredentials = pCredentials;
-                return this;
-            }
-
-            public DefaultApi Build() => new DefaultApi(mConfiguration);
         }
     }
 }
@@ -170,7 +169,6 @@ namespace SellingPartnerAPI.FinanceAPI.Model
 
     public class Currency
     {
-        public string CurrencyCode { get; set; }
         public decimal? CurrencyAmount { get; set; }
     }
 
@@ -216,7 +214,6 @@ namespace SellingPartnerAPI.OrderAPI.Model
 
     public class Money
     {
-        public string CurrencyCode { get; set; }
         /// <summary>A decimal number as text with a point, e.g. "12.50".</summary>
         public string Amount { get; set; }
     }
@@ -292,23 +289,11 @@ namespace SelteFen.API.AmazonAPI.SP_API.OrderAPI.Api
                 new Dictionary<string, string> { { "NextToken", nextToken } });
         }
 
-        public class Builder
+        public class Builder : ApiBuilder<Configuration, OrdersV0Api>
         {
-            private readonly Configuration mConfiguration = new Configuration();
-
-            public Builder SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+            public Builder() : base(pConfiguration => new OrdersV0Api(pConfiguration))
             {
-                mConfiguration.AuthenticationCredentials = pCredentials;
-                return this;
             }
-
-            public Builder SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
-            {
-                mConfiguration.AuthorizationCredentials = pCredentials;
-                return this;
-            }
-
-            public OrdersV0Api Build() => new OrdersV0Api(mConfiguration);
         }
     }
 }
@@ -317,13 +302,6 @@ namespace SellingPartnerAPI.TokenAPI.Client
 {
     public class Configuration : ApiConfiguration
     {
-    }
-
-    public class ApiResponse<T>
-    {
-        public int StatusCode { get; set; }
-        public IDictionary<string, string> Headers { get; set; }
-        public T Data { get; set; }
     }
 }
 
@@ -347,23 +325,11 @@ namespace SellingPartnerAPI.TokenAPI.Api
             return Configuration.Send<CreateRestrictedDataTokenResponse>(HttpMethod.Post, "/tokens/2021-03-01/restrictedDataToken", null, body);
         }
 
-        public class Builder
+        public class Builder : ApiBuilder<Configuration, TokensApi>
         {
-            private readonly Configuration mConfiguration = new Configuration();
-
-            public Builder SetAWSAuthenticationCredentials(AWSAuthenticationCredentials pCredentials)
+            public Builder() : base(pConfiguration => new TokensApi(pConfiguration))
             {
-                mConfiguration.AuthenticationCredentials = pCredentials;
-                return this;
             }
-
-            public Builder SetLWAAuthorizationCredentials(LWAAuthorizationCredentials pCredentials)
-            {
-                mConfiguration.AuthorizationCredentials = pCredentials;
-                return this;
-            }
-
-            public TokensApi Build() => new TokensApi(mConfiguration);
         }
     }
 }
@@ -414,8 +380,5 @@ namespace SellingPartnerAPI.TokenAPI.Model
     {
         [JsonProperty("restrictedDataToken")]
         public string RestrictedDataToken { get; set; }
-
-        [JsonProperty("expiresIn")]
-        public int? ExpiresIn { get; set; }
     }
 }

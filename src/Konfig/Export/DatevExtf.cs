@@ -26,7 +26,6 @@ namespace SelteFen.Konfig.Export
         public string SollHaben { get; set; }
         public string Konto { get; set; }
         public string Gegenkonto { get; set; }
-        public string BuSchluessel { get; set; }
         public DateTime? Belegdatum { get; set; }
         public string Belegfeld1 { get; set; }
         public string Buchungstext { get; set; }
@@ -58,12 +57,7 @@ namespace SelteFen.Konfig.Export
         /// <summary>
         /// Consultant, client and period, e.g. "29098_55003_20240101_20240331".
         /// </summary>
-        public string ExtfID => MakeExtfID(Berater, Mandant, DatumVon, DatumBis);
-
-        public static string MakeExtfID(string pBerater, string pMandant, DateTime pVon, DateTime pBis)
-        {
-            return $"{pBerater?.Trim()}_{pMandant?.Trim()}_{pVon:yyyyMMdd}_{pBis:yyyyMMdd}";
-        }
+        public string ExtfID => $"{Berater?.Trim()}_{Mandant?.Trim()}_{DatumVon:yyyyMMdd}_{DatumBis:yyyyMMdd}";
 
         /// <summary>
         /// The fiscal year start for the period: day and month of pWjBeginn (1 January when unset)
@@ -91,7 +85,7 @@ namespace SelteFen.Konfig.Export
             var vFields = new[]
             {
                 pBuchung.Umsatz.ToString("0.00", CultureInfo.GetCultureInfo("de-DE")), Text(pBuchung.SollHaben), Text("EUR"), "", "", Text(""),
-                pBuchung.Konto, pBuchung.Gegenkonto, Text(pBuchung.BuSchluessel), pBuchung.Belegdatum?.ToString("ddMM"), Text(Cut(pBuchung.Belegfeld1, 36)), Text(""), "",
+                pBuchung.Konto, pBuchung.Gegenkonto, Text(""), pBuchung.Belegdatum?.ToString("ddMM"), Text(Cut(pBuchung.Belegfeld1, 36)), Text(""), "",
                 Text(Cut(pBuchung.Buchungstext, 60)), "", Text(""), "", "", "", Text(string.IsNullOrEmpty(pBuchung.BelegId) ? "" : $"BEDI \"{pBuchung.BelegId}\"")
             };
             return string.Join(";", vFields);

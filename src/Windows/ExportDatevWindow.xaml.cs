@@ -23,18 +23,15 @@ namespace SelteFen.Windows
       private IList<Buchung> _buchungen = new List<Buchung>();
       private DatevExtfFile _extfFile = new DatevExtfFile();
 
-      /// <summary>
-      /// True when the upload window uses this window to build the file it sends.
-      /// </summary>
-      public bool IsExtfUpload { get; }
-
       public string ExtfID => _extfFile.ExtfID;
 
+      /// <summary>
+      /// pExtfUpload is true when the upload window builds the file it sends; the file is the same.
+      /// </summary>
       public ExportDatevWindow(DateTime? pDatumVon, DateTime? pDatumBis, bool pExtfUpload = false)
       {
          _datumVon = pDatumVon;
          _datumBis = pDatumBis;
-         IsExtfUpload = pExtfUpload;
          InitializeComponent();
       }
 

@@ -1,77 +1,16 @@
 /*
  * Shows bookings in the BMD NTCS layout (BmdExport.MakeNtcsItems) and writes them to a CSV file
- * the user picks. Like the BMD export window, Refresh rereads the account settings and every
- * button saves the settings first.
+ * the user picks (ExportBmdLayoutWindow).
  */
-using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.Windows;
-using DevExpress.Xpf.Core;
-using SelteFen.AppDataSettings;
-using SelteFen.DAL;
-using SelteFen.Konfig;
 using SelteFen.Konfig.Export;
 
 namespace SelteFen.Windows
 {
-   public partial class ExportBmdWindowNTCS : DXWindow
+   public partial class ExportBmdWindowNTCS
    {
-      private IList<Buchung> _buchungen = new List<Buchung>();
-      private List<ExportBmdNtcsItem> _items = new List<ExportBmdNtcsItem>();
-
-      public ExportBmdWindowNTCS()
+      public ExportBmdWindowNTCS() : base("BMD-NTCS-Export", BmdExport.MakeNtcsItems, BmdExport.WriteNtcs)
       {
          InitializeComponent();
-      }
-
-      internal void DataBind(IList<Buchung> pBuchungen)
-      {
-         _buchungen = pBuchungen;
-         Refresh();
-      }
-
-      private void Refresh()
-      {
-         _items = BmdExport.MakeNtcsItems(_buchungen);
-         mainDataGrid.ItemsSource = _items;
-      }
-
-      private void BtnExitClick(object pSender, RoutedEventArgs pE)
-      {
-         AppSettings.Save();
-         DialogResult = true;
-      }
-
-      private void BtnRefreshClick(object pSender, RoutedEventArgs pE)
-      {
-         AppSettings.Save();
-         Refresh();
-      }
-
-      private void BtnExportClick(object pSender, RoutedEventArgs pE)
-      {
-         try
-         {
-            AppSettings.Save();
-
-            var vDialog = new System.Windows.Forms.SaveFileDialog
-            {
-               FileName = Helpers.GetFileNameDate("BMD-NTCS-Export"),
-               Title    = AppDataSettings.Localization.AppSettings.PleaseSelectTheExportPath,
-               Filter   = "Csv |*.csv"
-            };
-
-            if (vDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-            {
-               BmdExport.WriteNtcs(vDialog.FileName, _items);
-               Process.Start(vDialog.FileName);
-            }
-         }
-         catch (Exception vEx)
-         {
-            vEx.HandleException();
-         }
       }
    }
 }

@@ -75,7 +75,7 @@ namespace SelteFen.UserControls
 
             // Rows are grouped by Konto and ordered by GetKontoNummer, with the account key itself
             // breaking ties between equal numbers.
-            var vGroups = GetSollHabenDataSource(vFilterdBuchungen, AppDataSettings.UserSettings.SaldoWithUst).GroupBy(pX => pX.Konto).OrderBy(pX => Helpers.GetKontoNummer(pX.Key)).ThenBy(pX => pX.Key).ToList();
+            var vGroups = GetSollHabenDataSource(vFilterdBuchungen, AppDataSettings.UserSettings.SaldoWithUst).GroupBy(pX => pX.Konto).OrderBy(pX => pX.Key.GetKontoNummer()).ThenBy(pX => pX.Key).ToList();
 
 
             #region Filter end the new list by selected konten

@@ -821,7 +821,7 @@ namespace SelteFen.UserControls
             {
                 Mouse.OverrideCursor = Cursors.Wait;
 
-                Helpers.ComputeDateValues(cbDatumFilter, cbDatumVon, cbDatumBis, null);
+                Helpers.ComputeDateValues(cbDatumFilter, cbDatumVon, cbDatumBis);
             }
             catch (Exception ex)
             {

@@ -199,7 +199,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 
             // bei Änderung: nachfragen und speichern
             if (_isDirty && pE.RemovedItems.Count > 0)
-                if (Helpers.GetQuestionSaveResult(false) == MessageBoxResult.Yes)
+                if (Helpers.GetQuestionSaveResult() == MessageBoxResult.Yes)
                 {
                     // RemovedItems[0] is the previously selected position, whose values are still
                     // in the edit controls because MapPositionToControls has not yet run for the
@@ -533,7 +533,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             await Task.Run(() =>
             {
                 vSearchResult = Helpers
-                    .SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend, false, pUseLieferantProduktList: vProduktListe)
+                    .SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend, pUseLieferantProduktList: vProduktListe)
                     .ToList();
             });
 
@@ -733,7 +733,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             Common.Dbg("ViewCurrentChanging Start");
             if (_isDirty)
             {
-                if (Helpers.GetQuestionSaveResult(false) == MessageBoxResult.Yes)
+                if (Helpers.GetQuestionSaveResult() == MessageBoxResult.Yes)
                 {
                     await SaveDokument(vRemoveItem!);
                 }

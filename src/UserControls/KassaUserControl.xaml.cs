@@ -262,7 +262,7 @@ namespace SelteFen.UserControls
                 List<Produkt> vProdukts = null;
                 // SearchInProdukte runs off the UI thread. Its result is loaded into the product
                 // view on the UI thread afterwards.
-                await Task.Run(() => vProdukts = Helpers.SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend, false).ToList());
+                await Task.Run(() => vProdukts = Helpers.SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend).ToList());
 
                 _produkteSolmeRelList.Load(vProdukts);
 
@@ -539,7 +539,7 @@ namespace SelteFen.UserControls
             {
                 // Reads the masked DisplayText, not EditValue, and converts it with ToDecimal.
                 pPosition.Brutto = tbPreis.DisplayText.ToDecimal();
-                pPosition.Netto = Helpers.Divide(pPosition.Brutto, vPlus1 + pPosition.Ustprozent, vPlus1);
+                pPosition.Netto = pPosition.Brutto.Divide(vPlus1 + pPosition.Ustprozent, vPlus1);
                 pPosition.IstPreisBrutto = true;
             }
             else
@@ -1225,7 +1225,7 @@ namespace SelteFen.UserControls
             // The search text is read on the UI thread before Task.Run, because WPF controls must
             // not be read from the worker thread.
             var vTbProduktSearchText = tbProduktSearch.Text;
-            await Task.Run(() => vProdukts = Helpers.SearchInProdukte(vTbProduktSearchText, AppSettings.SortProduktAbsteigend, false).ToList());
+            await Task.Run(() => vProdukts = Helpers.SearchInProdukte(vTbProduktSearchText, AppSettings.SortProduktAbsteigend).ToList());
             _produkteSolmeRelList.Load(vProdukts);
             produkteListBox.IsWaitIndicatorVisible = false;
         }
@@ -2448,7 +2448,7 @@ namespace SelteFen.UserControls
                 if (rbBrutto.IsChecked == true)
                 {
                     vPosition.Brutto = tbPreis.EditValue.ToDecimal();
-                    vPosition.Netto = Helpers.Divide(vPosition.Brutto, vPlus1 + vPosition.Ustprozent, vPosition.Brutto);
+                    vPosition.Netto = vPosition.Brutto.Divide(vPlus1 + vPosition.Ustprozent, vPosition.Brutto);
                     vPosition.IstPreisBrutto = true;
                 }
                 else

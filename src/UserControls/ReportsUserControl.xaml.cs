@@ -271,7 +271,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                Helpers.ComputeDateValues(cbDatumFilter, cbDatumVon, cbDatumBis, null);
+                Helpers.ComputeDateValues(cbDatumFilter, cbDatumVon, cbDatumBis);
             }
             catch (Exception ex)
             {

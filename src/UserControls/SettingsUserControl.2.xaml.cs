@@ -820,7 +820,7 @@ namespace SelteFen.UserControls
             if (_isDirty)
             {
                 Mouse.OverrideCursor = null;
-                MessageBoxResult vResult = Helpers.GetQuestionSaveResult(false);
+                MessageBoxResult vResult = Helpers.GetQuestionSaveResult();
                 if (vResult == MessageBoxResult.Yes)
                 {
                     await Save();

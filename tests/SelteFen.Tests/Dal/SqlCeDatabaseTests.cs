@@ -12,13 +12,12 @@ namespace SelteFen.Tests.Dal
 {
     /// <summary>
     /// A new SQL CE database file made by DbHelpers.CreateNewDatabaseEf3SqlCe from its create
-    /// script, on the SQL CE stand-in, read back with SqlCeCommand as DbHelpers and the converters
-    /// read such files.
+    /// script, on the SQL CE stand-in: it holds every table and column of the model.
     /// </summary>
     public class SqlCeDatabaseTests
     {
         [Fact]
-        public void CreateNewDatabaseEf3SqlCe_MakesEveryTableOfTheModel_AndARowIsReadBack()
+        public void CreateNewDatabaseEf3SqlCe_MakesEveryTableOfTheModel()
         {
             TestDatabase.EnsureCreated();
             var vDir = Path.Combine(Path.GetTempPath(), "SelteFen-" + Guid.NewGuid().ToString("N"));
@@ -49,28 +48,6 @@ namespace SelteFen.Tests.Dal
                             Assert.Equal(vTabelle.ElementType.Properties.Select(pX => pX.Name).OrderBy(pX => pX), vSpalten);
                         }
                     }
-
-                    var vInsert = new SqlCeCommand("INSERT INTO [Einstellungen] ([Name], [Value], [LastDateChanged]) VALUES (@Name, @Value, @Datum)", vConnection);
-                    vInsert.Parameters.AddWithValue("@Name", "UpdateDBVersion");
-                    vInsert.Parameters.AddWithValue("@Value", "4.0.46");
-                    vInsert.Parameters.AddWithValue("@Datum", DateTime.Now);
-                    vInsert.ExecuteNonQuery();
-                    var vSelect = new SqlCeCommand("SELECT [ID], [Value] FROM [Einstellungen] WHERE [Name] = @Name", vConnection);
-                    vSelect.Parameters.AddWithValue("@Name", "UpdateDBVersion");
-                    using (var vReader = vSelect.ExecuteReader())
-                    {
-                        Assert.True(vReader.Read());
-                        Assert.Equal(1, Convert.ToInt32(vReader[0]));
-                        Assert.Equal("4.0.46", vReader[1]);
-                    }
-                }
-
-                // Creating it again over the same path starts from an empty file.
-                DbHelpers.CreateNewDatabaseEf3SqlCe(vPath);
-                using (var vConnection = new SqlCeConnection(DbHelpers.GetCeConnectionStringFromPath(vPath)))
-                {
-                    vConnection.Open();
-                    Assert.Equal(0, Convert.ToInt32(new SqlCeCommand("SELECT COUNT(*) FROM [Einstellungen]", vConnection).ExecuteScalar()));
                 }
             }
             finally

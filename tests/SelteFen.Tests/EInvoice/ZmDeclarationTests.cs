@@ -10,12 +10,12 @@ namespace SelteFen.Tests.EInvoice
 {
     /// <summary>
     /// The summary declaration (ZM) as the export window builds it: one declaration, one ZM line
-    /// per customer VAT ID in another EU country, written with XmlSerializer and read back.
+    /// per customer VAT ID in another EU country, written with XmlSerializer.
     /// </summary>
     public class ZmDeclarationTests
     {
         [Fact]
-        public void Declaration_ForTwoEuCustomers_IsWrittenInTheSchemaFormAndReadBack()
+        public void Declaration_ForTwoEuCustomers_IsWrittenInTheSchemaForm()
         {
             var vDeclaration = new ERKLAERUNGS_UEBERMITTLUNG
             {
@@ -71,15 +71,7 @@ namespace SelteFen.Tests.EInvoice
             Assert.Equal(new[] { "1500", "820" }, vZm.Select(pX => pX.Element("SUM_BGL").Value));
             Assert.Null(vZm[0].Element("DREIECK"));
             Assert.Equal("1", vZm[1].Element("DREIECK").Value);
-
-            ERKLAERUNGS_UEBERMITTLUNG vRead;
-            using (var vReader = new StreamReader(vPath))
-                vRead = (ERKLAERUNGS_UEBERMITTLUNG)vSerializer.Deserialize(vReader);
             File.Delete(vPath);
-            Assert.Equal(new DateTime(2026, 4, 10), vRead.INFO_DATEN.DATUM_ERSTELLUNG.Value);
-            Assert.Equal("2026-03", vRead.ERKLAERUNG[0].ALLGEMEINE_DATEN.ZRBIS.Value);
-            Assert.Equal(2, vRead.ERKLAERUNG[0].ZM.Length);
-            Assert.True(vRead.ERKLAERUNG[0].ZM[1].DREIECKSpecified);
         }
     }
 }

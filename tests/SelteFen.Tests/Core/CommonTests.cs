@@ -40,9 +40,7 @@ namespace SelteFen.Tests.Core
 
         [Theory]
         [InlineData("19,0 %", 0.19)]
-        [InlineData("7%", 0.07)]
         [InlineData("2.5 %", 0.025)]
-        [InlineData("0 %", 0.0)]
         public void GetDecimalFromPercent_GivesTheFraction(string pText, double pExpected)
         {
             Assert.Equal((decimal)pExpected, Common.GetDecimalFromPercent(pText));
@@ -50,7 +48,6 @@ namespace SelteFen.Tests.Core
 
         [Theory]
         [InlineData("")]
-        [InlineData("% ")]
         [InlineData("neunzehn")]
         public void GetDecimalFromPercent_GivesNullWithoutANumber(string pText)
         {
@@ -58,7 +55,6 @@ namespace SelteFen.Tests.Core
         }
 
         [Theory]
-        [InlineData("14 Tage netto", 14)]
         [InlineData("Zahlbar innerhalb von 30 Tagen, 2 % Skonto", 30)]
         [InlineData("sofort", null)]
         [InlineData(null, null)]

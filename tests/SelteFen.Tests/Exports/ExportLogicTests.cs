@@ -53,6 +53,7 @@ namespace SelteFen.Tests.Exports
         {
             var vAusgabe = MakeBuchung(BuchungTyp.AusgabeNeu, new DateTime(2025, 11, 20), "Bürobedarf (4930)", "Bank (1200)", 100m, 0.19m, "ER-17");
             vAusgabe.DatevDokID = "a1b2c3d4";
+            vAusgabe.Text = "Büro \"Papier\" " + new string('x', 70);
             var vGutschrift = MakeBuchung(BuchungTyp.AusgabeNeu, new DateTime(2025, 11, 3), "Wareneingang (3400)", "Kasse (1000)", -50m, 0.07m, "GS-4");
             AppSettings.DatevBerater = "1001";
             AppSettings.DatevMandant = "20002";
@@ -66,7 +67,7 @@ namespace SelteFen.Tests.Exports
             var vLines = File.ReadAllLines(vPath, Encoding.GetEncoding(1252));
             Assert.Equal(4, vLines.Length);
             var vHeader = vLines[0].Split(';');
-            Assert.Equal(new[] { "1001", "20002", "20250701", "4", "20251103", "20251120" }, vHeader.Skip(10).Take(6));
+            Assert.Equal(new[] { "1001", "20002", "20250701", "4", "20251103", "20251120", "\"1001_20002_20251103_20251120\"" }, vHeader.Skip(10).Take(7));
             // Sorted by date: the credit first, on the credit side with its amount unsigned.
             var vErste = vLines[2].Split(';');
             Assert.Equal(new[] { "53,50", "\"H\"", "\"EUR\"" }, vErste.Take(3));
@@ -75,7 +76,8 @@ namespace SelteFen.Tests.Exports
             var vZweite = vLines[3].Split(';');
             Assert.Equal(new[] { "119,00", "\"S\"", "\"EUR\"" }, vZweite.Take(3));
             Assert.Equal(new[] { "4930", "1200", "\"\"", "2011", "\"ER-17\"" }, vZweite.Skip(6).Take(5));
-            Assert.Equal("\"Beleg ER-17\"", vZweite[13]);
+            // The text is cut to 60 characters, its quotes doubled.
+            Assert.Equal("\"Büro \"\"Papier\"\" " + new string('x', 46) + "\"", vZweite[13]);
             Assert.Equal("\"BEDI \"\"a1b2c3d4\"\"\"", vZweite[19]);
         }
 

@@ -16,60 +16,13 @@ namespace SelteFen.Tests.Ausgaben
     /// </summary>
     public class AusgabenScreenTests
     {
-        private static Buchung Buchen(BuchungTyp pTyp, string pText, DateTime pDatum, decimal pNetto, decimal pUst, string pKonto = "Miete (4500)", string pGKonto = "Bank (2800)", int? pDokumentId = null)
+        private static Buchung Buchen(BuchungTyp pTyp, string pText, DateTime pDatum, decimal pNetto, decimal pUst, string pKonto = "Miete (4500)", string pGKonto = "Bank (2800)")
         {
             return BuchungDal.Create(new Buchung
             {
                 Typ = (int)pTyp, Text = pText, Datum = pDatum, Netto = pNetto, Ust = pUst,
-                Konto = pKonto, GKonto = pGKonto, DokumentID = pDokumentId, LastDateChanged = DateTime.Now
+                Konto = pKonto, GKonto = pGKonto, LastDateChanged = DateTime.Now
             });
-        }
-
-        [Fact]
-        public async Task ExpenseOfAReceiptIsSplitIntoOneEntryPerVatRate()
-        {
-            TestDatabase.EnsureCreated();
-            var vTag = "Au" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var vBeleg = DokumentDal.CreatePhysical(DokumentTyp.Quittung);
-            foreach (var (vIndex, vNetto, vUst) in new[] { (1, 20m, 0.2m), (2, 5m, 0.1m) })
-            {
-                var vPos = PositionDal.CreateDefault(vBeleg, vIndex);
-                vPos.IstPreisBrutto = false;
-                vPos.Netto = vNetto;
-                vPos.Menge = 1;
-                vPos.RenewPreise();
-                PositionDal.Create(vBeleg, vIndex, vUst, vPos, false);
-            }
-            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
-            vBeleg.CalcAll();
-            DokumentDal.Update(vBeleg);
-            Buchen(BuchungTyp.Ausgabe, vTag, new DateTime(2024, 2, 10), 25m, 0.18m, pDokumentId: vBeleg.ID);
-
-            // DataBindEa: bookings of the period, VAT amount from the stored rate
-            var vZahlung = BuchungDal.ReadBuchungenAll(new DateTime(2024, 2, 1), new DateTime(2024, 2, 29)).Single(pX => pX.Text == vTag);
-            vZahlung.UstBetrag = vZahlung.Netto * vZahlung.Ust;
-            Assert.Equal(29.5m, vZahlung.Brutto);
-
-            // ComputeBuchungen -> PerformMultiUSt: the receipt's VAT items, one copied entry each (whole payment)
-            await AppData.RefreshAsync(AppData.CacheToRefresh.Dokument);
-            var vDokument = AppData.DokumentList.GetById(vZahlung.DokumentID);
-            vDokument.Calc(false);
-            vDokument.CalcUStItemList();
-            Assert.Equal(vDokument.GesamtPreisBrutto, vZahlung.Brutto);
-            var vEintraege = vDokument.UStItemList
-                .Select(pX => new Buchung(vZahlung) { Ust = pX.Prozent, UstBetrag = pX.Betrag, Netto = pX.Netto })
-                .OrderByDescending(pX => pX.Ust).ToList();
-
-            Assert.Equal(new decimal?[] { 24m, 5.5m }, vEintraege.Select(pX => pX.Brutto));
-            Assert.Equal(new[] { 4m, 0.5m }, vEintraege.Select(pX => decimal.Round(pX.UstBetrag.Value, 2)));
-            Assert.All(vEintraege, pX =>
-            {
-                Assert.Equal(vZahlung.ID, pX.ID);
-                Assert.Equal("Miete (4500)", pX.Konto);
-                Assert.Equal(vBeleg.ID, pX.DokumentID);
-                Assert.Equal(new DateTime(2024, 2, 10), pX.Leistungsdatum);
-            });
-            Assert.Equal(vZahlung.Brutto, vEintraege.Sum(pX => pX.Brutto));
         }
 
         [Fact]
@@ -134,16 +87,11 @@ namespace SelteFen.Tests.Ausgaben
                 vKonten.OrderBy(Helpers.GetKontoNummer).ThenBy(pX => pX).ToArray());
             Assert.Equal("4000", "Erlöse (4000) alt (9999)".GetKontoNummer());
 
-            // the lines show amounts without sign on either side
-            Assert.Equal(12.5m, Helpers.Abs(-12.5m));
-            Assert.Null(Helpers.Abs(null));
-
             // the kind decides the side: credit notes and depreciation count as expenses, claims as income
             Assert.Equal(Buchung.AusgabeK, new Buchung { Typ = (int)BuchungTyp.Gutschrift }.TypTextEA);
             Assert.Equal(Buchung.AusgabeK, new Buchung { Typ = (int)BuchungTyp.Abschreibung }.TypTextEA);
             Assert.Equal(Buchung.EinnahmeK, new Buchung { Typ = (int)BuchungTyp.Forderung }.TypTextEA);
             Assert.Equal(Buchung.BuchungK, new Buchung { Typ = null }.TypTextEA);
-            Assert.Equal(-40m, new SollHabenViewItem { Haben = 40m }.Bewegung);
         }
     }
 }

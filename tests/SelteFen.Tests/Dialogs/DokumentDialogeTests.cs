@@ -11,9 +11,10 @@ using Xunit;
 namespace SelteFen.Tests.Dialogs
 {
     /// <summary>
-    /// The document dialogs (payment, dunning, discounts, collective and final invoice, commission)
-    /// and the product bulk changes, through the data-layer calls their OK buttons make, in their
-    /// order, on the cached documents the document screen hands them.
+    /// The document dialogs (payment, dunning, discounts, collective and final invoice) through the
+    /// data-layer calls their OK buttons make, in their order, on the cached documents the document
+    /// screen hands them. (The commission credit note and the product price and VAT changes compute
+    /// their amounts inside ProvisionWindow, ProductPriceChangeWindow and ProductUstChangeWindow.)
     /// </summary>
     [Collection("TestDatabase")]
     public class DokumentDialogeTests
@@ -317,90 +318,6 @@ namespace SelteFen.Tests.Dialogs
             // 5000 - 1190 - 702 = 3108.00 still to pay
             Assert.Equal(3108m, vGespeichert.Brutto);
             Assert.Equal(vKunde.ID, vGespeichert.KundeID);
-        }
-
-        [Fact]
-        public async Task ProductBulkChanges_RaiseNetPriceByPercent_AndNewVatKeepsGrossPrice()
-        {
-            var vProdukte = new List<Produkt>();
-            foreach (var vPreis in new[] { 50m, 119m })
-            {
-                var vProdukt = await ProduktDal.CreatePhysicalAsync();
-                vProdukt.Nettopreis = vPreis;
-                vProdukt.Ust = 0.19m;
-                vProdukte.Add(vProdukt);
-            }
-            await ProduktDal.UpdateAsync(vProdukte);
-
-            // BtnProductPriceChangeClick with +10 %
-            decimal? vPercentage = 0.1m;
-            foreach (var vProduct in vProdukte)
-                vProduct.Nettopreis *= 1 + vPercentage;
-            await ProduktDal.UpdateAsync(vProdukte);
-
-            // BtnUstAnpassungNewClick to 7 %, prices adjusted with gross prices
-            foreach (var vProdukt in vProdukte)
-            {
-                var vBrutto = vProdukt.Bruttopreis;
-                vProdukt.Ust = 0.07m;
-                vProdukt.Nettopreis = vBrutto / (1 + (vProdukt.Ust ?? 0));
-                await ProduktDal.UpdateAsync(vProdukt);
-            }
-
-            using (var vCtx = new DbDal("DbDal"))
-            {
-                var vIds = vProdukte.Select(pX => pX.ID).ToList();
-                var vGespeichert = vCtx.Produkte.Where(pX => vIds.Contains(pX.ID)).OrderBy(pX => pX.ID).ToList();
-                Assert.Equal(new decimal?[] { 0.07m, 0.07m }, vGespeichert.Select(pX => pX.Ust));
-                // 55.00 and 130.90 net at 19 % keep their gross 65.45 and 155.77
-                Assert.Equal(new decimal?[] { 65.45m, 155.77m }, vGespeichert.Select(pX => Helpers.RoundTo2Decimal(pX.Bruttopreis)));
-                Assert.Equal(new decimal?[] { 61.17m, 145.58m }, vGespeichert.Select(pX => Helpers.RoundTo2Decimal(pX.Nettopreis)));
-            }
-        }
-
-        [Fact]
-        public async Task CommissionCreditNote_ForRecipient_ChargesPercentOfSelectedInvoices()
-        {
-            var vKunde = await Belege.NeuerKundeAsync();
-            var vEmpfaenger = await Belege.NeuerKundeAsync();
-            var vR1 = await Belege.NeuesDokumentAsync(DokumentTyp.Rechnung, vKunde, ("Verkauf", 1m, 1000m, 0.19m));
-            var vR2 = await Belege.NeuesDokumentAsync(DokumentTyp.Rechnung, vKunde, ("Verkauf", 1m, 500m, 0.19m));
-            var vRechnungen = new List<Dokument> { Cached(vR1), Cached(vR2) };
-
-            // ProvisionWindow, one row per invoice, 10 % for the recipient (BtnNewClick), OK
-            var vSumme = vRechnungen.Sum(pX => AppSettings.PreiseSindBrutto ? pX.GesamtPreisBrutto : pX.GesamtPreisNetto);
-            var vProvision = vSumme * 0.10m;
-
-            var vDokument = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Gutschrift);
-            DokumentDal.InsertKundeValuesToDokument(vEmpfaenger, vDokument);
-            var vPosition = new Position
-            {
-                Name = $"Gutschrift 10 % von {vSumme:c2}",
-                Ustprozent = AppSettings.StandardUst,
-                IstPreisBrutto = AppSettings.PreiseSindBrutto,
-                DokumentID = vDokument.ID,
-                Index = 1,
-            };
-            if (AppSettings.PreiseSindBrutto)
-                vPosition.Brutto = vProvision;
-            else
-                vPosition.Netto = vProvision;
-            vPosition.RenewPreise();
-            await PositionDal.UpdateAsync(vPosition, DokumentTyp.Gutschrift, true);
-            vDokument.Position.Add(vPosition);
-            vDokument.Calc();
-            vDokument.Referenz = vR1.Name + "; " + vR2.Name;
-            DokumentDal.Update(vDokument);
-            await AppData.RefreshAsync(AppData.CacheToRefresh.Position, AppData.CacheToRefresh.Dokument);
-
-            var (vGespeichert, vPositionen) = Belege.Laden(vDokument.ID);
-            Assert.Equal((int)DokumentTyp.Gutschrift, vGespeichert.Typ);
-            Assert.Equal(vEmpfaenger.ID, vGespeichert.KundeID);
-            Assert.Equal(vEmpfaenger.Firma, vGespeichert.Firma);
-            Assert.Single(vPositionen);
-            // 10 % of 1785.00 gross
-            Assert.Equal(178.50m, vGespeichert.Brutto);
-            Assert.Equal(150m, vGespeichert.Netto);
         }
     }
 }

@@ -185,7 +185,7 @@ namespace SelteFen.UserControls
                 // document type is used instead of CurrentVorschauReportName.
                 if (string.IsNullOrWhiteSpace(cbReportName.Text))
                 {
-                    string vPath = ReportHelper.GetPath(_currentDokumentTyp);
+                    string vPath = ReportHelper.GetPath(_currentDokumentTyp, true);
                     vReport = await GetReport(vPath, vDokumente);
                 }
                 else

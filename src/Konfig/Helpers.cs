@@ -237,7 +237,7 @@ namespace SelteFen.Konfig
         /// Maps each document type to the control that shows documents of that type. Types without
         /// a case, and undefined values, open the standard invoice control.
         /// </summary>
-        internal static ControlType GetUserControlName(DokumentTyp pDokumentTyp)
+        internal static ControlType GetUserControlName(this DokumentTyp pDokumentTyp)
         {
             switch (pDokumentTyp)
             {
@@ -644,7 +644,7 @@ namespace SelteFen.Konfig
         /// detached first and attached again afterwards, so setting Von and Bis in code does not
         /// run the handler twice, once per editor.
         /// </summary>
-        internal static void ComputeDateValues(ComboBoxEdit pCbDatumFilter, DevExpress.Xpf.Editors.DateEdit pTbDatumVon, DevExpress.Xpf.Editors.DateEdit pTbDatumBis, EditValueChangedEventHandler pTbDatumVonOnEditValueChanged = null)
+        internal static void ComputeDateValues(this ComboBoxEdit pCbDatumFilter, DevExpress.Xpf.Editors.DateEdit pTbDatumVon, DevExpress.Xpf.Editors.DateEdit pTbDatumBis, EditValueChangedEventHandler pTbDatumVonOnEditValueChanged = null)
         {
             if (pTbDatumVonOnEditValueChanged != null)
             {
@@ -902,7 +902,7 @@ namespace SelteFen.Konfig
             return pDivisior == 0 ? pDefaultNullValue : pDividend / pDivisior;
         }
 
-        public static decimal? Abs(decimal? pBrutto)
+        public static decimal? Abs(this decimal? pBrutto)
         {
             return pBrutto != null ? Math.Abs((decimal)pBrutto) : null;
         }

@@ -88,11 +88,11 @@ namespace SelteFen.UserControls
                     vNewItem.GegenKonto = vBuchung.GKonto;
                     // Abs keeps both sides positive, so the side of a line is shown only by
                     // whether Soll or Haben is filled.
-                    vNewItem.Soll = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
+                    vNewItem.Soll = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
 
                     vNewItemHaben.Konto = vBuchung.GKonto;
                     vNewItemHaben.GegenKonto = vBuchung.Konto;
-                    vNewItemHaben.Haben = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
+                    vNewItemHaben.Haben = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
 
                     // A zero tax amount adds no tax lines, even when pWithUst is true.
                     if (pWithUst && vBuchung.UstBetrag != 0)
@@ -104,7 +104,7 @@ namespace SelteFen.UserControls
                         vNewItemUstSoll.Typ = vUmsatzsteuer;
                         vNewItemUstSoll.Datum = vBuchung.Datum;
                         vNewItemUstSoll.Text = vBuchung.Text;
-                        vNewItemUstSoll.Soll = Helpers.Abs(vBuchung.UstBetrag);
+                        vNewItemUstSoll.Soll = vBuchung.UstBetrag.Abs();
                         vNewItemUstSoll.Beleg = vBuchung.Beleg;
                         vNewItemUstSoll.BelegDatum = vBuchung.BelegDatum;
 
@@ -117,7 +117,7 @@ namespace SelteFen.UserControls
                         vNewItemUstHaben.Typ = vUmsatzsteuer;
                         vNewItemUstHaben.Datum = vBuchung.Datum;
                         vNewItemUstHaben.Text = vBuchung.Text;
-                        vNewItemUstHaben.Haben = Helpers.Abs(vBuchung.UstBetrag);
+                        vNewItemUstHaben.Haben = vBuchung.UstBetrag.Abs();
                         vNewItemUstHaben.Beleg = vBuchung.Beleg;
                         vNewItemUstHaben.BelegDatum = vBuchung.BelegDatum;
 
@@ -132,11 +132,11 @@ namespace SelteFen.UserControls
                     // to a VAT account chosen by rate.
                     vNewItem.Konto = vBuchung.Konto;
                     vNewItem.GegenKonto = vBuchung.GKonto;
-                    vNewItem.Soll = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
+                    vNewItem.Soll = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
 
                     vNewItemHaben.Konto = vBuchung.GKonto;
                     vNewItemHaben.GegenKonto = vBuchung.Konto;
-                    vNewItemHaben.Haben = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
+                    vNewItemHaben.Haben = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
 
                     if (pWithUst && vBuchung.UstBetrag != 0)
                     {
@@ -145,7 +145,7 @@ namespace SelteFen.UserControls
                         vNewItemUstSoll.Typ = vUmsatzsteuer;
                         vNewItemUstSoll.Datum = vBuchung.Datum;
                         vNewItemUstSoll.Text = vBuchung.Text;
-                        vNewItemUstSoll.Soll = Helpers.Abs(vBuchung.UstBetrag);
+                        vNewItemUstSoll.Soll = vBuchung.UstBetrag.Abs();
                         vNewItemUstSoll.Beleg = vBuchung.Beleg;
                         vNewItemUstSoll.BelegDatum = vBuchung.BelegDatum;
                         vNewItemUstSoll.Konto = vBuchung.Konto;
@@ -159,7 +159,7 @@ namespace SelteFen.UserControls
                         vNewItemUstHaben.Typ = vUmsatzsteuer;
                         vNewItemUstHaben.Datum = vBuchung.Datum;
                         vNewItemUstHaben.Text = vBuchung.Text;
-                        vNewItemUstHaben.Haben = Helpers.Abs(vBuchung.UstBetrag);
+                        vNewItemUstHaben.Haben = vBuchung.UstBetrag.Abs();
                         vNewItemUstHaben.Beleg = vBuchung.Beleg;
                         vNewItemUstHaben.BelegDatum = vBuchung.BelegDatum;
                         // The tax credit line mirrors the tax debit line by swapping its two
@@ -175,11 +175,11 @@ namespace SelteFen.UserControls
                     // values.
                     vNewItem.Konto = vBuchung.GKonto;
                     vNewItem.GegenKonto = vBuchung.Konto;
-                    vNewItem.Soll = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
+                    vNewItem.Soll = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
 
                     vNewItemHaben.Konto = vBuchung.Konto;
                     vNewItemHaben.GegenKonto = vBuchung.GKonto;
-                    vNewItemHaben.Haben = Helpers.Abs(pWithUst ? vBuchung.Netto : vBuchung.Brutto);
+                    vNewItemHaben.Haben = (pWithUst ? vBuchung.Netto : vBuchung.Brutto).Abs();
 
                     if (pWithUst && vBuchung.UstBetrag != 0)
                     {
@@ -188,7 +188,7 @@ namespace SelteFen.UserControls
                         vNewItemUstSoll.Typ = vUmsatzsteuer;
                         vNewItemUstSoll.Datum = vBuchung.Datum;
                         vNewItemUstSoll.Text = vBuchung.Text;
-                        vNewItemUstSoll.Soll = Helpers.Abs(vBuchung.UstBetrag);
+                        vNewItemUstSoll.Soll = vBuchung.UstBetrag.Abs();
                         vNewItemUstSoll.Beleg = vBuchung.Beleg;
                         vNewItemUstSoll.BelegDatum = vBuchung.BelegDatum;
                         // The VAT account now takes the debit side and Konto the credit side,
@@ -201,7 +201,7 @@ namespace SelteFen.UserControls
                         vNewItemUstHaben.Typ = vUmsatzsteuer;
                         vNewItemUstHaben.Datum = vBuchung.Datum;
                         vNewItemUstHaben.Text = vBuchung.Text;
-                        vNewItemUstHaben.Haben = Helpers.Abs(vBuchung.UstBetrag);
+                        vNewItemUstHaben.Haben = vBuchung.UstBetrag.Abs();
                         vNewItemUstHaben.Beleg = vBuchung.Beleg;
                         vNewItemUstHaben.BelegDatum = vBuchung.BelegDatum;
                         vNewItemUstHaben.Konto = vNewItemUstSoll.GegenKonto;
@@ -214,11 +214,11 @@ namespace SelteFen.UserControls
                     // the full Brutto without a tax split, whatever pWithUst is.
                     vNewItem.Konto = vBuchung.Konto;
                     vNewItem.GegenKonto = vBuchung.GKonto;
-                    vNewItem.Soll = Helpers.Abs(vBuchung.Brutto);
+                    vNewItem.Soll = vBuchung.Brutto.Abs();
 
                     vNewItemHaben.Konto = vBuchung.GKonto;
                     vNewItemHaben.GegenKonto = vBuchung.Konto;
-                    vNewItemHaben.Haben = Helpers.Abs(vBuchung.Brutto);
+                    vNewItemHaben.Haben = vBuchung.Brutto.Abs();
                 }
             }
 

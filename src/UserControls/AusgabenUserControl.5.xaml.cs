@@ -222,7 +222,7 @@ namespace SelteFen.UserControls
             List<AusgabenChartViewItem> vAusgaben = _buchungenList
                                                   .Where(vX => vX.TypTextEA == Buchung.AusgabeK)
                                                   .GroupBy(vX => vChartbyDay ? GetDayString(vX) : vChartByWeek ? GetWeekString(vX) : GetMonthString(vX))
-                                                  .Select(vG => new AusgabenChartViewItem { Konto = vG.Key, Betrag = -vG.Sum(pX => Helpers.Abs(pX.Netto)) })
+                                                  .Select(vG => new AusgabenChartViewItem { Konto = vG.Key, Betrag = -vG.Sum(pX => pX.Netto.Abs()) })
                                                   .OrderBy(pX => pX.Konto)
                                                   .ToList();
 
@@ -237,7 +237,7 @@ namespace SelteFen.UserControls
 
             // The expense series is shown as positive amounts, so a copy with absolute values is
             // made. The negative list feeds only the balance calculation above.
-            List<AusgabenChartViewItem> vAusgabenLocal = vAusgaben.Select(vX => new AusgabenChartViewItem { Konto = vX.Konto, Betrag = Helpers.Abs(vX.Betrag) }).OrderBy(pX => pX.Konto).ToList();
+            List<AusgabenChartViewItem> vAusgabenLocal = vAusgaben.Select(vX => new AusgabenChartViewItem { Konto = vX.Konto, Betrag = vX.Betrag.Abs() }).OrderBy(pX => pX.Konto).ToList();
 
             List<AusgabenChartViewItem> vSaldoSum = new List<AusgabenChartViewItem>();
 
@@ -356,7 +356,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                Helpers.ComputeDateValues(cbDatumBuchungFilter, cbDatumVonBuchung, cbDatumBisBuchung, DatumVonBis_EditValueChanged);
+                cbDatumBuchungFilter.ComputeDateValues(cbDatumVonBuchung, cbDatumBisBuchung,DatumVonBis_EditValueChanged);
 
                 await CheckPanelAndRefresh(pSender);
             }
@@ -380,7 +380,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                Helpers.ComputeDateValues(cbDatumAnlagenFilter, cbDatumVonAnlagen, cbDatumBisAnlagen, DatumVonBis_EditValueChanged);
+                cbDatumAnlagenFilter.ComputeDateValues(cbDatumVonAnlagen, cbDatumBisAnlagen, DatumVonBis_EditValueChanged);
 
                 await DataBindAnlagenBuchaultung(null);
             }

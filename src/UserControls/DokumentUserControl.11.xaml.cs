@@ -548,7 +548,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             ShowLoadingPanel();
             // The search handler is passed along, so the date editors can be set without it firing
             // once for each date.
-            Helpers.ComputeDateValues(cbDatumFilter, tbDatumVon, tbDatumBis, TbDatumSearchEditValueChanged);
+            cbDatumFilter.ComputeDateValues(tbDatumVon, tbDatumBis, TbDatumSearchEditValueChanged);
             await AppData.RefreshAll();
             // Fetches documents of the current type, from the recycle bin when it is active.
             var t = await AppData.GetDokument(_currentDokumentTyp, IsRecycleBinActive, true, true);

@@ -207,7 +207,7 @@ namespace SelteFen.UserControls
 
                     ShowEventsArgs args = new ShowEventsArgs
                     {
-                        ControlType = Helpers.GetUserControlName(pDokumentTyp),
+                        ControlType = pDokumentTyp.GetUserControlName(),
                         Action = action,
                         OpenId = x.NewDokId,
                         SelectId = selectId,

@@ -336,7 +336,7 @@ namespace SelteFen.UserControls
                 var vArgs = new ShowEventsArgs()
                 {
                     ControlType = ControlType.ProduktControl,
-                    CallingControl = Helpers.GetUserControlName(_currentDokumentTyp),
+                    CallingControl = _currentDokumentTyp.GetUserControlName(),
                     Action = ControlAction.ActionOpen,
                     RoutedEvent = LoadControl,
                 };
@@ -798,7 +798,7 @@ namespace SelteFen.UserControls
                     SaveLayout(_controlType);
                     var vArgs = new ShowEventsArgs()
                     {
-                        ControlType = Helpers.GetUserControlName(DokumentTyp.Zahlungserinnerung),
+                        ControlType = DokumentTyp.Zahlungserinnerung.GetUserControlName(),
                         Action = ControlAction.ActionAlle,
                         OpenId = vWindow.MahnungId,
                         RoutedEvent = LoadControl,

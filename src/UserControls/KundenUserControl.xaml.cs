@@ -1454,7 +1454,7 @@ namespace SelteFen.UserControls
 
                 var vBaseAction = new ShowEventsArgs
                 {
-                    ControlType = Helpers.GetUserControlName((DokumentTyp)vDokument.Typ!),
+                    ControlType = ((DokumentTyp)vDokument.Typ!).GetUserControlName(),
                     Action = ControlAction.ActionOpen,
                     OpenId = vDokument.ID,
                     RoutedEvent = LoadControl
@@ -1507,7 +1507,7 @@ namespace SelteFen.UserControls
 
                 var vBaseAction = new ShowEventsArgs
                 {
-                    ControlType = Helpers.GetUserControlName((DokumentTyp)vDokument.Typ!),
+                    ControlType = ((DokumentTyp)vDokument.Typ!).GetUserControlName(),
                     Action = ControlAction.ActionOpen,
                     OpenId = vDokument.ID,
                     RoutedEvent = LoadControl
@@ -1579,7 +1579,7 @@ namespace SelteFen.UserControls
                 {
                     var vBaseAction = new ShowEventsArgs
                     {
-                        ControlType = Helpers.GetUserControlName((DokumentTyp)vDokument.Typ),
+                        ControlType = ((DokumentTyp)vDokument.Typ).GetUserControlName(),
                         Action = ControlAction.ActionOpen,
                         OpenId = vDokument.ID,
                         RoutedEvent = LoadControl

@@ -8,9 +8,11 @@ namespace SelteFen.Windows
 {
    public partial class ExportBmdWindow2
    {
-      public ExportBmdWindow2() : base("BMD-Export", BmdExport.MakeBmd2Items, BmdExport.WriteBmd2)
+      public ExportBmdWindow2() : base("BMD-Export", BmdExport.MakeBmd2Items, SelteFen.Import.WizardExportTarget.BMDExport)
       {
          InitializeComponent();
       }
+
+      protected override DevExpress.Xpf.Grid.GridControl Grid => mainDataGrid;
    }
 }

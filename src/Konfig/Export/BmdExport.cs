@@ -7,14 +7,11 @@
  * gives symbol ER and booking code 2; a contra account in the revenue accounts (with the two
  * zero-rate accounts) gives symbol AR and, with tax, tax code 03 with the accounts swapped and net
  * and tax negated, else tax code 07; everything else is BU, code 1, tax code 00. The voucher number
- * is the 1-based position. Files are ";"-separated with a header line, amounts with a decimal
- * comma, in the system's ANSI code page.
+ * is the 1-based position. The windows write the rows through Helpers.CsvExporter.
  */
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Text;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.UserControls;
@@ -89,35 +86,6 @@ namespace SelteFen.Konfig.Export
                 Steuer = pRow.Steuer,
                 Text = pBuchung.Text + " / " + pBuchung.Beleg
             });
-        }
-
-        public static void WriteBmd2(string pPath, IEnumerable<ExportBmd2Item> pItems)
-        {
-            WriteCsv(pPath, new[] { "konto", "gkto", "belegnr", "buchdat", "belegdat", "bucod", "steucod", "betrag", "mwst", "steuer" },
-                pItems.Select(x => new object[] { x.Konto, x.Gkto, x.Belegnr, x.Buchdat, x.Belegdat, x.Bucod, x.Steucod, x.Betrag, x.Mwst, x.Steuer }));
-        }
-
-        public static void WriteNtcs(string pPath, IEnumerable<ExportBmdNtcsItem> pItems)
-        {
-            WriteCsv(pPath, new[] { "satzart", "konto", "gkonto", "belegnr", "belegdatum", "buchsymbol", "buchcode", "prozent", "steuercode", "betrag", "steuer", "text" },
-                pItems.Select(x => new object[] { x.Satzart, x.Konto, x.Gkonto, x.Belegnr, x.Belegdatum, x.Buchsymbol, x.Buchcode, x.Prozent, x.Steuercode, x.Betrag, x.Steuer, x.Text }));
-        }
-
-        /// <summary>
-        /// Values have ";" and line breaks replaced by blanks, decimals two places.
-        /// </summary>
-        private static void WriteCsv(string pPath, string[] pHeader, IEnumerable<object[]> pRows)
-        {
-            using (var vWriter = new StreamWriter(pPath, false, Encoding.Default))
-            {
-                vWriter.WriteLine(string.Join(";", pHeader));
-                foreach (var vRow in pRows)
-                {
-                    vWriter.WriteLine(string.Join(";", vRow.Select(x => x is decimal vDec
-                        ? vDec.ToString("0.00", Kultur)
-                        : (x?.ToString() ?? "").Replace(";", " ").Replace("\r", " ").Replace("\n", " "))));
-                }
-            }
         }
 
         private class BmdRow

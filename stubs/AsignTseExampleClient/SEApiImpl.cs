@@ -18,8 +18,7 @@ namespace AsignTseExampleClient
         /// <summary>The answer of every device call: no secure element is attached.</summary>
         public const int ErrorSecureElementNotFound = -1;
 
-        /// <summary>The C library's struct tm.</summary>
-        [StructLayout(LayoutKind.Sequential)]
+        /// <summary>The C library's struct tm: the fields the program's dates fill and show.</summary>
         public struct cpp_tm
         {
             public int tm_sec;
@@ -28,9 +27,6 @@ namespace AsignTseExampleClient
             public int tm_mday;
             public int tm_mon;
             public int tm_year;
-            public int tm_wday;
-            public int tm_yday;
-            public int tm_isdst;
         }
 
         public enum UpdateVariants
@@ -115,9 +111,6 @@ namespace AsignTseExampleClient
             pTm.tm_mday = pDate.Day;
             pTm.tm_mon = pDate.Month - 1;
             pTm.tm_year = pDate.Year - 1900;
-            pTm.tm_wday = (int)pDate.DayOfWeek;
-            pTm.tm_yday = pDate.DayOfYear - 1;
-            pTm.tm_isdst = pDate.IsDaylightSavingTime() ? 1 : 0;
         }
 
         public static string cpp_tm2String(SEApiImpl.cpp_tm pTm) =>

@@ -39,10 +39,9 @@ namespace DatevAccountingClientApp.API.AccountingDocuments
 
 namespace DatevAccountingClientApp.API.AccountingBuchungsstapel
 {
-    /// <summary>The job of a booking batch; the program reads only the EXTF file job (AccountingExtfFiles.Job).</summary>
+    /// <summary>The job of a booking batch; the program only imports this namespace and reads the EXTF file job (AccountingExtfFiles.Job).</summary>
     public class Job
     {
-        public string Id { get; set; }
     }
 }
 

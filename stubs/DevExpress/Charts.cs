@@ -1,7 +1,7 @@
 // Stand-in for DevExpress.Xpf.Charts and DevExpress.Xpf.PivotGrid (DevExpress is not served by any
 // package registry). Charts and pivot grids are renderers and are not rebuilt: they keep their
-// data sources, diagrams, series, axes, fields and groups, raise BoundDataChanged when their data
-// is bound, and draw, print and export nothing.
+// data sources, diagrams, series and axes, raise BoundDataChanged when their data is bound, and
+// draw, print and export nothing.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -123,20 +123,10 @@ namespace DevExpress.Xpf.Charts
 
 namespace DevExpress.Xpf.PivotGrid
 {
-    public class PivotGridField : DependencyObject
-    {
-    }
-
-    public class PivotGridGroup : DependencyObject
-    {
-    }
-
-    /// <summary>A pivot grid: keeps its data source, fields and groups.</summary>
+    /// <summary>A pivot grid: keeps its data source.</summary>
     public class PivotGridControl : Control
     {
         public object DataSource { get; set; }
-        public ObservableCollection<PivotGridField> Fields { get; } = new ObservableCollection<PivotGridField>();
-        public ObservableCollection<PivotGridGroup> Groups { get; } = new ObservableCollection<PivotGridGroup>();
         public bool ShowLoadingPanel { get; set; }
 
         public void CollapseAll() { }

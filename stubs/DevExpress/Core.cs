@@ -70,8 +70,6 @@ namespace DevExpress.Xpf.Core
 
     public class DXTabControl : TabControl
     {
-        public int SelectedTabIndex => SelectedIndex;
-
         public DXTabItem SelectedContainer =>
             SelectedItem as DXTabItem ?? ItemContainerGenerator.ContainerFromItem(SelectedItem) as DXTabItem;
     }

@@ -132,12 +132,10 @@ namespace DevExpress.Data.Filtering
 
 namespace DevExpress.Utils
 {
-    /// <summary>Types that report layouts may name when they are read back.</summary>
+    /// <summary>Types that report layouts may name when they are read back; the stand-in reads no layouts, so none needs trusting.</summary>
     public static class DeserializationSettings
     {
-        private static readonly HashSet<Type> TrustedClasses = new HashSet<Type>();
-
-        public static void RegisterTrustedClass(Type type) => TrustedClasses.Add(type);
+        public static void RegisterTrustedClass(Type type) { }
     }
 }
 

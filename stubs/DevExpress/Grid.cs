@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -110,30 +109,6 @@ namespace DevExpress.Xpf.Grid
     {
         public GridColumn Column { get; internal set; }
         public GridViewBase View { get; internal set; }
-    }
-
-    /// <summary>Row-removal and edit-commit operations on the grid's data.</summary>
-    public class GridDataController
-    {
-        private readonly GridControl _grid;
-
-        internal GridDataController(GridControl pGrid) { _grid = pGrid; }
-
-        /// <summary>Removes the row whose Id equals the key from the data source.</summary>
-        public void DeleteRowByKey(object key)
-        {
-            var vRow = _grid.SourceRows().FirstOrDefault(pX => Equals(Convert.ToString(DataControlBase.GetFieldValue(pX, "Id"), CultureInfo.InvariantCulture), Convert.ToString(key, CultureInfo.InvariantCulture)));
-            if (vRow is DataRowView vDataRowView) vDataRowView.Delete();
-            else if (vRow != null && _grid.SourceList is IList vList) vList.Remove(vRow);
-        }
-
-        /// <summary>Commits a pending cell or row edit and shows the data anew.</summary>
-        public void PostEditingData()
-        {
-            var vDataGrid = _grid.GridView?.DataGrid;
-            vDataGrid?.CommitEdit(DataGridEditingUnit.Row, true);
-            _grid.RefreshData();
-        }
     }
 
     /// <summary>A data-bound control: its ItemsSource, its rows (visible ones are numbered by row handles), filters and selection.</summary>
@@ -257,14 +232,6 @@ namespace DevExpress.Xpf.Grid
 
         public int VisibleRowCount => DataGrid?.Items.Count ?? 0;
 
-        public int VisibleListSourceRowCount => VisibleRowCount;
-
-        public int CurrentRowHandle
-        {
-            get => CurrentItem == null || DataGrid == null ? InvalidRowHandle : DataGrid.Items.IndexOf(CurrentItem);
-            set => CurrentItem = GetRow(value);
-        }
-
         internal DataViewBase ActiveView { get; set; }
 
         internal DataGrid DataGrid => ActiveView?.DataGrid;
@@ -287,8 +254,6 @@ namespace DevExpress.Xpf.Grid
         protected override int VisualChildrenCount => _child == null ? 0 : 1;
 
         protected override Visual GetVisualChild(int index) => _child;
-
-        internal IEnumerable<object> SourceRows() => SourceList?.Cast<object>() ?? Enumerable.Empty<object>();
 
         /// <summary>Reads a field of a row: a DataRowView column or a (dotted) property path.</summary>
         internal static object GetFieldValue(object pRow, string pFieldName)
@@ -475,7 +440,6 @@ namespace DevExpress.Xpf.Grid
 
         public GridControl()
         {
-            DataController = new GridDataController(this);
             Columns.CollectionChanged += (s, e) =>
             {
                 foreach (var vColumn in Columns) vColumn.Owner = this;
@@ -498,8 +462,6 @@ namespace DevExpress.Xpf.Grid
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
 
         public ObservableCollection<GridSummaryItem> TotalSummary { get; } = new ObservableCollection<GridSummaryItem>();
-
-        public GridDataController DataController { get; }
 
         internal GridViewBase GridView => ActiveView as GridViewBase;
 
@@ -575,7 +537,6 @@ namespace DevExpress.Xpf.Grid
         private readonly DockPanel _panel = new DockPanel();
         private readonly TextBlock _footer = new TextBlock { Margin = new Thickness(4, 2, 4, 2), Visibility = Visibility.Collapsed };
         private readonly Dictionary<ColumnBase, DataGridColumn> _columnMap = new Dictionary<ColumnBase, DataGridColumn>();
-        private bool _isEditing;
 
         static DataViewBase()
         {
@@ -611,16 +572,9 @@ namespace DevExpress.Xpf.Grid
                 {
                     var vProperty = TypeDescriptor.GetProperties(e.Row.Item).Find(vPath, true);
                     if (vProperty == null || vProperty.IsReadOnly)
-                    {
                         e.Cancel = true;
-                        return;
-                    }
                 }
-
-                _isEditing = true;
             };
-            DataGrid.RowEditEnding += (s, e) => _isEditing = false;
-            DataGrid.CellEditEnding += (s, e) => _isEditing = false;
             // A click or right-click anywhere in a row (also on a button in a cell) focuses that row.
             DataGrid.PreviewMouseDown += (s, e) =>
             {
@@ -653,10 +607,6 @@ namespace DevExpress.Xpf.Grid
 
         public DataControlBase DataControl => DataControlInternal;
 
-        public bool IsEditing => _isEditing;
-
-        public bool FocusedRowIsNewItemRow => DataGrid.CurrentItem == CollectionView.NewItemPlaceholder;
-
         internal DataControlBase DataControlInternal { get; set; }
 
         internal DataGrid DataGrid { get; }
@@ -664,10 +614,6 @@ namespace DevExpress.Xpf.Grid
         protected override int VisualChildrenCount => 1;
 
         protected override Visual GetVisualChild(int index) => _panel;
-
-        public void ShowEditor() => DataGrid.BeginEdit();
-
-        public void CancelRow() => DataGrid.CancelEdit(DataGridEditingUnit.Row);
 
         /// <summary>Writes the visible columns and rows as CSV (list separator of the current culture).</summary>
         public void ExportToCsv(string filePath)

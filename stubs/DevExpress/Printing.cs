@@ -1,9 +1,9 @@
 // Stand-in for DevExpress reporting and printing (DevExpress.XtraReports.*, DevExpress.XtraPrinting,
 // DevExpress.Xpf.Printing, DevExpress.XtraBars.Docking; not served by any package registry). The
 // report engine, the end-user designer and the printing system are not rebuilt: a report keeps
-// what the program hands it (data source, parameters, names, file names, export options), raises
-// BeforePrint and AfterPrint when its document is created, and lays out, renders, prints and
-// exports nothing. Print dialogs and preview windows are shown, empty.
+// what the program hands it (data source, parameters, names, export options), raises BeforePrint
+// and AfterPrint when its document is created, and lays out, renders, prints and exports nothing.
+// Print dialogs and preview windows are shown, empty.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -139,15 +139,8 @@ namespace DevExpress.XtraReports.UI
 
         internal bool DocumentCreated { get; private set; }
 
-        /// <summary>The layout file the report was loaded from.</summary>
-        internal string LayoutFile { get; private set; }
-
-        /// <summary>The file of the last export and its options.</summary>
-        internal string ExportFile { get; private set; }
-        internal PdfExportOptions ExportFileOptions { get; private set; }
-
         public static XtraReport FromFile(string path, bool loadState) =>
-            new XtraReport { LayoutFile = path, Name = System.IO.Path.GetFileNameWithoutExtension(path) };
+            new XtraReport { Name = System.IO.Path.GetFileNameWithoutExtension(path) };
 
         public void CreateDocument()
         {
@@ -169,8 +162,6 @@ namespace DevExpress.XtraReports.UI
         public void ExportToPdf(string path, PdfExportOptions options)
         {
             if (!DocumentCreated) CreateDocument();
-            ExportFile = path;
-            ExportFileOptions = options;
         }
 
         public void Print()
@@ -245,21 +236,15 @@ namespace DevExpress.XtraReports.UserDesigner
 
     public class XRDesignDockManager
     {
-        private readonly Dictionary<DesignDockPanelType, DockPanel> _panels = new Dictionary<DesignDockPanelType, DockPanel>();
-
-        public DockPanel this[DesignDockPanelType type] => _panels.TryGetValue(type, out var vPanel) ? vPanel : _panels[type] = new DockPanel();
+        public DockPanel this[DesignDockPanelType type] => new DockPanel();
     }
 
-    /// <summary>Keeps the services and the report opened in the designer.</summary>
+    /// <summary>The designer's controller; with no designer behind it, services and reports handed to it go nowhere.</summary>
     public class XRDesignMdiController : Component
     {
-        private readonly Dictionary<Type, object> _services = new Dictionary<Type, object>();
+        public void AddService(Type serviceType, object serviceInstance) { }
 
-        internal XtraReport Report { get; private set; }
-
-        public void AddService(Type serviceType, object serviceInstance) => _services[serviceType] = serviceInstance;
-
-        public void OpenReport(XtraReport report) => Report = report;
+        public void OpenReport(XtraReport report) { }
     }
 
     /// <summary>The end-user report designer window. The designer itself is not rebuilt: the window is empty.</summary>
@@ -328,9 +313,7 @@ namespace DevExpress.Xpf.Printing
     /// <summary>Prints a grid view; its preview window shows the view's document, not rendered.</summary>
     public class PrintableControlLink
     {
-        private readonly DevExpress.Xpf.Grid.TableView _view;
-
-        public PrintableControlLink(DevExpress.Xpf.Grid.TableView view) { _view = view; }
+        public PrintableControlLink(DevExpress.Xpf.Grid.TableView view) { }
 
         public bool Landscape { get; set; }
 

@@ -122,14 +122,12 @@ namespace DevExpress.Xpf.Scheduling
     {
     }
 
-    /// <summary>Prints the scheduler's appointments of a date range through a report.</summary>
+    /// <summary>Prints the scheduler's appointments of a date range through a report; the report renders nothing, so it is handed nothing.</summary>
     public class SchedulerPrintAdapter
     {
         public DateTimeRange DateTimeRange { get; set; }
 
-        internal object Report { get; private set; }
-
-        public void AssignToReport(object report) => Report = report;
+        public void AssignToReport(object report) { }
     }
 
     /// <summary>

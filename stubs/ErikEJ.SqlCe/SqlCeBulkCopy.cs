@@ -51,7 +51,7 @@ namespace ErikEJ.SqlCe
         /// <summary>RowsCopied is raised after each this many rows; 0 raises it never.</summary>
         public int NotifyAfter { get; set; }
 
-        public SqlCeBulkCopyColumnMappingCollection ColumnMappings { get; } = new SqlCeBulkCopyColumnMappingCollection();
+        public List<SqlCeBulkCopyColumnMapping> ColumnMappings { get; } = new List<SqlCeBulkCopyColumnMapping>();
 
         public event EventHandler<SqlCeRowsCopiedEventArgs> RowsCopied;
 
@@ -184,10 +184,6 @@ namespace ErikEJ.SqlCe
         public string SourceColumn { get; }
 
         public string DestinationColumn { get; }
-    }
-
-    public sealed class SqlCeBulkCopyColumnMappingCollection : List<SqlCeBulkCopyColumnMapping>
-    {
     }
 
     public sealed class SqlCeRowsCopiedEventArgs : EventArgs

@@ -154,8 +154,6 @@ namespace GemBox.Spreadsheet
             mWorkbook = pWorkbook;
         }
 
-        public int Count => mWorkbook.NumberOfSheets;
-
         public ExcelWorksheet this[int pIndex] => new ExcelWorksheet(mWorkbook.GetSheetAt(pIndex));
 
         public ExcelWorksheet this[string pName]

@@ -20,10 +20,6 @@ namespace System.Data.SqlServerCe
         private string mCommandText = string.Empty;
         private readonly SqlCeParameterCollection mParameters = new SqlCeParameterCollection();
 
-        public SqlCeCommand()
-        {
-        }
-
         public SqlCeCommand(string pCommandText, SqlCeConnection pConnection)
         {
             CommandText = pCommandText;
@@ -43,12 +39,6 @@ namespace System.Data.SqlServerCe
         public override bool DesignTimeVisible { get; set; }
 
         public override UpdateRowSource UpdatedRowSource { get; set; }
-
-        public new SqlCeConnection Connection
-        {
-            get => mConnection;
-            set => mConnection = value;
-        }
 
         protected override DbConnection DbConnection
         {
@@ -162,8 +152,6 @@ namespace System.Data.SqlServerCe
             Value = pValue;
         }
 
-        public SqlDbType SqlDbType { get; set; }
-
         public override DbType DbType { get; set; }
 
         public override ParameterDirection Direction { get; set; } = ParameterDirection.Input;
@@ -204,9 +192,10 @@ namespace System.Data.SqlServerCe
             return vParameter;
         }
 
+        /// <summary>A parameter of the engine type pType; SQLite takes the value's own type, so the type is not kept.</summary>
         public SqlCeParameter Add(string pParameterName, SqlDbType pType)
         {
-            var vParameter = new SqlCeParameter { ParameterName = pParameterName, SqlDbType = pType };
+            var vParameter = new SqlCeParameter { ParameterName = pParameterName };
             mItems.Add(vParameter);
             return vParameter;
         }

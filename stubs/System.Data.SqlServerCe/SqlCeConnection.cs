@@ -23,10 +23,6 @@ namespace System.Data.SqlServerCe
             SqliteNative.Init();
         }
 
-        public SqlCeConnection()
-        {
-        }
-
         public SqlCeConnection(string pConnectionString)
         {
             ConnectionString = pConnectionString;
@@ -183,10 +179,6 @@ namespace System.Data.SqlServerCe
     /// </summary>
     public sealed class SqlCeConnectionStringBuilder : DbConnectionStringBuilder
     {
-        public SqlCeConnectionStringBuilder()
-        {
-        }
-
         public SqlCeConnectionStringBuilder(string pConnectionString)
         {
             ConnectionString = pConnectionString;

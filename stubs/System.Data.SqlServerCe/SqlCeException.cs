@@ -4,14 +4,12 @@
  * handed on with the engine's native error numbers where the program tests them (25025 for a
  * foreign key conflict, 25017 and its message for a damaged file).
  */
-using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
 using Microsoft.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
-    [Serializable]
     public sealed class SqlCeException : DbException
     {
         internal const int ForeignKeyConflict = 25025;
@@ -21,10 +19,10 @@ namespace System.Data.SqlServerCe
         internal SqlCeException(string pMessage, int pNativeError, Exception pInner = null)
             : base(pMessage, pInner)
         {
-            Errors = new SqlCeErrorCollection(new SqlCeError(pMessage, pNativeError));
+            Errors = new List<SqlCeError> { new SqlCeError(pNativeError) };
         }
 
-        public SqlCeErrorCollection Errors { get; }
+        public IReadOnlyList<SqlCeError> Errors { get; }
 
         internal static SqlCeException From(SqliteException pEx)
         {
@@ -44,36 +42,13 @@ namespace System.Data.SqlServerCe
         }
     }
 
-    [Serializable]
     public sealed class SqlCeError
     {
-        internal SqlCeError(string pMessage, int pNativeError)
+        internal SqlCeError(int pNativeError)
         {
-            Message = pMessage;
             NativeError = pNativeError;
         }
 
-        public string Message { get; }
-
         public int NativeError { get; }
-
-        public override string ToString() => Message;
-    }
-
-    [Serializable]
-    public sealed class SqlCeErrorCollection : IEnumerable
-    {
-        private readonly List<SqlCeError> mErrors;
-
-        internal SqlCeErrorCollection(params SqlCeError[] pErrors)
-        {
-            mErrors = new List<SqlCeError>(pErrors);
-        }
-
-        public int Count => mErrors.Count;
-
-        public SqlCeError this[int pIndex] => mErrors[pIndex];
-
-        public IEnumerator GetEnumerator() => mErrors.GetEnumerator();
     }
 }

@@ -15,7 +15,6 @@ namespace WooCommerceNET.WooCommerce.v2
         public string sku { get; set; }
         public decimal? quantity { get; set; }
         public decimal? price { get; set; }
-        public decimal? total { get; set; }
         public decimal? total_tax { get; set; }
         public List<TaxItem> taxes { get; set; }
         public List<OrderMeta> meta_data { get; set; }

@@ -23,6 +23,7 @@ using System.Xml.Linq;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
@@ -491,7 +492,7 @@ namespace DevExpress.Xpf.Grid
                         vTotal = vRows.Count;
                         break;
                     case SummaryItemType.Sum:
-                        vTotal = vRows.Sum(pX => BaseEditTryDecimal(GetFieldValue(pX, vItem.FieldName)));
+                        vTotal = vRows.Sum(pX => ObjectToDecimalConverter.TryConvertToDecimal(GetFieldValue(pX, vItem.FieldName)) ?? 0m);
                         break;
                     default:
                         var vArgs = new CustomSummaryEventArgs(CustomSummaryProcess.Start, null, null, null);
@@ -510,12 +511,6 @@ namespace DevExpress.Xpf.Grid
             }
 
             return string.Join("    ", vLines);
-        }
-
-        private static decimal BaseEditTryDecimal(object pValue)
-        {
-            try { return pValue == null ? 0m : Convert.ToDecimal(pValue, CultureInfo.CurrentCulture); }
-            catch (Exception vEx) when (vEx is FormatException || vEx is InvalidCastException || vEx is OverflowException) { return 0m; }
         }
     }
 

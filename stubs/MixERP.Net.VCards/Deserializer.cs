@@ -1,11 +1,11 @@
 /*
  * Stand-in for MixERP.Net.VCards (a vCard library), which no registry serves. This file: the
  * reader of vCard 3.0/4.0 files (one or more cards a file): folded lines are joined, group
- * prefixes, parameters and escapes are read, and the properties the card holds are filled.
+ * prefixes, parameters and escapes are read, and the properties the customer import reads are
+ * filled (names, title, organisation, note, UID, URL, gender, addresses, telephones, e-mails).
  */
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -51,36 +51,26 @@ namespace MixERP.Net.VCards
 
             switch (pName)
             {
-                case "FN": pCard.FormattedName = Unescape(pValue); break;
                 case "N":
                     pCard.LastName = Part(0);
                     pCard.FirstName = Part(1);
                     pCard.Prefix = Part(3);
                     break;
                 case "NICKNAME": pCard.NickName = Unescape(pValue); break;
-                case "KIND": pCard.Kind = Kind.Individual; break;
                 case "GENDER":
                     var vSex = (Part(0) ?? string.Empty).ToUpperInvariant();
                     pCard.Gender = vSex == "F" ? Gender.Female : vSex == "M" ? Gender.Male : Gender.Unknown;
                     break;
                 case "TITLE": pCard.Title = Unescape(pValue); break;
-                case "ROLE": pCard.Role = Unescape(pValue); break;
                 case "ORG":
                     pCard.Organization = Part(0);
                     pCard.OrganizationalUnit = Part(1);
                     break;
-                case "CATEGORIES": pCard.Categories = SplitOutsideQuotes(pValue, ',', true).Select(Unescape).ToArray(); break;
-                case "CLASS": pCard.Classification = ClassificationType.Confidential; break;
                 case "NOTE": pCard.Note = Unescape(pValue); break;
                 case "UID": pCard.UniqueIdentifier = Unescape(pValue); break;
                 case "URL":
                     if (Uri.TryCreate(Unescape(pValue), UriKind.RelativeOrAbsolute, out var vUri))
                         pCard.Url = vUri;
-                    break;
-                case "REV":
-                    if (DateTime.TryParseExact(pValue.Trim(), new[] { "yyyyMMdd'T'HHmmss'Z'", "yyyy-MM-dd'T'HH:mm:ss'Z'" }, CultureInfo.InvariantCulture,
-                            DateTimeStyles.AdjustToUniversal | DateTimeStyles.AssumeUniversal, out var vRevision))
-                        pCard.LastRevision = vRevision.ToLocalTime();
                     break;
                 case "ADR":
                     pCard.Addresses = (pCard.Addresses ?? Enumerable.Empty<Address>()).Concat(new[]
@@ -88,18 +78,13 @@ namespace MixERP.Net.VCards
                         new Address
                         {
                             Type = vTypes.Contains("home") ? AddressType.Home : AddressType.WorkPreferred,
-                            Label = pParameters.TryGetValue("LABEL", out var vLabel) ? Unescape(vLabel) : null,
                             PoBox = Part(0),
                             Street = Part(2),
                             Locality = Part(3),
-                            Region = Part(4),
                             PostalCode = Part(5),
                             Country = Part(6)
                         }
                     }).ToList();
-                    break;
-                case "LABEL":
-                    pCard.DeliveryAddress = new DeliveryAddress { Type = vTypes.Contains("home") ? AddressType.Home : AddressType.WorkPreferred, Address = Unescape(pValue) };
                     break;
                 case "TEL":
                     var vNumber = Unescape(pValue);
@@ -117,7 +102,7 @@ namespace MixERP.Net.VCards
 
         /// <summary>
         /// NAME=value parameters (TYPE lists from several TYPE parameters are joined); a bare word,
-        /// as vCard 2.1 writes types, counts as a TYPE; PREF=1 adds "pref".
+        /// as vCard 2.1 writes types, counts as a TYPE.
         /// </summary>
         private static Dictionary<string, string> Parameters(IEnumerable<string> pParts)
         {
@@ -127,11 +112,6 @@ namespace MixERP.Net.VCards
                 var vEquals = vPart.IndexOf('=');
                 var vName = vEquals < 0 ? "TYPE" : vPart.Substring(0, vEquals).Trim();
                 var vValue = (vEquals < 0 ? vPart : vPart.Substring(vEquals + 1)).Trim().Trim('"');
-                if (vName.Equals("PREF", StringComparison.OrdinalIgnoreCase))
-                {
-                    vName = "TYPE";
-                    vValue = "pref";
-                }
                 vResult[vName] = vResult.TryGetValue(vName, out var vOld) && vName == "TYPE" ? vOld + "," + vValue : vValue;
             }
             return vResult;

@@ -3,7 +3,7 @@
  * work goes to SQLite. This file: command, parameters and data adapter. SQLite takes the
  * engine's SQL as it is ([brackets], nvarchar/ntext/datetime/money types, several statements in a
  * batch); the command translates only what SQLite can't take: IDENTITY columns, TOP n,
- * INFORMATION_SCHEMA.COLUMNS and ALTER TABLE ADD/DROP CONSTRAINT.
+ * INFORMATION_SCHEMA.COLUMNS and ALTER TABLE ADD CONSTRAINT.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -93,10 +93,7 @@ namespace System.Data.SqlServerCe
             var vInner = CreateInner() ?? CreateInner("SELECT 0 WHERE 0");
             try
             {
-                // The wrapper closes the connection itself, so the inner one is not asked to.
-                var vReader = vInner.ExecuteReader(pBehavior & ~CommandBehavior.CloseConnection);
-                return new SqlCeDataReader(vInner, vReader, (pBehavior & CommandBehavior.CloseConnection) != 0 ? mConnection : null,
-                    (pBehavior & CommandBehavior.KeyInfo) != 0);
+                return new SqlCeDataReader(vInner, vInner.ExecuteReader(pBehavior));
             }
             catch (SqliteException vEx)
             {
@@ -256,7 +253,7 @@ namespace System.Data.SqlServerCe
     }
 
     /// <summary>
-    /// Rewrites the engine's statements that SQLite can't take; a constraint change is carried out
+    /// Rewrites the engine's statements that SQLite can't take; an added constraint is carried out
     /// here, on the connection, and gives null.
     /// </summary>
     internal static class SqlTranslator
@@ -266,9 +263,6 @@ namespace System.Data.SqlServerCe
 
         private static readonly Regex AddConstraint = new Regex(
             @"^\s*ALTER\s+TABLE\s+(?<table>" + Name + @")\s+ADD\s+(?<clause>CONSTRAINT\s+(?<name>" + Name + @")\s+(?<kind>PRIMARY\s+KEY|UNIQUE|FOREIGN\s+KEY)\s*(?:NONCLUSTERED|CLUSTERED)?\s*\((?<columns>[^)]*)\).*?)\s*;?\s*$", Options);
-
-        private static readonly Regex DropConstraint = new Regex(
-            @"^\s*ALTER\s+TABLE\s+(?<table>" + Name + @")\s+DROP\s+CONSTRAINT\s+(?<name>" + Name + @")\s*;?\s*$", Options);
 
         private static readonly Regex Identity = new Regex(@"\b(?:int|integer|bigint)\s+IDENTITY\s*(?:\(\s*\d+\s*,\s*\d+\s*\))?", Options);
 
@@ -287,20 +281,12 @@ namespace System.Data.SqlServerCe
                 return null;
             }
 
-            vMatch = DropConstraint.Match(pSql);
-            if (vMatch.Success)
-            {
-                DropTableConstraint(pConnection, Unquote(vMatch.Groups["table"].Value), vMatch.Groups["name"].Value);
-                return null;
-            }
-
             // An IDENTITY column becomes SQLite's auto-increment key; a PRIMARY KEY written on the
             // same column is then already there.
             var vSql = IdentityKey.Replace(Identity.Replace(pSql, "INTEGER PRIMARY KEY AUTOINCREMENT"), "$1");
             vSql = Top.Replace(vSql, "${lead}${rest} LIMIT ${n}");
             return InformationSchemaColumns.Replace(vSql,
-                "(SELECT vM.name AS TABLE_NAME, vC.name AS COLUMN_NAME, vC.cid + 1 AS ORDINAL_POSITION, vC.type AS DATA_TYPE " +
-                "FROM sqlite_master AS vM JOIN pragma_table_info(vM.name) AS vC WHERE vM.type = 'table')");
+                "(SELECT vM.name AS TABLE_NAME, vC.name AS COLUMN_NAME FROM sqlite_master AS vM JOIN pragma_table_info(vM.name) AS vC WHERE vM.type = 'table')");
         }
 
         private static string Unquote(string pName) => pName.Trim('[', ']', '"');
@@ -318,8 +304,7 @@ namespace System.Data.SqlServerCe
 
             if (vKind.StartsWith("FOREIGN"))
             {
-                var vClause = Regex.Replace(pMatch.Groups["clause"].Value.Trim(), @"\s+", " ");
-                ChangeTableDefinition(pConnection, vTable, vSql => vSql.Substring(0, vSql.LastIndexOf(')')).TrimEnd() + ",\n    " + vClause + "\n)");
+                AddToTableDefinition(pConnection, vTable, Regex.Replace(pMatch.Groups["clause"].Value.Trim(), @"\s+", " "));
                 return;
             }
 
@@ -332,33 +317,16 @@ namespace System.Data.SqlServerCe
             Execute(pConnection, "CREATE UNIQUE INDEX " + pMatch.Groups["name"].Value + " ON [" + vTable + "] (" + pMatch.Groups["columns"].Value + ")");
         }
 
-        private static void DropTableConstraint(SqlCeConnection pConnection, string pTable, string pName)
-        {
-            if (Query(pConnection, "SELECT name FROM sqlite_master WHERE type = 'index' AND name = @p0", Unquote(pName)).Count > 0)
-            {
-                Execute(pConnection, "DROP INDEX " + pName);
-                return;
-            }
-            // The clause as AddTableConstraint wrote it, on one line: up to the next comma outside parentheses.
-            var vClause = new Regex(@",\s*CONSTRAINT\s+" + Regex.Escape(pName) + @"\s(?:\([^)]*\)|[^,()\n])*", Options);
-            ChangeTableDefinition(pConnection, pTable, vSql =>
-            {
-                if (!vClause.IsMatch(vSql))
-                    throw new SqlCeException("The constraint specified does not exist. [ Constraint name = " + Unquote(pName) + " ]", 0);
-                return vClause.Replace(vSql, string.Empty, 1);
-            });
-        }
-
         /// <summary>
         /// SQLite has no ALTER TABLE for constraints; a foreign key changes no stored data, so the
-        /// table's CREATE text is rewritten in the schema (SQLite's documented way for such
-        /// changes), and the existing rows are checked against the new definition.
+        /// clause is appended to the table's CREATE text in the schema (SQLite's documented way for
+        /// such changes), and the existing rows are checked against the new definition.
         /// </summary>
-        private static void ChangeTableDefinition(SqlCeConnection pConnection, string pTable, Func<string, string> pChange)
+        private static void AddToTableDefinition(SqlCeConnection pConnection, string pTable, string pClause)
         {
             var vDefinition = Query(pConnection, "SELECT sql FROM sqlite_master WHERE type = 'table' AND name = @p0", pTable).FirstOrDefault()
                 ?? throw new SqlCeException("The specified table does not exist. [ " + pTable + " ]", 0);
-            var vNew = pChange(vDefinition);
+            var vNew = vDefinition.Substring(0, vDefinition.LastIndexOf(')')).TrimEnd() + ",\n    " + pClause + "\n)";
             var vVersion = Convert.ToInt64(Query(pConnection, "PRAGMA schema_version").First());
 
             Execute(pConnection, "SAVEPOINT SqlCeConstraint");

@@ -15,15 +15,11 @@ namespace System.Data.SqlServerCe
     {
         private readonly SqliteCommand mCommand;
         private readonly SqliteDataReader mInner;
-        private readonly SqlCeConnection mCloseConnection;
-        private readonly bool mKeyInfo;
 
-        internal SqlCeDataReader(SqliteCommand pCommand, SqliteDataReader pInner, SqlCeConnection pCloseConnection, bool pKeyInfo)
+        internal SqlCeDataReader(SqliteCommand pCommand, SqliteDataReader pInner)
         {
             mCommand = pCommand;
             mInner = pInner;
-            mCloseConnection = pCloseConnection;
-            mKeyInfo = pKeyInfo;
         }
 
         public override int Depth => mInner.Depth;
@@ -62,7 +58,6 @@ namespace System.Data.SqlServerCe
         {
             mInner.Close();
             mCommand.Dispose();
-            mCloseConnection?.Close();
         }
 
         protected override void Dispose(bool pDisposing)
@@ -135,9 +130,9 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// SQLite's schema table with DataType set to the declared engine type's .NET type; key
-        /// columns are named only when the command asked for CommandBehavior.KeyInfo, so
-        /// DataTable.Load builds no key constraints from a plain query.
+        /// SQLite's schema table with DataType set to the declared engine type's .NET type and no
+        /// key columns (the program's queries ask for no key information), so DataTable.Load
+        /// builds no key constraints.
         /// </summary>
         public override DataTable GetSchemaTable()
         {
@@ -150,11 +145,8 @@ namespace System.Data.SqlServerCe
             {
                 var vRow = vSchema.Rows[vI];
                 vRow[SchemaTableColumn.DataType] = GetFieldType(vI);
-                if (!mKeyInfo)
-                {
-                    vRow[SchemaTableColumn.IsKey] = false;
-                    vRow[SchemaTableColumn.IsUnique] = false;
-                }
+                vRow[SchemaTableColumn.IsKey] = false;
+                vRow[SchemaTableColumn.IsUnique] = false;
             }
             return vSchema;
         }

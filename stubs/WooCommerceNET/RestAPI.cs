@@ -3,8 +3,8 @@
  * compiled into the program's assembly (src/SelteFen.csproj includes this folder), because the
  * program declares two of its enums itself (APIVersion, RequestMethod in
  * src/ElRechnung/V6_1/SelteFen.cs). It makes the calls the program makes, for real: GET requests
- * to the shop's REST API (key and secret as basic authentication, or as query parameters),
- * with the program's request and response filters, and JSON read with Newtonsoft.Json.
+ * to the shop's REST API (key and secret as basic authentication), with the program's request
+ * and response filters, and JSON read with Newtonsoft.Json.
  */
 using System;
 using System.Collections.Generic;
@@ -22,14 +22,12 @@ namespace WooCommerceNET
         private readonly string mUrl;
         private readonly string mKey;
         private readonly string mSecret;
-        private readonly bool mAuthorizedHeader;
-        private readonly Func<string, string> mJsonDeserializeFilter;
         private readonly Action<HttpWebRequest> mRequestFilter;
         private readonly Action<HttpWebResponse> mResponseFilter;
 
         /// <summary>
-        /// pUrl is the API root, e.g. https://shop.example/wp-json/wc/v3/. With pAuthorizedHeader
-        /// key and secret go in the Authorization header, else in the query string.
+        /// pUrl is the API root, e.g. https://shop.example/wp-json/wc/v3/. Key and secret go in the
+        /// Authorization header, as the program asks (pAuthorizedHeader true); it sets no JSON filters.
         /// </summary>
         public RestAPI(string pUrl, string pKey, string pSecret, bool pAuthorizedHeader = true,
             Func<string, string> pJsonSerializeFilter = null, Func<string, string> pJsonDeserializeFilter = null,
@@ -38,8 +36,6 @@ namespace WooCommerceNET
             mUrl = pUrl.EndsWith("/") ? pUrl : pUrl + "/";
             mKey = pKey;
             mSecret = pSecret;
-            mAuthorizedHeader = pAuthorizedHeader;
-            mJsonDeserializeFilter = pJsonDeserializeFilter;
             mRequestFilter = pRequestFilter;
             mResponseFilter = pResponseFilter;
         }
@@ -47,20 +43,14 @@ namespace WooCommerceNET
         /// <summary>Sends a GET request and gives the response body; an error status throws with the shop's message.</summary>
         public async Task<string> SendHttpClientRequest(string pEndpoint, Dictionary<string, string> pParameters = null)
         {
-            var vQuery = new Dictionary<string, string>(pParameters ?? new Dictionary<string, string>());
-            if (!mAuthorizedHeader)
-            {
-                vQuery["consumer_key"] = mKey;
-                vQuery["consumer_secret"] = mSecret;
-            }
+            var vQuery = pParameters ?? new Dictionary<string, string>();
             var vUrl = mUrl + pEndpoint + (vQuery.Count == 0 ? string.Empty
                 : "?" + string.Join("&", vQuery.Select(vP => Uri.EscapeDataString(vP.Key) + "=" + Uri.EscapeDataString(vP.Value ?? string.Empty))));
 
             var vRequest = (HttpWebRequest)WebRequest.Create(vUrl);
             vRequest.Method = "GET";
             vRequest.Accept = "application/json";
-            if (mAuthorizedHeader)
-                vRequest.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(mKey + ":" + mSecret));
+            vRequest.Headers[HttpRequestHeader.Authorization] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(mKey + ":" + mSecret));
             mRequestFilter?.Invoke(vRequest);
 
             try
@@ -78,13 +68,6 @@ namespace WooCommerceNET
             }
         }
 
-        public T DeserializeJSon<T>(string pJson)
-        {
-            if (mJsonDeserializeFilter != null)
-                pJson = mJsonDeserializeFilter(pJson);
-            return JsonConvert.DeserializeObject<T>(pJson);
-        }
-
         private static async Task<string> ReadBody(HttpWebResponse pResponse)
         {
             using (var vReader = new StreamReader(pResponse.GetResponseStream() ?? Stream.Null, Encoding.UTF8))
@@ -98,19 +81,19 @@ namespace WooCommerceNET.Base
     /// <summary>One collection endpoint of the API, such as orders or products.</summary>
     public class WCItem<T>
     {
-        protected readonly RestAPI API;
+        private readonly RestAPI mApi;
         private readonly string mEndpoint;
 
         public WCItem(RestAPI pApi, string pEndpoint)
         {
-            API = pApi;
+            mApi = pApi;
             mEndpoint = pEndpoint;
         }
 
         /// <summary>One page of the collection, filtered by the query parameters (page, per_page, after, email ...).</summary>
         public async Task<List<T>> GetAll(Dictionary<string, string> pParameters = null)
         {
-            return API.DeserializeJSon<List<T>>(await API.SendHttpClientRequest(mEndpoint, pParameters).ConfigureAwait(false));
+            return JsonConvert.DeserializeObject<List<T>>(await mApi.SendHttpClientRequest(mEndpoint, pParameters).ConfigureAwait(false));
         }
     }
 
@@ -131,7 +114,7 @@ namespace WooCommerceNET.Base
         public async Task<List<T>> GetAll(object pParentId, Dictionary<string, string> pParameters = null)
         {
             var vEndpoint = mParentEndpoint + "/" + pParentId + "/" + mEndpoint;
-            return mApi.DeserializeJSon<List<T>>(await mApi.SendHttpClientRequest(vEndpoint, pParameters).ConfigureAwait(false));
+            return JsonConvert.DeserializeObject<List<T>>(await mApi.SendHttpClientRequest(vEndpoint, pParameters).ConfigureAwait(false));
         }
     }
 }

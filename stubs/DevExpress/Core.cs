@@ -14,23 +14,9 @@ namespace DevExpress.Xpf.Core
     /// <summary>A button that opens its popup content (a menu or any element) below itself when clicked.</summary>
     public class DropDownButton : Button
     {
-        public static readonly DependencyProperty PopupContentProperty =
-            DependencyProperty.Register(nameof(PopupContent), typeof(object), typeof(DropDownButton));
+        public object PopupContent { get; set; }
 
-        public static readonly DependencyProperty PopupControlProperty =
-            DependencyProperty.Register(nameof(PopupControl), typeof(object), typeof(DropDownButton));
-
-        public object PopupContent
-        {
-            get => GetValue(PopupContentProperty);
-            set => SetValue(PopupContentProperty, value);
-        }
-
-        public object PopupControl
-        {
-            get => GetValue(PopupControlProperty);
-            set => SetValue(PopupControlProperty, value);
-        }
+        public object PopupControl { get; set; }
 
         protected override void OnClick()
         {

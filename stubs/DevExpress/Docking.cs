@@ -53,15 +53,6 @@ namespace DevExpress.Xpf.Docking
         public static readonly DependencyProperty ShowCaptionProperty =
             DependencyProperty.Register(nameof(ShowCaption), typeof(bool), typeof(BaseLayoutItem), new PropertyMetadata(true));
 
-        public static readonly DependencyProperty AllowCloseProperty =
-            DependencyProperty.Register(nameof(AllowClose), typeof(bool), typeof(BaseLayoutItem), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty AllowFloatProperty =
-            DependencyProperty.Register(nameof(AllowFloat), typeof(bool), typeof(BaseLayoutItem), new PropertyMetadata(true));
-
-        public static readonly DependencyProperty AllowHideProperty =
-            DependencyProperty.Register(nameof(AllowHide), typeof(bool), typeof(BaseLayoutItem), new PropertyMetadata(true));
-
         public static readonly DependencyProperty ItemHeightProperty =
             DependencyProperty.Register(nameof(ItemHeight), typeof(GridLength), typeof(BaseLayoutItem), new PropertyMetadata(new GridLength(1, GridUnitType.Star)));
 
@@ -84,23 +75,11 @@ namespace DevExpress.Xpf.Docking
             set => SetValue(ShowCaptionProperty, value);
         }
 
-        public bool AllowClose
-        {
-            get => (bool)GetValue(AllowCloseProperty);
-            set => SetValue(AllowCloseProperty, value);
-        }
+        public bool AllowClose { get; set; } = true;
 
-        public bool AllowFloat
-        {
-            get => (bool)GetValue(AllowFloatProperty);
-            set => SetValue(AllowFloatProperty, value);
-        }
+        public bool AllowFloat { get; set; } = true;
 
-        public bool AllowHide
-        {
-            get => (bool)GetValue(AllowHideProperty);
-            set => SetValue(AllowHideProperty, value);
-        }
+        public bool AllowHide { get; set; } = true;
 
         public GridLength ItemHeight
         {

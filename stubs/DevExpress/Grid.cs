@@ -525,10 +525,6 @@ namespace DevExpress.Xpf.Grid
             DependencyProperty.Register(nameof(AllowSorting), typeof(bool), typeof(DataViewBase),
                 new PropertyMetadata(true, (d, e) => ((DataViewBase)d).Configure()));
 
-        public static readonly DependencyProperty NavigationStyleProperty =
-            DependencyProperty.Register(nameof(NavigationStyle), typeof(GridViewNavigationStyle), typeof(DataViewBase),
-                new PropertyMetadata(GridViewNavigationStyle.Cell, (d, e) => ((DataViewBase)d).Configure()));
-
         private readonly DockPanel _panel = new DockPanel();
         private readonly TextBlock _footer = new TextBlock { Margin = new Thickness(4, 2, 4, 2), Visibility = Visibility.Collapsed };
         private readonly Dictionary<ColumnBase, DataGridColumn> _columnMap = new Dictionary<ColumnBase, DataGridColumn>();
@@ -594,11 +590,7 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(AllowSortingProperty, value);
         }
 
-        public GridViewNavigationStyle NavigationStyle
-        {
-            get => (GridViewNavigationStyle)GetValue(NavigationStyleProperty);
-            set => SetValue(NavigationStyleProperty, value);
-        }
+        public GridViewNavigationStyle NavigationStyle { get; set; }
 
         public DataControlBase DataControl => DataControlInternal;
 
@@ -737,21 +729,11 @@ namespace DevExpress.Xpf.Grid
 
     public class GridViewBase : DataViewBase
     {
-        public static readonly DependencyProperty ShowGroupPanelProperty =
-            DependencyProperty.Register(nameof(ShowGroupPanel), typeof(bool), typeof(GridViewBase), new PropertyMetadata(true));
-
         public static readonly DependencyProperty ShowTotalSummaryProperty =
             DependencyProperty.Register(nameof(ShowTotalSummary), typeof(bool), typeof(GridViewBase),
                 new PropertyMetadata(false, (d, e) => (((GridViewBase)d).DataControl as GridControl)?.RefreshData()));
 
-        public static readonly DependencyProperty TotalSummaryItemTemplateProperty =
-            DependencyProperty.Register(nameof(TotalSummaryItemTemplate), typeof(DataTemplate), typeof(GridViewBase));
-
-        public bool ShowGroupPanel
-        {
-            get => (bool)GetValue(ShowGroupPanelProperty);
-            set => SetValue(ShowGroupPanelProperty, value);
-        }
+        public bool ShowGroupPanel { get; set; } = true;
 
         public bool ShowTotalSummary
         {
@@ -759,11 +741,7 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(ShowTotalSummaryProperty, value);
         }
 
-        public DataTemplate TotalSummaryItemTemplate
-        {
-            get => (DataTemplate)GetValue(TotalSummaryItemTemplateProperty);
-            set => SetValue(TotalSummaryItemTemplateProperty, value);
-        }
+        public DataTemplate TotalSummaryItemTemplate { get; set; }
 
         public GridControl GridControl => DataControl as GridControl;
 

@@ -269,14 +269,7 @@ namespace DevExpress.Xpf.Printing
     /// <summary>Shows a document (a report or a printable link). The document is not rendered.</summary>
     public class DocumentPreviewControl : Control
     {
-        public static readonly DependencyProperty DocumentSourceProperty =
-            DependencyProperty.Register(nameof(DocumentSource), typeof(object), typeof(DocumentPreviewControl));
-
-        public object DocumentSource
-        {
-            get => GetValue(DocumentSourceProperty);
-            set => SetValue(DocumentSourceProperty, value);
-        }
+        public object DocumentSource { get; set; }
 
         public int CurrentPageNumber { get; set; }
 

@@ -2,8 +2,8 @@
 // shows its ItemsSource in a WPF DataGrid hosted by its view (TableView), builds the DataGrid
 // columns from its GridColumns, keeps current and selected rows, row handles (indexes of the
 // visible rows), column filters and total summaries, and raises its selection events. Layouts
-// are saved as the columns' visibility, width and order. Export to CSV is written; XLS, XLSX
-// and PDF export and print preview are not rendered.
+// are saved as the columns' visibility, width and order. Export to CSV, XLS and XLSX is written
+// (the workbooks with NPOI); PDF export and print preview are not rendered.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,6 +27,9 @@ using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
+using NPOI.HSSF.UserModel;
+using IWorkbook = NPOI.SS.UserModel.IWorkbook;
+using NPOI.XSSF.UserModel;
 
 namespace DevExpress.Xpf.Grid
 {
@@ -606,7 +609,6 @@ namespace DevExpress.Xpf.Grid
         public void ExportToCsv(string filePath)
         {
             var vSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-            var vColumns = (DataControl as GridControl)?.Columns.Where(pX => pX.Visible).ToList() ?? new List<GridColumn>();
             string Quote(object pValue)
             {
                 var vText = Convert.ToString(pValue, CultureInfo.CurrentCulture) ?? string.Empty;
@@ -614,22 +616,76 @@ namespace DevExpress.Xpf.Grid
             }
 
             var vBuilder = new StringBuilder();
-            vBuilder.AppendLine(string.Join(vSeparator, vColumns.Select(pX => Quote(pX.Header ?? pX.FieldName))));
-            for (var i = 0; i < DataControl.VisibleRowCount; i++)
-            {
-                var vRow = DataControl.GetRow(i);
-                vBuilder.AppendLine(string.Join(vSeparator, vColumns.Select(pX => Quote(DataControlBase.GetFieldValue(vRow, pX.FieldName)))));
-            }
-
+            foreach (var vRow in ExportTable())
+                vBuilder.AppendLine(string.Join(vSeparator, vRow.Select(Quote)));
             File.WriteAllText(filePath, vBuilder.ToString(), Encoding.UTF8);
         }
 
-        // Spreadsheet and PDF export render a document, which this stand-in does not do.
-        public void ExportToXls(string filePath, XlsExportOptions options) { }
+        /// <summary>Writes the visible columns and rows as an .xls workbook, every value as text.</summary>
+        public void ExportToXls(string filePath, XlsExportOptions options) =>
+            ExportToSheet(new HSSFWorkbook(), filePath, null, options.ShowGridLines, options.TextExportMode == TextExportMode.Text);
 
-        public void ExportToXlsx(string filePath, XlsxExportOptions options) { }
+        /// <summary>Writes the visible columns and rows as an .xlsx workbook: numbers, dates and flags as such.</summary>
+        public void ExportToXlsx(string filePath, XlsxExportOptions options)
+        {
+            var vBook = new XSSFWorkbook();
+            vBook.GetProperties().CoreProperties.Creator = options.DocumentOptions?.Author;
+            vBook.GetProperties().ExtendedProperties.GetUnderlyingProperties().Company = options.DocumentOptions?.Company;
+            ExportToSheet(vBook, filePath, options.SheetName, options.ShowGridLines, false);
+        }
 
+        // PDF export renders a document, which this stand-in does not do.
         public void ExportToPdf(string filePath, PdfExportOptions options) { }
+
+        /// <summary>The header and the visible rows of the visible columns, as the exports write them.</summary>
+        private List<object[]> ExportTable()
+        {
+            var vColumns = (DataControl as GridControl)?.Columns.Where(pX => pX.Visible).ToList() ?? new List<GridColumn>();
+            var vTable = new List<object[]> { vColumns.Select(pX => pX.Header ?? pX.FieldName).ToArray() };
+            for (var i = 0; i < DataControl.VisibleRowCount; i++)
+            {
+                var vRow = DataControl.GetRow(i);
+                vTable.Add(vColumns.Select(pX => DataControlBase.GetFieldValue(vRow, pX.FieldName)).ToArray());
+            }
+
+            return vTable;
+        }
+
+        private void ExportToSheet(IWorkbook pBook, string pPath, string pSheetName, bool pGridLines, bool pAsText)
+        {
+            var vSheet = pBook.CreateSheet(string.IsNullOrEmpty(pSheetName) ? "Sheet1" : pSheetName);
+            vSheet.DisplayGridlines = pGridLines;
+            var vDateStyle = pBook.CreateCellStyle();
+            vDateStyle.DataFormat = pBook.CreateDataFormat().GetFormat("m/d/yy h:mm");
+            var vTable = ExportTable();
+            for (var i = 0; i < vTable.Count; i++)
+            {
+                var vRow = vSheet.CreateRow(i);
+                for (var j = 0; j < vTable[i].Length; j++)
+                {
+                    var vValue = vTable[i][j];
+                    if (vValue == null) continue;
+                    var vCell = vRow.CreateCell(j);
+                    var vCode = Type.GetTypeCode(vValue.GetType());
+                    if (pAsText || i == 0)
+                        vCell.SetCellValue(Convert.ToString(vValue, CultureInfo.CurrentCulture));
+                    else if (vValue is DateTime vDate)
+                    {
+                        vCell.SetCellValue(vDate);
+                        vCell.CellStyle = vDateStyle;
+                    }
+                    else if (vValue is bool vFlag)
+                        vCell.SetCellValue(vFlag);
+                    else if (vCode >= TypeCode.SByte && vCode <= TypeCode.Decimal)
+                        vCell.SetCellValue(Convert.ToDouble(vValue, CultureInfo.InvariantCulture));
+                    else
+                        vCell.SetCellValue(Convert.ToString(vValue, CultureInfo.CurrentCulture));
+                }
+            }
+
+            using (var vStream = File.Create(pPath))
+                pBook.Write(vStream);
+        }
 
         internal virtual void Configure()
         {

@@ -12,13 +12,11 @@ namespace SelteFen.Konfig
     public static class UsageReporter
     {
         /// <summary>
-        /// Kind of an event: information, warning or error.
+        /// Kind of an event; the callers log information.
         /// </summary>
         public enum LogType
         {
-            I,
-            W,
-            E
+            I
         }
 
         private static CryptoLicense _license;
@@ -36,7 +34,7 @@ namespace SelteFen.Konfig
         /// </summary>
         public static Task LogInfoAsync(string pCode, string pInfo, LogType pLogType = LogType.I)
         {
-            return Task.Run(() => Common.WriteToLogfile($"{pLogType} {pCode} {pInfo}{GetLicenseText(_license)}"));
+            return Task.Run(() => Common.WriteToLogfile($"{pLogType} {pCode} {pInfo}", _license));
         }
 
         /// <summary>
@@ -44,23 +42,7 @@ namespace SelteFen.Konfig
         /// </summary>
         public static void LogLicenseInfo(string pCode, CryptoLicense pLicense, Exception pException = null)
         {
-            Common.WriteToLogfile($"{LogType.I} {pCode}{GetLicenseText(pLicense ?? _license)}"
-                                  + (pException != null ? " " + pException.Message : string.Empty));
-        }
-
-        private static string GetLicenseText(CryptoLicense pLicense)
-        {
-            if (pLicense == null)
-                return string.Empty;
-
-            try
-            {
-                return $" (Status: {pLicense.Status}, Tage: {pLicense.RemainingUsageDays})";
-            }
-            catch (Exception)
-            {
-                return string.Empty;
-            }
+            Common.WriteToLogfile($"{LogType.I} {pCode}" + (pException != null ? " " + pException.Message : string.Empty), pLicense ?? _license);
         }
     }
 }

@@ -2,15 +2,14 @@
 // shows its ItemsSource in a WPF DataGrid hosted by its view (TableView), builds the DataGrid
 // columns from its GridColumns, keeps current and selected rows, row handles (indexes of the
 // visible rows), column filters and total summaries, and raises its selection events. Layouts
-// are saved as the columns' visibility, width and order. Export to CSV is written; XLS, XLSX
-// and PDF export and print preview are not rendered.
+// are saved as the columns' visibility, width and order. Export to CSV, XLS and XLSX is written
+// (the workbooks with NPOI); PDF export and print preview are not rendered.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Data;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -24,9 +23,13 @@ using System.Xml.Linq;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
+using NPOI.HSSF.UserModel;
+using IWorkbook = NPOI.SS.UserModel.IWorkbook;
+using NPOI.XSSF.UserModel;
 
 namespace DevExpress.Xpf.Grid
 {
@@ -110,30 +113,6 @@ namespace DevExpress.Xpf.Grid
     {
         public GridColumn Column { get; internal set; }
         public GridViewBase View { get; internal set; }
-    }
-
-    /// <summary>Row-removal and edit-commit operations on the grid's data.</summary>
-    public class GridDataController
-    {
-        private readonly GridControl _grid;
-
-        internal GridDataController(GridControl pGrid) { _grid = pGrid; }
-
-        /// <summary>Removes the row whose Id equals the key from the data source.</summary>
-        public void DeleteRowByKey(object key)
-        {
-            var vRow = _grid.SourceRows().FirstOrDefault(pX => Equals(Convert.ToString(DataControlBase.GetFieldValue(pX, "Id"), CultureInfo.InvariantCulture), Convert.ToString(key, CultureInfo.InvariantCulture)));
-            if (vRow is DataRowView vDataRowView) vDataRowView.Delete();
-            else if (vRow != null && _grid.SourceList is IList vList) vList.Remove(vRow);
-        }
-
-        /// <summary>Commits a pending cell or row edit and shows the data anew.</summary>
-        public void PostEditingData()
-        {
-            var vDataGrid = _grid.GridView?.DataGrid;
-            vDataGrid?.CommitEdit(DataGridEditingUnit.Row, true);
-            _grid.RefreshData();
-        }
     }
 
     /// <summary>A data-bound control: its ItemsSource, its rows (visible ones are numbered by row handles), filters and selection.</summary>
@@ -257,14 +236,6 @@ namespace DevExpress.Xpf.Grid
 
         public int VisibleRowCount => DataGrid?.Items.Count ?? 0;
 
-        public int VisibleListSourceRowCount => VisibleRowCount;
-
-        public int CurrentRowHandle
-        {
-            get => CurrentItem == null || DataGrid == null ? InvalidRowHandle : DataGrid.Items.IndexOf(CurrentItem);
-            set => CurrentItem = GetRow(value);
-        }
-
         internal DataViewBase ActiveView { get; set; }
 
         internal DataGrid DataGrid => ActiveView?.DataGrid;
@@ -287,8 +258,6 @@ namespace DevExpress.Xpf.Grid
         protected override int VisualChildrenCount => _child == null ? 0 : 1;
 
         protected override Visual GetVisualChild(int index) => _child;
-
-        internal IEnumerable<object> SourceRows() => SourceList?.Cast<object>() ?? Enumerable.Empty<object>();
 
         /// <summary>Reads a field of a row: a DataRowView column or a (dotted) property path.</summary>
         internal static object GetFieldValue(object pRow, string pFieldName)
@@ -475,7 +444,6 @@ namespace DevExpress.Xpf.Grid
 
         public GridControl()
         {
-            DataController = new GridDataController(this);
             Columns.CollectionChanged += (s, e) =>
             {
                 foreach (var vColumn in Columns) vColumn.Owner = this;
@@ -498,8 +466,6 @@ namespace DevExpress.Xpf.Grid
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
 
         public ObservableCollection<GridSummaryItem> TotalSummary { get; } = new ObservableCollection<GridSummaryItem>();
-
-        public GridDataController DataController { get; }
 
         internal GridViewBase GridView => ActiveView as GridViewBase;
 
@@ -529,7 +495,7 @@ namespace DevExpress.Xpf.Grid
                         vTotal = vRows.Count;
                         break;
                     case SummaryItemType.Sum:
-                        vTotal = vRows.Sum(pX => BaseEditTryDecimal(GetFieldValue(pX, vItem.FieldName)));
+                        vTotal = vRows.Sum(pX => ObjectToDecimalConverter.TryConvertToDecimal(GetFieldValue(pX, vItem.FieldName)) ?? 0m);
                         break;
                     default:
                         var vArgs = new CustomSummaryEventArgs(CustomSummaryProcess.Start, null, null, null);
@@ -549,12 +515,6 @@ namespace DevExpress.Xpf.Grid
 
             return string.Join("    ", vLines);
         }
-
-        private static decimal BaseEditTryDecimal(object pValue)
-        {
-            try { return pValue == null ? 0m : Convert.ToDecimal(pValue, CultureInfo.CurrentCulture); }
-            catch (Exception vEx) when (vEx is FormatException || vEx is InvalidCastException || vEx is OverflowException) { return 0m; }
-        }
     }
 
     /// <summary>The visual of a data control: hosts a WPF DataGrid over the control's rows.</summary>
@@ -568,14 +528,9 @@ namespace DevExpress.Xpf.Grid
             DependencyProperty.Register(nameof(AllowSorting), typeof(bool), typeof(DataViewBase),
                 new PropertyMetadata(true, (d, e) => ((DataViewBase)d).Configure()));
 
-        public static readonly DependencyProperty NavigationStyleProperty =
-            DependencyProperty.Register(nameof(NavigationStyle), typeof(GridViewNavigationStyle), typeof(DataViewBase),
-                new PropertyMetadata(GridViewNavigationStyle.Cell, (d, e) => ((DataViewBase)d).Configure()));
-
         private readonly DockPanel _panel = new DockPanel();
         private readonly TextBlock _footer = new TextBlock { Margin = new Thickness(4, 2, 4, 2), Visibility = Visibility.Collapsed };
         private readonly Dictionary<ColumnBase, DataGridColumn> _columnMap = new Dictionary<ColumnBase, DataGridColumn>();
-        private bool _isEditing;
 
         static DataViewBase()
         {
@@ -611,16 +566,9 @@ namespace DevExpress.Xpf.Grid
                 {
                     var vProperty = TypeDescriptor.GetProperties(e.Row.Item).Find(vPath, true);
                     if (vProperty == null || vProperty.IsReadOnly)
-                    {
                         e.Cancel = true;
-                        return;
-                    }
                 }
-
-                _isEditing = true;
             };
-            DataGrid.RowEditEnding += (s, e) => _isEditing = false;
-            DataGrid.CellEditEnding += (s, e) => _isEditing = false;
             // A click or right-click anywhere in a row (also on a button in a cell) focuses that row.
             DataGrid.PreviewMouseDown += (s, e) =>
             {
@@ -645,17 +593,9 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(AllowSortingProperty, value);
         }
 
-        public GridViewNavigationStyle NavigationStyle
-        {
-            get => (GridViewNavigationStyle)GetValue(NavigationStyleProperty);
-            set => SetValue(NavigationStyleProperty, value);
-        }
+        public GridViewNavigationStyle NavigationStyle { get; set; }
 
         public DataControlBase DataControl => DataControlInternal;
-
-        public bool IsEditing => _isEditing;
-
-        public bool FocusedRowIsNewItemRow => DataGrid.CurrentItem == CollectionView.NewItemPlaceholder;
 
         internal DataControlBase DataControlInternal { get; set; }
 
@@ -665,15 +605,10 @@ namespace DevExpress.Xpf.Grid
 
         protected override Visual GetVisualChild(int index) => _panel;
 
-        public void ShowEditor() => DataGrid.BeginEdit();
-
-        public void CancelRow() => DataGrid.CancelEdit(DataGridEditingUnit.Row);
-
         /// <summary>Writes the visible columns and rows as CSV (list separator of the current culture).</summary>
         public void ExportToCsv(string filePath)
         {
             var vSeparator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-            var vColumns = (DataControl as GridControl)?.Columns.Where(pX => pX.Visible).ToList() ?? new List<GridColumn>();
             string Quote(object pValue)
             {
                 var vText = Convert.ToString(pValue, CultureInfo.CurrentCulture) ?? string.Empty;
@@ -681,22 +616,76 @@ namespace DevExpress.Xpf.Grid
             }
 
             var vBuilder = new StringBuilder();
-            vBuilder.AppendLine(string.Join(vSeparator, vColumns.Select(pX => Quote(pX.Header ?? pX.FieldName))));
-            for (var i = 0; i < DataControl.VisibleRowCount; i++)
-            {
-                var vRow = DataControl.GetRow(i);
-                vBuilder.AppendLine(string.Join(vSeparator, vColumns.Select(pX => Quote(DataControlBase.GetFieldValue(vRow, pX.FieldName)))));
-            }
-
+            foreach (var vRow in ExportTable())
+                vBuilder.AppendLine(string.Join(vSeparator, vRow.Select(Quote)));
             File.WriteAllText(filePath, vBuilder.ToString(), Encoding.UTF8);
         }
 
-        // Spreadsheet and PDF export render a document, which this stand-in does not do.
-        public void ExportToXls(string filePath, XlsExportOptions options) { }
+        /// <summary>Writes the visible columns and rows as an .xls workbook, every value as text.</summary>
+        public void ExportToXls(string filePath, XlsExportOptions options) =>
+            ExportToSheet(new HSSFWorkbook(), filePath, null, options.ShowGridLines, options.TextExportMode == TextExportMode.Text);
 
-        public void ExportToXlsx(string filePath, XlsxExportOptions options) { }
+        /// <summary>Writes the visible columns and rows as an .xlsx workbook: numbers, dates and flags as such.</summary>
+        public void ExportToXlsx(string filePath, XlsxExportOptions options)
+        {
+            var vBook = new XSSFWorkbook();
+            vBook.GetProperties().CoreProperties.Creator = options.DocumentOptions?.Author;
+            vBook.GetProperties().ExtendedProperties.GetUnderlyingProperties().Company = options.DocumentOptions?.Company;
+            ExportToSheet(vBook, filePath, options.SheetName, options.ShowGridLines, false);
+        }
 
+        // PDF export renders a document, which this stand-in does not do.
         public void ExportToPdf(string filePath, PdfExportOptions options) { }
+
+        /// <summary>The header and the visible rows of the visible columns, as the exports write them.</summary>
+        private List<object[]> ExportTable()
+        {
+            var vColumns = (DataControl as GridControl)?.Columns.Where(pX => pX.Visible).ToList() ?? new List<GridColumn>();
+            var vTable = new List<object[]> { vColumns.Select(pX => pX.Header ?? pX.FieldName).ToArray() };
+            for (var i = 0; i < DataControl.VisibleRowCount; i++)
+            {
+                var vRow = DataControl.GetRow(i);
+                vTable.Add(vColumns.Select(pX => DataControlBase.GetFieldValue(vRow, pX.FieldName)).ToArray());
+            }
+
+            return vTable;
+        }
+
+        private void ExportToSheet(IWorkbook pBook, string pPath, string pSheetName, bool pGridLines, bool pAsText)
+        {
+            var vSheet = pBook.CreateSheet(string.IsNullOrEmpty(pSheetName) ? "Sheet1" : pSheetName);
+            vSheet.DisplayGridlines = pGridLines;
+            var vDateStyle = pBook.CreateCellStyle();
+            vDateStyle.DataFormat = pBook.CreateDataFormat().GetFormat("m/d/yy h:mm");
+            var vTable = ExportTable();
+            for (var i = 0; i < vTable.Count; i++)
+            {
+                var vRow = vSheet.CreateRow(i);
+                for (var j = 0; j < vTable[i].Length; j++)
+                {
+                    var vValue = vTable[i][j];
+                    if (vValue == null) continue;
+                    var vCell = vRow.CreateCell(j);
+                    var vCode = Type.GetTypeCode(vValue.GetType());
+                    if (pAsText || i == 0)
+                        vCell.SetCellValue(Convert.ToString(vValue, CultureInfo.CurrentCulture));
+                    else if (vValue is DateTime vDate)
+                    {
+                        vCell.SetCellValue(vDate);
+                        vCell.CellStyle = vDateStyle;
+                    }
+                    else if (vValue is bool vFlag)
+                        vCell.SetCellValue(vFlag);
+                    else if (vCode >= TypeCode.SByte && vCode <= TypeCode.Decimal)
+                        vCell.SetCellValue(Convert.ToDouble(vValue, CultureInfo.InvariantCulture));
+                    else
+                        vCell.SetCellValue(Convert.ToString(vValue, CultureInfo.CurrentCulture));
+                }
+            }
+
+            using (var vStream = File.Create(pPath))
+                pBook.Write(vStream);
+        }
 
         internal virtual void Configure()
         {
@@ -796,21 +785,11 @@ namespace DevExpress.Xpf.Grid
 
     public class GridViewBase : DataViewBase
     {
-        public static readonly DependencyProperty ShowGroupPanelProperty =
-            DependencyProperty.Register(nameof(ShowGroupPanel), typeof(bool), typeof(GridViewBase), new PropertyMetadata(true));
-
         public static readonly DependencyProperty ShowTotalSummaryProperty =
             DependencyProperty.Register(nameof(ShowTotalSummary), typeof(bool), typeof(GridViewBase),
                 new PropertyMetadata(false, (d, e) => (((GridViewBase)d).DataControl as GridControl)?.RefreshData()));
 
-        public static readonly DependencyProperty TotalSummaryItemTemplateProperty =
-            DependencyProperty.Register(nameof(TotalSummaryItemTemplate), typeof(DataTemplate), typeof(GridViewBase));
-
-        public bool ShowGroupPanel
-        {
-            get => (bool)GetValue(ShowGroupPanelProperty);
-            set => SetValue(ShowGroupPanelProperty, value);
-        }
+        public bool ShowGroupPanel { get; set; } = true;
 
         public bool ShowTotalSummary
         {
@@ -818,11 +797,7 @@ namespace DevExpress.Xpf.Grid
             set => SetValue(ShowTotalSummaryProperty, value);
         }
 
-        public DataTemplate TotalSummaryItemTemplate
-        {
-            get => (DataTemplate)GetValue(TotalSummaryItemTemplateProperty);
-            set => SetValue(TotalSummaryItemTemplateProperty, value);
-        }
+        public DataTemplate TotalSummaryItemTemplate { get; set; }
 
         public GridControl GridControl => DataControl as GridControl;
 

@@ -83,7 +83,8 @@ namespace SelteFen.SubControls
         #region Dependency Properties
 
         public static readonly DependencyProperty RtfTextProperty = DependencyProperty.Register(
-            nameof(RtfText), typeof(string), typeof(RtfTextControl), new PropertyMetadata(null));
+            nameof(RtfText), typeof(string), typeof(RtfTextControl),
+            new PropertyMetadata(null, (pD, pE) => ((RtfTextControl)pD).rtfControl.Document.RtfText = (string)pE.NewValue));
 
         #endregion
 

@@ -98,6 +98,20 @@ namespace DevExpress.XtraRichEdit.API.Native
 
         public DocumentRange Range => new DocumentRange(_editor.Document.ContentStart, _editor.Document.ContentEnd);
 
+        /// <summary>Replaces the whole document with the given RTF (null or empty: an empty document).</summary>
+        public string RtfText
+        {
+            set
+            {
+                var vRange = new TextRange(_editor.Document.ContentStart, _editor.Document.ContentEnd);
+                if (string.IsNullOrEmpty(value))
+                    vRange.Text = string.Empty;
+                else
+                    using (var vStream = new MemoryStream(System.Text.Encoding.Default.GetBytes(value)))
+                        vRange.Load(vStream, DataFormats.Rtf);
+            }
+        }
+
         /// <summary>The content of the range as RTF.</summary>
         public string GetRtfText(DocumentRange range, RtfDocumentExporterOptions options)
         {

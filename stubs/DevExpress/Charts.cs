@@ -1,11 +1,17 @@
 // Stand-in for DevExpress.Xpf.Charts and DevExpress.Xpf.PivotGrid (DevExpress is not served by any
 // package registry). Charts and pivot grids are renderers and are not rebuilt: they keep their
-// data sources, diagrams, series and axes, raise BoundDataChanged when their data is bound, and
-// draw, print and export nothing.
+// data sources, diagrams, series, axes and fields, raise BoundDataChanged when their data is bound,
+// and draw and print nothing. Their XLSX export writes a workbook (NPOI, as the grid's): the chart
+// its series' points, the pivot grid the rows of its data source by its fields.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
 
@@ -115,7 +121,23 @@ namespace DevExpress.Xpf.Charts
 
         public void UpdateData() => BoundDataChanged?.Invoke(this, new RoutedEventArgs());
 
-        public void ExportToXlsx(string filePath, XlsxExportOptions options, PrintSizeMode sizeMode) { }
+        /// <summary>
+        /// Writes the points of each series (the rows of its data source, or of the chart's) as an
+        /// .xlsx workbook: per series a header of the points' properties, then the points.
+        /// </summary>
+        public void ExportToXlsx(string filePath, XlsxExportOptions options, PrintSizeMode sizeMode)
+        {
+            var vTable = new List<object[]>();
+            foreach (var vPoints in ((Diagram as XYDiagram2D)?.Series.Select(pX => pX.DataSource ?? DataSource) ?? new[] { DataSource }).OfType<IEnumerable>())
+            {
+                var vFirst = vPoints.Cast<object>().FirstOrDefault();
+                if (vFirst == null) continue;
+                var vNames = TypeDescriptor.GetProperties(vFirst).Cast<PropertyDescriptor>().Select(pX => pX.Name).ToList();
+                vTable.AddRange(DataViewBase.ExportTable(vPoints, vNames, vNames.ToArray<object>()));
+            }
+
+            DataViewBase.WriteXlsx(filePath, options, vTable);
+        }
 
         public void ShowPrintPreview(FrameworkElement owner) => PreviewWindow.Show(owner, this, false);
     }
@@ -123,10 +145,18 @@ namespace DevExpress.Xpf.Charts
 
 namespace DevExpress.Xpf.PivotGrid
 {
-    /// <summary>A pivot grid: keeps its data source.</summary>
+    /// <summary>A field of the pivot grid: the data source's property it shows.</summary>
+    public class PivotGridField : DependencyObject
+    {
+        public string Caption { get; set; }
+        public string FieldName { get; set; }
+    }
+
+    /// <summary>A pivot grid: keeps its data source and fields.</summary>
     public class PivotGridControl : Control
     {
         public object DataSource { get; set; }
+        public ObservableCollection<PivotGridField> Fields { get; } = new ObservableCollection<PivotGridField>();
         public bool ShowLoadingPanel { get; set; }
 
         public void CollapseAll() { }
@@ -135,6 +165,9 @@ namespace DevExpress.Xpf.PivotGrid
 
         public void ShowPrintPreview(Window owner) => PreviewWindow.Show(owner, this, false);
 
-        public void ExportToXlsx(string filePath, XlsxExportOptions options) { }
+        /// <summary>Writes the rows of the data source by the fields (caption over each) as an .xlsx workbook.</summary>
+        public void ExportToXlsx(string filePath, XlsxExportOptions options) =>
+            DataViewBase.WriteXlsx(filePath, options, DataViewBase.ExportTable(DataSource as IEnumerable ?? new object[0],
+                Fields.Select(pX => pX.FieldName).ToList(), Fields.Select(pX => (object)(pX.Caption ?? pX.FieldName)).ToArray()));
     }
 }

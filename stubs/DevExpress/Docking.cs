@@ -110,7 +110,8 @@ namespace DevExpress.Xpf.Docking
 
     /// <summary>
     /// A group of layout items: side by side (Orientation), in a group box, or as tabs. The
-    /// selected tab is SelectedTabIndex; changing it raises SelectedItemChanged.
+    /// selected tab is SelectedTabIndex; changing it raises SelectedItemChanged, and so does the
+    /// first selection once the group's items are in (old item null).
     /// </summary>
     [ContentProperty(nameof(Items))]
     public class LayoutGroup : BaseLayoutItem
@@ -166,6 +167,12 @@ namespace DevExpress.Xpf.Docking
         public BaseLayoutItem SelectedItem => SelectedTabIndex >= 0 && SelectedTabIndex < Items.Count ? Items[SelectedTabIndex] : null;
 
         internal virtual bool IsTabbed => GroupBorderStyle == GroupBorderStyle.Tabbed;
+
+        public override void EndInit()
+        {
+            base.EndInit();
+            if (SelectedItem != null) SelectedItemChanged?.Invoke(this, new SelectedItemChangedEventArgs(SelectedItem, null));
+        }
 
         private void OnSelectedTabIndexChanged()
         {

@@ -3,7 +3,7 @@
 // columns from its GridColumns, keeps current and selected rows, row handles (indexes of the
 // visible rows), column filters and total summaries, and raises its selection events. Layouts
 // are saved as the columns' visibility, width and order. Export to CSV, XLS and XLSX is written
-// (the workbooks with NPOI); PDF export and print preview are not rendered.
+// (the workbooks with NPOI); PDF export writes one blank page, and print preview is not rendered.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -623,47 +623,47 @@ namespace DevExpress.Xpf.Grid
 
         /// <summary>Writes the visible columns and rows as an .xls workbook, every value as text.</summary>
         public void ExportToXls(string filePath, XlsExportOptions options) =>
-            ExportToSheet(new HSSFWorkbook(), filePath, null, options.ShowGridLines, options.TextExportMode == TextExportMode.Text);
+            ExportToSheet(new HSSFWorkbook(), filePath, null, options.ShowGridLines, options.TextExportMode == TextExportMode.Text, ExportTable());
 
         /// <summary>Writes the visible columns and rows as an .xlsx workbook: numbers, dates and flags as such.</summary>
-        public void ExportToXlsx(string filePath, XlsxExportOptions options)
+        public void ExportToXlsx(string filePath, XlsxExportOptions options) => WriteXlsx(filePath, options, ExportTable());
+
+        /// <summary>Writes the table (header first) as an .xlsx workbook; also the chart and pivot exports.</summary>
+        internal static void WriteXlsx(string pPath, XlsxExportOptions pOptions, List<object[]> pTable)
         {
             var vBook = new XSSFWorkbook();
-            vBook.GetProperties().CoreProperties.Creator = options.DocumentOptions?.Author;
-            vBook.GetProperties().ExtendedProperties.GetUnderlyingProperties().Company = options.DocumentOptions?.Company;
-            ExportToSheet(vBook, filePath, options.SheetName, options.ShowGridLines, false);
+            vBook.GetProperties().CoreProperties.Creator = pOptions.DocumentOptions?.Author;
+            vBook.GetProperties().ExtendedProperties.GetUnderlyingProperties().Company = pOptions.DocumentOptions?.Company;
+            ExportToSheet(vBook, pPath, pOptions.SheetName, pOptions.ShowGridLines, false, pTable);
         }
 
-        // PDF export renders a document, which this stand-in does not do.
-        public void ExportToPdf(string filePath, PdfExportOptions options) { }
+        /// <summary>Writes a PDF of one blank page (the grid is not rendered).</summary>
+        public void ExportToPdf(string filePath, PdfExportOptions options) => PdfExportOptions.WritePlainPdf(filePath, options);
 
         /// <summary>The header and the visible rows of the visible columns, as the exports write them.</summary>
         private List<object[]> ExportTable()
         {
             var vColumns = (DataControl as GridControl)?.Columns.Where(pX => pX.Visible).ToList() ?? new List<GridColumn>();
-            var vTable = new List<object[]> { vColumns.Select(pX => pX.Header ?? pX.FieldName).ToArray() };
-            for (var i = 0; i < DataControl.VisibleRowCount; i++)
-            {
-                var vRow = DataControl.GetRow(i);
-                vTable.Add(vColumns.Select(pX => DataControlBase.GetFieldValue(vRow, pX.FieldName)).ToArray());
-            }
-
-            return vTable;
+            return ExportTable(Enumerable.Range(0, DataControl.VisibleRowCount).Select(DataControl.GetRow),
+                vColumns.Select(pX => pX.FieldName).ToList(), vColumns.Select(pX => pX.Header ?? pX.FieldName).ToArray());
         }
 
-        private void ExportToSheet(IWorkbook pBook, string pPath, string pSheetName, bool pGridLines, bool pAsText)
+        /// <summary>The header, then the values of the fields of each row; also the chart and pivot exports.</summary>
+        internal static List<object[]> ExportTable(IEnumerable pRows, IList<string> pFieldNames, object[] pHeader) =>
+            new[] { pHeader }.Concat(pRows.Cast<object>().Select(pRow => pFieldNames.Select(pX => DataControlBase.GetFieldValue(pRow, pX)).ToArray())).ToList();
+
+        private static void ExportToSheet(IWorkbook pBook, string pPath, string pSheetName, bool pGridLines, bool pAsText, List<object[]> pTable)
         {
             var vSheet = pBook.CreateSheet(string.IsNullOrEmpty(pSheetName) ? "Sheet1" : pSheetName);
             vSheet.DisplayGridlines = pGridLines;
             var vDateStyle = pBook.CreateCellStyle();
             vDateStyle.DataFormat = pBook.CreateDataFormat().GetFormat("m/d/yy h:mm");
-            var vTable = ExportTable();
-            for (var i = 0; i < vTable.Count; i++)
+            for (var i = 0; i < pTable.Count; i++)
             {
                 var vRow = vSheet.CreateRow(i);
-                for (var j = 0; j < vTable[i].Length; j++)
+                for (var j = 0; j < pTable[i].Length; j++)
                 {
-                    var vValue = vTable[i][j];
+                    var vValue = pTable[i][j];
                     if (vValue == null) continue;
                     var vCell = vRow.CreateCell(j);
                     var vCode = Type.GetTypeCode(vValue.GetType());

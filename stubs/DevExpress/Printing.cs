@@ -2,7 +2,8 @@
 // DevExpress.Xpf.Printing, DevExpress.XtraBars.Docking; not served by any package registry). The
 // report engine, the end-user designer and the printing system are not rebuilt: a report keeps
 // what the program hands it (data source, parameters, names, export options), raises BeforePrint
-// and AfterPrint when its document is created, and lays out, renders, prints and exports nothing.
+// and AfterPrint when its document is created, and lays out, renders and prints nothing. Its PDF
+// export writes one blank page with the attachments of its export options embedded (PDFsharp).
 // Print dialogs and preview windows are shown, empty.
 using System;
 using System.Collections.Generic;
@@ -46,6 +47,18 @@ namespace DevExpress.XtraPrinting
         public ICollection<PdfAttachment> Attachments { get; } = new List<PdfAttachment>();
         public PdfDocumentOptions DocumentOptions { get; } = new PdfDocumentOptions();
         public PdfACompatibility PdfACompatibility { get; set; }
+
+        /// <summary>Writes a PDF of one blank page with each attachment embedded under its file name.</summary>
+        internal static void WritePlainPdf(string pPath, PdfExportOptions pOptions)
+        {
+            using (var vPdf = new PdfSharp.Pdf.PdfDocument())
+            {
+                vPdf.AddPage();
+                foreach (var vAttachment in pOptions?.Attachments ?? Enumerable.Empty<PdfAttachment>())
+                    vPdf.AddEmbeddedFile(System.IO.Path.GetFileName(vAttachment.FilePath), vAttachment.FilePath);
+                vPdf.Save(pPath);
+            }
+        }
     }
 
     public class PrintPreviewOptions
@@ -122,7 +135,8 @@ namespace DevExpress.XtraReports.UI
 {
     /// <summary>
     /// A report: keeps its data source, parameters and names; creating its document raises
-    /// BeforePrint and AfterPrint. Layout files (FromFile) are kept by name, not read.
+    /// BeforePrint and AfterPrint. Layout files (FromFile) are kept by name, not read; a missing
+    /// one throws FileNotFoundException.
     /// </summary>
     public class XtraReport : Component
     {
@@ -140,7 +154,8 @@ namespace DevExpress.XtraReports.UI
         internal bool DocumentCreated { get; private set; }
 
         public static XtraReport FromFile(string path, bool loadState) =>
-            new XtraReport { Name = System.IO.Path.GetFileNameWithoutExtension(path) };
+            System.IO.File.Exists(path) ? new XtraReport { Name = System.IO.Path.GetFileNameWithoutExtension(path) }
+                : throw new System.IO.FileNotFoundException("Could not find file '" + path + "'.", path);
 
         public void CreateDocument()
         {
@@ -159,9 +174,11 @@ namespace DevExpress.XtraReports.UI
 
         public void ExportToPdf(string path) => ExportToPdf(path, ExportOptions.Pdf);
 
+        /// <summary>Writes the plain PDF with the attachments of options, or of ExportOptions.Pdf when null.</summary>
         public void ExportToPdf(string path, PdfExportOptions options)
         {
             if (!DocumentCreated) CreateDocument();
+            PdfExportOptions.WritePlainPdf(path, options ?? ExportOptions.Pdf);
         }
 
         public void Print()

@@ -47,18 +47,17 @@ namespace SelteFen.Tests.EInvoice
             var vReport = new DevExpress.XtraReports.UI.XtraReport { DataSource = new ReportDokumentDataSource { vDok.GenerateReportDokument(true, true) } };
             vReport.CreateDocument();
 
-            Assert.True(ZugferdHelperV232.WriteZugferdPdf(vDok, TempFile("invoice.pdf"), vReport));
+            var vPdfPath = TempFile("invoice.pdf");
+            Assert.True(ZugferdHelperV232.WriteZugferdPdf(vDok, vPdfPath, vReport));
 
             var vPdfOptions = vReport.ExportOptions.Pdf;
             Assert.Equal(DevExpress.XtraPrinting.PdfACompatibility.PdfA3a, vPdfOptions.PdfACompatibility);
             Assert.Contains("<fx:DocumentFileName>factur-x.xml</fx:DocumentFileName>", vPdfOptions.AdditionalMetadata);
-            var vXmlPath = vPdfOptions.Attachments.Single().FilePath;
-            Assert.EndsWith("factur-x.xml", vXmlPath);
 
-            // As ImportZugferdClick (DokumentUserControl.14): read, find the customer, link products.
-            // (Its last step, DokumentDal.CreateFromAsync, needs EF's SaveChangesAsync, which the
-            // EntityFramework build the tests run on does not have.)
-            var vRead = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vXmlPath }).Single();
+            // As ImportZugferdClick (DokumentUserControl.14): read the PDF's factur-x.xml, find the
+            // customer, link products. (Its last step, DokumentDal.CreateFromAsync, needs EF's
+            // SaveChangesAsync, which the EntityFramework build the tests run on does not have.)
+            var vRead = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vPdfPath }).Single();
             ZugferdCommonBLL.CheckCustomerAndAdd(vRead, true, false);
             await ZugferdCommonBLL.SetPositionsProdukt(vRead);
 

@@ -189,6 +189,38 @@ namespace SelteFen.DAL
         }
 
         /// <summary>
+        /// The booking of one VAT rate of the document: that rate's net and VAT amount, and for an
+        /// invoice the revenue account for that rate (FindErtragskontoByUst).
+        /// </summary>
+        public Buchung(Dokument pSource, Reports.UStItem pUstItem) : this(pSource)
+        {
+            this.Netto = ((decimal?)pUstItem.Netto).RoundTo2Decimal();
+            this.Ust = pUstItem.Prozent;
+            this.UstBetrag = ((decimal?)pUstItem.Betrag).RoundTo2Decimal();
+            if (pSource.Typ != 5)
+                this.GKonto = FindErtragskontoByUst(pUstItem.Prozent, pSource.AdrLand);
+        }
+
+        /// <summary>
+        /// The revenue account for a VAT rate as the expense screen's FindKontoByUst picks it: a zero
+        /// rate for another country takes the EU or foreign 0 % account naming that country, else
+        /// the first of them; any other rate the first revenue account whose name holds the rate
+        /// ("19,00%", "19,0%", "19%", then without the sign), else the first revenue account.
+        /// </summary>
+        public static string FindErtragskontoByUst(decimal pUstProzent, string pLand)
+        {
+            var vKonten = AppSettings.KontenplanErtragskontoList;
+            if (pUstProzent == 0 && !string.IsNullOrWhiteSpace(pLand) && pLand != AppSettings.MandantLand)
+            {
+                vKonten = AppSettingsListBoxes.EuLand.Contains(pLand) ? AppSettings.KontenplanErtragskontoEu0ProzentList : AppSettings.KontenplanErtragskontoAusland0ProzentList;
+                return vKonten.FirstOrDefault(x => x.ToLower().Contains(pLand.ToLower())) ?? vKonten.FirstOrDefault();
+            }
+
+            var vTexte = new[] { "p2", "p1", "p0" }.Select(x => pUstProzent.ToNullString(x).Replace(" ", "")).ToList();
+            return vTexte.Concat(vTexte.Select(x => x.Replace("%", ""))).Select(t => vKonten.FirstOrDefault(x => x.Contains(t))).FirstOrDefault(x => x != null) ?? vKonten.FirstOrDefault();
+        }
+
+        /// <summary>
         /// The date parts go through helper extensions on the nullable Datum, but Tag casts
         /// directly and throws InvalidOperationException when Datum is null.
         /// </summary>

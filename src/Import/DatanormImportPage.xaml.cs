@@ -1087,18 +1087,13 @@ namespace SelteFen.Import
         }
 
         /// <summary>
-        /// A main record flagged as a purchase price first copies Preis into Einkaufspreis. The
-        /// price record's flag then decides the target: Listenpreis and any other flag set Preis,
+        /// The price record's flag decides the target: Listenpreis and any other flag set Preis,
         /// and Einkaufspreis sets Einkaufspreis. Example: a main record flagged as a purchase price
-        /// with Preis 10 and a Listenpreis record of 15 yields Einkaufspreis 10 and Preis 15.
+        /// with Preis 10 (moved to Einkaufspreis before) and a Listenpreis record of 15 yields
+        /// Einkaufspreis 10 and Preis 15.
         /// </summary>
         private static void SetPreise(DataNormPreisSatz vDataNormPreisSatz, DataNormHauptSatz1 vItem)
         {
-            if (vItem.Preiskennzeichen == PreisKennzeichen.Einkaufspreis)
-            {
-                vItem.Einkaufspreis = vItem.Preis;
-            }
-
             if (vDataNormPreisSatz.Preiskennzeichen == PreisKennzeichen.Listenpreis)
             {
                 vItem.Preis = vDataNormPreisSatz.Preis;

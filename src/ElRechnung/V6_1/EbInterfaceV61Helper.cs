@@ -127,7 +127,7 @@ namespace SelteFen.ElRechnung.V6_1
                                         IBAN = xDok.ZfIban,
                                         BIC  = xDok.ZfBic,
                                         BankAccountOwner = xDok.ZfName,
-                                        BankName = xDok.ZfBic
+                                        BankName = xDok.ZfBankName
                                 } 
                             }
                         }

@@ -82,25 +82,25 @@ namespace SelteFen.Tests.Exports
         }
 
         [Fact]
-        public void SalesLedger_OfSelectedInvoices_IsADatevBatchWithOneReceivablePerDocument()
+        public void SalesLedger_OfSelectedInvoices_IsADatevBatchWithOneReceivablePerVatRate()
         {
             var vDok = TestInvoice.Make();
             // The document screen saves documents with their totals calculated.
             vDok.CalcAll();
             AppSettings.KontenplanOffeneForderung = "Forderungen (2000)";
-            AppSettings.KontenplanErtragskonto = "Erlöse (4000)";
+            AppSettings.KontenplanErtragskonto = "Erlöse 19% USt (4400);Erlöse 7% USt (4300)";
             var vPath = TempFile("Rechnungsausgangsbuch.csv");
 
             // The document screen's DATEV menu item (MiExportDatevClick).
             DatevRechnungsausgangsbuch.WriteToFile(vPath, new List<Dokument> { vDok });
 
             var vLines = File.ReadAllLines(vPath, Encoding.GetEncoding(1252));
-            Assert.Equal(3, vLines.Length);
+            Assert.Equal(4, vLines.Length);
             Assert.StartsWith("\"EXTF\"", vLines[0]);
-            var vBuchung = vLines[2].Split(';');
-            Assert.Equal(new[] { "271,98", "\"S\"", "\"EUR\"" }, vBuchung.Take(3));
-            Assert.Equal(new[] { "2000", "4000" }, vBuchung.Skip(6).Take(2));
-            Assert.Equal("\"" + vDok.Name + "\"", vBuchung[10]);
+            // The 7 % and the 19 % share, each on the revenue account for its rate.
+            var vBuchungen = vLines.Skip(2).Select(pX => pX.Split(';')).ToList();
+            Assert.Equal(new[] { "57,78|2000|4300", "214,20|2000|4400" }, vBuchungen.Select(pX => string.Join("|", pX[0], pX[6], pX[7])));
+            Assert.All(vBuchungen, pX => Assert.Equal("\"" + vDok.Name + "\"", pX[10]));
         }
 
         [Fact]
@@ -109,13 +109,17 @@ namespace SelteFen.Tests.Exports
             AppSettings.MandantLand = "Österreich";
             AppSettings.MandantUid = "ATU99999999";
             AppSettings.MandantSteuernummer = "12 345/6789";
+            AppSettings.KontenplanErtragskonto = "Erlöse (4000)";
             var vBuchungen = new List<Buchung>
             {
-                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 4, 2), "Erlöse (4000)", "Bank (1200)", 100m, 0.22m, "AR-1", "Italien"),
-                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 5, 15), "Erlöse (4000)", "Bank (1200)", 50.50m, 0.22m, "AR-2", "Italien"),
-                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 6, 30), "Erlöse (4000)", "Bank (1200)", 80.00m, 0.19m, "AR-3", "Deutschland"),
-                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 3, 1), "Erlöse (4000)", "Bank (1200)", 999m, 0.2m, "AR-4", "Österreich"),
-                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 7, 1), "Erlöse (4000)", "Bank (1200)", 10m, 0.2m, "AR-5")
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 4, 2), "Bank (1200)", "Erlöse (4000)", 100m, 0.22m, "AR-1", "Italien"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 5, 15), "Bank (1200)", "Erlöse (4000)", 50.50m, 0.22m, "AR-2", "Italien"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 6, 30), "Bank (1200)", "Erlöse (4000)", 80.00m, 0.19m, "AR-3", "Deutschland"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 3, 1), "Bank (1200)", "Erlöse (4000)", 999m, 0.2m, "AR-4", "Österreich"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 7, 1), "Bank (1200)", "Erlöse (4000)", 10m, 0.2m, "AR-5"),
+                // Neither an expense from another country nor a sale without VAT is an OSS sale.
+                MakeBuchung(BuchungTyp.Ausgabe, new DateTime(2025, 5, 2), "Wareneingang (3400)", "Bank (1200)", 500m, 0.19m, "ER-9", "Deutschland"),
+                MakeBuchung(BuchungTyp.Einnahme, new DateTime(2025, 5, 3), "Bank (1200)", "Erlöse (4000)", 300m, 0m, "AR-6", "Italien")
             };
             var vPath = TempFile("OSS.xml");
 

@@ -1,6 +1,7 @@
 /*
- * Builds the one-stop-shop return from bookings: only bookings whose VAT country (UstLand) is set
- * and is not the company's own country take part. They are grouped by the country's ISO code and
+ * Builds the one-stop-shop return from bookings: only revenue bookings (GKonto a revenue account,
+ * as the BMD export tells them) with VAT above 0 whose VAT country (UstLand) is an EU country other
+ * than the company's own take part. They are grouped by the country's ISO code and
  * the VAT rate; net amounts and VAT (UstBetrag, else net times rate) are summed and rounded to two
  * decimals. The period runs from the first to the last booking date of those bookings.
  */
@@ -17,8 +18,9 @@ namespace SelteFen.Konfig.Export.OSS
         public static OSS MakeOssXml(List<Buchung> pBuchungen)
         {
             var vHeimatLand = IsoCodeHelper.GetISO2FromCountryGermanLang(AppSettings.MandantLand);
+            var vErtragskonten = AppSettings.KontenplanErtragskontoList.Union(AppSettings.KontenplanSonstigeErtragskontoList).ToList();
             var vBuchungen = pBuchungen
-                .Where(x => !string.IsNullOrWhiteSpace(x.UstLand))
+                .Where(x => vErtragskonten.Contains(x.GKonto) && x.Ust > 0 && AppSettingsListBoxes.EuLand.Contains(x.UstLand))
                 .Select(x => new { Buchung = x, Land = IsoCodeHelper.GetISO2FromCountryGermanLang(x.UstLand) ?? x.UstLand })
                 .Where(x => x.Land != vHeimatLand)
                 .ToList();

@@ -57,6 +57,7 @@ namespace SelteFen.DAL
     {
         Zahlung = BuchungTyp.Zahlung,
         SkontoAbzug = BuchungTyp.Skonto,
+        ZahlungGutschrift = BuchungTyp.ZahlungGutschrift,
         Mahngebuhr = BuchungTyp.Mahnung,
         UstAnmeldung = 30,
         MahngebuhrOhneMWST = 31

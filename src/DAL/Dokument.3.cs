@@ -86,13 +86,14 @@ namespace SelteFen.DAL
             var vData = (pBuchungList ?? AppDataSettings.AppData.BuchungList.Where(pBuchung => pBuchung.DokumentID == ID)).ToList();
 
 
-            // Keeps only payments, VAT filings, dunning fees (with and without VAT) and discount
-            // deductions that have a type and are not ignored, sorted by Nummer. CalcZahlungen
-            // relies on this order to treat the last entry as the latest payment.
+            // Keeps only payments (of credit notes too), VAT filings, dunning fees (with and without
+            // VAT) and discount deductions that have a type and are not ignored, sorted by Nummer.
+            // CalcZahlungen relies on this order to treat the last entry as the latest payment.
             var vRet = vData.Where(pBuchung =>
                pBuchung.Typ != null &&
                pBuchung.Status != (int)BuchungsartStatus.Ignoriert &&
                (pBuchung.Typ == (int)BuchungsartTyp.Zahlung ||
+                pBuchung.Typ == (int)BuchungsartTyp.ZahlungGutschrift ||
                 pBuchung.Typ == (int)BuchungsartTyp.UstAnmeldung ||
                 pBuchung.Typ == (int)BuchungsartTyp.Mahngebuhr ||
                 pBuchung.Typ == (int)BuchungsartTyp.MahngebuhrOhneMWST ||

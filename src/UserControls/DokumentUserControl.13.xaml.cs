@@ -121,8 +121,8 @@ namespace SelteFen.UserControls
                     // Loads the documents of the current type, from the recycle bin or the active
                     // list depending on IsRecycleBinActive, after the full cache refresh above.
                     IEnumerable<Dokument> vFilteredItemSource = await AppData.GetDokument(_currentDokumentTyp, IsRecycleBinActive, false);
-                    // The search text passed here comes from tbSearch2, not tbSearch. The current
-                    // item's ID, or null when none is selected, is handed along.
+                    // The search text passed here comes from tbSearch2, which the view binds to tbSearch.
+                    // The current item's ID, or null when none is selected, is handed along.
                     await SearchDokumentInContext(tbSearch2.Text, GetCurrentItem()?.ID, vFilteredItemSource, IsRecycleBinActive, true);
                 }
             }

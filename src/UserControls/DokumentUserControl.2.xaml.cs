@@ -146,6 +146,7 @@ namespace SelteFen.UserControls
 
             Unloaded += DokumentUserControl_Unloaded;
 
+            AddHandler(AddAdressVonKunde, new RoutedEventHandler(DokumentUserControl_AddAdressVonKunde));
         }
 
         #region load und unload
@@ -352,6 +353,30 @@ namespace SelteFen.UserControls
                     Action = ControlAction.ActionNothingSave,
                     RoutedEvent = LoadControl
                 });
+            }
+        }
+
+        /// <summary>
+        /// Takes the customer edited through "Kunde bearbeiten" into the current document as the
+        /// customer step does for a chosen customer: selected in the list, CheckOverwriteKunde asks
+        /// before another customer's data replaces the document's, MapKundeToControl fills the
+        /// editors bound to the document.
+        /// </summary>
+        private async void DokumentUserControl_AddAdressVonKunde(object pSender, RoutedEventArgs pE)
+        {
+            try
+            {
+                var vKunde = ((AddAdressEventArgs)pE).Value;
+                KundeListBox.SelectedItem = vKunde;
+                if (CheckOverwriteKunde(vKunde))
+                {
+                    await MapKundeToControl();
+                    SetKundenlisteDirty(true);
+                }
+            }
+            catch (Exception vE)
+            {
+                Common.HandleException(vE);
             }
         }
 

@@ -698,29 +698,31 @@ namespace SelteFen.Konfig
 
         /// <summary>
         /// Builds header, footer and sender line of the documents from the company data
-        /// (AppSettings.Mandant*) and stores them in AppSettings.
+        /// (AppSettings.Mandant*) and stores them in AppSettings as RTF in the font the new text
+        /// blocks get, since their editors load them as RTF.
         /// </summary>
         public static void Generate_Kopf_Fubz_Absender()
         {
+            string Rtf(string pText) => RtfHelpers.RtfText(pText, DevExpress.XtraRichEdit.API.Native.ParagraphAlignment.Left, AppSettings.FontName, AppSettings.FontSize);
             var vOrt = Join(" ", AppSettings.MandantPlz, AppSettings.MandantOrt);
 
-            AppSettings.Absender = Join(" · ", AppSettings.MandantName, AppSettings.MandantAnschrift, vOrt);
+            AppSettings.Absender = Rtf(Join(" · ", AppSettings.MandantName, AppSettings.MandantAnschrift, vOrt));
 
-            AppSettings.Kopfzeile = Join(Environment.NewLine,
+            AppSettings.Kopfzeile = Rtf(Join(Environment.NewLine,
                 AppSettings.MandantName,
                 AppSettings.MandantAnschrift,
                 vOrt,
                 AppSettings.MandantLand,
                 Label("Tel.: ", AppSettings.MandantTelefon),
-                Label("E-Mail: ", AppSettings.MandantEmail));
+                Label("E-Mail: ", AppSettings.MandantEmail)));
 
-            AppSettings.Fusszeile = Join(" | ",
+            AppSettings.Fusszeile = Rtf(Join(" | ",
                 AppSettings.MandantName,
                 Label("UID: ", AppSettings.MandantUid),
                 Label("St.-Nr.: ", AppSettings.MandantSteuernummer),
                 AppSettings.MandantBankName,
                 Label("IBAN: ", AppSettings.MandantIban),
-                Label("BIC: ", AppSettings.MandantBic));
+                Label("BIC: ", AppSettings.MandantBic)));
 
             AppSettings.Save();
         }

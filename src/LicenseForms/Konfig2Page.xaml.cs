@@ -1,6 +1,7 @@
 /*
- * Shows the second setup step, where the company logo is picked or removed and stored in
- * AppSettings at once, and header, footer and sender data can be generated. In setup mode, Weiter
+ * Shows the second setup step, where the company data are entered (stored on Weiter or
+ * Speichern), the company logo is picked or removed and stored in AppSettings at once, and
+ * header, footer and sender data can be generated. In setup mode, Weiter
  * opens MainWindow and Zurück returns to KonfigPage; any other close ends the process. With
  * pIsMandantPage the navigation buttons give way to Speichern, and closing never ends the process.
  */
@@ -65,6 +66,17 @@ namespace SelteFen.LicenseForms
 		{
 			try
 			{
+				RbDe0.Text = AppSettings.MandantName;
+				TeKuerzel.Text = AppSettings.MandantKuerzel;
+				RbDe1.Text = AppSettings.MandantAnschrift;
+				TeMandantPlz.Text = AppSettings.MandantPlz;
+				TeMandantOrt.Text = AppSettings.MandantOrt;
+				TeMandantLand.Text = AppSettings.MandantLand;
+				TeMandantEmail.Text = AppSettings.MandantEmail;
+				TeMandantTelefon.Text = AppSettings.MandantTelefon;
+				TeMandantUid.Text = AppSettings.MandantUid;
+				TeIban.Text = AppSettings.MandantIban;
+				TeBic.Text = AppSettings.MandantBic;
 				// Load errors are only logged, leaving the image empty without a message box.
 				BildImage.Source = Konfig.Common.BitmapImageFromBuffer(AppSettings.Logo);
             }
@@ -92,6 +104,7 @@ namespace SelteFen.LicenseForms
 				Konfig.Common.ShowSplash();
 				Hide();
 
+				SaveMandant();
 				GenerateKOpfFubzAbsender();
 
 				Konfig.Helpers.ShowWindowAndHideSplash(new MainWindow(), true);
@@ -105,6 +118,24 @@ namespace SelteFen.LicenseForms
 			{
 				Mouse.OverrideCursor = null;
 			}
+		}
+
+		/// <summary>
+		///		Schreibt die Firmendaten der Eingabefelder in die Einstellungen
+		/// </summary>
+		private void SaveMandant()
+		{
+			AppSettings.MandantName = RbDe0.Text;
+			AppSettings.MandantKuerzel = TeKuerzel.Text;
+			AppSettings.MandantAnschrift = RbDe1.Text;
+			AppSettings.MandantPlz = TeMandantPlz.Text;
+			AppSettings.MandantOrt = TeMandantOrt.Text;
+			AppSettings.MandantLand = TeMandantLand.Text;
+			AppSettings.MandantEmail = TeMandantEmail.Text;
+			AppSettings.MandantTelefon = TeMandantTelefon.Text;
+			AppSettings.MandantUid = TeMandantUid.Text;
+			AppSettings.MandantIban = TeIban.Text;
+			AppSettings.MandantBic = TeBic.Text;
 		}
 
         private void GenerateKOpfFubzAbsender()
@@ -209,6 +240,7 @@ namespace SelteFen.LicenseForms
 				// Setting DialogResult requires the window to have been opened with ShowDialog;
 				// the caller then receives true.
 				DialogResult = true;
+				SaveMandant();
 				GenerateKOpfFubzAbsender();
 				Close();
 

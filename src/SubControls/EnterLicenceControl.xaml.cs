@@ -42,8 +42,8 @@ namespace SelteFen.SubControls
         public event PropertyChangedEventHandler LicenceValidated;
 
         /// <summary>
-        /// When true, a successful validation opens a new MainWindow and closes the window hosting
-        /// this control; defaults to false.
+        /// When true, the back button shows and a successful validation opens a new MainWindow and
+        /// closes the window hosting this control; defaults to false.
         /// </summary>
         public bool ShowBackButtonVis
         {
@@ -69,6 +69,7 @@ namespace SelteFen.SubControls
             // Prefills the name box with the stored owner, which ValidateLicence writes back after
             // a successful activation.
             tbName.Text = AppDataSettings.UserSettings.OwnerName;
+            btnBack.Visibility = ShowBackButtonVis ? Visibility.Visible : Visibility.Collapsed;
         }
 
         protected virtual void OnLicenceValidated(PropertyChangedEventArgs pE)

@@ -23,10 +23,16 @@ namespace SelteFen.SubControls
         public event RoutedEventHandler StandardClicked;
 
         /// <summary>
-        /// Defaults to false, so the rich-text editor is used unless the host sets this property.
+        /// Defaults to false, so the rich-text editor is used unless the host sets this property;
+        /// only the editor it names is shown.
         /// </summary>
         public static readonly DependencyProperty IsTextBoxEditorProperty = DependencyProperty.Register(
-            "IsTextBoxEditor", typeof(bool), typeof(RichTextOrTextBoxEditorUc), new PropertyMetadata(default(bool)));
+            "IsTextBoxEditor", typeof(bool), typeof(RichTextOrTextBoxEditorUc), new PropertyMetadata(default(bool), (pD, pE) =>
+            {
+                var vUc = (RichTextOrTextBoxEditorUc)pD;
+                vUc.rtfTextControl.Visibility = (bool)pE.NewValue ? Visibility.Collapsed : Visibility.Visible;
+                vUc.tbEmailText.Visibility = (bool)pE.NewValue ? Visibility.Visible : Visibility.Collapsed;
+            }));
 
         public bool IsTextBoxEditor
         {

@@ -2,9 +2,9 @@
  * Wraps a DevExpress rich-text editor with a formatting toolbar and reports edits through the
  * bubbling ContentChanged routed event. Three paths raise it: any non-edit toolbar item click, any
  * mouse press inside the editor, and document changes made while the editor holds keyboard focus.
- * Text returns the document as RTF without theme data. When the editor becomes visible, the
- * application font settings become the document defaults. A spell checker can be attached once
- * from the shared RechtschreibChecker instance.
+ * Those document changes also set RtfText to Text, the document as RTF without theme data. When
+ * the editor becomes visible, the application font settings become the document defaults. A
+ * spell checker can be attached once from the shared RechtschreibChecker instance.
  */
 using System;
 using System.ComponentModel;
@@ -38,6 +38,11 @@ namespace SelteFen.SubControls
         /// export setting.
         /// </summary>
         private readonly RtfDocumentExporterOptions _options = new RtfDocumentExporterOptions { ExportTheme = false };
+
+        /// <summary>
+        /// True while an edit is handed to RtfText, so the document is not loaded again from it.
+        /// </summary>
+        private bool _isEditing;
 
         #endregion
 
@@ -84,7 +89,7 @@ namespace SelteFen.SubControls
 
         public static readonly DependencyProperty RtfTextProperty = DependencyProperty.Register(
             nameof(RtfText), typeof(string), typeof(RtfTextControl),
-            new PropertyMetadata(null, (pD, pE) => ((RtfTextControl)pD).rtfControl.Document.RtfText = (string)pE.NewValue));
+            new PropertyMetadata(null, (pD, pE) => { if (!((RtfTextControl)pD)._isEditing) ((RtfTextControl)pD).rtfControl.Document.RtfText = (string)pE.NewValue; }));
 
         #endregion
 
@@ -181,9 +186,12 @@ namespace SelteFen.SubControls
         private void RtfControl_OnContentChanged(object pSender, EventArgs pE)
         {
             // Content changes made without keyboard focus in the editor, such as loading a
-            // document from code, do not raise ContentChanged.
+            // document from code, neither reach RtfText nor raise ContentChanged.
             if (pSender is RichEditControl { IsKeyboardFocusWithin: true })
             {
+                _isEditing = true;
+                RtfText = Text;
+                _isEditing = false;
                 RaiseChanged();
             }
         }

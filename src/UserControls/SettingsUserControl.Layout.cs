@@ -9,6 +9,8 @@
  */
 using System;
 using System.ComponentModel;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -334,7 +336,7 @@ namespace SelteFen.UserControls
             ZugferdKositStandardNamespace = Add(new TextBox());
             Add(CreateButton(BtnRechnung1PreviewClick));
             Add(CreateLogoControl(BtnAddBildClick, ""));
-            Add(CreateButton(BtnRegenerateKopfFubzAbsClick));
+            Add(CreateMandantControl("")).RegenerateKopfFubzAbsClicked += BtnRegenerateKopfFubzAbsClick;
 
             #endregion
 
@@ -675,6 +677,8 @@ namespace SelteFen.UserControls
             CeDemoDeleteData = Add(MarkDirtyOnEdit(new CheckEdit()));
             Add(CreateButton(BtnDeleteDatabaseDataClick));
 
+            // Outside LgLicenseModules, which the lock collapses, so a locked page can be unlocked.
+            group = null;
             TbPassword1 = Add(new TextBox());
             TbPassword2 = Add(new TextBox());
             Add(CreateRow(CreateButton(BtnMenuSperrenClick), CreateButton(BtnMenuEntsperrenClick)));
@@ -1136,6 +1140,7 @@ namespace SelteFen.UserControls
             footer.Children.Add(Vorschau);
 
             BindListboxFillValues();
+            BindNamedEditors();
         }
 
         /// <summary>
@@ -1155,7 +1160,8 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Hands one invoice series' template buttons to its handlers, marks the screen dirty on
-        /// its edits and gives it a logo control for the logo and texts of that series.
+        /// its edits, joins its fields two-way to the settings of that series and gives it a
+        /// company and a logo control for the company data, logo and texts of that series.
         /// </summary>
         private void WireRechnungkreis(RechnungkreiseControl pControl, EventHandler<RoutedEventArgs> pVorlage,
             EventHandler<RoutedEventArgs> pEdit, EventHandler<RoutedEventArgs> pPreview,
@@ -1166,7 +1172,58 @@ namespace SelteFen.UserControls
             pControl.RechnungPreviewClick += pPreview;
             pControl.RechnungImportClick += pImport;
             pControl.ValueChanged += TextEditMarkDirty;
+            pControl.SetBinding(RechnungkreiseControl.RkNameProperty, SettingBinding($"Rk{pNummer}Name", BindingMode.TwoWay));
+            pControl.SetBinding(RechnungkreiseControl.RechnungNummerProperty, SettingBinding($"Rechnung{pNummer}nummer", BindingMode.TwoWay));
+            pControl.SetBinding(RechnungkreiseControl.RechnungBetreffProperty, SettingBinding("BetreffRechnung" + pNummer, BindingMode.TwoWay));
+            pControl.SetBinding(RechnungkreiseControl.RechnungTextProperty, SettingBinding($"Rechnung{pNummer}text", BindingMode.TwoWay));
+            pControl.SetBinding(RechnungkreiseControl.WaehrungProperty, SettingBinding("Waehrung" + pNummer, BindingMode.TwoWay));
+            pControl.SetBinding(RechnungkreiseControl.EmailSettingsProperty, SettingBinding("EmailSettingsRechnung" + pNummer, BindingMode.TwoWay, typeof(UserSettings)));
+            pControl.SetBinding(RechnungkreiseControl.RechnungLagerProperty, SettingBinding("LagerRechnung" + pNummer, BindingMode.TwoWay));
+            pControl.SetBinding(RechnungkreiseControl.RkShowInUmsatzübersichtProperty, SettingBinding($"Rk{pNummer}ShowInUmsatzübersicht", BindingMode.TwoWay));
+            pControl.MandantControl = CreateMandantControl(pNummer);
             pControl.MandantLogoTexteControl = CreateLogoControl(pAddBild, pNummer);
+        }
+
+        /// <summary>
+        /// Each company field is bound two-way to the AppSettings property of its name followed by
+        /// pNummer ("" for the main company); the main company's DATEV numbers, which have no
+        /// Mandant setting, to DatevBerater and DatevMandant.
+        /// </summary>
+        private MandantControl CreateMandantControl(string pNummer)
+        {
+            var vControl = new MandantControl();
+            foreach (var vFeld in typeof(MandantControl).GetFields(BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly))
+            {
+                var vProperty = (DependencyProperty)vFeld.GetValue(null);
+                var vName = vProperty.Name + pNummer;
+                vControl.SetBinding(vProperty, SettingBinding(typeof(AppSettings).GetProperty(vName) != null ? vName : vName.Substring("Mandant".Length), BindingMode.TwoWay));
+            }
+            vControl.ValueChanged += TextEditMarkDirty;
+            return vControl;
+        }
+
+        /// <summary>
+        /// Binds each editor field whose name, without its prefix (tb, chk, ck, cb; tbDok stands
+        /// for Dokument), is that of an AppSettings property, in any case, two-way to that setting.
+        /// The account lists that the import fills line by line and Save stores joined with ";"
+        /// stay with FillFromSettings and Save.
+        /// </summary>
+        private void BindNamedEditors()
+        {
+            var vKontenlisten = new[] { nameof(tbKontenplanErtragskontoEu0Prozent), nameof(tbKontenplanErtragskontoAusland0Prozent),
+                nameof(tbKontenplanPrivat), nameof(tbKontenplanOffeneForderung), nameof(tbKontenplanVorsteuer),
+                nameof(tbKontenplanUmsatzsteuer), nameof(tbAnlagenkonten), nameof(tbKontenplanAusgaben) };
+            foreach (var vFeld in typeof(SettingsUserControl).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var vName = Regex.Replace(Regex.Replace(vFeld.Name, "^(tb|chk|ck|cb)", ""), "^Dok(?=Feld|Zahl|Datum)", "Dokument");
+                var vSetting = typeof(AppSettings).GetProperty(vName, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
+                if (vSetting == null || Array.IndexOf(vKontenlisten, vFeld.Name) >= 0)
+                    continue;
+                if (vFeld.GetValue(this) is BaseEdit vEdit)
+                    vEdit.SetBinding(BaseEdit.EditValueProperty, SettingBinding(vSetting.Name, BindingMode.TwoWay));
+                else if (vFeld.GetValue(this) is TextBox vTextBox)
+                    vTextBox.SetBinding(TextBox.TextProperty, SettingBinding(vSetting.Name, BindingMode.TwoWay));
+            }
         }
 
         /// <summary>
@@ -1188,12 +1245,12 @@ namespace SelteFen.UserControls
         }
 
         /// <summary>
-        /// A binding to the static AppSettings property of that name; AppSettings raises
+        /// A binding to the static AppSettings (or pSettings) property of that name; both raise
         /// StaticPropertyChanged, so the target follows every change of the setting.
         /// </summary>
-        private static Binding SettingBinding(string pName, BindingMode pMode)
+        private static Binding SettingBinding(string pName, BindingMode pMode, Type pSettings = null)
         {
-            return new Binding { Path = new PropertyPath("(0)", typeof(AppSettings).GetProperty(pName)), Mode = pMode };
+            return new Binding { Path = new PropertyPath("(0)", (pSettings ?? typeof(AppSettings)).GetProperty(pName)), Mode = pMode };
         }
 
         /// <summary>

@@ -424,7 +424,8 @@ namespace SelteFen.AppDataSettings
         /// <summary>
         /// Calc, the preview and the print paths read a cached document's positions from
         /// Dokument.Position: each cached document holds its list of PositionDict there, so the
-        /// positions read later show in it as well.
+        /// positions read later show in it as well. Calc then computes its totals: the bookings
+        /// made from it and the DATEV ledger read GesamtUst, which only Calc sets.
         /// </summary>
         private static void LinkPositionen(IEnumerable<Dokument> pDokumente)
         {
@@ -433,6 +434,7 @@ namespace SelteFen.AppDataSettings
                 if (!PositionDict.TryGetValue(vDokument.ID, out var vPositionen))
                     PositionDict.Add(vDokument.ID, vPositionen = new List<Position>());
                 vDokument.Position = vPositionen;
+                vDokument.Calc();
             }
         }
 

@@ -19,6 +19,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using SelteFen.DAL;
+using SelteFen;
 using SelteFen.Konfig;
 
 namespace SelteFen.AppDataSettings

@@ -330,6 +330,8 @@ namespace SelteFen.DAL
             await Task.Run(() => DeletePhysically(pBuchung));
         }
 
+        public static void Delete(Buchung pBuchung) => Delete(new[] { pBuchung });
+
         /// <summary>
         /// Soft-deletes bookings by setting Status 200, which the list and numbering queries filter
         /// out; a null sequence does nothing and unknown IDs are skipped.
@@ -411,7 +413,7 @@ namespace SelteFen.DAL
                             // Field 9 holds the booking ID: a match updates that row, otherwise a
                             // new booking is added. Fields 0 to 8 map in order to Typ, Datum,
                             // Konto, GKonto, Netto, Ust, Text, Beleg and BelegDatum.
-                            var vId = Common.GetInteger(vLines[9]);
+                            var vId = vLines[9].GetInteger();
                             var vBuchung = vCtx.Buchungen.FirstOrDefault(pX => pX.ID == vId);
                             if (vBuchung == null)
                             {
@@ -423,7 +425,7 @@ namespace SelteFen.DAL
                                 vCtx.Entry(vBuchung).State=System.Data.Entity.EntityState.Modified;
                             }
 
-                            vBuchung.Typ = Common.GetInteger(vLines[0]);
+                            vBuchung.Typ = vLines[0].GetInteger();
                             vBuchung.Datum = vLines[1].ToDateTime();
                             vBuchung.Konto = vLines[2];
                             vBuchung.GKonto = vLines[3];

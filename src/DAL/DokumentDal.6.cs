@@ -252,8 +252,8 @@ namespace SelteFen.DAL
         /// <param name="pStornoZahlungen"> Zahlungen als Stornobuchungen im Storno einfügen.</param>
         public async static Task CopyDokPlain(Dokument pSourceDokument, Dokument pTargetDokument, DokumentTyp pTargetDokumentTyp,
             bool pCopyAll,
-            bool pCopyTexte, bool pCopyBetreff, bool pCopyZahlungen,
-            bool pCopyRabatte = false, bool pStornoZahlungen = false, bool pNeedStockHandling = true,
+            bool pCopyTexte = false, bool pCopyBetreff = false, bool pCopyZahlungen = false,
+            bool pCopyRabatte = false, bool pStornoZahlungen = false, bool pNeedStockHandling = false,
             bool pDokumentIsStorno = false, bool pMoveAllZahlungen = false, bool pCopyAnhang = false)
         {
             // Multiplier used further down to flip the sign of discount amounts on a cancellation,

@@ -2,11 +2,11 @@
  * Turns one marketplace or web-shop order into a saved invoice document. The Amazon path creates
  * the document and picks its texts by configured names. It resolves the buyer and each ASIN
  * through per-run dictionaries, then existing data, then new records, saving positions one at a
- * time. It books the payment and the summed fees before saving the invoice. The Gambio path gets
- * its texts and several caches from the caller, resolves the customer by email, and adds shipping,
- * payment and item positions to the document's collection, which the final Update saves. The
- * passed dictionaries and sets are changed here, so later orders in the same run reuse customers
- * and products created by earlier ones.
+ * time. It books the payment and the summed fees before saving the invoice. The Gambio path hands
+ * the order, its texts and the caller's caches to AddDokumentAsync (DokumentDal.Gambio.cs), which
+ * builds, inserts and books the invoice; AddPositions here adds its item positions. The passed
+ * dictionaries and sets are changed there, so later orders in the same run reuse customers and
+ * products created by earlier ones.
  */
 using System;
 using System.Collections.Generic;

@@ -129,6 +129,11 @@ namespace SelteFen.Konfig
             return vBuilder.ToString();
         }
 
+        /// <summary>
+        /// BuildExceptionMessage called on the exception.
+        /// </summary>
+        public static string CreateExceptionMessage(this Exception pException) => BuildExceptionMessage(pException);
+
         private static void WriteLine(string pFileName, string pText)
         {
             try

@@ -234,6 +234,11 @@ namespace SelteFen.Konfig
         }
 
         /// <summary>
+        /// The control of a document type given as its number.
+        /// </summary>
+        internal static ControlType GetUserControlName(this int pDokumentTyp) => GetUserControlName((DokumentTyp)pDokumentTyp);
+
+        /// <summary>
         /// Maps each document type to the control that shows documents of that type. Types without
         /// a case, and undefined values, open the standard invoice control.
         /// </summary>

@@ -203,10 +203,10 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// This is an iterator, so nothing runs until it is enumerated, and each enumeration reads
-        /// the date editors and AppData.BuchungList again. It keeps bookings that are not deleted
-        /// (in the recycle bin only the deleted ones), whose Typ is 3, 4, 6, 7, 8, 9, 11, 18 or 19
-        /// and whose Datum lies in the chosen range. A missing editor value leaves that side of the
-        /// range open.
+        /// the date editors and AppData.BuchungList again. It keeps bookings whose Status is
+        /// StatusEnum.Nothing (in the recycle bin the deleted ones), whose Typ is 3, 4, 6, 7, 8, 9,
+        /// 11, 18 or 19 and whose Datum lies in the chosen range. A missing editor value leaves
+        /// that side of the range open.
         /// </summary>
         private IEnumerable<Buchung> GetBuchungen(bool pIsShowJustDeleted = false)
         {
@@ -221,7 +221,7 @@ namespace SelteFen.UserControls
             var query = AppData.BuchungList
                 .Where(pX =>
                     (
-                     (!pIsShowJustDeleted && (pX.Status != (int)BaseObservableList.StatusEnum.Deleted)) ||
+                     (!pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing)) ||
                      (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Deleted))
                      ) &&
                      ((pX.Typ == 3) ||

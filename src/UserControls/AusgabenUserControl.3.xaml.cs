@@ -44,10 +44,8 @@ namespace SelteFen.UserControls
         {
             var vFaktor = 1;
 
-            // Totals, payments and the VAT item list are recalculated first so that OffeneSumme
-            // and UStItemList reflect the current document before they are read; the cached
-            // document carries no article totals until Calc runs.
-            pDokument.Calc(false);
+            // Payments and the VAT item list are recalculated first so that OffeneSumme and
+            // UStItemList reflect the current document before they are read.
             pDokument.CalcZahlungen(null);
             pDokument.CalcUStItemList();
 
@@ -184,7 +182,6 @@ namespace SelteFen.UserControls
             if (pDokument == null)
                 return;
 
-            pDokument.Calc(false);
             pDokument.CalcZahlungen(null);
             pDokument.CalcUStItemList();
 
@@ -388,7 +385,6 @@ namespace SelteFen.UserControls
                     // what PerformMultiUSt receives.
                     var vBuchungTmp = pBuchung;
                     pBuchung.UstCode = "Sonstige";
-                    vDokument.Calc(false);
                     vDokument.CalcUStItemList();
                     PerformMultiUSt(vBuchungTmp, pBuchungenFinal, vDokument, pIsSollBesteuerung);
                 }
@@ -402,7 +398,6 @@ namespace SelteFen.UserControls
                 // account before it is split by rate.
                 if (pIsSollBesteuerung)
                     pBuchung.Konto = AppSettings.KontenplanVerbindlichkeitGutschrift;
-                vDokument.Calc(false);
                 vDokument.CalcUStItemList();
                 PerformMultiUSt(vBuchungTmp, pBuchungenFinal, vDokument, pIsSollBesteuerung);
             }

@@ -19,6 +19,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Editors;
+using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Grid;
 using SelteFen.DAL;
 using SelteFen.Konfig;
@@ -322,7 +323,7 @@ namespace SelteFen.UserControls
                     vOldDokumentId = vBuchung.DokumentID;
                 }
 
-                BuchungDal.Delete(new[] { vBuchung });
+                BuchungDal.Delete(vBuchung);
                 // Only the booking cache is refreshed before the view is rebound.
                 await AppData.RefreshAsync(AppData.CacheToRefresh.Buchung);
 

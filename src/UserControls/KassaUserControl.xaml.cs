@@ -1726,7 +1726,7 @@ namespace SelteFen.UserControls
             int vMinusIteam = -1;
 
             Dokument vStorno = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Registrierkasse);
-            await DokumentDal.CopyDokPlain(pDok, vStorno, DokumentTyp.Registrierkasse, true, false, false, false, pNeedStockHandling: false);
+            await DokumentDal.CopyDokPlain(pDok, vStorno, DokumentTyp.Registrierkasse, true);
             vStorno.Referenz = KassaUserControlResource.StornoVon + pDok.Name;
             vStorno.SetStatus(DokumentStatus.Storniert);
             vStorno.Historie += Helpers.GetFormatedDruckDatum();
@@ -2302,8 +2302,22 @@ namespace SelteFen.UserControls
             }
         }
 
+        /// <summary>
+        /// Opens the customer selected in the list in the customer screen, through LoadControl.
+        /// </summary>
         private void BtnOpenKunde(object pSender, RoutedEventArgs pE)
         {
+            ShowEventsArgs vArgs = new ShowEventsArgs
+            {
+                ControlType = ControlType.KundeControl,
+                Action = ControlAction.ActionOpen,
+                RoutedEvent = LoadControl
+            };
+            if (kundenListBox.SelectedItem is Kunde vKunde)
+            {
+                vArgs.OpenId = vKunde.ID;
+            }
+            RaiseEvent(vArgs);
         }
 
         /// <summary>

@@ -1528,7 +1528,7 @@ namespace SelteFen.UserControls
                 {
                     ShowEventsArgs vArg = new ShowEventsArgs
                                           {
-                                              ControlType = Helpers.GetUserControlName(vItem.Dokument.Typ.Value),
+                                              ControlType = vItem.Dokument.Typ.Value.GetUserControlName(),
                                               Action = ControlAction.ActionOpen,
                                               OpenId = vItem.Dokument.ID,
                                               RoutedEvent = LoadControl

@@ -53,6 +53,11 @@ namespace SelteFen.UserControls
 {
     public partial class SettingsUserControl : UserControl, INotifyPropertyChanged
     {
+        private XtraReport _currentReport;
+        private XtraReport _currentReportMahnung;
+        private bool _isDirty;
+        private bool isDataNormModePreviousValue;
+
         // RTF columns
         private bool _haupttextRtfChanged;
         private bool _kopftextRtfChanged;
@@ -60,12 +65,29 @@ namespace SelteFen.UserControls
         private bool _schlusstextRtfChanged;
         private bool _emailtbChanged;
 
+        /// <summary>
+        /// A new dialog is created on every text-import click and kept in this field, so after the
+        /// dialog closes it still holds the last chosen file name.
+        /// </summary>
+        private OpenFileDialog vOfdImportTexte;
+
         // RTF columns
         private bool _haupttextMahnungRtfChanged;
         private bool _kopftextMahnungRtfChanged;
         private bool _extratextMahnungRtfChanged;
         private bool _schlusstextMahnungRtfChanged;
         private bool _emailMahnungtbChanged;
+
+        // Kontentplan
+        private OpenFileDialog _ofdImportKonten;
+        /// <summary>
+        /// Replaced on every export click, like _ofdImportKonten on every import click; only the
+        /// FileName of a confirmed dialog is used.
+        /// </summary>
+        private SaveFileDialog _sfdExportKonten;
+
+        // Load Flag
+        private bool _isLoading;
 
         /// <summary>
         /// The field assignments share one try block, so an exception in any of them skips the rest

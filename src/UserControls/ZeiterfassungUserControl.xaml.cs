@@ -623,9 +623,8 @@ namespace SelteFen.UserControls
                         vImporter.Import(stream);
                     }
 
-                    foreach (var vItem in AppData.ZeiterFassungList)
+                    foreach (var vItem in AppData.ZeiterFassungList.Where(pX => pX.ID == 0))
                     {
-                        vItem.ID = 0;
                         ZeiterfassungDal.Update(vItem);
                     }
 

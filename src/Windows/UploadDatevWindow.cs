@@ -230,7 +230,7 @@ public partial class UploadDatevWindow : DXWindow
                 return;
             }
 
-            AppendLine(Common.BuildExceptionMessage(ex));
+            AppendLine(ex.CreateExceptionMessage());
             ex.ShowExceptionMessageBox();
         }
         finally
@@ -979,7 +979,7 @@ public partial class UploadDatevWindow : DXWindow
         catch (Exception ex)
         {
             Common.LogDatevException(ex);
-            AppendLine(Common.BuildExceptionMessage(ex));
+            AppendLine(ex.CreateExceptionMessage());
             ex.ShowExceptionMessageBox();
         }
         finally
@@ -1083,7 +1083,7 @@ public partial class UploadDatevWindow : DXWindow
         catch (Exception ex)
         {
             Common.LogDatevException(ex);
-            AppendLine(Common.BuildExceptionMessage(ex));
+            AppendLine(ex.CreateExceptionMessage());
             ex.ShowExceptionMessageBox();
         }
         finally

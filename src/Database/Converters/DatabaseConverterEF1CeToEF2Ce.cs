@@ -19,6 +19,9 @@ using SelteFen.Database;
 using SelteFen.Konfig;
 using SelteFen.Windows;
 using ErikEJ.SqlCe;
+using Einstellungen = SelteFen.AppDataSettings.AppSettings;
+using Kunden = SelteFen.DAL.Kunde;
+using Produkte = SelteFen.DAL.Produkt;
 
 namespace SelteFen.Database.Converters
 {
@@ -135,13 +138,13 @@ namespace SelteFen.Database.Converters
             //Neue Einträge die nur bei der neuen easyFirmw3 Datenbank existieren
             DataRow vNewRowMandKontakt = vEinstellungenToEf2.NewRow();
             vNewRowMandKontakt["ID"] = Guid.NewGuid();
-            vNewRowMandKontakt["Name"] = "MandantKontakt";
+            vNewRowMandKontakt["Name"] = nameof(Einstellungen.MandantKontakt);
             vNewRowMandKontakt["LastDateChanged"] = DateTime.Now;
             vNewRowMandKontakt["Value"] = string.Empty;
             vEinstellungenToEf2.Rows.Add(vNewRowMandKontakt);
             DataRow vNewRowMandWeb = vEinstellungenToEf2.NewRow();
             vNewRowMandWeb["ID"] = Guid.NewGuid();
-            vNewRowMandWeb["Name"] = "MandantKontoInhaber";
+            vNewRowMandWeb["Name"] = nameof(Einstellungen.MandantKontoInhaber);
             vNewRowMandWeb["LastDateChanged"] = DateTime.Now;
             vNewRowMandWeb["Value"] = string.Empty;
             vEinstellungenToEf2.Rows.Add(vNewRowMandWeb);
@@ -216,7 +219,7 @@ namespace SelteFen.Database.Converters
             // Reads the KontenplanAusgaben value already present in the target; it stays null when
             // no such row exists.
             using (SqlCeCommand vEf1CeCommand = new SqlCeCommand(
-                       $"SELECT Value FROM Einstellungen WHERE Name='KontenplanAusgaben';", sqlCeEf2Connection))
+                       $"SELECT Value FROM Einstellungen WHERE Name='{nameof(Einstellungen.KontenplanAusgaben)}';", sqlCeEf2Connection))
             {
                 object vresultKontenString = vEf1CeCommand.ExecuteScalar();
                 if (vresultKontenString != null)
@@ -236,7 +239,7 @@ namespace SelteFen.Database.Converters
             //Alle doppelten Einträge löschen
             string vNewKontenString = Helpers.FillWithValuesFromListSemicolon(Helpers.GetListValuesFromString(allKontenToSave).Distinct().OrderBy(Helpers.GetKontoNummer).ToList());
             //update query
-            using (SqlCeCommand vSqlCeCommand = new SqlCeCommand($"UPDATE Einstellungen SET Value=@Value WHERE Name='KontenplanAusgaben';", sqlCeEf2Connection))
+            using (SqlCeCommand vSqlCeCommand = new SqlCeCommand($"UPDATE Einstellungen SET Value=@Value WHERE Name='{nameof(Einstellungen.KontenplanAusgaben)}';", sqlCeEf2Connection))
             {
                 vSqlCeCommand.Parameters.Add("@Value", SqlDbType.NText).Value = vNewKontenString;
                 if (vSqlCeCommand.ExecuteNonQuery() < 0)
@@ -248,13 +251,13 @@ namespace SelteFen.Database.Converters
             // KeineUSt received the source VerrechneMwst values through the column mapping, so
             // every non-null bit is inverted. Running this method twice on the same target would
             // flip the values back.
-            using (SqlCeCommand vSqlCeCommand = new SqlCeCommand($"UPDATE [Kunden] SET KeineUSt = ~KeineUSt WHERE[KeineUSt] is NOT null", sqlCeEf2Connection))
+            using (SqlCeCommand vSqlCeCommand = new SqlCeCommand($"UPDATE [{nameof(Kunden)}] SET {nameof(Kunden.KeineUSt)} = ~{nameof(Kunden.KeineUSt)} WHERE[{nameof(Kunden.KeineUSt)}] is NOT null", sqlCeEf2Connection))
             {
                 vSqlCeCommand.ExecuteNonQuery();
             }
             // Gesperrt received the source Verfügbar values the same way and is inverted for the
             // same reason; nulls stay null.
-            using (SqlCeCommand vSqlCeCommand = new SqlCeCommand($" UPDATE[Produkte] SET [Gesperrt] = ~[Gesperrt] WHERE[Gesperrt] IS NOT null;", sqlCeEf2Connection))
+            using (SqlCeCommand vSqlCeCommand = new SqlCeCommand($" UPDATE[{nameof(Produkte)}] SET [{nameof(Produkte.Gesperrt)}] = ~[{nameof(Produkte.Gesperrt)}] WHERE[{nameof(Produkte.Gesperrt)}] IS NOT null;", sqlCeEf2Connection))
             {
                 vSqlCeCommand.ExecuteNonQuery();
             }
@@ -287,7 +290,7 @@ namespace SelteFen.Database.Converters
         private static object ReplaceValueIfNeed(string name, object value, DataRow dataRow)
         {
             object vValue = value;
-            if (name == "StandardUst")
+            if (name == nameof(Einstellungen.StandardUst))
             {
                 //if ifThere is a vvalue
                 if (value is Int32)
@@ -311,7 +314,7 @@ namespace SelteFen.Database.Converters
                     vValue = 0.2m;      
                 }
             }
-            else if (name == "VerrechneUst" && (vValue == null || vValue == DBNull.Value))
+            else if (name == nameof(Einstellungen.VerrechneUst) && (vValue == null || vValue == DBNull.Value))
             {
                 vValue = true;
             }

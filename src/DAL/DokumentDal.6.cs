@@ -239,6 +239,20 @@ namespace SelteFen.DAL
         }
 
         /// <summary>
+        /// The cancellation copy of the document screen: doPosPreisCopy negates the copied
+        /// quantities or prices (pDokumentIsStorno), changeSock books the stock of the copied
+        /// positions. The copy already is a new document with its own number, so generateUID
+        /// asks for nothing more.
+        /// </summary>
+        public static Task CopyDokPlain(Dokument pSourceDokument, Dokument pTargetDokument, DokumentTyp pTargetDokumentTyp,
+            bool pCopyAll, bool pCopyTexte, bool pCopyBetreff, bool pCopyZahlungen,
+            bool doPosPreisCopy, bool generateUID, bool changeSock)
+        {
+            return CopyDokPlain(pSourceDokument, pTargetDokument, pTargetDokumentTyp, pCopyAll, pCopyTexte, pCopyBetreff,
+                pCopyZahlungen, pNeedStockHandling: changeSock, pDokumentIsStorno: doPosPreisCopy);
+        }
+
+        /// <summary>
         /// kopiert ein Dokument in ein anderes Dokument.
         /// </summary>
         /// <param name="pSourceDokument">Quelld okument</param>

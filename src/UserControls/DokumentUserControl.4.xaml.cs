@@ -669,7 +669,7 @@ namespace SelteFen.UserControls
                         {
                             Dokument vNewDok = await DokumentDal.CreatePhysicalAsync(vSelectedDok.DokumentTyp);
 
-                            await DokumentDal.CopyDokPlain(vSelectedDok, vNewDok, vNewDok.DokumentTyp, true, true, true, false, pNeedStockHandling: AppSettings.ChangeStock, pDokumentIsStorno: true);
+                            await DokumentDal.CopyDokPlain(vSelectedDok, vNewDok, vNewDok.DokumentTyp, true, true, true, false, doPosPreisCopy: true, generateUID: true, changeSock: AppSettings.ChangeStock);
 
                             vNewDok.SetStatus(DokumentStatus.Storniert);
                             vSelectedDok.SetStatus(DokumentStatus.Storniert);

@@ -129,7 +129,7 @@ namespace SelteFen.Konfig
         }
 
         /// <summary>The amount fields of a VAT rate (given as 0.2 or 20): 20 %, 10 %, 13 %, 0 %, any other.</summary>
-        internal static int GetSatzIndex(decimal pProzent)
+        private static int GetSatzIndex(decimal pProzent)
         {
             var vProzent = pProzent > 1 ? pProzent : pProzent * 100;
             return vProzent == 20 ? 0 : vProzent == 10 ? 1 : vProzent == 13 ? 2 : vProzent == 0 ? 3 : 4;
@@ -138,7 +138,7 @@ namespace SelteFen.Konfig
         /// <summary>
         /// The turnover counter in cents, encrypted in AES counter mode with the register key, Base64.
         /// </summary>
-        internal static string EncryptUmsatz(long pUmsatzCent, string pKassenId, string pBelegNr, string pAesKey)
+        private static string EncryptUmsatz(long pUmsatzCent, string pKassenId, string pBelegNr, string pAesKey)
         {
             byte[] vIv;
             using (var vSha = SHA256.Create())
@@ -162,13 +162,13 @@ namespace SelteFen.Konfig
         }
 
         /// <summary>The first 8 bytes of SHA-256 of the text, Base64 (the chain value SigVorher).</summary>
-        internal static string ChainValue(string pText)
+        private static string ChainValue(string pText)
         {
             using (var vSha = SHA256.Create())
                 return Convert.ToBase64String(vSha.ComputeHash(Encoding.UTF8.GetBytes(pText)).Take(8).ToArray());
         }
 
-        internal static string FormatBetrag(decimal pBetrag)
+        private static string FormatBetrag(decimal pBetrag)
         {
             return Math.Round(pBetrag, 2).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture).Replace('.', ',');
         }

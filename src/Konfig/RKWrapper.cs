@@ -34,14 +34,14 @@ namespace SelteFen.Konfig
             return Convert.ToBase64String(pBytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
 
-        public static byte[] FromBase64Url(string pText)
+        private static byte[] FromBase64Url(string pText)
         {
             var vText = pText.Replace('-', '+').Replace('_', '/');
             return Convert.FromBase64String(vText.PadRight(vText.Length + (4 - vText.Length % 4) % 4, '='));
         }
 
         /// <summary>RFC 4648 Base32 with padding.</summary>
-        public static string ToBase32(byte[] pBytes)
+        private static string ToBase32(byte[] pBytes)
         {
             var vResult = new StringBuilder();
             for (int i = 0; i < pBytes.Length * 8; i += 5)

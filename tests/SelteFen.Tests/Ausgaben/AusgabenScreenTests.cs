@@ -37,16 +37,11 @@ namespace SelteFen.Tests.Ausgaben
             var vGeloescht = Buchen(BuchungTyp.Ausgabe, "Storniert " + vTag, new DateTime(2023, 3, 15), 30m, 0m);
             BuchungDal.Delete(new[] { vGeloescht });
 
-            var vListe = BuchungDal.ReadBuchungenAll(new DateTime(2023, 3, 1), new DateTime(2023, 3, 31));
-            foreach (var vBuchung in vListe)
-                vBuchung.UstBetrag = vBuchung.Netto * vBuchung.Ust;
-            var vPeriode = Helpers.SearchInAusgaben(vTag, vListe).ToList();
+            var vPeriode = Helpers.SearchInAusgaben(vTag, BuchungDal.ReadBuchungenAll(new DateTime(2023, 3, 1), new DateTime(2023, 3, 31))).ToList();
 
             Assert.Equal(3, vPeriode.Count);
-            var vEinnahmen = vPeriode.Where(pX => pX.TypTextEA == Buchung.EinnahmeK).Sum(pX => pX.Brutto);
-            var vAusgaben = vPeriode.Where(pX => pX.TypTextEA == Buchung.AusgabeK).Sum(pX => pX.Brutto);
-            Assert.Equal(120m, vEinnahmen);
-            Assert.Equal(65m, vAusgaben);
+            Assert.Equal(100m, vPeriode.Where(pX => pX.TypTextEA == Buchung.EinnahmeK).Sum(pX => pX.Netto));
+            Assert.Equal(60m, vPeriode.Where(pX => pX.TypTextEA == Buchung.AusgabeK).Sum(pX => pX.Netto));
         }
 
         [Fact]

@@ -38,6 +38,16 @@ namespace SelteFen.Tests.Core
             }
         }
 
+        [Fact]
+        public void ModulePassword_OnlyTheLockingPasswordUnlocks()
+        {
+            // The settings screen stores the hash on "Sperren" and compares the entry with it on "Entsperren".
+            var vHash = Common.HashPassword("Modul 1");
+
+            Assert.True(Common.CheckHashPasswordIsEqual("Modul 1", vHash));
+            Assert.False(Common.CheckHashPasswordIsEqual("Modul 2", vHash));
+        }
+
         [Theory]
         [InlineData("19,0 %", 0.19)]
         [InlineData("2.5 %", 0.025)]

@@ -53,6 +53,7 @@ namespace SelteFen.Tests.Core
             finally
             {
                 Constants.IniFilePath = vOldPath;
+                UserSettings.Load();
                 Thread.CurrentThread.CurrentCulture = vOldCulture;
                 File.Delete(vPath);
             }

@@ -26,9 +26,9 @@ namespace SelteFen.Tests.Dal
             return vPos;
         }
 
-        private static async Task Zahlung(Dokument pDok, decimal pBetrag)
+        private static async Task Zahlung(Dokument pDok, decimal pBetrag, BuchungTyp pTyp = BuchungTyp.Zahlung)
         {
-            var vBuchung = BuchungDal.CreateDefault(BuchungTyp.Zahlung);
+            var vBuchung = BuchungDal.CreateDefault(pTyp);
             vBuchung.Konto = "Bank";
             vBuchung.GKonto = pDok.Name;
             vBuchung.Netto = pBetrag;
@@ -66,11 +66,32 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
+        public async Task Zahlung_WithSkontoAndBankFee_SkontoSettlesTheRestAndTheFeeDoesNotCount()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vDok = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Rechnung);
+            await PositionDal.CreateAsync(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Beratung", 1, 100m), false);
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+
+            // 110.00 arrive for 119.00: payment 115.00 less a 5.00 bank fee, the 4.00 rest as Skonto.
+            await Zahlung(vDok, 115m);
+            await Zahlung(vDok, -5m, BuchungTyp.Gebühr);
+            await Zahlung(vDok, 4m, BuchungTyp.Skonto);
+            vDok.CalcAll();
+
+            Assert.Equal(119m, vDok.Offen);
+            Assert.Equal(0m, vDok.OffenerBetrag);
+            Assert.NotNull(vDok.Zahldatum);
+        }
+
+        [Fact]
         public async Task Positionen_InsertedBeforeAnother_MoveItDown_AndAStockProductIsBookedOnCreateChangeAndDelete()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
             var vAlt = AppSettings.LagerRechnung;
+            var vAltWareneingang = AppSettings.LagerWareneingang;
             AppSettings.LagerRechnung = true;
             try
             {
@@ -110,6 +131,7 @@ namespace SelteFen.Tests.Dal
             finally
             {
                 AppSettings.LagerRechnung = vAlt;
+                AppSettings.LagerWareneingang = vAltWareneingang;
                 AppSettings.Save();
             }
         }

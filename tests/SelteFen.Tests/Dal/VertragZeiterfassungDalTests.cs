@@ -49,14 +49,13 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
-        public void Zeiterfassung_Deleted_LeavesTheDatabaseAndTheCache()
+        public async Task Zeiterfassung_Deleted_LeavesTheDatabaseAndTheCache()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
-            var vEintrag = ZeiterfassungDal.CreateDefault();
-            Assert.Equal(TimeSpan.FromHours(1), vEintrag.Bis - vEintrag.Von);
-            ZeiterfassungDal.Create(vEintrag);
-            AppData.ZeiterFassungList.Add(vEintrag);
+            var vId = ZeiterfassungDal.Create(ZeiterfassungDal.CreateDefault()).ID;
+            await AppData.RefreshAsync(AppData.CacheToRefresh.ZeiterFassung);
+            var vEintrag = AppData.ZeiterFassungList.Single(pX => pX.ID == vId);
 
             ZeiterfassungDal.DeletePhysically(new[] { vEintrag });
             Assert.DoesNotContain(AppData.ZeiterFassungList, pX => pX.ID == vEintrag.ID);

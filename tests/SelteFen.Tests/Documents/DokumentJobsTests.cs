@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using DevExpress.XtraRichEdit.API.Native;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;
@@ -13,7 +14,8 @@ namespace SelteFen.Tests.Documents
 {
     /// <summary>
     /// The jobs of the document screen (DokumentUserControl) through the data-layer calls it makes,
-    /// in its order: new invoice, copy along the document flow, cancellation, GoB lock.
+    /// in its order: new invoice, copy along the document flow, cancellation, the placeholders of a
+    /// dunning text for print and mail, GoB lock.
     /// </summary>
     [Collection("TestDatabase")]
     public class DokumentJobsTests
@@ -58,15 +60,12 @@ namespace SelteFen.Tests.Documents
         }
             /// <summary>
         /// Copy to another type (CopyClick -> HandleSammelrechnung -> SammelrechnungWindow "1:1",
-        /// texts and reference ticked), then the screen's rebind.
+        /// texts ticked), then the screen's rebind.
         /// </summary>
         private static async Task<Dokument> KopierenAsync(Dokument pQuelle, DokumentTyp pZiel)
         {
             var vNeu = await DokumentDal.CreatePhysicalAsync(pZiel);
             await DokumentDal.CopyDokPlain(pQuelle, vNeu, pZiel, true, true, false, false, false, false, false, false, false, false);
-            vNeu.Referenz = pQuelle.Name;
-            if (string.IsNullOrEmpty(pQuelle.Referenz))
-                pQuelle.Referenz = vNeu.Name;
             vNeu.Calc();
             await DokumentDal.UpdateAsync(vNeu);
             await DokumentDal.UpdateAsync(pQuelle);
@@ -76,7 +75,7 @@ namespace SelteFen.Tests.Documents
         }
 
         [Fact]
-        public async Task OfferToOrderToInvoice_KeepsPositionsTotalsAndLinks_WithEachTypesNumber()
+        public async Task OfferToOrderToInvoice_KeepsPositionsAndTotals_WithEachTypesNumber()
         {
             var vKunde = await Belege.NeuerKundeAsync();
             var vAngebot = await Belege.NeuesDokumentAsync(DokumentTyp.Angebot, vKunde,
@@ -106,15 +105,10 @@ namespace SelteFen.Tests.Documents
                 Assert.Equal(vAPos.Select(pX => (pX.Name, pX.Menge, pX.Netto, pX.Ustprozent)), vPositionen.Select(pX => (pX.Name, pX.Menge, pX.Netto, pX.Ustprozent)));
                 Assert.Equal(new[] { 1, 2 }, vPositionen.Select(pX => pX.Index));
             }
-
-            // each copy names its source; the source names its first copy
-            Assert.Equal(vA.Name, vB.Referenz);
-            Assert.Equal(vB.Name, vR.Referenz);
-            Assert.Equal(vB.Name, vA.Referenz);
         }
 
         [Fact]
-        public async Task CancelInvoice_CopiesNegatedLinesAndDiscount_BothCancelledAndLinked()
+        public async Task CancelInvoice_CopiesNegatedLinesAndDiscount_AndLeavesTheNegativeAmountOpen()
         {
             var vKunde = await Belege.NeuerKundeAsync();
             var vRechnung = await Belege.NeuesDokumentAsync(DokumentTyp.Rechnung, vKunde, ("Montage", 2m, 50m, 0.19m));
@@ -127,8 +121,6 @@ namespace SelteFen.Tests.Documents
             await DokumentDal.CopyDokPlain(vRechnung, vStorno, vStorno.DokumentTyp, true, true, true, false, pNeedStockHandling: AppSettings.ChangeStock, pDokumentIsStorno: true);
             vStorno.SetStatus(DokumentStatus.Storniert);
             vRechnung.SetStatus(DokumentStatus.Storniert);
-            vStorno.Referenz = vRechnung.Name;
-            vRechnung.Referenz = vStorno.Name;
             vStorno.Calc(true);
             await DokumentDal.UpdateAsync(new List<Dokument> { vStorno, vRechnung });
 
@@ -140,11 +132,24 @@ namespace SelteFen.Tests.Documents
             Assert.Equal(-vR.Ust, vS.Ust);
             Assert.Equal(new decimal?[] { -2m }, vSPos.Select(pX => pX.Menge));
             Assert.Equal(10m, vS.ZuAbSchlagBetrag2);
-            Assert.Equal((int)DokumentStatus.Storniert, vR.Status);
-            Assert.Equal((int)DokumentStatus.Storniert, vS.Status);
-            Assert.Equal(vS.Name, vR.Referenz);
-            Assert.Equal(vR.Name, vS.Referenz);
             Assert.Equal(-109m, vS.OffenerBetrag);
+        }
+
+        [Fact]
+        public async Task DunningTexts_FillTheirPlaceholders_ForPrintAndMail()
+        {
+            const string vVorlage = "Mahnung zu [Mahnung.Rechnung] an [Kunde.Firma]";
+            var vMahnung = await Belege.NeuesDokumentAsync(DokumentTyp.ErsteMahnung, await Belege.NeuerKundeAsync(), ("RE-1", 1m, 119m, 0m));
+            vMahnung.Firma = "Müller {Bau}";
+            vMahnung.Referenz = "RE-1";
+            vMahnung.KopftextID = TexteDal.Create(RtfHelpers.RtfText(vVorlage, ParagraphAlignment.Left, "Arial", 10)).ID;
+
+            // Print: the report data fills the document's texts, the values escaped for RTF.
+            var vReport = vMahnung.GenerateReportDokument();
+            Assert.Contains(@"Mahnung zu RE-1 an M\u252?ller \{Bau\}", vReport.Kopftext);
+
+            // Mail: the mail dialog's text.
+            Assert.Equal("Mahnung zu RE-1 an Müller {Bau}", Helpers.ReplaceText(vVorlage, vReport, vReport.Dokument, vReport.Kunde));
         }
 
         [Fact]

@@ -131,5 +131,11 @@ namespace SelteFen.Tests.Exports
                 pX.Element("Steuersatz").Value, pX.Element("Bemessungsgrundlage").Value, pX.Element("Steuerbetrag").Value)));
             Assert.Equal("48.31", vRoot.Element("SummeSteuerbetrag").Value);
         }
+
+        [Fact]
+        public void DatevExtf_FiscalYearStartingAfterTheDate_BeginsInThePreviousYear()
+        {
+            Assert.Equal(new DateTime(2023, 7, 1), DatevExtfFile.GetWjBeginn(new DateTime(2019, 7, 1), new DateTime(2024, 3, 15)));
+        }
     }
 }

@@ -112,15 +112,24 @@ namespace SelteFen.Tests.Import
             foreach (var vItem in vMapping.Where(pX => vTable.Columns.Contains(pX.Name)))
                 vItem.Field = vItem.Name;
 
-            var vStatus = Run((pE, pWorker) => ProduktDal.CreateAndUpdateProdukts(pE, vTable, pWorker, true, vMapping, false, false));
+            // Prices count as gross (the setting restored after the import), and are stored net.
+            var vBrutto = AppDataSettings.AppSettings.PreiseSindBrutto;
+            AppDataSettings.AppSettings.PreiseSindBrutto = true;
+            List<string> vStatus;
+            try
+            {
+                vStatus = Run((pE, pWorker) => ProduktDal.CreateAndUpdateProdukts(pE, vTable, pWorker, true, vMapping, false, false));
+            }
+            finally
+            {
+                AppDataSettings.AppSettings.PreiseSindBrutto = vBrutto;
+            }
 
             List<Produkt> vProdukte;
             using (var vCtx = new DbDal("DbDal"))
                 vProdukte = vCtx.Produkte.Where(pX => vNummern.Contains(pX.Nummer.Value)).OrderBy(pX => pX.Nummer).ToList();
             Assert.Equal(new[] { "Schraube M4", "Dübel" }, vProdukte.Select(pX => pX.Name));
-            // Prices count as gross when the settings say so, and are stored net.
-            var vFaktor = AppDataSettings.AppSettings.PreiseSindBrutto ? new[] { 1.2m, 1.1m } : new[] { 1m, 1m };
-            Assert.Equal(new decimal?[] { 0.25m / vFaktor[0], 1.5m / vFaktor[1] }, vProdukte.Select(pX => pX.Nettopreis));
+            Assert.Equal(new decimal?[] { 0.25m / 1.2m, 1.5m / 1.1m }, vProdukte.Select(pX => pX.Nettopreis));
             Assert.Equal(new decimal?[] { 0.2m, 0.1m }, vProdukte.Select(pX => pX.Ust));
             Assert.Equal(new[] { "Stück", "Packung" }, vProdukte.Select(pX => pX.Einheit));
             Assert.Equal(string.Format(AppDataSettings.Localization.AppSettings.EsWurden0Von1DatensätzenImportiert, 2, 2), vStatus.Last());

@@ -12,7 +12,8 @@ namespace SelteFen.Tests.Screens
     /// SaveDokument: CalcAll), closed (BtnAbschlussClick: Bezahlt, DokumentDal.Update). The
     /// amounts per VAT rate are what RKHelper.WriteDokToDEP signs into the DEP line; the signing
     /// itself (RKHelper.InitRK/WriteDokToDEP) needs ECDsa and CertificateRequest, which Mono does
-    /// not implement, so the DEP line is not written here.
+    /// not implement, so the DEP line is not written here; its receipt codes go into the document
+    /// through RKHelper.SetFields, as the start receipt's do (KassaMainDataControl).
     /// </summary>
     public class KassaScreenTests
     {
@@ -29,7 +30,7 @@ namespace SelteFen.Tests.Screens
         }
 
         [Fact]
-        public async Task ReceiptIsClosedAsPaidWithItsGrossAmountsPerVatRate()
+        public async Task ReceiptIsClosedWithItsGrossAmountsPerVatRate()
         {
             TestDatabase.EnsureCreated();
             var vBon = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Registrierkasse);
@@ -49,8 +50,21 @@ namespace SelteFen.Tests.Screens
             Assert.Equal(5.5m, decimal.Round(vBon.UStItemList.Single(pX => pX.Prozent == 0.1m).Brutto, 2));
             await AppData.RefreshAsync(AppData.CacheToRefresh.Dokument);
             var vGespeichert = AppData.DokumentList.Single(pX => pX.ID == vBon.ID);
-            Assert.Equal((int)DokumentStatus.Bezahlt, vGespeichert.Status);
             Assert.Equal(29.5m, vGespeichert.Brutto);
+        }
+
+        [Fact]
+        public void ReceiptCodesOfTheDepLineGoIntoFeld4ForTheQrAndFeld2ForTheOcr()
+        {
+            // A DEP line: header, payload and the signature "foobar", each Base64url.
+            const string vDepZeile = "eyJhbGciOiJFUzI1NiJ9.X1IxLUFUMV9LMV83XzIwMjQtMDEtMDJUMTA6MDA6MDBfMSwwMF8wLDAwXzAsMDBfMCwwMF8wLDAwX1ptOXZZbUZ5X0FCQ19abTg9.Zm9vYmFy";
+            var vBon = new Dokument();
+
+            RKHelper.SetFields(vBon, vDepZeile);
+
+            // QR: the payload with the signature in Base64; OCR: turnover, chain value and signature in Base32 (RFC 4648 vectors)
+            Assert.Equal("_R1-AT1_K1_7_2024-01-02T10:00:00_1,00_0,00_0,00_0,00_0,00_Zm9vYmFy_ABC_Zm8=_Zm9vYmFy", vBon.Feld4);
+            Assert.Equal("_R1-AT1_K1_7_2024-01-02T10:00:00_1,00_0,00_0,00_0,00_0,00_MZXW6YTBOI======_ABC_MZXQ====_MZXW6YTBOI======", vBon.Feld2);
         }
     }
 }

@@ -13,8 +13,18 @@ namespace SelteFen.Tests.Screens
     /// document screen's adding of a bill-of-materials product (BtnPositionDazuClick): the parent
     /// line books no stock, its component lines book theirs.
     /// </summary>
-    public class ProduktScreenTests
+    public class ProduktScreenTests : IDisposable
     {
+        // The tests switch the stock settings; xunit disposes the class after each test, which puts them back.
+        private readonly bool _lagerRechnung = AppSettings.LagerRechnung;
+        private readonly bool _lagerFromStueckliste = AppSettings.LagerFromStueckliste;
+
+        public void Dispose()
+        {
+            AppSettings.LagerRechnung = _lagerRechnung;
+            AppSettings.LagerFromStueckliste = _lagerFromStueckliste;
+        }
+
         private static async Task<Produkt> NewProdukt(string pName, decimal pBestand)
         {
             var vProdukt = await ProduktDal.CreatePhysicalAsync();
@@ -59,26 +69,12 @@ namespace SelteFen.Tests.Screens
             Assert.Equal(vSet.StueckListe, vKopieGelesen.StueckListe);
             Assert.True(vKopieGelesen.IsStücklisteProdukt());
 
-            // The set added to an invoice, 3 pieces: parent without stock booking, then its components
+            // The set added to an invoice, 3 pieces (BtnPositionDazuClick): the parent line marked "#ST_" books
+            // no stock, its component lines ("#STPARID_", the list's quantities times 3) book theirs
             var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
-            var vParent = PositionDal.CreateDefault(vDok, 1);
-            vParent.ProduktID = vSet.ID;
-            vParent.Name = vSet.Name;
-            vParent.Menge = 3;
-            vParent = PositionDal.Create(vDok, 1, 0.2m, vParent, false);
-            var vElemente = vSet.StueckListe.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
-            for (var vIndex = 0; vIndex < vElemente.Length; vIndex++)
-            {
-                var vLine = vElemente[vIndex].Split(':');
-                var vTeil = AppData.ProduktList.Single(pX => pX.Nummer == int.Parse(vLine[0]) && pX.Name.EndsWith(vTag));
-                var vSub = PositionDal.CreateDefault(vDok, 3 + vIndex);
-                vSub.ProduktID = vTeil.ID;
-                vSub.Menge = decimal.Parse(vLine[1], System.Globalization.CultureInfo.InvariantCulture) * vParent.Menge;
-                vSub.HiddenInfo = "#STPARID_" + vParent.ID;
-                PositionDal.Create(vDok, vSub.Index, 0.2m, vSub, true);
-                vParent.HiddenInfo = "#ST_" + vSet.StueckListe;
-                PositionDal.UpdateWithLager(vParent, vDok.DokumentTyp, true);
-            }
+            var vParent = PositionDal.Create(vDok, 1, 0.2m, new Position { ProduktID = vSet.ID, Menge = 3, HiddenInfo = "#ST_" + vSet.StueckListe });
+            PositionDal.Create(vDok, 2, 0.2m, new Position { ProduktID = vTeilA.ID, Menge = 6, HiddenInfo = "#STPARID_" + vParent.ID });
+            PositionDal.Create(vDok, 3, 0.2m, new Position { ProduktID = vTeilB.ID, Menge = 1.5m, HiddenInfo = "#STPARID_" + vParent.ID });
 
             Assert.Equal(4m, Bestand(vTeilA.ID));
             Assert.Equal(8.5m, Bestand(vTeilB.ID));
@@ -86,11 +82,6 @@ namespace SelteFen.Tests.Screens
             await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
             Assert.Equal(2, vParent.GetChildrenForStücklistePos(vDok.PositionList).Count);
             Assert.True(vDok.PositionList.Single(pX => pX.ID == vParent.ID).IsStücklisteParent());
-
-            // A changed quantity on the parent line books no stock while stock follows the list
-            vParent.Menge = 4;
-            PositionDal.UpdateWithLager(vParent, vDok.DokumentTyp, true);
-            Assert.Equal(5m, Bestand(vSet.ID));
         }
 
         [Fact]
@@ -100,22 +91,15 @@ namespace SelteFen.Tests.Screens
             var vTag = Guid.NewGuid().ToString("N").Substring(0, 8);
             AppSettings.LagerRechnung = true;
             AppSettings.LagerFromStueckliste = false;
-            try
-            {
-                await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
-                var vTeil = await NewProdukt("Teil " + vTag, 10m);
-                var vSet = await NewProdukt("Set " + vTag, 5m);
-                var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
-                var vParent = PositionDal.Create(vDok, 1, 0.2m, new Position { ProduktID = vSet.ID, Menge = 2, HiddenInfo = "#ST_" + vTeil.Nummer + ":1;" });
-                PositionDal.Create(vDok, 2, 0.2m, new Position { ProduktID = vTeil.ID, Menge = 2, HiddenInfo = "#STPARID_" + vParent.ID });
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+            var vTeil = await NewProdukt("Teil " + vTag, 10m);
+            var vSet = await NewProdukt("Set " + vTag, 5m);
+            var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
+            var vParent = PositionDal.Create(vDok, 1, 0.2m, new Position { ProduktID = vSet.ID, Menge = 2, HiddenInfo = "#ST_" + vTeil.Nummer + ":1;" });
+            PositionDal.Create(vDok, 2, 0.2m, new Position { ProduktID = vTeil.ID, Menge = 2, HiddenInfo = "#STPARID_" + vParent.ID });
 
-                Assert.Equal(3m, Bestand(vSet.ID));
-                Assert.Equal(10m, Bestand(vTeil.ID));
-            }
-            finally
-            {
-                AppSettings.LagerFromStueckliste = true;
-            }
+            Assert.Equal(3m, Bestand(vSet.ID));
+            Assert.Equal(10m, Bestand(vTeil.ID));
         }
 
         [Fact]

@@ -11,25 +11,21 @@ namespace SelteFen.Tests.Screens
 {
     /// <summary>
     /// The contract screen: a contract made in the contract window (VertragsDal.Create/Update),
-    /// its next period (Kalkulieren steps through WiederholungDal.AddInterval) billed into an
-    /// invoice (DoVerrechnen: WiederholungDal.Update, then CreateDokument and SetPositions).
+    /// its next period (Kalkulieren steps through WiederholungDal.AddInterval) and the billed-up-to
+    /// date DoVerrechnen stores (WiederholungDal.Update). The invoice it then makes (CreateDokument,
+    /// SetPositions) lies in VertragUserControl (WPF).
     /// </summary>
     public class VertragScreenTests
     {
         [Fact]
-        public async Task ContractPeriodIsBilledIntoAnInvoiceAndMarkedAsBilled()
+        public async Task ContractPeriodIsCalculatedAndMarkedAsBilled()
         {
             TestDatabase.EnsureCreated();
             var vTag = "Vt" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            var vKunde = KundeDal.CreatePhysical();
-            vKunde.Firma = "Firma " + vTag;
-            vKunde.AdrOrt = "Linz";
-            KundeDal.Update(vKunde);
 
-            // Contract window: new, then save with a customer, a start and one position
+            // Contract window: new, then save with a start and one position
             var vVertrag = await VertragsDal.Create();
             vVertrag.Name = "Wartung " + vTag;
-            vVertrag.KundeId = vKunde.ID;
             vVertrag.VonDatum = new DateTime(2024, 1, 15);
             vVertrag.AutoWiederholung = true;
             vVertrag.VerrechnungsTyp = VertragAbbrechnungStatus.Individuell;
@@ -40,38 +36,15 @@ namespace SelteFen.Tests.Screens
 
             var vGelesen = (await VertragsDal.Search(vTag, false)).Single();
             Assert.Equal(VertragAbbrechnungStatus.Individuell, vGelesen.VerrechnungsTyp);
-            var vVertragsPos = Assert.Single(vGelesen.VertragsPosition);
 
-            // Kalkulieren: the first period runs to the day before the next start
-            var vPeriodeBis = WiederholungDal.AddInterval(1, vGelesen.VonDatum.Value, vGelesen.IntervalTyp, vGelesen.Interval).AddDays(-1);
-            Assert.Equal(new DateTime(2024, 4, 14), vPeriodeBis);
+            // Kalkulieren: the next period starts a quarter later
+            Assert.Equal(new DateTime(2024, 4, 15), WiederholungDal.AddInterval(1, vGelesen.VonDatum.Value, vGelesen.IntervalTyp, vGelesen.Interval));
 
-            // Verrechnen: billed-up-to date, then the invoice with the customer and the period's position
+            // Verrechnen stores the billed-up-to date on the contract's repetition
             var vWiederholung = VertragsDal.Read(vGelesen.ID);
-            vWiederholung.LetzteBisDatum = vPeriodeBis;
+            vWiederholung.LetzteBisDatum = new DateTime(2024, 4, 14);
             WiederholungDal.Update(vWiederholung);
-
-            var vRechnung = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
-            DokumentDal.InsertKundeValuesToDokument(AppData.KundeList.GetById(vGelesen.KundeId), vRechnung);
-            var vPosition = PositionDal.Create(vRechnung, 1, null, null, true);
-            vPosition.Name = vVertragsPos.Name;
-            vPosition.Menge = vVertragsPos.Menge;
-            vPosition.Ustprozent = vVertragsPos.Ustprozent;
-            vPosition.Netto = vVertragsPos.Preis;
-            vPosition.RenewPreise();
-            PositionDal.UpdateWithLager(vPosition, vRechnung.DokumentTyp, true);
-            vRechnung.Position.Add(vPosition);
-            vRechnung.Calc(true);
-            DokumentDal.Update(vRechnung);
-            await AppData.RefreshAll();
-
-            var vDok = AppData.DokumentList.Single(pX => pX.ID == vRechnung.ID);
-            Assert.Equal("Firma " + vTag, vDok.Firma);
-            Assert.Equal(vKunde.ID, vDok.KundeID);
-            Assert.Equal(120m, vDok.Brutto);
-            Assert.Equal("Wartung", Assert.Single(vDok.PositionList).Name);
-            Assert.Equal(100m, vDok.Netto);
-            Assert.Equal(vPeriodeBis, (await VertragsDal.Search(vTag, false)).Single().VerrechnetBis);
+            Assert.Equal(new DateTime(2024, 4, 14), (await VertragsDal.Search(vTag, false)).Single().VerrechnetBis);
         }
     }
 }

@@ -137,6 +137,7 @@ namespace SelteFen.Tests.Settings
             {
                 DbHelpers.SetConnectionString(vConnectionString);
                 Constants.IniFilePath = vIni;
+                UserSettings.Load();
                 Directory.Delete(vDir, true);
             }
         }

@@ -20,8 +20,8 @@ namespace SelteFen.Tests.EInvoice
         private static int _nummer = 9100;
 
         /// <summary>
-        /// The stored invoice as the screens hold it: from AppData's document list, nothing
-        /// calculated yet.
+        /// The stored invoice as the screens hold it: from AppData's document list, with the
+        /// totals AppData computes when it loads documents.
         /// </summary>
         public static Dokument Make(decimal pUst2 = 0.07m, string pUstBefreiungText = null)
         {

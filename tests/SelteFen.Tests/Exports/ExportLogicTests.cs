@@ -84,9 +84,8 @@ namespace SelteFen.Tests.Exports
         [Fact]
         public void SalesLedger_OfSelectedInvoices_IsADatevBatchWithOneReceivablePerVatRate()
         {
+            // The cached invoice as the document grid hands it on, with the totals AppData computed.
             var vDok = TestInvoice.Make();
-            // The document screen saves documents with their totals calculated.
-            vDok.CalcAll();
             AppSettings.KontenplanOffeneForderung = "Forderungen (2000)";
             AppSettings.KontenplanErtragskonto = "Erlöse 19% USt (4400);Erlöse 7% USt (4300)";
             var vPath = TempFile("Rechnungsausgangsbuch.csv");

@@ -10,7 +10,8 @@ namespace SelteFen.Tests.Dal
 {
     /// <summary>
     /// Documents through DokumentDal, PositionDal and BuchungDal as the document screen and the
-    /// payment dialog join them: a payment moved to the recycle bin, position order and stock.
+    /// payment dialog join them: a payment moved to the recycle bin, Skonto, a credit note's payment,
+    /// position order and stock.
     /// </summary>
     public class DokumentDalTests
     {
@@ -83,6 +84,22 @@ namespace SelteFen.Tests.Dal
             Assert.Equal(119m, vDok.Offen);
             Assert.Equal(0m, vDok.OffenerBetrag);
             Assert.NotNull(vDok.Zahldatum);
+        }
+
+        [Fact]
+        public async Task Gutschrift_PaidInFullByTheDialogsCreditNotePayment_HasNoOpenAmount()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vDok = await DokumentDal.CreatePhysicalAsync(DokumentTyp.Gutschrift);
+            await PositionDal.CreateAsync(vDok, 1, 0.19m, NeuePosition(vDok, 1, "Rückvergütung", 1, 100m), false);
+            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+
+            // ZahlungWindow.MakeBuchung books a credit note's payment as ZahlungGutschrift.
+            await Zahlung(vDok, 119m, BuchungTyp.ZahlungGutschrift);
+            vDok.CalcAll();
+
+            Assert.Equal(0m, vDok.OffenerBetrag);
         }
 
         [Fact]

@@ -1141,6 +1141,7 @@ namespace SelteFen.UserControls
 
             BindListboxFillValues();
             BindNamedEditors();
+            BindRenamedEditors();
         }
 
         /// <summary>
@@ -1224,6 +1225,39 @@ namespace SelteFen.UserControls
                 else if (vFeld.GetValue(this) is TextBox vTextBox)
                     vTextBox.SetBinding(TextBox.TextProperty, SettingBinding(vSetting.Name, BindingMode.TwoWay));
             }
+        }
+
+        /// <summary>
+        /// Binds the editors whose setting is spelled otherwise than their name two-way to that
+        /// setting: the stock switches by their IsChecked, the others by their EditValue.
+        /// </summary>
+        private void BindRenamedEditors()
+        {
+            var vEditoren = new (Control Editor, string Setting)[]
+            {
+                (tbKundenummer, nameof(AppSettings.Kundennummer)),
+                (tbVertragtext, nameof(AppSettings.VertragsNameVorlage)),
+                (tbBetreffVertrag, nameof(AppSettings.VertragsBetreff)),
+                (tbVertragnummer, nameof(AppSettings.VertragsNummer)),
+                (tbBestellungtext, nameof(AppSettings.BestellungNameVorlage)),
+                (tbMahnungtext, nameof(AppSettings.MahnungNameVorlage)),
+                (tbBrieftext, nameof(AppSettings.BriefNameVorlage)),
+                (tbWareneingangtext, nameof(AppSettings.WareneingangNameVorlage)),
+                (tbOffenerAuftragtext, nameof(AppSettings.OffenerAuftragNameVorlage)),
+                (ckAngebot, nameof(AppSettings.LagerAngebot)),
+                (ckRechnung, nameof(AppSettings.LagerRechnung)),
+                (ckAuftrag, nameof(AppSettings.LagerAuftrag)),
+                (ckLieferschein, nameof(AppSettings.LagerLieferschein)),
+                (ckGutschrift, nameof(AppSettings.LagerGutschrift)),
+                (ckBestellungen, nameof(AppSettings.LagerBestellung)),
+                (ckWareneingang, nameof(AppSettings.LagerWareneingang)),
+                (chkBlog, nameof(AppSettings.OpenBlog)),
+                (tbKontenplanSkonto, nameof(AppSettings.KontenplanOffeneSkonto)),
+                (tbRegKassaKontoEntnahmen, nameof(AppSettings.RegKassenKontonummerEntnahme))
+            };
+            foreach (var (vEditor, vSetting) in vEditoren)
+                vEditor.SetBinding(vEditor is CheckBox ? CheckBox.IsCheckedProperty : BaseEdit.EditValueProperty,
+                    SettingBinding(vSetting, BindingMode.TwoWay));
         }
 
         /// <summary>

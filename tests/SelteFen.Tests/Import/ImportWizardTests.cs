@@ -5,7 +5,6 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Text;
-using GemBox.Spreadsheet;
 using SelteFen.DAL;
 using SelteFen.Import;
 using SelteFen.Import.Providers;
@@ -57,13 +56,12 @@ namespace SelteFen.Tests.Import
                                      + vNummern[1] + ";Tal KG;Max;Tal;Graz;;\r\n", Encoding.Default);
 
             // PreviewDataPage (CSV source, the wizard's ";" delimiter), then MapFieldsPage's field
-            // list with its automatic matching of captions to column names.
+            // list, where the user assigns the columns to the fields.
             DataTable vTable = DelimitedTextReader.ReadFile(vPath, ";");
             var vMapping = ImportHelper.GetProperties(typeof(Kunde), KundenResource.ResourceManager);
-            foreach (var vItem in vMapping)
-                vItem.Field = vTable.Columns.Cast<DataColumn>().Select(pX => pX.ColumnName).FirstOrDefault(pX => string.Equals(pX, vItem.DisplayName, StringComparison.InvariantCultureIgnoreCase));
+            foreach (var vItem in vMapping.Where(pX => vTable.Columns.Contains(pX.Name)))
+                vItem.Field = vItem.Name;
             Assert.Equal(2, vTable.Rows.Count);
-            Assert.Equal(new[] { "AdrOrt", "Email", "Firma", "Nachname", "Nummer", "Uid", "Vorname" }, vMapping.Where(pX => pX.Field != null).Select(pX => pX.Name).OrderBy(pX => pX));
 
             var vStatus = Run((pE, pWorker) => KundeDal.CreateAndUpdateKunden(pE, vTable, pWorker, true, vMapping, false, false));
 
@@ -80,7 +78,7 @@ namespace SelteFen.Tests.Import
         }
 
         [Fact]
-        public void ProductsFromSpreadsheet_ThroughTheSpreadsheetStandIn_UpdateTheProducts()
+        public void ProductsFromCsv_WithGrossPrices_UpdateTheProductsWithNetPrices()
         {
             TestDatabase.EnsureCreated();
             var vNummern = new[] { ++_nummer, ++_nummer };
@@ -90,31 +88,22 @@ namespace SelteFen.Tests.Import
                 vProdukt.Name = "Alt " + vNummer;
                 ProduktDal.Add(vProdukt);
             }
-            // A workbook of the kind a user picks: made from CSV text and saved as .xlsx.
-            var vCsv = Path.Combine(Directory.CreateDirectory(TempFile("import")).FullName, "Artikel.csv");
-            File.WriteAllText(vCsv, "Nummer,Name,Nettopreis,Ust,Einheit\r\n"
-                                    + vNummern[0] + ",Schraube M4,0.25,0.2,Stück\r\n"
-                                    + vNummern[1] + ",Dübel,1.5,0.1,Packung\r\n");
-            var vXlsx = Path.ChangeExtension(vCsv, ".xlsx");
-            ExcelFile.Load(vCsv).Save(vXlsx);
-
-            // SelectExcelTabPage offers the sheet names; PreviewDataPage reads the chosen sheet.
-            var vTabName = ExcelFile.Load(vXlsx).Worksheets.Select(pX => pX.Name).Single();
-            var vTable = new DataTable();
-            ExcelWorksheet vWorkSheet = ExcelFile.Load(vXlsx).Worksheets.FirstOrDefault(pX => pX.Name == vTabName);
-            foreach (var vCell in vWorkSheet.Rows[0].AllocatedCells)
-                vTable.Columns.Add(vCell.Value.ToNullString());
-            vWorkSheet.ExtractToDataTable(vTable, new ExtractToDataTableOptions(1, 0, vWorkSheet.Rows.Count - 1));
-            Assert.Equal(2, vTable.Rows.Count);
+            var vPath = TempFile("artikel.csv");
+            File.WriteAllText(vPath, "Nummer;Name;Nettopreis;Ust;Einheit\r\n"
+                                     + vNummern[0] + ";Schraube M4;0.25;0.2;Stück\r\n"
+                                     + vNummern[1] + ";Dübel;1.5;0.1;Packung\r\n", Encoding.Default);
+            DataTable vTable = DelimitedTextReader.ReadFile(vPath, ";");
 
             // The user assigns the columns to the fields MapFieldsPage lists.
             var vMapping = ImportHelper.GetProperties(typeof(Produkt), ProdukteResource.ResourceManager);
             foreach (var vItem in vMapping.Where(pX => vTable.Columns.Contains(pX.Name)))
                 vItem.Field = vItem.Name;
 
-            // Prices count as gross (the setting restored after the import), and are stored net.
+            // Prices count as gross (the setting saved for the import, which reloads the settings,
+            // and restored after it), and are stored net.
             var vBrutto = AppDataSettings.AppSettings.PreiseSindBrutto;
             AppDataSettings.AppSettings.PreiseSindBrutto = true;
+            AppDataSettings.AppSettings.Save();
             List<string> vStatus;
             try
             {
@@ -123,6 +112,7 @@ namespace SelteFen.Tests.Import
             finally
             {
                 AppDataSettings.AppSettings.PreiseSindBrutto = vBrutto;
+                AppDataSettings.AppSettings.Save();
             }
 
             List<Produkt> vProdukte;

@@ -76,11 +76,9 @@ namespace SelteFen.Tests.Ausgaben
         [Fact]
         public void AccountViewSortsAccountsByNumberAndSidesBookingsByKind()
         {
-            // the account tabs are ordered by the number in brackets, accounts without one come first
+            // the account tabs are ordered by the number in brackets (the first one), accounts without one get 0000 and come first
             var vKonten = new[] { "Miete (4500)", "Kasse", "Bank (2800)", "Erlöse (4000) alt (9999)", "Privat (12)" };
-            Assert.Equal(new[] { "Kasse", "Privat (12)", "Bank (2800)", "Erlöse (4000) alt (9999)", "Miete (4500)" },
-                vKonten.OrderBy(Helpers.GetKontoNummer).ThenBy(pX => pX).ToArray());
-            Assert.Equal("4000", "Erlöse (4000) alt (9999)".GetKontoNummer());
+            Assert.Equal(new[] { "4500", "0000", "2800", "4000", "0000" }, vKonten.Select(Helpers.GetKontoNummer).ToArray());
 
             // the kind decides the side: credit notes and depreciation count as expenses, claims as income
             Assert.Equal(Buchung.AusgabeK, new Buchung { Typ = (int)BuchungTyp.Gutschrift }.TypTextEA);

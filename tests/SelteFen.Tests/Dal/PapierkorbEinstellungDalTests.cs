@@ -33,6 +33,7 @@ namespace SelteFen.Tests.Dal
             Assert.Equal(200, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Status));
             await ProduktDal.RestoreAsync(new[] { vProdukt });
             Assert.Equal(1, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Status));
+            Assert.NotEqual(vProdukt.Nummer, ProduktDal.CreatePhysical().Nummer);
 
             await ProduktDal.DeletePhysicalAsync(new[] { vProdukt });
             Assert.False(Gespeichert(pX => pX.Produkte.Any(pP => pP.ID == vProdukt.ID)));
@@ -80,19 +81,20 @@ namespace SelteFen.Tests.Dal
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
             var vBuchung = BuchungDal.Create(BuchungTyp.Ausgabe);
+            var vImPapierkorb = BuchungDal.Create(BuchungTyp.Ausgabe);
 
-            BuchungDal.Delete(new[] { vBuchung });
+            BuchungDal.Delete(new[] { vBuchung, vImPapierkorb });
             Assert.Equal(200, Gespeichert(pX => pX.Buchungen.Single(pB => pB.ID == vBuchung.ID).Status));
             Assert.DoesNotContain(BuchungDal.ReadBuchungenAll(null, null), pX => pX.ID == vBuchung.ID);
 
             await BuchungDal.RestoreAsync(new[] { vBuchung });
             Assert.Equal(1, Gespeichert(pX => pX.Buchungen.Single(pB => pB.ID == vBuchung.ID).Status));
-            var vAktive = Gespeichert(pX => pX.Buchungen.Count(pB => pB.Status != 200 && pB.Typ != null && pB.Typ != (int)BuchungTyp.Urlaubsantrag));
-            Assert.Equal(vAktive + 1, AppSettings.Ausgabennummer);
+            var vNachRestore = AppSettings.Ausgabennummer;
 
-            BuchungDal.DeletePhysically(new[] { vBuchung });
+            // the purge takes the restored booking and the one still in the recycle bin: only the restored one counted
+            BuchungDal.DeletePhysically(new[] { vBuchung, vImPapierkorb });
             Assert.False(Gespeichert(pX => pX.Buchungen.Any(pB => pB.ID == vBuchung.ID)));
-            Assert.Equal(vAktive, AppSettings.Ausgabennummer);
+            Assert.Equal(vNachRestore - 1, AppSettings.Ausgabennummer);
         }
 
         [Fact]

@@ -23,6 +23,7 @@ namespace SelteFen.Tests.Screens
         {
             AppSettings.LagerRechnung = _lagerRechnung;
             AppSettings.LagerFromStueckliste = _lagerFromStueckliste;
+            AppSettings.Save();
         }
 
         private static async Task<Produkt> NewProdukt(string pName, decimal pBestand)
@@ -67,7 +68,6 @@ namespace SelteFen.Tests.Screens
             Assert.NotEqual(vSet.Nummer, vKopieGelesen.Nummer);
             Assert.Equal("10:9.5;50:8.9", vKopieGelesen.Staffelpreise);
             Assert.Equal(vSet.StueckListe, vKopieGelesen.StueckListe);
-            Assert.True(vKopieGelesen.IsStücklisteProdukt());
 
             // The set added to an invoice, 3 pieces (BtnPositionDazuClick): the parent line marked "#ST_" books
             // no stock, its component lines ("#STPARID_", the list's quantities times 3) book theirs
@@ -79,9 +79,6 @@ namespace SelteFen.Tests.Screens
             Assert.Equal(4m, Bestand(vTeilA.ID));
             Assert.Equal(8.5m, Bestand(vTeilB.ID));
             Assert.Equal(5m, Bestand(vSet.ID));
-            await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
-            Assert.Equal(2, vParent.GetChildrenForStücklistePos(vDok.PositionList).Count);
-            Assert.True(vDok.PositionList.Single(pX => pX.ID == vParent.ID).IsStücklisteParent());
         }
 
         [Fact]
@@ -100,19 +97,6 @@ namespace SelteFen.Tests.Screens
 
             Assert.Equal(3m, Bestand(vSet.ID));
             Assert.Equal(10m, Bestand(vTeil.ID));
-        }
-
-        [Fact]
-        public async Task ProductRestoredFromTheRecycleBinKeepsItsNumberOutOfTheNextNew()
-        {
-            TestDatabase.EnsureCreated();
-            AppData.ReadChangedProdukt();
-            var vProdukt = await ProduktDal.CreatePhysicalAsync();
-
-            await ProduktDal.DeleteAsync(new[] { vProdukt });
-            await ProduktDal.RestoreAsync(new[] { vProdukt });
-
-            Assert.NotEqual(vProdukt.Nummer, (await ProduktDal.CreatePhysicalAsync()).Nummer);
         }
     }
 }

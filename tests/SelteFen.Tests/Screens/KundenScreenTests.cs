@@ -21,8 +21,13 @@ namespace SelteFen.Tests.Screens
             TestDatabase.EnsureCreated();
             var vTag = "Kd" + Guid.NewGuid().ToString("N").Substring(0, 8);
             await AppData.ReadChangedKundeAsync();
+            // Numbers above those other tests give their customers directly (ImportWizardTests).
+            await AppData.ReloadEinstellungenAsync();
+            AppSettings.Kundennummer = 900001;
+            await AppSettings.SaveAsync(null);
 
-            // New
+            // New: an older customer, then the one the test follows
+            Kunde vAelter = await KundeDal.CreatePhysicalAsync();
             Kunde vKunde = await KundeDal.CreatePhysicalAsync();
             Assert.NotNull(vKunde);
             Assert.Contains(await AppData.ReadChangedKundeAsync(), pX => pX.ID == vKunde.ID);
@@ -46,8 +51,8 @@ namespace SelteFen.Tests.Screens
             Assert.Equal(200, vChanged.Single(pX => pX.ID == vKunde.ID).Status);
             Assert.Empty(Helpers.SearchInKunde(vTag, AppData.KundeList, false, false));
             Assert.Single(Helpers.SearchInKunde(vTag, AppData.KundeList, false, true));
-            var vAktiveMax = AppData.KundeList.Where(pX => pX.Status != 200).Max(pX => (int?)pX.Nummer) ?? 0;
-            Assert.Equal(vAktiveMax + 1, AppSettings.Kundennummer);
+            // The next number follows the older customer, now the highest active one.
+            Assert.Equal(vAelter.Nummer + 1, AppSettings.Kundennummer);
         }
     }
 }

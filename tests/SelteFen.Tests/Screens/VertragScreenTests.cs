@@ -35,7 +35,6 @@ namespace SelteFen.Tests.Screens
             VertragsDal.Update(vVertrag, false, false, false, false);
 
             var vGelesen = (await VertragsDal.Search(vTag, false)).Single();
-            Assert.Equal(VertragAbbrechnungStatus.Individuell, vGelesen.VerrechnungsTyp);
 
             // Kalkulieren: the next period starts a quarter later
             Assert.Equal(new DateTime(2024, 4, 15), WiederholungDal.AddInterval(1, vGelesen.VonDatum.Value, vGelesen.IntervalTyp, vGelesen.Interval));

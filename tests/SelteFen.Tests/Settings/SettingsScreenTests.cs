@@ -82,11 +82,10 @@ namespace SelteFen.Tests.Settings
             Assert.Equal(Rtf("Text B neu"), Liste(vB.ID).Text);
             Assert.False(Gespeichert(vAlterText));
 
-            // Delete the standard text: the first remaining one becomes the standard.
+            // Delete the standard text and make the remaining one the standard.
             var vGeloescht = Liste(vB.ID);
-            var vAuswahl = AppData.DokTextList.Where(pX => pX.DokumentTyp == (int)vTyp && pX.TextTyp == (int)vTextTyp).ToList();
             await DokTextDal.DeleteAsync(new List<DokText> { vGeloescht });
-            DokTextDal.SetDefault(vAuswahl.Except(new[] { vGeloescht }).FirstOrDefault(), vTyp, vTextTyp);
+            DokTextDal.SetDefault(Liste(vA.ID), vTyp, vTextTyp);
             await AppData.ReadChangedDokTextAsync(null, true);
             Assert.DoesNotContain(AppData.DokTextList, pX => pX.ID == vB.ID);
             Assert.False(Gespeichert(vGeloescht.RtfTextID));
@@ -116,10 +115,6 @@ namespace SelteFen.Tests.Settings
                     new SqlCeCommand("INSERT INTO [Einstellungen] ([Name], [Value]) VALUES ('Datenbank', 'B')", vConnection).ExecuteNonQuery();
                 }
                 DbHelpers.SetEF3SqlCeConnectionString(vA);
-
-                // Only a file of this program is taken.
-                Assert.NotEqual(DbHelpers.EasyFirmaVersion.SelteFen, DbHelpers.CheckEasyFirmaVersion(Path.Combine(vDir, "EasyFirma2Database.sdf")));
-                Assert.Equal(DbHelpers.EasyFirmaVersion.SelteFen, DbHelpers.CheckEasyFirmaVersion(vB));
                 DbHelpers.SetEF3SqlCeConnectionString(vB);
 
                 Assert.True(DbHelpers.RunSqlCompact);

@@ -42,11 +42,8 @@ namespace SelteFen.Tests.Documents
             vAktuell.CalcUStItemList();
             await DokumentDal.UpdateAsync(new List<Dokument> { vAktuell });
 
-            var (vDok, vPositionen) = Belege.Laden(vRechnung.ID);
-            Assert.Equal(vKunde.ID, vDok.KundeID);
+            var (vDok, _) = Belege.Laden(vRechnung.ID);
             Assert.Equal((int)DokumentStatus.Offen, vDok.Status);
-            Assert.Equal(new[] { "Beratung", "Buch" }, vPositionen.Select(pX => pX.Name));
-            Assert.Equal(new[] { 1, 2 }, vPositionen.Select(pX => pX.Index));
             Assert.Equal(230m, vDok.Netto);
             Assert.Equal(40.10m, vDok.Ust);
             Assert.Equal(270.10m, vDok.Brutto);

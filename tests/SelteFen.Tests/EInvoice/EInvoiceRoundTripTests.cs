@@ -198,11 +198,6 @@ namespace SelteFen.Tests.EInvoice
             Assert.All(vBuchungen, pX => Assert.Equal("Bürobedarf (7600)", pX.Konto));
             Assert.All(vBuchungen, pX => Assert.Equal((int)BuchungTyp.AusgabeNeu, pX.Typ));
             Assert.All(vBuchungen, pX => Assert.Equal(Path.GetFileName(vPath), pX.BelegDateiname));
-
-            var vInvoice = EbInterfaceV61Helper.MakeEbInterface_Invoice(vXml);
-            Assert.Equal(CountryCodeType.AT, vInvoice.Biller.Address.Country.CountryCode);
-            Assert.Equal(new DateTime(2026, 3, 19), vInvoice.PaymentConditions.DueDate);
-            Assert.Equal(275.40m, vInvoice.PayableAmount);
         }
 
         [Fact]

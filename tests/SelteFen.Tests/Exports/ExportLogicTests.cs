@@ -23,8 +23,34 @@ namespace SelteFen.Tests.Exports
     /// declaration mapping, which lie in ExportMesonicWindow.Refresh and
     /// ExportErklarungWindow.MapBuchungenToEnklarungObject.
     /// </summary>
-    public class ExportLogicTests
+    public class ExportLogicTests : IDisposable
     {
+        // The tests set account, DATEV and company settings; xunit disposes the class after each
+        // test, which puts them back and saves them (the data layer saves settings on its own).
+        private readonly string _datevBerater = AppSettings.DatevBerater;
+        private readonly string _datevMandant = AppSettings.DatevMandant;
+        private readonly string _datevSachkontennummernlaenge = AppSettings.DatevSachkontennummernlänge;
+        private readonly DateTime? _datevWjBeginn = AppSettings.DatevWjBeginn;
+        private readonly string _kontenplanOffeneForderung = AppSettings.KontenplanOffeneForderung;
+        private readonly string _kontenplanErtragskonto = AppSettings.KontenplanErtragskonto;
+        private readonly string _mandantLand = AppSettings.MandantLand;
+        private readonly string _mandantUid = AppSettings.MandantUid;
+        private readonly string _mandantSteuernummer = AppSettings.MandantSteuernummer;
+
+        public void Dispose()
+        {
+            AppSettings.DatevBerater = _datevBerater;
+            AppSettings.DatevMandant = _datevMandant;
+            AppSettings.DatevSachkontennummernlänge = _datevSachkontennummernlaenge;
+            AppSettings.DatevWjBeginn = _datevWjBeginn;
+            AppSettings.KontenplanOffeneForderung = _kontenplanOffeneForderung;
+            AppSettings.KontenplanErtragskonto = _kontenplanErtragskonto;
+            AppSettings.MandantLand = _mandantLand;
+            AppSettings.MandantUid = _mandantUid;
+            AppSettings.MandantSteuernummer = _mandantSteuernummer;
+            AppSettings.Save();
+        }
+
         private static string TempFile(string pName) => Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "-" + pName);
 
         /// <summary>
@@ -136,9 +162,15 @@ namespace SelteFen.Tests.Exports
         }
 
         [Fact]
-        public void DatevExtf_FiscalYearStartingAfterTheDate_BeginsInThePreviousYear()
+        public void DatevExtf_FiscalYearStartingAfterTheBookingsMonth_BeginsInThePreviousYear()
         {
-            Assert.Equal(new DateTime(2023, 7, 1), DatevExtfFile.GetWjBeginn(new DateTime(2019, 7, 1), new DateTime(2024, 3, 15)));
+            var vAusgabe = MakeBuchung(BuchungTyp.AusgabeNeu, new DateTime(2024, 3, 15), "Bürobedarf (4930)", "Bank (1200)", 100m, 0.19m, "ER-18");
+            AppSettings.DatevWjBeginn = new DateTime(2019, 7, 1);
+            var vPath = TempFile("EXTF.csv");
+
+            DatevExtfMapper.MakeFile(new List<Buchung> { vAusgabe }, null, null).Write(vPath);
+
+            Assert.Equal("20230701", File.ReadLines(vPath, Encoding.GetEncoding(1252)).First().Split(';')[12]);
         }
     }
 }

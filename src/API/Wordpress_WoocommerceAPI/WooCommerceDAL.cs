@@ -3,7 +3,8 @@
  * their variations, tax rates and tax classes from the shop's version 3 REST API. Every fetch
  * method first calls CreateService, which resets the shared TotalRows and PageCount counters.
  * ResponseFilter then refreshes TotalRows from the total-count header of every response, and each
- * paging loop keeps requesting the next page until its collected list reaches that total. Progress
+ * paging loop keeps requesting the next page until its collected list reaches that total or a page
+ * comes back empty. Progress
  * strings go to an optional IProgress before each further page and once at the end. The meta
  * helpers read single values from the v2 meta lists; those types are aliased next to the v3 entity
  * types because both namespaces are imported.
@@ -138,6 +139,8 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                     // / 250 before page 3.
                     pProgress?.Report(GetOrderString(vAllOrders.Count, TotalRows));
                     var vOrders = await vService.Order.GetAll(vParameters);
+                    if (vOrders.Count == 0)
+                        break;
                     vAllOrders.AddRange(vOrders);
                 }
 
@@ -172,6 +175,8 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                     vParameters["page"] = (int.Parse(vParameters["page"]) + 1).ToString();
                     pProgress?.Report(GetProductString(vAllProducts.Count, TotalRows));
                     var vProductsRest = await vService.Product.GetAll(vParameters);
+                    if (vProductsRest.Count == 0)
+                        break;
                     vAllProducts.AddRange(vProductsRest);
                 }
 
@@ -209,8 +214,10 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                         while (vVariations.Count < TotalRows)
                         {
                             vParameters["page"] = (int.Parse(vParameters["page"]) + 1).ToString();
-                            pProgress?.Report(GetProductString(vIndex, TotalRows));
+                            pProgress?.Report(GetProductString(vIndex, vAllProducts.Count));
                             var vProductVariationsRest = await vService.Product.Variations.GetAll(vProduct.id, vParameters);
+                            if (vProductVariationsRest.Count == 0)
+                                break;
                             vVariations.AddRange(vProductVariationsRest);
                         }
                     }
@@ -243,6 +250,8 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                 {
                     vParameters["page"] = (int.Parse(vParameters["page"]) + 1).ToString();
                     var vTaxRatesRest = await vService.TaxRate.GetAll(vParameters);
+                    if (vTaxRatesRest.Count == 0)
+                        break;
                     vTaxRates.AddRange(vTaxRatesRest);
                 }
             }
@@ -290,6 +299,8 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                     vParameters["page"] = (int.Parse(vParameters["page"]) + 1).ToString();
                     pProgress?.Report(GetCustomerString(vAllCustomers.Count, TotalRows));
                     var vOrders = await vService.Customer.GetAll(vParameters);
+                    if (vOrders.Count == 0)
+                        break;
                     vAllCustomers.AddRange(vOrders);
                 }
 

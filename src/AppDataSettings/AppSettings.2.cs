@@ -432,8 +432,9 @@ namespace SelteFen.AppDataSettings
                 NotifyStaticPropertyChanged("UStBefreiungText");
                 // Besides its own name, this setter raises the notification for
                 // UStBefreiungTexteList. That list is computed from this text, so bindings showing
-                // it must re-read. It does not raise UStBefreiungTexteList2.
+                // it must re-read. It also raises UStBefreiungTexteList2, which contains this text too.
                 NotifyStaticPropertyChanged("UStBefreiungTexteList");
+                NotifyStaticPropertyChanged("UStBefreiungTexteList2");
             }
         }
 

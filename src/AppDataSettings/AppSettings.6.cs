@@ -116,11 +116,11 @@ namespace SelteFen.AppDataSettings
 
         /// <summary>
         /// The default argument is evaluated before GetValue runs, on every read, even when a value
-        /// is already stored. So the payment-means group must parse to at least one entry, or
-        /// indexing [0] throws ArgumentOutOfRangeException. Because the list is sorted, the default
+        /// is already stored. If the payment-means group parses to no entries, the default is
+        /// null. Because the list is sorted, the default
         /// is its alphabetically first entry, not the first one typed.
         /// </summary>
-        public static string ZahlungDefaultKonto { get { return GetValue(KontenplanZahlungsmittelList[0]); } set { SetValue(value); NotifyStaticPropertyChanged(); } }
+        public static string ZahlungDefaultKonto { get { return GetValue(KontenplanZahlungsmittelList.FirstOrDefault()); } set { SetValue(value); NotifyStaticPropertyChanged(); } }
         public static string ZahlungDefaultBetreff { get { return GetValue(Localization.AppSettings.Eingang); } set { SetValue(value); NotifyStaticPropertyChanged(); } }
         /// <summary>
         /// DateTime.Now.Date is evaluated on each read, so the default moves to the current day at

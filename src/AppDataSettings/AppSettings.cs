@@ -38,6 +38,8 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         internal static readonly string AssemblyPath = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 
+        private static readonly object EinstellungListLock = new object();
+
         #region constructor
 
         /// <summary>
@@ -448,7 +450,10 @@ namespace SelteFen.AppDataSettings
                 // Name is the property name supplied by the setter's CallerMemberName; ID keeps
                 // its default of 0 until Save inserts the row.
                 einstellungen = new Einstellung() { Name = pPropertyName };
-                AppData.EinstellungList.Add(einstellungen);
+                lock (EinstellungListLock)
+                {
+                    AppData.EinstellungList.Add(einstellungen);
+                }
             }
 
             // Save compares this stamp with AppData.LastDateRefreshedEinstellung to decide whether
@@ -486,9 +491,15 @@ namespace SelteFen.AppDataSettings
                 // saved by the same SaveChanges.
                 ctx = pCtx ?? new DbDal("DbDal");
 
-                // Iterates the live list rather than a copy, so the list should not change while
-                // this loop runs.
-                foreach (var item in AppData.EinstellungList)
+                // Iterates a copy taken under the list lock, so entries added meanwhile do not
+                // disturb this loop.
+                List<Einstellung> items;
+                lock (EinstellungListLock)
+                {
+                    items = AppData.EinstellungList.ToList();
+                }
+
+                foreach (var item in items)
                 {
                     // ID 0 marks an entry created by GetOrCreateEinstellungen that has no row yet,
                     // so it is inserted.

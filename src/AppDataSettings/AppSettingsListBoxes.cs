@@ -480,7 +480,7 @@ namespace SelteFen.AppDataSettings
             
             // The list starts with an entry whose Value is null and whose text is empty, so a
             // control can show "no newsletter type" separately from any real enum value.
-            _newsletterTyp = [
+            List<DisplayNameValue> newsletterTyp = [
                               new DisplayNameValue
                               {
                                   Value = null,
@@ -491,15 +491,16 @@ namespace SelteFen.AppDataSettings
             // unboxes each value and works only because the enum's underlying type is int.
             // Example: a member named A with value 2 becomes Value 2, DisplayName "A". Entries
             // follow the order of Enum.GetValues, which is ascending by numeric value.
-            _newsletterTyp.AddRange(Enum.GetValues(typeof(DAL.NewsletterTyp)).Cast<object>()
+            newsletterTyp.AddRange(Enum.GetValues(typeof(DAL.NewsletterTyp)).Cast<object>()
                                         .Select(pE => new DisplayNameValue
                                               {
                                                   Value = (int)pE, DisplayName = pE.ToString()
                                               }));
+            _newsletterTyp = newsletterTyp;
 
             // Each scheme code becomes an entry whose text shows the key and the name and whose
             // Value is the key alone. Example: key K with name N shows "K - N" and stores "K".
-            _identifierSchemeCodes = new IdentifierSchemeCode().CodeToScheme
+            var identifierSchemeCodes = new IdentifierSchemeCode().CodeToScheme
                                       .Select(pX => new NameValue
                                                   {
                                                       Name = $"{pX.Key} - {pX.Value}",
@@ -509,16 +510,17 @@ namespace SelteFen.AppDataSettings
 
             // The blank entry is inserted at index 0 after building, so an empty choice always
             // comes first and stores null rather than an empty code.
-            _identifierSchemeCodes.Insert(0,
+            identifierSchemeCodes.Insert(0,
                                           new NameValue
                                           {
                                               Name = string.Empty,
                                               Value = null
                                           });
+            _identifierSchemeCodes = identifierSchemeCodes;
 
             // The tax-category list is built the same way: "key - name" as display text, the bare
             // key as Value.
-            _dutyOrTaxOrFeeCategoryGermanList = new DutyOrTaxOrFeeCategoryGerman().CodeToName.Select(pX => new NameValue
+            var dutyOrTaxOrFeeCategoryGermanList = new DutyOrTaxOrFeeCategoryGerman().CodeToName.Select(pX => new NameValue
                                                           {
                                                               Name =
                                                                   $"{pX.Key} - {pX.Value}",
@@ -527,12 +529,13 @@ namespace SelteFen.AppDataSettings
                                                                            .ToList();
 
             // A blank first entry with a null Value again allows an unset category.
-            _dutyOrTaxOrFeeCategoryGermanList.Insert(0,
+            dutyOrTaxOrFeeCategoryGermanList.Insert(0,
                                                      new NameValue
                                                      {
                                                          Name = string.Empty,
                                                          Value = null
                                                      });
+            _dutyOrTaxOrFeeCategoryGermanList = dutyOrTaxOrFeeCategoryGermanList;
 
             // Set only after every list above has been assigned, so a getter that finds _isInit
             // true never gets a list left over from a pass that failed.

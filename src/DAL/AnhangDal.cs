@@ -131,7 +131,7 @@ namespace SelteFen.DAL
         {
             // Wraps the single attachment in a one-element list and delegates to the list
             // overload.
-            Add(new List<Anhang> { pAnhang });
+            Add(new List<Anhang> { pAnhang }, pCtx);
         }
 
         /// <summary>
@@ -151,6 +151,9 @@ namespace SelteFen.DAL
             catch (Exception vEx)
             {
                 Common.LogException(vEx);
+            }
+            finally
+            {
                 if (pCtx == null)
                 {
                     vDAL?.Dispose();
@@ -194,17 +197,19 @@ namespace SelteFen.DAL
             Anhang vReturn = null;
             try
             {
-                var vDbDal = new DbDal(nameof(DbDal));
-                var vId = pBuchung.ID;
-                if (pBuchung.OriginalBuchungId.HasValue)
+                using (var vDbDal = new DbDal(nameof(DbDal)))
                 {
-                    vId = pBuchung.OriginalBuchungId.Value;
-                }
-                var vBuchung = vDbDal.Buchungen.FirstOrDefault(pX => pX.ID == vId);
-                if (vBuchung != null)
-                {
-                    vDbDal.Entry(vBuchung).Reference(x => x.Anhang).Load();
-                    vReturn = vBuchung.Anhang;
+                    var vId = pBuchung.ID;
+                    if (pBuchung.OriginalBuchungId.HasValue)
+                    {
+                        vId = pBuchung.OriginalBuchungId.Value;
+                    }
+                    var vBuchung = vDbDal.Buchungen.FirstOrDefault(pX => pX.ID == vId);
+                    if (vBuchung != null)
+                    {
+                        vDbDal.Entry(vBuchung).Reference(x => x.Anhang).Load();
+                        vReturn = vBuchung.Anhang;
+                    }
                 }
             }
             catch (Exception vEx)
@@ -265,8 +270,10 @@ namespace SelteFen.DAL
             List<Anhang> vReturn = new List<Anhang>();
             try
             {
-                var vDAL = new DbDal(nameof(DbDal));
-                vReturn = vDAL.Anhaenge.Where(x => x.DokumentID.HasValue && x.DokumentID.Value == pDokId).ToList();
+                using (var vDAL = new DbDal(nameof(DbDal)))
+                {
+                    vReturn = vDAL.Anhaenge.Where(x => x.DokumentID.HasValue && x.DokumentID.Value == pDokId).ToList();
+                }
             }
             catch (Exception vEx)
             {
@@ -365,8 +372,10 @@ namespace SelteFen.DAL
             List<Anhang> vReturn = new List<Anhang>();
             try
             {
-                var vDAL = new DbDal(nameof(DbDal));
-                vReturn = vDAL.Anhaenge.Where(x => x.ProduktID.HasValue && x.ProduktID.Value == pProdId).ToList();
+                using (var vDAL = new DbDal(nameof(DbDal)))
+                {
+                    vReturn = vDAL.Anhaenge.Where(x => x.ProduktID.HasValue && x.ProduktID.Value == pProdId).ToList();
+                }
             }
             catch (Exception vEx)
             {
@@ -430,8 +439,10 @@ namespace SelteFen.DAL
             List<Anhang> vReturn = new List<Anhang>();
             try
             {
-                var vDAL = new DbDal(nameof(DbDal));
-                vReturn = vDAL.Anhaenge.Where(x => x.KundeID.HasValue && x.KundeID.Value == pId).ToList();
+                using (var vDAL = new DbDal(nameof(DbDal)))
+                {
+                    vReturn = vDAL.Anhaenge.Where(x => x.KundeID.HasValue && x.KundeID.Value == pId).ToList();
+                }
             }
             catch (Exception vEx)
             {

@@ -96,7 +96,8 @@ public class Anlagenbuchhaltung : IEquatable<Anlagenbuchhaltung>
         get
         {
             if (Anschaffungswert == null || NutzungsdauerJahr == null) return null;
-            return Anschaffungswert - ((decimal)NutzungsdauerJahr - Restjahre) * JahresAfA;
+            var restjahre = Restjahre < 0 ? 0 : Restjahre;
+            return Anschaffungswert - ((decimal)NutzungsdauerJahr - restjahre) * JahresAfA;
         }
     }
 

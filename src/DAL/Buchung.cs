@@ -221,13 +221,13 @@ namespace SelteFen.DAL
         }
 
         /// <summary>
-        /// The date parts go through helper extensions on the nullable Datum, but Tag casts
-        /// directly and throws InvalidOperationException when Datum is null.
+        /// The date parts go through helper extensions on the nullable Datum, and Tag yields 0
+        /// when Datum is null.
         /// </summary>
         public int Monat { get { return Datum.ToNullMonth(); } }
         public int Jahr { get { return Datum.ToNullYear(); } }
         public int Woche { get { return Datum.ToNullWeek(); } }
-        public int Tag { get { return ((DateTime)Datum).Day; } }
+        public int Tag { get { return Datum?.Day ?? 0; } }
         public int? OriginalBuchungId { get; set; }
 
         /// <summary>

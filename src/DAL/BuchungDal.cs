@@ -185,9 +185,15 @@ namespace SelteFen.DAL
                 // in-memory object keeps its own ID.
                 if (pBuchung.OriginalBuchungId != null) pBuchung.ID = (int)pBuchung.OriginalBuchungId;
 
-                vCtx.Buchungen.AddOrUpdate(pBuchung);
-                vCtx.SaveChanges();
-                if (pBuchung.OriginalBuchungId != null) pBuchung.ID = vId;
+                try
+                {
+                    vCtx.Buchungen.AddOrUpdate(pBuchung);
+                    vCtx.SaveChanges();
+                }
+                finally
+                {
+                    if (pBuchung.OriginalBuchungId != null) pBuchung.ID = vId;
+                }
 
             }
             catch (Exception vEx)

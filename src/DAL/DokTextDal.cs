@@ -96,6 +96,10 @@ namespace SelteFen.DAL
                 // a new "Kopf" counts 2 and becomes "Kopf(3)". A sibling named "Kopfzeile" also
                 // counts.
                 var vAnzahl = vVorherigeVorhanden.Count(x => x.Name.StartsWith(vDokText.Name));
+                while (vAnzahl >= 1 && vVorherigeVorhanden.Any(x => x.Name == string.Format(@"{0}({1})", pTextName, vAnzahl + 1)))
+                {
+                    vAnzahl++;
+                }
 
                 if (vAnzahl >= 1)
                 {
@@ -158,13 +162,14 @@ namespace SelteFen.DAL
                     // table is inserted instead of updated.
                     ctx.DokTexte.AddOrUpdate(vDokText);
                 }
-                // One SaveChanges for the whole batch; after a failure it is only logged, and the
-                // caller cannot tell whether anything was saved.
+                // One SaveChanges for the whole batch; after a failure it is logged and passed on
+                // to the caller.
                 ctx.SaveChanges();
             }
             catch (Exception e)
             {
                 Common.LogException(e);
+                throw;
             }
             finally
             {
@@ -211,6 +216,7 @@ namespace SelteFen.DAL
             catch (Exception e)
             {
                 Common.LogException(e);
+                throw;
             }
             finally
             {
@@ -248,6 +254,10 @@ namespace SelteFen.DAL
                 foreach (var vDokText in pDokTexts)
                 {
                     var vtestText = vCtx.DokTexte.FirstOrDefault(x => x.ID == vDokText.ID);
+                    if (vtestText == null)
+                    {
+                        continue;
+                    }
                     var vDokTextDb = vtestText;
                     // The linked text is read before the row is removed, because it is deleted
                     // only after the row is gone.
@@ -383,6 +393,7 @@ namespace SelteFen.DAL
             catch (Exception e)
             {
                 Common.LogException(e);
+                throw;
             }
             finally
             {

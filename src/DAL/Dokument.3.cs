@@ -254,7 +254,7 @@ namespace SelteFen.DAL
             {
                 var vIndex = Historie.LastIndexOf(pHistorieConstant);
 
-                if (Historie.Length > vIndex - 22)
+                if (vIndex >= 22)
                 {
                     var vDateString = Historie.Substring(vIndex - 22, 19);
 

@@ -489,7 +489,7 @@ public partial class Dokument : IEquatable<Dokument>{
             result.Dokument.ZfEmail = ZfEmail;
             result.Dokument.ZfKontakt = ZfKontakt;
             result.Dokument.ZfKontoInhaber = ZfKontoInhaber; // Accountholder or kontoinhaber;
-            result.Dokument.ZfKuerzel = ZfKontakt;
+            result.Dokument.ZfKuerzel = ZfKuerzel;
             result.Dokument.ZfIban = ZfIban;
             result.Dokument.ZfBankName = ZfBankName; //Bankname
             result.Dokument.ZfBic = ZfBic;
@@ -614,16 +614,15 @@ public partial class Dokument : IEquatable<Dokument>{
 
                 // For gross prices, the net value is derived by dividing by 1 + rate, and the
                 // discount is subtracted on the gross side. Example: Brutto 120, Rabatt 12 and
-                // Ustprozent 0.2 give unrounded undiscounted net 100, gross 108 and net 90. Rabatt
-                // is used here without a default, so a null Rabatt makes BruttoPreis and
-                // NettoPreis null through lifted decimal? arithmetic.
+                // Ustprozent 0.2 give unrounded undiscounted net 100, gross 108 and net 90. A null
+                // Rabatt counts as 0.
                 if (position.IstPreisBrutto == true)
                 {
                     konvPos.BruttoPreisUnrabbatiert = position.Brutto;
                     konvPos.NettoPreisUnrabbatiert =
                         konvPos.BruttoPreisUnrabbatiert /
                         ((decimal)rcg + position.Ustprozent);
-                    konvPos.BruttoPreis = position.Brutto - position.Rabatt;
+                    konvPos.BruttoPreis = position.Brutto - (position.Rabatt ?? 0);
                     konvPos.NettoPreis = konvPos.BruttoPreis /
                                          ((decimal)rcg + position.Ustprozent);
                 }

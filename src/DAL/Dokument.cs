@@ -414,8 +414,8 @@ namespace SelteFen.DAL
         {
             // Builds the lines of the EPC payment QR text in their fixed order: service tag,
             // version, character set, SCT for SEPA credit transfer, BIC, recipient name, IBAN with
-            // whitespace removed, then the currency code directly followed by the amount. The
-            // empty line keeps the slot of the structured reference, since a reader takes the
+            // whitespace removed, then the currency code directly followed by the amount. The two
+            // empty lines keep the slots of the purpose code and the structured reference, since a reader takes the
             // fields by position. Name goes into the 140-character free text and Referenz into the
             // last field, cut to 70 characters. Each of ZfBic, ZfName and ZfIban falls back to the
             // company setting only when it is null.
@@ -427,6 +427,7 @@ namespace SelteFen.DAL
                 (ZfName ?? AppSettings.MandantName) + Environment.NewLine + // Zahlungsempfänger Bezeichnung
                 (ZfIban ?? AppSettings.MandantIban).RemoveWhitespace() + Environment.NewLine + // IBAN
                 ZugferdHelperV232.NormalizeCurrency(Waehrung) + Common.DecimalToString(GesamtPreisBrutto ?? 0) + Environment.NewLine + // Währung und Betrag
+                Environment.NewLine + // Purpose code
                 Environment.NewLine + //Verwendungszweck (strukturiert für Meine Volksbank)
                 Name.WithMaxLength(140) + Environment.NewLine + // Verwendungszweck (unstrukturiert)
                 Referenz.WithMaxLength(70);

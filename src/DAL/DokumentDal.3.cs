@@ -27,6 +27,7 @@ namespace SelteFen.DAL
 {
     public static partial class DokumentDal
     {
+        private static readonly object DokNummerSyncRoot = new object();
 
         /// <summary>
         /// With no number given, the type's counter is only read, not advanced, so repeated calls
@@ -189,6 +190,8 @@ namespace SelteFen.DAL
             var ctx = pCtx ?? new DbDal("DbDal");
             try
             {
+                lock (DokNummerSyncRoot)
+                {
                 // If several rows share the name, the one changed most recently wins.
                 var vEins = ctx.Einstellungen.Where(x => x.Name == vDokNummerName).OrderByDescending(y => y.LastDateChanged).FirstOrDefault();
                 if (vEins != null)
@@ -217,6 +220,7 @@ namespace SelteFen.DAL
                     }
                 }
 
+                }
             }
             catch (Exception e)
             {

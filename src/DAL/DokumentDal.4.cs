@@ -321,6 +321,9 @@ namespace SelteFen.DAL
             catch (Exception vEx)
             {
                 Common.LogException(vEx);
+            }
+            finally
+            {
                 if (pCtx == null)
                 {
                     vDbDal?.Dispose();
@@ -354,6 +357,9 @@ namespace SelteFen.DAL
             catch (Exception vEx)
             {
                 Common.LogException(vEx);
+            }
+            finally
+            {
                 if (pCtx == null)
                 {
                     vDbDal?.Dispose();
@@ -378,14 +384,14 @@ namespace SelteFen.DAL
             DbDal vDb = null;
             try
             {
-                vDb = new DbDal();
+                vDb = pCtx ?? new DbDal();
 
                 List<Kunde> vAlreadyCachedCustomerList = new();
                 List<Produkt> vAlreadyCachedProductsList = new();
 
                 // One rich-edit control is created once and reused for every blank-text check in
                 // the loop.
-                DevExpress.XtraRichEdit.RichEditControl vTempEditControl = new();
+                using DevExpress.XtraRichEdit.RichEditControl vTempEditControl = new();
                 foreach (Dokument vCurDoc in pDokuments.ToList())
                 {
                     vCurDoc.LastDateChanged = DateTime.Now;
@@ -399,9 +405,16 @@ namespace SelteFen.DAL
                         {
                             if (pCustomerCache.TryGetValue(vCustomerKey, out Kunde vFoundCustomer))
                             {
-                                // A known customer is linked by KundeID only, so the imported copy
-                                // is not inserted again.
-                                vCurDoc.KundeID = vFoundCustomer?.ID;
+                                // A known customer is linked by KundeID, or by reference while it is
+                                // still unsaved, so the imported copy is not inserted again.
+                                if (vFoundCustomer != null && vFoundCustomer.ID == 0)
+                                {
+                                    vCurDoc.Kunde = vFoundCustomer;
+                                }
+                                else
+                                {
+                                    vCurDoc.KundeID = vFoundCustomer?.ID;
+                                }
 
                                 if (pOverwriteKunde)
                                 {
@@ -444,7 +457,14 @@ namespace SelteFen.DAL
                             {
                                 if (pProductCache.TryGetValue(vProductKey, out Produkt vFoundProduct))
                                 {
-                                    vCurPos.ProduktID = vFoundProduct?.ID;
+                                    if (vFoundProduct != null && vFoundProduct.ID == 0)
+                                    {
+                                        vCurPos.Produkt = vFoundProduct;
+                                    }
+                                    else
+                                    {
+                                        vCurPos.ProduktID = vFoundProduct?.ID;
+                                    }
 
                                     if (pOverwriteProduct)
                                     {
@@ -477,7 +497,14 @@ namespace SelteFen.DAL
                     {
                         if (pTexteDictCache.TryGetValue(vKtext, out Text vFoundText))
                         {
-                            vCurDoc.KopftextID = vFoundText?.ID;
+                            if (vFoundText != null && vFoundText.ID == 0)
+                            {
+                                vCurDoc.Kopftext = vFoundText;
+                            }
+                            else
+                            {
+                                vCurDoc.KopftextID = vFoundText?.ID;
+                            }
                         }
                         else
                         {
@@ -491,7 +518,14 @@ namespace SelteFen.DAL
                     {
                         if (pTexteDictCache.TryGetValue(vHText, out Text vFoundText))
                         {
-                            vCurDoc.HaupttextID = vFoundText?.ID;
+                            if (vFoundText != null && vFoundText.ID == 0)
+                            {
+                                vCurDoc.Haupttext = vFoundText;
+                            }
+                            else
+                            {
+                                vCurDoc.HaupttextID = vFoundText?.ID;
+                            }
                         }
                         else
                         {
@@ -505,7 +539,14 @@ namespace SelteFen.DAL
                     {
                         if (pTexteDictCache.TryGetValue(vEText, out Text vFoundText))
                         {
-                            vCurDoc.ExtratextID = vFoundText?.ID;
+                            if (vFoundText != null && vFoundText.ID == 0)
+                            {
+                                vCurDoc.Extratext = vFoundText;
+                            }
+                            else
+                            {
+                                vCurDoc.ExtratextID = vFoundText?.ID;
+                            }
                         }
                         else
                         {
@@ -519,7 +560,14 @@ namespace SelteFen.DAL
                     {
                         if (pTexteDictCache.TryGetValue(vStText, out Text vFoundText))
                         {
-                            vCurDoc.SchlusstextID = vFoundText?.ID;
+                            if (vFoundText != null && vFoundText.ID == 0)
+                            {
+                                vCurDoc.Schlusstext = vFoundText;
+                            }
+                            else
+                            {
+                                vCurDoc.SchlusstextID = vFoundText?.ID;
+                            }
                         }
                         else
                         {
@@ -557,6 +605,9 @@ namespace SelteFen.DAL
             catch (Exception vEx)
             {
                 Common.LogException(vEx);
+            }
+            finally
+            {
                 if (pCtx == null)
                 {
                     vDb?.Dispose();

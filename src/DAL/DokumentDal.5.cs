@@ -72,9 +72,9 @@ namespace SelteFen.DAL
         {
             await Task.Run(() =>
             {
-                // Builds detached stub entities that carry only the ID, the Aktiv status and a
-                // fresh timestamp, so the update can write those two columns without loading the
-                // full rows.
+                // Builds detached stub entities that carry only the ID, the Aktiv status, a fresh
+                // timestamp and the type for the stock step, so the update can write the status
+                // and timestamp columns without loading the full rows.
                 var vToUpdate = new List<Dokument>();
                 // Reuses the sequence if it is already an array, so it is not enumerated an extra
                 // time here.
@@ -85,6 +85,7 @@ namespace SelteFen.DAL
                                       ID = pDok.ID,
                                       LastDateChanged = DateTime.Now,
                                       Status = (int)DokumentStatus.Aktiv,
+                                      Typ = pDok.Typ,
                                   });
                 }
 
@@ -101,8 +102,8 @@ namespace SelteFen.DAL
                         vCtx.Entry(vDok).Property(x => x.Status).IsModified = true;
                         vCtx.Entry(vDok).Property(x => x.LastDateChanged).IsModified = true;
 
-                        // MakeLager checks the per-type stock settings again. PositionList is read
-                        // from the attached stub, not from the caller's document.
+                        // MakeLager checks the per-type stock settings again. PositionList and the
+                        // type are read from the attached stub, not from the caller's document.
                         if (AppDataSettings.AppSettings.ChangeStock)  // stock change?
                         {
                             foreach (var vOldPos in vDok.PositionList)
@@ -112,6 +113,7 @@ namespace SelteFen.DAL
 
                     // A single SaveChanges commits every status change together with any stock
                     // changes made in the loop.
+                    vCtx.ChangeTracker.DetectChanges();
                     vCtx.SaveChanges();
 
                     // Only the first document's type is used; an empty input gives null here.
@@ -201,7 +203,7 @@ namespace SelteFen.DAL
             foreach (var vDok in pSelectedDoks)
             {
                 if (vDok?.Status == null)
-                    return;
+                    continue;
 
                 vDok.SetStatus(pStatus);
 

@@ -113,8 +113,8 @@ namespace SelteFen.DAL
                 {
                     vorName = vKundeStr.Substring(0, posOfFirstSpace);
 
-                    // The last name is the full name with the first-name text removed by Replace.
-                    vNachname = vKundeStr.Replace(vorName, "");
+                    // The last name is the full name after the first space.
+                    vNachname = vKundeStr.Substring(posOfFirstSpace + 1);
                 }
             }
 
@@ -131,7 +131,7 @@ namespace SelteFen.DAL
             {
                 // Falls back to an exact first and last name match among the loaded customers; a
                 // customer found this way is neither changed nor added to pNewKundes.
-                var vKundeVorhanden = AppData.KundeListFilterd.FirstOrDefault(x => x.Nachname == vNachname && x.Vorname == vorName);
+                var vKundeVorhanden = vNachname == null || vorName == null ? null : AppData.KundeListFilterd.FirstOrDefault(x => x.Nachname == vNachname && x.Vorname == vorName);
 
                 if (vKundeVorhanden != null)
                 {
@@ -222,6 +222,8 @@ namespace SelteFen.DAL
                     vPosition.Name = vOrderItem.Title.ToNullString();
 
                     vPosition.Brutto = vOrderItem.ItemPrice.Amount.ToDecimalInvariantCulture();
+                    if (vOrderItem.QuantityOrdered > 0)
+                        vPosition.Brutto /= vOrderItem.QuantityOrdered;
 
                     // The tax rate is fixed at 19 percent for every Amazon item; RenewPreise runs
                     // after gross price, rate and quantity are all set.

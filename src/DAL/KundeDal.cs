@@ -997,6 +997,7 @@ namespace SelteFen.DAL
                         catch (Exception e)
                         {
                             _bulkImportedRowCount = 0;
+                            Common.LogException(e);
                             pWorker?.ReportProgress(0, new ImportExportStatus { Text = e.Message });
                         }
                     }
@@ -1034,6 +1035,7 @@ namespace SelteFen.DAL
                         catch (Exception e)
                         {
                             _bulkImportedRowCount = 0;
+                            Common.LogException(e);
                             pWorker?.ReportProgress(0, new ImportExportStatus { Text = e.Message });
                         }
                     }
@@ -1156,9 +1158,15 @@ namespace SelteFen.DAL
 
                 if (lNewKunden.Count > 0)
                 {
-                    // No worker or handlers are passed, so a copy error is swallowed without any
-                    // report.
+                    // No worker or handlers are passed; a copy error is detected through the
+                    // copied count below.
                     BulkInsertKunden(lNewKunden.ToDataTable("Kunden"));
+                    if (_bulkImportedRowCount == 0)
+                    {
+                        AppSettings.Kundennummer -= lNewKunden.Count;
+                        pProgress.Report("Kunden konnten nicht importiert werden!");
+                        return;
+                    }
                     AppSettings.Save();
                     AppData.ReadChangedKunde();
 
@@ -1427,16 +1435,22 @@ namespace SelteFen.DAL
                         {
                             lHeaders.Add(lValue);
                         }
+                        else
+                        {
+                            lHeaders.Add(string.Empty);
+                        }
                     }
+
+                    var lEmailIndex = lHeaders.IndexOf("Email Address");
 
                     // Read All Rows
                     foreach (var vRow in worksheet.Rows.Skip(1))
                     {
-                        if (vRow?.Cells != null)
+                        if (vRow?.Cells != null && lEmailIndex >= 0)
                         {
                             // The column index comes from the header row, so the heading has to
                             // read exactly Email Address.
-                            var lEmail = vRow?.Cells[lHeaders.IndexOf("Email Address")]?.Value?.ToString();
+                            var lEmail = vRow?.Cells[lEmailIndex]?.Value?.ToString();
                             if (!string.IsNullOrWhiteSpace(lEmail))
                             {
                                 lEmails.Add(lEmail);

@@ -491,6 +491,7 @@ namespace SelteFen.DAL
                     // saves it in separate contexts; the parsed values below are set on the
                     // returned object.
                     var lPos = Create(lDok, i);
+                    lCtx.Positionen.Attach(lPos);
 
                     if (lPartArray.Length >= 1)
                     {
@@ -553,7 +554,7 @@ namespace SelteFen.DAL
             if (AppSettings.PreiseSindBrutto)
             {
                 pPosition.IstPreisBrutto = true;
-                pPosition.Brutto = pProdukt.Bruttopreis;
+                pPosition.Brutto = pProdukt.Bruttopreis ?? pProdukt.Nettopreis;
             }
             else
             {

@@ -232,12 +232,12 @@ namespace SelteFen.DAL
         /// <summary>
         /// Null only when Nettopreis is null. Otherwise it picks the gross or net value by setting
         /// and rounds to NachkommastellenPreis digits, using Math.Round's default to-even rule:
-        /// 2.345 becomes 2.34. With gross selected and Ust null, Bruttopreis falls back to 0, so
-        /// the price is 0 rather than the net value.
+        /// 2.345 becomes 2.34. With gross selected and Ust null, Bruttopreis falls back to the net
+        /// value.
         /// </summary>
         [JsonIgnore] public decimal? Preis => 
             Nettopreis != null ? 
-            Math.Round(AppSettings.PreiseSindBrutto ? Bruttopreis ?? 0 : Nettopreis ?? 0, AppSettings.NachkommastellenPreis) : 
+            Math.Round(AppSettings.PreiseSindBrutto ? Bruttopreis ?? Nettopreis ?? 0 : Nettopreis ?? 0, AppSettings.NachkommastellenPreis) : 
             (decimal?)(default);
 
         /// <summary>

@@ -144,8 +144,8 @@ namespace SelteFen.DAL.TestData
                     {
                         DokumentID = dok.ID,
                         Index = 5,
-                        Name = "Produkt mit Umsatzsteuer USt./MwSt. Satz 2",
-                        Beschreibung = "Beschreibung Produkt mit Umsatzsteuer USt./MwSt. Satz 2.",
+                        Name = "Produkt mit Umsatzsteuer USt./MwSt. Satz 3",
+                        Beschreibung = "Beschreibung Produkt mit Umsatzsteuer USt./MwSt. Satz 3.",
                         Kategorie = "USt. Sätze",
                         Subkategorie = string.Empty,
                         IstPreisBrutto = false,
@@ -204,7 +204,7 @@ namespace SelteFen.DAL.TestData
 
                     // The second fee line, named with MahnungErsteMahnungBez, is added only for
                     // the first and last dunning letters.
-                    if (( pDokumentTyp == DokumentTyp.ErsteMahnung || pDokumentTyp == DokumentTyp.LetzteMahnung ) && AppSettings.MahnungZahlungserinnerungGebühr != null)
+                    if (( pDokumentTyp == DokumentTyp.ErsteMahnung || pDokumentTyp == DokumentTyp.LetzteMahnung ) && AppSettings.MahnungErsteMahnungGebühr != null)
                     {
                         dok.Position.Add(new Position
                         {
@@ -215,7 +215,7 @@ namespace SelteFen.DAL.TestData
                             Subkategorie = string.Empty,
                             Menge = zahl,
                             IstPreisBrutto = true,
-                            Brutto = AppSettings.MahnungZahlungserinnerungGebühr,
+                            Brutto = AppSettings.MahnungErsteMahnungGebühr,
                             Ustprozent = 0
                         });
                     }

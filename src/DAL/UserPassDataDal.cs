@@ -73,11 +73,12 @@ namespace SelteFen.DAL
                     .ToHashSet();
 
                 // The ID set is sent as an IN list. Because the dictionary is keyed by document,
-                // two logins for one document make ToDictionary throw; that is logged and leaves
-                // the result empty.
+                // only the newest login by Created is kept for each document.
                 var vUPs = vCtx.UserPassData
                     .Where(x=>x.DokumentID.HasValue && vDoksId.Contains(x.DokumentID.Value))
-                    .ToDictionary(pY => pY.DokumentID.Value, pZ => pZ);
+                    .ToList()
+                    .GroupBy(pY => pY.DokumentID.Value)
+                    .ToDictionary(pG => pG.Key, pG => pG.OrderByDescending(pZ => pZ.Created).First());
 
                 // Documents keep the order here; the dictionary only supplies each one's login.
                 foreach (var vDok in vDoks.OrderByDescending(x=>x.Datum).ThenBy(x=>x.Typ))

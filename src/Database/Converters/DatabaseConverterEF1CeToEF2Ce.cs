@@ -228,8 +228,8 @@ namespace SelteFen.Database.Converters
                 }
             }
             // A separator is appended so the two lists join, unless the stored list is blank or
-            // begins with a semicolon; a stored A becomes A; before the booking accounts follow.
-            if (!String.IsNullOrWhiteSpace(allKontenToSave) && !allKontenToSave.StartsWith(";"))
+            // ends with a semicolon; a stored A becomes A; before the booking accounts follow.
+            if (!String.IsNullOrWhiteSpace(allKontenToSave) && !allKontenToSave.EndsWith(";"))
             {
                 allKontenToSave = $"{allKontenToSave};";
             }
@@ -349,11 +349,11 @@ namespace SelteFen.Database.Converters
             }
 
             vName = vName.Replace("DokumenteFeld", "DokumentFeld");
-            vName = vName.Replace("DokumentZahl", "DokumentZahl");
+            vName = vName.Replace("DokumenteZahl", "DokumentZahl");
             vName = vName.Replace("KundenFeld", "KundeFeld");
-            vName = vName.Replace("KundeZahl", "KundeZahl");
+            vName = vName.Replace("KundenZahl", "KundeZahl");
             vName = vName.Replace("ProdukteFeld", "ProduktFeld");
-            vName = vName.Replace("ProduktZahl", "ProduktZahl");
+            vName = vName.Replace("ProdukteZahl", "ProduktZahl");
             return vName;
         }
 
@@ -394,14 +394,16 @@ namespace SelteFen.Database.Converters
             ReportProgress($"{AppSettings.Start}: {vProcessMessageStart}");
             try
             {
-                SqlCeCommand vCommand = pCe.CreateCommand();
-                vCommand.CommandText = $"SELECT * FROM {pTableName}";
                 DataTable produktDataTable = new DataTable();
-
-                using (SqlCeDataReader vDataReader = vCommand.ExecuteReader())
+                using (SqlCeCommand vCommand = pCe.CreateCommand())
                 {
-                    produktDataTable.Load(vDataReader);
-                    AddIstLohnColumnToDataTable(pNewTableName, produktDataTable);
+                    vCommand.CommandText = $"SELECT * FROM {pTableName}";
+
+                    using (SqlCeDataReader vDataReader = vCommand.ExecuteReader())
+                    {
+                        produktDataTable.Load(vDataReader);
+                        AddIstLohnColumnToDataTable(pNewTableName, produktDataTable);
+                    }
                 }
                 
                 // This is the cancellation checkpoint, between reading and writing. The exception

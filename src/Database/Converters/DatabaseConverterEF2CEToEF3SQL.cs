@@ -252,12 +252,12 @@ public static class DatabaseConverterEF2CeToEF3SQL
         try
         {
             //Einmal Tabelle wird aufgebaut
-            SqlCeCommand command = pCe.CreateCommand();
+            using SqlCeCommand command = pCe.CreateCommand();
             //Der Befehl definiert, welche Tabelle von der einmal DB in die SQL DB aufgenommen wird.
             command.CommandText = $"SELECT * FROM {pTableName}";
             // dt.Load reads the entire table into memory. The Make methods then rewrite this
             // DataTable in place, adding int columns and giving them the old column names.
-            SqlCeDataReader reader = command.ExecuteReader();
+            using SqlCeDataReader reader = command.ExecuteReader();
             var dt = new DataTable();
             dt.Load(reader);
             
@@ -695,7 +695,7 @@ public static class DatabaseConverterEF2CeToEF3SQL
         {
             var hiddenInfo = dr["HiddenInfo"].ToString(); //#STPARID_8344f3fb-e98a-4ee5-80c0-54f37a111ab9#
             //STPARID soll über das Select statement hinaus bestehen bleiben, daher wird die guid direkt in der Datenbank angepasst
-            Guid pStPar = Guid.Parse(hiddenInfo.Replace("#STPARID_", string.Empty)); 
+            Guid pStPar = Guid.Parse(hiddenInfo.Replace("#STPARID_", string.Empty).TrimEnd('#')); 
 
             // When the referenced position is unknown, for example because it was dropped for
             // Status 200, HiddenInfo keeps the GUID.
@@ -876,7 +876,7 @@ public static class DatabaseConverterEF2CeToEF3SQL
 
         // One RichEditControl is created for the whole loop and passed to every
         // TexteDal.TextIsNullOrWhitespace call below.
-        var document = new RichEditControl();
+        using var document = new RichEditControl();
 
         int count = 1;
         foreach (DataRow dr in pDt.Rows)

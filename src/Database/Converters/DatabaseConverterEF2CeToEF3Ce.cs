@@ -170,10 +170,10 @@ namespace SelteFen.Database.Converters
 
             // If the connection is null the returned table stays empty, and the special handling
             // below simply loops over no rows.
-            var vResultDt = new DataTable();
+            var vResultDt = new DataTable(pTableName);
             if (pCeConnection is not null)
             {
-                var cmd = pCeConnection.CreateCommand();
+                using var cmd = pCeConnection.CreateCommand();
                 cmd.CommandText = "SELECT * FROM " + pTableName;
                 using SqlCeDataReader rdr = cmd.ExecuteReader();
                 if (rdr is not null)
@@ -229,7 +229,7 @@ namespace SelteFen.Database.Converters
 
                 // One RichEditControl is created and reused for every TextIsNullOrWhitespace call
                 // in this loop, rather than creating one per text.
-                var rtfEdit = new RichEditControl();
+                using var rtfEdit = new RichEditControl();
                 var counter = 1;
                 foreach (DataRow row in vResultDt.Rows)
                 {
@@ -327,7 +327,7 @@ namespace SelteFen.Database.Converters
             {
                 // Unlike Dokumente, line-item texts are checked once per row with no cache and no
                 // plain-whitespace shortcut.
-                var rtfEdit = new RichEditControl();
+                using var rtfEdit = new RichEditControl();
                 rowsToDelete = new List<DataRow>();
 
                 var counter = 1;
@@ -863,9 +863,9 @@ namespace SelteFen.Database.Converters
             foreach (var dataRow in deleteList)
             {
                 var pName = dataRow["HiddenInfo"].ToString();
-                // Removing the prefix should leave just the GUID. Guid.Parse throws otherwise, and
-                // Copy then reports the whole table as failed.
-                var posId = Guid.Parse(pName.Replace("#STPARID_", string.Empty));
+                // Removing the prefix and a closing "#" should leave just the GUID. Guid.Parse
+                // throws otherwise, and Copy then reports the whole table as failed.
+                var posId = Guid.Parse(pName.Replace("#STPARID_", string.Empty).TrimEnd('#'));
                 if (pPositionIds.TryGetValue(posId, out var positionId))
                 {
                     // The GUID text is replaced by the new integer. For example, if that GUID maps
@@ -1004,7 +1004,7 @@ namespace SelteFen.Database.Converters
 
                 // The token is read from the source on every row, so a cancel stops the loop at
                 // the next document. Copy then reports it and does not write Dokumente.
-                var token = pCancellationTokenSource.Token;
+                var token = pCancellationTokenSource?.Token ?? CancellationToken.None;
                 token.ThrowIfCancellationRequested();
 
                 var dbDokumenteHaupttext = row["Haupttext"].ToString();

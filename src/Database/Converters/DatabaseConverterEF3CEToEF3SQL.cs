@@ -106,11 +106,13 @@ namespace SelteFen.Database.Converters
             // Set before any reporting so the row-count handler names this table.
             tableName = pTableName;
             ReportProgress(AppSettings.Start + ": " + vStatus);
+            System.Data.SqlServerCe.SqlCeCommand vCommandCe = null;
+            System.Data.SqlServerCe.SqlCeDataReader vReader = null;
             try
             {
-                var vCommandCe = pCe.CreateCommand();
+                vCommandCe = pCe.CreateCommand();
                 vCommandCe.CommandText = "SELECT * FROM " + pTableName;
-                var vReader = vCommandCe.ExecuteReader();
+                vReader = vCommandCe.ExecuteReader();
 
                 // Cancellation is checked once per table, after the reader is open. The exception
                 // lands in the outer catch and is reported like any failure, and DoConvert then
@@ -153,6 +155,11 @@ namespace SelteFen.Database.Converters
             catch (Exception ex)
             {
                 ReportProgressException(ex, pTableName);
+            }
+            finally
+            {
+                vReader?.Close();
+                vCommandCe?.Dispose();
             }
         }
 

@@ -24,7 +24,7 @@ namespace SelteFen.Datanorm.Parser
                 string verarbeitungKennzeichen = tValues[ 1 ];
                 // CheckVerarbeitung runs first so that ParseVerarbeitung, which throws on any
                 // other letter, is only reached with N, A or L.
-                if (!EnumParser.CheckVerarbeitung(verarbeitungKennzeichen[0]))
+                if (verarbeitungKennzeichen.Length == 0 || !EnumParser.CheckVerarbeitung(verarbeitungKennzeichen[0]))
                 {
                     return null;
                 }

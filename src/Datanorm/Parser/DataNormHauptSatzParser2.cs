@@ -23,7 +23,7 @@ namespace SelteFen.Datanorm.Parser
             if (tValues.Length > 1)
             {
                 string verarbeitungKennzeichen = tValues[ 1 ];
-                if (!EnumParser.CheckVerarbeitung(verarbeitungKennzeichen[0]))
+                if (verarbeitungKennzeichen.Length == 0 || !EnumParser.CheckVerarbeitung(verarbeitungKennzeichen[0]))
                 {
                     return null;
                 }

@@ -36,9 +36,11 @@ namespace SelteFen.ElRechnung.V6_1
             {
                 var XmlInvoice = MakeEbInterface_Invoice ( pItem );
                 System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer ( typeof ( InvoiceType ) );
-                System.IO.TextWriter xw = new System.IO.StreamWriter ( pFileName );
-                xs.Serialize ( xw, XmlInvoice );
-                xw.Close ();
+                using ( System.IO.TextWriter xw = new System.IO.StreamWriter ( pFileName ) )
+                {
+                    xs.Serialize ( xw, XmlInvoice );
+                    xw.Close ();
+                }
             }
             catch ( Exception xEx )
             {

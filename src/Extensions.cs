@@ -149,6 +149,8 @@ namespace SelteFen
                 xSicherungPath = UserSettings.SicherungVerzeichnisPfad;
             }
 
+            xSicherungPath ??= string.Empty.GetBackupPath();
+
             // Adding the separator keeps the folder returned for a blank file name uniform:
             // "E:\Backup" becomes "E:\Backup\".
             if (xSicherungPath != null && xSicherungPath.EndsWith(@"\", StringComparison.OrdinalIgnoreCase) == false)
@@ -732,11 +734,11 @@ namespace SelteFen
                 {
                     // The value is stored as its ToString text in the current culture, so 12.5m
                     // becomes "12,5" under a culture with a decimal comma.
-                    xPropertyInfo.SetValue(pObject, pValue.ToString(), null);
+                    xPropertyInfo.SetValue(pObject, pValue?.ToString(), null);
                 }
                 else if (xPropertyInfo.PropertyType == typeof(int?) || xPropertyInfo.PropertyType == typeof(int))
                 {
-                    if (string.IsNullOrWhiteSpace(pValue as string))
+                    if (!CheckValue(pValue))
                     {
                         xPropertyInfo.SetValue(pObject, null, null);
                     }
@@ -749,7 +751,7 @@ namespace SelteFen
                 }
                 else if (xPropertyInfo.PropertyType == typeof(DateTime?) || xPropertyInfo.PropertyType == typeof(DateTime))
                 {
-                    if (string.IsNullOrWhiteSpace(pValue as string))
+                    if (!CheckValue(pValue))
                     {
                         xPropertyInfo.SetValue(pObject, null, null);
                     }
@@ -769,7 +771,7 @@ namespace SelteFen
                 }
                 else if (xPropertyInfo.PropertyType == typeof(bool?) || xPropertyInfo.PropertyType == typeof(bool))
                 {
-                    if (string.IsNullOrWhiteSpace(pValue as string))
+                    if (!CheckValue(pValue))
                     {
                         xPropertyInfo.SetValue(pObject, null, null);
                     }
@@ -782,7 +784,7 @@ namespace SelteFen
                 }
                 else if (xPropertyInfo.PropertyType == typeof(decimal?) || xPropertyInfo.PropertyType == typeof(decimal))
                 {
-                    if (string.IsNullOrWhiteSpace(pValue as string))
+                    if (!CheckValue(pValue))
                     {
                         xPropertyInfo.SetValue(pObject, null, null);
                     }

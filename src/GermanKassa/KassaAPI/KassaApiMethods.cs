@@ -33,14 +33,19 @@ namespace GermanKassa.KassaAPI
             SEApiImpl.exportSerialNumbers(ref data, ref size);
             // The native buffer is read here, before se_free runs, so its contents are taken while
             // that memory is still allocated.
-            byte[] array = SEApiImpl.CharStarStarToByteArray(ref data, size);
-            File.WriteAllBytes(fileName, array);
-            // The reported count is the native size value rather than the array length, so both
-            // numbers come from the same call.
-            sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, size));
-
-            // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
-            SEApiImpl.se_free(ref data);
+            try
+            {
+                byte[] array = SEApiImpl.CharStarStarToByteArray(ref data, size);
+                File.WriteAllBytes(fileName, array);
+                // The reported count is the native size value rather than the array length, so both
+                // numbers come from the same call.
+                sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, size));
+            }
+            finally
+            {
+                // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
+                SEApiImpl.se_free(ref data);
+            }
 
             return sb.ToString();
         }
@@ -59,12 +64,17 @@ namespace GermanKassa.KassaAPI
             ulong size = 0;
 
             SEApiImpl.exportCertificates(ref data, ref size);
-            byte[] array = SEApiImpl.CharStarStarToByteArray(ref data, size);
-            File.WriteAllBytes(fileName, array);
-            sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, size));
-
-            // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden.
-            SEApiImpl.se_free(ref data);
+            try
+            {
+                byte[] array = SEApiImpl.CharStarStarToByteArray(ref data, size);
+                File.WriteAllBytes(fileName, array);
+                sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, size));
+            }
+            finally
+            {
+                // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden.
+                SEApiImpl.se_free(ref data);
+            }
 
             return sb.ToString();
         }
@@ -85,15 +95,20 @@ namespace GermanKassa.KassaAPI
             IntPtr exportData = IntPtr.Zero;
             ulong exportDataSize = 0;
             int ret = SEApiImpl.exportData(iTimeRange, ref exportData, ref exportDataSize);
-            byte[] exportDataArray = SEApiImpl.CharStarStarToByteArray(ref exportData, exportDataSize);
+            try
+            {
+                byte[] exportDataArray = SEApiImpl.CharStarStarToByteArray(ref exportData, exportDataSize);
 
-            // This is the only export whose native return code appears in the report.
-            sb.AppendLine(string.Format("ExportData returns: {0}", ret));
-            File.WriteAllBytes(fileName, exportDataArray);
-            sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, exportDataSize));
-
-            // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
-            SEApiImpl.se_free(ref exportData);
+                // This is the only export whose native return code appears in the report.
+                sb.AppendLine(string.Format("ExportData returns: {0}", ret));
+                File.WriteAllBytes(fileName, exportDataArray);
+                sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, exportDataSize));
+            }
+            finally
+            {
+                // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
+                SEApiImpl.se_free(ref exportData);
+            }
 
             return sb.ToString();
         }
@@ -136,13 +151,18 @@ namespace GermanKassa.KassaAPI
                                                        iTimeRange,
                                                        ref exportData, ref exportDataSize);
 
-            byte[] exportDataArray = SEApiImpl.CharStarStarToByteArray(ref exportData, exportDataSize);
+            try
+            {
+                byte[] exportDataArray = SEApiImpl.CharStarStarToByteArray(ref exportData, exportDataSize);
 
-            File.WriteAllBytes(fileName, exportDataArray);
-            sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, exportDataSize));
-
-            // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
-            SEApiImpl.se_free(ref exportData);
+                File.WriteAllBytes(fileName, exportDataArray);
+                sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, exportDataSize));
+            }
+            finally
+            {
+                // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
+                SEApiImpl.se_free(ref exportData);
+            }
 
             return sb.ToString();
         }
@@ -162,12 +182,17 @@ namespace GermanKassa.KassaAPI
 
             SEApiImpl.exportDataFilteredByTransactionNumber(pTransactionNumber,
                                                             ref exportData, ref exportDataSize);
-            byte[] exportDataArray = SEApiImpl.CharStarStarToByteArray(ref exportData, exportDataSize);
-            File.WriteAllBytes(fileName, exportDataArray);
-            sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, exportDataSize));
-
-            // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
-            SEApiImpl.se_free(ref exportData);
+            try
+            {
+                byte[] exportDataArray = SEApiImpl.CharStarStarToByteArray(ref exportData, exportDataSize);
+                File.WriteAllBytes(fileName, exportDataArray);
+                sb.AppendLine(string.Format("file {0} written: {1} bytes.", fileName, exportDataSize));
+            }
+            finally
+            {
+                // Secure Element API Implementation -> allocated memory aus SEApi C++ müssen hier auch freed werden
+                SEApiImpl.se_free(ref exportData);
+            }
             return sb.ToString();
         }
 

@@ -83,6 +83,12 @@ namespace SelteFen.Import
                     var vNextPage = new ProdukteImportPage(_data, vMappingList, vClearOld, vIgnoreErrors, vUpdateOld, vOverwriteWithEmptyValues);
                     NavigationService?.Navigate(vNextPage);
                 }
+
+                if (NavigationService == null
+                    || (_parameters.ExportType != WizardExportTarget.Kunden && _parameters.ExportType != WizardExportTarget.Produkte))
+                {
+                    Mouse.OverrideCursor = null;
+                }
                 
                 // The associations are saved after navigating away, so they are ready when
                 // DataBind runs on this instance's next load.
@@ -96,7 +102,7 @@ namespace SelteFen.Import
             {
                 Common.HandleException(vX);
                 // The wait cursor is reset here only on error; on success the next page's load
-                // handler clears it.
+                // handler clears it, and the check above clears it when no page opens.
                 Mouse.OverrideCursor = null;
             }
         }

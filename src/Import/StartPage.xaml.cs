@@ -93,7 +93,7 @@ namespace SelteFen.Import
                 {
                     _parameters.ImportSource = WizardImportSource.Csv;
                     _openFile.Title = Localization.ImportPagesResource.TextDateiAuswählen;
-                    _openFile.Filter = "Textdokument (*.txt;*.csv)|*txt;*.csv";
+                    _openFile.Filter = "Textdokument (*.txt;*.csv)|*.txt;*.csv";
 
                     if (_openFile.ShowDialog() == true)
                     {
@@ -112,9 +112,10 @@ namespace SelteFen.Import
                 {
                     _parameters.ImportSource = WizardImportSource.Datanorm;
                     _openDirectory.Description = Localization.ImportPagesResource.DATANORMVerzeichnisAuswählen;
-                    // Seeds the folder dialog with the file last returned by the shared file
+                    // Seeds the folder dialog with the folder of the file last returned by the shared file
                     // dialog, so DATANORM browsing starts near the previous source.
-                    _openDirectory.SelectedPath = _openFile.FileName;
+                    if (!string.IsNullOrEmpty(_openFile.FileName))
+                        _openDirectory.SelectedPath = System.IO.Path.GetDirectoryName(_openFile.FileName);
                     if (_openDirectory.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         // For DATANORM, FilePath holds a directory rather than a file.

@@ -317,9 +317,9 @@ namespace SelteFen.Konfig
 		{
 			var vDir = new DirectoryInfo(pSourceDirName);
 
-			var vDirs = vDir.GetDirectories();
 			if (!vDir.Exists)
 				throw new DirectoryNotFoundException(LocalizationSettings.SourceDirDoesNotExist + pSourceDirName);
+			var vDirs = vDir.GetDirectories();
 			if (!Directory.Exists(pDestDirName))
 				Directory.CreateDirectory(pDestDirName);
 
@@ -936,7 +936,7 @@ namespace SelteFen.Konfig
 
 			using (var vKeyBase = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, vRegView))
 			{
-				var vInstKey = vKeyBase.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL", false);
+				using (var vInstKey = vKeyBase.OpenSubKey(@"SOFTWARE\Microsoft\Microsoft SQL Server\Instance Names\SQL", false))
 				if (vInstKey != null)
 				{
 					var vInstNames = vInstKey.GetValueNames();
@@ -1070,10 +1070,13 @@ namespace SelteFen.Konfig
 
 		/// <summary>
 		/// Connects to master because a database that is offline cannot be connected to, and its
-		/// state is changed from outside it; null arguments become empty strings.
+		/// state is changed from outside it; without a user name integrated security is used,
+		/// otherwise null arguments become empty strings.
 		/// </summary>
 		private static string GetMasterConnectionString(string server, string user, string password)
 		{
+			if (string.IsNullOrEmpty(user))
+				return new SqlConnectionStringBuilder { DataSource = server ?? string.Empty, InitialCatalog = "master", IntegratedSecurity = true }.ToString();
 			return new SqlConnectionStringBuilder
 			{
 				DataSource = server ?? string.Empty,

@@ -538,7 +538,7 @@ namespace SelteFen.Konfig
         public static string FormatAdresse(string pVorname, string pNachname, string pStrasse, string pPlz, string pOrt,
             string pPostfach, string pLand)
         {
-            if (string.IsNullOrWhiteSpace(pVorname) && string.IsNullOrWhiteSpace(pVorname) &&
+            if (string.IsNullOrWhiteSpace(pVorname) && string.IsNullOrWhiteSpace(pNachname) &&
                 string.IsNullOrWhiteSpace(pPlz) && string.IsNullOrWhiteSpace(pOrt) &&
                 string.IsNullOrWhiteSpace(pStrasse) && string.IsNullOrWhiteSpace(pPostfach) &&
                 string.IsNullOrWhiteSpace(pLand))
@@ -690,16 +690,16 @@ namespace SelteFen.Konfig
             }
             else if (pCbDatumFilter.SelectedIndex == 3) // this week
             {
-                // DayOfWeek counts Sunday as 0, so subtracting it gives the last Sunday, and
-                // adding 1 and 7 gives Monday and the following Sunday. On a Wednesday (3) the
-                // range runs from two days before to four days after today.
-                pTbDatumVon.EditValue = DateTime.Today.AddDays(-1 * (int)DateTime.Today.DayOfWeek).AddDays(1);
-                pTbDatumBis.EditValue = DateTime.Today.AddDays(-1 * (int)DateTime.Today.DayOfWeek).AddDays(7);
+                // DayOfWeek counts Sunday as 0, so adding 6 modulo 7 gives the days since Monday,
+                // with Sunday as the last day of the week. Adding 6 to Monday gives Sunday. On a
+                // Wednesday (3) the range runs from two days before to four days after today.
+                pTbDatumVon.EditValue = DateTime.Today.AddDays(-1 * (((int)DateTime.Today.DayOfWeek + 6) % 7));
+                pTbDatumBis.EditValue = DateTime.Today.AddDays(-1 * (((int)DateTime.Today.DayOfWeek + 6) % 7)).AddDays(6);
             }
             else if (pCbDatumFilter.SelectedIndex == 4) // last week
             {
-                pTbDatumVon.EditValue = DateTime.Today.AddDays(-1 * (int)DateTime.Today.DayOfWeek).AddDays(1).AddDays(-7);
-                pTbDatumBis.EditValue = DateTime.Today.AddDays(-1 * (int)DateTime.Today.DayOfWeek).AddDays(7).AddDays(-7);
+                pTbDatumVon.EditValue = DateTime.Today.AddDays(-1 * (((int)DateTime.Today.DayOfWeek + 6) % 7)).AddDays(-7);
+                pTbDatumBis.EditValue = DateTime.Today.AddDays(-1 * (((int)DateTime.Today.DayOfWeek + 6) % 7)).AddDays(6).AddDays(-7);
             }
             else if (pCbDatumFilter.SelectedIndex == 5) // this month
             {
@@ -1812,7 +1812,7 @@ namespace SelteFen.Konfig
         }
 
         /// <summary>
-        /// Reads the text between the first occurrence of the tag name and the first closing tag,
+        /// Reads the text between the first occurrence of the opening tag and the first closing tag,
         /// ignoring case. A missing tag or empty arguments give "", and no XML parser is used.
         /// </summary>
         public static string GetValueFromXmlTag(string xml, string tag)
@@ -1824,17 +1824,16 @@ namespace SelteFen.Konfig
 
                 string vResult = null;
 
-                // This looks for the bare tag name, not "<tag>". The value starts
-                // openingTag.Length - 1 characters later, which skips the name and the ">" when
-                // the name directly follows "<".
-                int openingIndex = xml.IndexOf(tag, StringComparison.OrdinalIgnoreCase);
+                // This looks for the whole "<tag>". The value starts openingTag.Length characters
+                // later, right after the ">".
+                int openingIndex = xml.IndexOf(openingTag, StringComparison.OrdinalIgnoreCase);
                 int closingIndex = xml.IndexOf(closingTag, StringComparison.OrdinalIgnoreCase);
 
                 if (openingIndex >= 0 && closingIndex >= 0)
                 {
-                    // For "<a>x</a>" and tag "a": the name is found at 1, val = 1 + (3 - 1) = 3,
+                    // For "<a>x</a>" and tag "a": "<a>" is found at 0, val = 0 + 3 = 3,
                     // the closing tag is at 4, and Substring(3, 1) gives "x".
-                    var val = openingIndex + (openingTag.Length - 1);
+                    var val = openingIndex + openingTag.Length;
                     try
                     {
                         // If the closing tag comes before the start position, the length is

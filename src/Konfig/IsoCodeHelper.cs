@@ -32,8 +32,7 @@ namespace SelteFen.Konfig
         /// <summary>
         /// Maps an upper-case two-letter code back to a German name. It is filled line by line on
         /// its own, not derived from CountryToISO2List, so the two tables are not exact inverses.
-        /// It holds one code more (WS), and the name it gives for SK is not a key of the forward
-        /// table.
+        /// It holds one code more (WS).
         /// </summary>
         public static readonly Dictionary<string, string> ISO2ToCountryList = new Dictionary<string, string>();
 
@@ -479,10 +478,10 @@ namespace SelteFen.Konfig
             ISO2ToCountryList.Add("SC", "Seychellen");
             ISO2ToCountryList.Add("SL", "Sierra Leone");
             ISO2ToCountryList.Add("SG", "Singapur");
-            // This name differs from the forward key "Slowakei". A name taken from this table and
+            // This name equals the forward key "Slowakei". A name taken from this table and
             // fed back into GetISO2FromCountryGermanLang must still match a forward key exactly
             // after that method's case normalization.
-            ISO2ToCountryList.Add("SK", "Slowakei -slowakische Republik-");
+            ISO2ToCountryList.Add("SK", "Slowakei");
             ISO2ToCountryList.Add("SI", "Slowenien");
             ISO2ToCountryList.Add("SB", "Solomon Inseln");
             ISO2ToCountryList.Add("SO", "Somalia");

@@ -381,6 +381,12 @@ namespace SelteFen.Konfig
                     Add(vNewItem);
                 }
             }
+
+            if (pNotifyUi)
+            {
+                OnCollectionChanged(
+                    new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            }
         }
         #endregion
 

@@ -34,13 +34,13 @@ namespace SelteFen.Konfig
             // Objects other than a LayoutControlItem are ignored.
             var vLci = d as LayoutControlItem;
 
-            if (vLci != null)
+            if (vLci != null && (bool)e.NewValue)
             {
                 // Waiting for Loaded reads ToolTip and Control as they stand after loading, not as
                 // they were when the flag was applied.
                 vLci.Loaded += (pS, pArg) =>
                 {
-                    if (vLci.ToolTip != null && vLci.HasControl)
+                    if (GetUseCaptionTooltipInControl(vLci) && vLci.ToolTip != null && vLci.HasControl)
                     {
                         if (vLci.Control is BaseEdit)
                         {

@@ -86,8 +86,7 @@ public class SolmeRelKeyedKundeCollection : KeyedCollection<int, SelteFen.DAL.Ku
     {
         if (pNewSource != null)
         {
-            // Materialised once so the batch is enumerated a single time and can be passed as the
-            // event's item list.
+            // Materialised once so the batch is enumerated a single time.
             SelteFen.DAL.Kunde[] vNewItems = pNewSource as SelteFen.DAL.Kunde[] ?? pNewSource.ToArray();
 
             if (vNewItems.Any())
@@ -105,9 +104,9 @@ public class SolmeRelKeyedKundeCollection : KeyedCollection<int, SelteFen.DAL.Ku
 
                 if (pNotifyUi)
                 {
-                    // Every item of the batch is reported as added, including those that replaced
-                    // an existing customer.
-                    OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, vNewItems));
+                    // One Reset covers added and replaced customers alike, so listeners re-read
+                    // the complete contents.
+                    OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
                 }
             }
         }

@@ -113,6 +113,9 @@ namespace SelteFen.LicenseForms
 			catch (Exception ex)
 			{
 				Konfig.Common.HandleException(ex);
+				Konfig.Common.HideSplash();
+				_closedFine = false;
+				Show();
 			}
 			finally
 			{

@@ -431,9 +431,9 @@ namespace SelteFen
         }
 
         /// <summary>
-        /// Re-initializes only the control that is currently visible, passing null arguments;
-        /// hidden cached controls are not touched here and get their Init call when HandleEvents
-        /// next shows them.
+        /// Re-initializes only the control that is currently visible, passing null arguments (a
+        /// plain ActionAlle request to the controls whose Init reads it); hidden cached controls
+        /// are not touched here and get their Init call when HandleEvents next shows them.
         /// </summary>
         public async Task RefreshControlsData()
         {
@@ -464,6 +464,22 @@ namespace SelteFen
             else if (mainContentControl.Content is VertragUserControl)
             {
                 await VertragUserControl.Init(null);
+            }
+            else if (mainContentControl.Content is KassaUserControl)
+            {
+                await KassaUserControl.Init(new ShowEventsArgs { Action = ControlAction.ActionAlle });
+            }
+            else if (mainContentControl.Content is ReportsUserControl)
+            {
+                ReportsUserControl.Init(new ShowEventsArgs { Action = ControlAction.ActionAlle });
+            }
+            else if (mainContentControl.Content is ZeiterfassungUserControl)
+            {
+                ZeiterfassungUserControl.Init(null);
+            }
+            else if (mainContentControl.Content is ERechnungUserControl)
+            {
+                await ERechnungUserControl.Init(new ShowEventsArgs { Action = ControlAction.ActionAlle });
             }
         }
 

@@ -116,12 +116,11 @@ namespace SelteFen.Reports
                 if (!string.IsNullOrWhiteSpace(strAddress))
                 {
                     // The last space-separated word counts as the house number. For example,
-                    // "Bahnhofstrasse 12" gives number "12" and street "Bahnhofstrasse". For a
-                    // single word such as "Hauptweg", both the number and the street become
-                    // "Hauptweg".
+                    // "Bahnhofstrasse 12" gives number "12" and street "Bahnhofstrasse". A
+                    // single word such as "Hauptweg" is the street, and the number stays empty.
                     var streetArr = strAddress.Split(' ');
                                                            // last part the street number
-                    strAddressNumber = streetArr[streetArr.Length - 1];
+                    if (streetArr.Length > 1) strAddressNumber = streetArr[streetArr.Length - 1];
                     strAddressStreet = strAddress.Replace(" " + strAddressNumber, ""); // rest is the street without no
                 }
 
@@ -143,10 +142,10 @@ namespace SelteFen.Reports
                 if (Kunde!= null && Kunde.ReAd != null)
                 {
                     // Debtor display text: company name, street, an optional postcode, town, and a
-                    // trailing line break. Whether the postcode and its space appear depends on
-                    // Kunde.AdrPlz being non-empty, but the value printed is ReAd.Plz.
+                    // trailing line break. The postcode and its space appear only when ReAd.Plz is
+                    // non-empty.
                     var strDebitor = Kunde.FirmaName + Environment.NewLine + Kunde.ReAd.Strasse + Environment.NewLine + (
-                              string.IsNullOrEmpty(Kunde.AdrPlz) ? "" : Kunde.ReAd.Plz + " ") + Kunde.ReAd.Ort+Environment.NewLine;
+                              string.IsNullOrEmpty(Kunde.ReAd.Plz) ? "" : Kunde.ReAd.Plz + " ") + Kunde.ReAd.Ort+Environment.NewLine;
 
                     var streetNumber = String.Empty;
                     var street = String.Empty;
@@ -155,12 +154,14 @@ namespace SelteFen.Reports
                         // The debtor street is split like the creditor street, taking the last
                         // word as the house number.
                         var streetArr = Kunde.ReAd.Strasse.Split(' ');
-                        if (streetArr.Length > streetArr.Length - 1)
+                        if (streetArr.Length > 1)
                         {
                             // last part the street number
                             streetNumber = streetArr[streetArr.Length - 1];
                             street = Kunde.ReAd.Strasse.Replace(" " + streetNumber, ""); // rest is the street
                         }
+                        else
+                            street = Kunde.ReAd.Strasse;
                     }
 
 
@@ -183,7 +184,7 @@ namespace SelteFen.Reports
 
                     if (strDebitorZip != null && strDebitorZip.StartsWith("CH") && Kunde.ReAd.Plz != null)
                     {
-                        strDebitorZip = Kunde.ReAd.Plz.Substring(3, 4);
+                        strDebitorZip = Kunde.ReAd.Plz.Substring(2).TrimStart('-', ' ');
                     }
 
                     // Only "€" or "EUR" select EUR. Any other symbol, including null, is coded as

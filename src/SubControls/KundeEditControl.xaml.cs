@@ -88,6 +88,9 @@ namespace SelteFen.SubControls
         /// </summary>
         bool _focusSetManully;
 
+        int _produktSearchVersion;
+        int _pendingProduktSearches;
+
         public KundeEditControl()
         {
             this.InitializeComponent();
@@ -126,7 +129,7 @@ namespace SelteFen.SubControls
         /// <summary>
         /// Every change of the search text reloads the candidate product list, including each
         /// keystroke and the clear done by the Alle button. Errors are logged and shown, and the
-        /// wait cursor is always reset.
+        /// wait cursor is reset once the last pending search has ended.
         /// </summary>
         async void TbProduktSearchEditValueChanged(object pSender, EditValueChangedEventArgs pE)
         {
@@ -142,7 +145,8 @@ namespace SelteFen.SubControls
             }
             finally
             {
-                Mouse.OverrideCursor = null;
+                if (_pendingProduktSearches == 0)
+                    Mouse.OverrideCursor = null;
             }
         }
 
@@ -163,6 +167,8 @@ namespace SelteFen.SubControls
         /// </summary>
         private async Task SearchProdukte(string pSearch)
         {
+            var vVersion = ++_produktSearchVersion;
+            _pendingProduktSearches++;
             produktListBox.IsWaitIndicatorVisible = true;
 
             try
@@ -176,6 +182,9 @@ namespace SelteFen.SubControls
                 // The search runs off the UI thread. The lambda assigns the result list, which is
                 // read only after the await, so the UI always receives the finished list.
                 await Task.Run(() => vProdukts = Helpers.SearchInProdukte(pSearch, AppSettings.SortProduktAbsteigend, true, false, false, null).ToList());
+
+                // A newer search has started meanwhile; its result is the one to show.
+                if (vVersion != _produktSearchVersion) return;
 
                 // This list box takes its items through DataContext rather than ItemsSource.
                 produktListBox.DataContext = vProdukts;
@@ -212,10 +221,14 @@ namespace SelteFen.SubControls
             }
             finally
             {
-                // Cursor and wait indicator are reset in finally, so they clear on success and on
-                // error alike.
-                Mouse.OverrideCursor = null;
-                produktListBox.IsWaitIndicatorVisible = false;
+                // Cursor and wait indicator are reset in finally once the last pending search
+                // ends, so they clear on success and on error alike.
+                _pendingProduktSearches--;
+                if (_pendingProduktSearches == 0)
+                {
+                    Mouse.OverrideCursor = null;
+                    produktListBox.IsWaitIndicatorVisible = false;
+                }
             }
         }
 
@@ -1080,8 +1093,16 @@ namespace SelteFen.SubControls
                     vSqlPassword = UserSettings.SqlPasswordEf2;
                 }
 
-                DbHelpers.MakeDbOnline(vSqlServerAddress, vItem.UserPassData.DbName, vSqlUser, vSqlPassword);
-                MessageBox.ShowInformation("Online: Erfolgreich!");
+                try
+                {
+                    DbHelpers.MakeDbOnline(vSqlServerAddress, vItem.UserPassData.DbName, vSqlUser, vSqlPassword);
+                    MessageBox.ShowInformation("Online: Erfolgreich!");
+                }
+                catch (Exception vExc)
+                {
+                    Common.HandleException(vExc);
+                    Common.ShowExceptionMessageBox(vExc);
+                }
             }
         }
 
@@ -1113,9 +1134,17 @@ namespace SelteFen.SubControls
                     vSqlPassword = UserSettings.SqlPasswordEf2;
                 }
 
-                string vState =
-                    DbHelpers.GetDatabaseState(vSqlServerAddress, vItem.UserPassData.DbName, vSqlUser, vSqlPassword);
-                MessageBox.ShowInformation("Status von '" + vItem.UserPassData.DbName + "': " + vState);
+                try
+                {
+                    string vState =
+                        DbHelpers.GetDatabaseState(vSqlServerAddress, vItem.UserPassData.DbName, vSqlUser, vSqlPassword);
+                    MessageBox.ShowInformation("Status von '" + vItem.UserPassData.DbName + "': " + vState);
+                }
+                catch (Exception vExc)
+                {
+                    Common.HandleException(vExc);
+                    Common.ShowExceptionMessageBox(vExc);
+                }
             }
         }
     }

@@ -1,7 +1,7 @@
 /*
  * Hosts a two-column form of text and combo editors whose values live in this control's own string
  * dependency properties. A hosting screen binds its record fields to those properties and gets
- * edits back through two-way bindings. The control sets itself as its own DataContext, which is
+ * edits back through two-way bindings. The control sets itself as the DataContext of its content root, which is
  * how each editor's binding in the XAML finds the matching property. Every editor's
  * EditValueChanged goes through one handler into the ValueChanged event. The single button only
  * raises RegenerateKopfFubzAbsClicked, so both change tracking and regeneration are left to
@@ -105,11 +105,11 @@ namespace SelteFen.SubControls
 
         public MandantControl()
         {
-            // DataContext is set before InitializeComponent so the bindings created while the XAML
-            // loads resolve against this instance at once; it also replaces any DataContext the
-            // control would otherwise inherit from its host.
-            DataContext = this;
+            // DataContext is set on the content root after InitializeComponent so the editor bindings
+            // resolve against this instance, while the control itself keeps the DataContext it
+            // inherits from its host.
             InitializeComponent();
+            if (Content is FrameworkElement root) root.DataContext = this;
         }
 
         /// <summary>

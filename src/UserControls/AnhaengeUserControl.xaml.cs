@@ -48,9 +48,16 @@ namespace SelteFen.UserControls
         {
             // Loaded can fire again when the control is re-added to the visual tree, which reads
             // and loads the list again.
-            var x = await ReadAllAnhaenge();
-            Anhangs.Load(x);
-            anhaengePanel.IsActive = true;
+            try
+            {
+                var x = await ReadAllAnhaenge();
+                Anhangs.Load(x);
+                anhaengePanel.IsActive = true;
+            }
+            catch (Exception exception)
+            {
+                Common.HandleException(exception);
+            }
         }
         
         private async Task<List<Anhang>> ReadAllAnhaenge()
@@ -76,8 +83,14 @@ namespace SelteFen.UserControls
                         if (Equals(panelDocumentGroup.SelectedItem, homePanel))
                         {
                             Mouse.OverrideCursor = Cursors.Wait;
-                            NavigateHome();
-                            SetMouseNull();
+                            try
+                            {
+                                NavigateHome();
+                            }
+                            finally
+                            {
+                                SetMouseNull();
+                            }
                         }
                 }
                 catch (Exception exception)

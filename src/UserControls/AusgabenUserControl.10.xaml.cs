@@ -214,8 +214,7 @@ namespace SelteFen.UserControls
             var vDatumBis = cbDatumBisBuchung.EditValue as DateTime?;
             // The end is moved one day ahead, so bookings on the last chosen day pass even when
             // Datum carries a time of day. Example: an end value of day D at midnight becomes D+1
-            // at midnight. Because the test is <=, a booking at exactly midnight of D+1 also
-            // passes.
+            // at midnight, which is excluded.
             vDatumBis = vDatumBis?.AddDays(1);
 
             var query = AppData.BuchungList
@@ -234,7 +233,7 @@ namespace SelteFen.UserControls
                       (pX.Typ == 19) ||
                       (pX.Typ == 18)) && (
                          ((vDatumVon == null) || (pX.Datum >= vDatumVon)) &&
-                         ((vDatumBis == null) || (pX.Datum <= vDatumBis)))).ToList();
+                         ((vDatumBis == null) || (pX.Datum < vDatumBis)))).ToList();
 
             // ToList fixes the matching set before the loop writes to the bookings. These are the
             // shared AppData objects, and they keep the written values.
@@ -296,7 +295,7 @@ namespace SelteFen.UserControls
                     // with retVal.
                     var alreadyBooked = i == 0 && anlage.Inbetriebnahme.Value >= new DateTime(anlage.Inbetriebnahme.Value.Year, 7, 1);
 
-                    if (pDatumVon.Value <= buchungsDatum && pDatumBis.Value >= buchungsDatum)
+                    if (pDatumVon.Value <= buchungsDatum && pDatumBis.Value > buchungsDatum)
                     {
                         // A candidate inside the range is booked when the range ends exactly on
                         // December 31 or when the candidate lies in an earlier year than the range
@@ -333,8 +332,8 @@ namespace SelteFen.UserControls
         /// <summary>
         /// Refreshes the asset cache and returns a deferred query over
         /// AppData.AnlagenBuchaltungList. It keeps assets with Status Nothing (in the recycle bin the
-        /// deleted ones) whose Inbetriebnahme lies between pDatumVon and one day past pDatumBis,
-        /// and a null bound leaves that side open. The query runs only when enumerated, against the
+        /// deleted ones) whose Inbetriebnahme lies from pDatumVon up to, not including, one day
+        /// past pDatumBis, and a null bound leaves that side open. The query runs only when enumerated, against the
         /// list as it is then. An asset without Inbetriebnahme fails any bound that is set.
         /// </summary>
         private async Task<IEnumerable<Anlagenbuchhaltung>> GetPlanBuchungenReport(DateTime? pDatumVon, DateTime? pDatumBis, bool pIsShowJustDeleted = false)
@@ -348,7 +347,7 @@ namespace SelteFen.UserControls
                     ((!pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing)) ||
                     (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Deleted))) &&
                     (((pDatumVon == null) || (pX.Inbetriebnahme >= pDatumVon)) &&
-                    ((vAnzeigeBis == null) || (pX.Inbetriebnahme <= vAnzeigeBis))));
+                    ((vAnzeigeBis == null) || (pX.Inbetriebnahme < vAnzeigeBis))));
             return query;
         }
 
@@ -376,7 +375,7 @@ namespace SelteFen.UserControls
 
                 if (lAnlagebuchhaltung.Inbetriebnahme == null)
                     continue;
-                if (lAnlagebuchhaltung.Inbetriebnahme > vDatumBis)
+                if (lAnlagebuchhaltung.Inbetriebnahme >= vDatumBis)
                     continue;
 
                 var vSollHabenViewItem = new SollHabenViewItem();
@@ -454,7 +453,7 @@ namespace SelteFen.UserControls
                         for (int i = 0; i < diff; i++)
                         {
                             var d = (lAnlagebuchhaltung.Anschaffungswert / div);
-                            wert = lAnlagebuchhaltung.Anschaffungswert - d;
+                            wert = lAnlagebuchhaltung.Anschaffungswert - d * (i + 2);
                         }
                         vSollHabenViewItem.AbschreibungRestBuchwert = wert;
                     }

@@ -255,7 +255,7 @@ namespace SelteFen.UserControls
                 .Where(pX => pX.AfABetrag != 0 && (pX.AfAReverse == false || pX.AfAReverse == null)).OrderBy(pX => pX.AfADatum).ToList();
 
             // Lower bound is the start of the Von day. Upper bound is midnight of the day after
-            // Bis, inclusive, so any time on the Bis day passes. When a bound is given, positions
+            // Bis, exclusive, so any time on the Bis day passes. When a bound is given, positions
             // without AfADatum are dropped.
             if (pDatumVon.HasValue)
                 vAfaPositionenCol = vAfaPositionenCol.Where(pX =>
@@ -263,7 +263,7 @@ namespace SelteFen.UserControls
                 .ToList();
             if (pDatumBis.HasValue)
                 vAfaPositionenCol = vAfaPositionenCol.Where(pX =>
-                    pX.AfADatum != null && pX.AfADatum <= pDatumBis.Value.Date.AddDays(1)).ToList();
+                    pX.AfADatum != null && pX.AfADatum < pDatumBis.Value.Date.AddDays(1)).ToList();
 
             var vAnlagenList = AppData.AnlagenbuchhaltungList;
             foreach (var pAfaPosition in vAfaPositionenCol)
@@ -415,7 +415,7 @@ namespace SelteFen.UserControls
                     vAnlagenbuchhaltungCol.Where(pX => pX.AnlagenDatum >= pDatumVon.Value.Date);
             if (pDatumBis.HasValue)
                 vAnlagenbuchhaltungCol = vAnlagenbuchhaltungCol.Where(pX =>
-                    pX.AnlagenDatum <= pDatumBis.Value.Date.AddDays(1));
+                    pX.AnlagenDatum < pDatumBis.Value.Date.AddDays(1));
 
             await Task.Run(() => { });
             return vAnlagenbuchhaltungCol.ToList();

@@ -390,7 +390,8 @@ namespace SelteFen.UserControls
                 }
             }
 
-            if (pBuchung.Typ == (int)Konfig.BuchungTyp.GutschriftAusgang)
+            if (pBuchung.Typ == (int)Konfig.BuchungTyp.GutschriftAusgang &&
+                vDokument != null)
             {
                 pBuchung.UstCode = "Ausgabe";
                 var vBuchungTmp = pBuchung;
@@ -454,7 +455,7 @@ namespace SelteFen.UserControls
             // of its document. Under Ist taxation nothing is added here.
             if (pBuchung.Typ == (int)Konfig.BuchungTyp.Einnahme)
             {
-                if (pIsSollBesteuerung)
+                if (pIsSollBesteuerung && vDokument != null)
                 {
                     for (int i = 0; i < vDokument.UStItemList.Count; i++)
                     {

@@ -408,7 +408,7 @@ namespace SelteFen.UserControls
                     vResultEa = vResultEa.Where(vBuchung =>
                             vBuchung.Status != 200 &&
                             (vDatumVon == null || vBuchung.Leistungsdatum == null || vDatumVon <= vBuchung.Leistungsdatum) &&
-                            (vDatumBis == null || vBuchung.Leistungsdatum == null || vDatumBis >= vBuchung.Leistungsdatum))
+                            (vDatumBis == null || vBuchung.Leistungsdatum == null || vDatumBis > vBuchung.Leistungsdatum))
                         .ToList();
                 }
 
@@ -700,6 +700,7 @@ namespace SelteFen.UserControls
             if (panelsDocumentGroup.SelectedItem.Equals(reportsPanel))
             {
                 await DataBindEa();
+                RefreshReportPanel(true);
 
             }
 

@@ -399,7 +399,7 @@ public partial class AusgabenUserControl
             string vFileName = $"{AusgabenUserControlResource.Einnahmen}_{AppSettings.Chart}-{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.{vFormat}";
 
             string? vSuccess = null;
-            System.Windows.Forms.SaveFileDialog vFileDialog = new System.Windows.Forms.SaveFileDialog { FileName = vFileName, Filter = vExtensions };
+            using System.Windows.Forms.SaveFileDialog vFileDialog = new System.Windows.Forms.SaveFileDialog { FileName = vFileName, Filter = vExtensions };
             {
                 // The wait cursor is set only after the user confirms the dialog. Cancelling or
                 // leaving the file name empty skips the export.
@@ -453,7 +453,7 @@ public partial class AusgabenUserControl
             string vFileName = $"{AppSettings.Expenses}_{AppSettings.Chart}-{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.{vFormat}";
 
             string? vSuccess = null;
-            System.Windows.Forms.SaveFileDialog vFileDialog = new System.Windows.Forms.SaveFileDialog { FileName = vFileName, Filter = vExtensions };
+            using System.Windows.Forms.SaveFileDialog vFileDialog = new System.Windows.Forms.SaveFileDialog { FileName = vFileName, Filter = vExtensions };
             {
                 if (vFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && !string.IsNullOrEmpty(vFileDialog.FileName))
                 {
@@ -611,7 +611,7 @@ public partial class AusgabenUserControl
             string vFileName = $"{AusgabenUserControlResource.Pivot}-{DateTime.Now:yyyy-MM-dd_HH-mm-ss}.{vFormat}";
 
             string? vSuccess = null;
-            System.Windows.Forms.SaveFileDialog vFileDialog = new System.Windows.Forms.SaveFileDialog { FileName = vFileName, Filter = vExtensions };
+            using System.Windows.Forms.SaveFileDialog vFileDialog = new System.Windows.Forms.SaveFileDialog { FileName = vFileName, Filter = vExtensions };
             {
                 if (vFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK && !string.IsNullOrEmpty(vFileDialog.FileName))
                 {

@@ -218,8 +218,7 @@ namespace SelteFen.UserControls
                 return;
             }
 
-            // The dialog result only decides whether the export goes ahead: an empty or cancelled
-            // choice stops here. The file itself is written to BMF_Erklaerung.CSV under the export
+            // An empty or cancelled choice stops here. The file itself is written to the chosen
             // path, using the company entry whose ID is 1.
             var dia = DataHandler.SaveDialogCsv("OSS_Oesterreich" + fangDatum, true, false);
 
@@ -227,7 +226,7 @@ namespace SelteFen.UserControls
 
             var osHandler = new OssHandler();
             osHandler.ExportOssOesterreich(_persistenceCompany.CompanyGetAll().FirstOrDefault(f => f.ID == 1),
-                exportData, DataHandler.Exportpath($@"BMF_Erklaerung.CSV"));
+                exportData, dia);
         }
         /// <summary>
         /// Collects the declaration data for the chosen period and hands it to the static overload,
@@ -431,13 +430,13 @@ namespace SelteFen.UserControls
             DataHandler.SaveDialogChartXlsxExportViewModel(chartControlAusgaben, titel + "_" + fangDatum, true, false);
         }
         /// <summary>
-        /// Uses the same chart control and naming scheme as the expense chart export, with a Gewinn
-        /// title.
+        /// Uses the income chart control, which holds the saldo series, and the same naming scheme
+        /// as the other chart exports, with a Gewinn title.
         /// </summary>
         private void BtnExportXlsxSaldoChartClick(object sender, RoutedEventArgs e)
         {
             var titel = @"Gewinn" + (chkSaldoWithUst.IsChecked == true ? " (Brutto)" : " (Netto)");
-            DataHandler.SaveDialogChartXlsxExportViewModel(chartControlAusgaben, titel + "_" + fangDatum, true, false);
+            DataHandler.SaveDialogChartXlsxExportViewModel(chartControlEinnahmen, titel + "_" + fangDatum, true, false);
         }
         /// <summary>
         /// Exports every stored booking, not just one period, to an Excel sheet named
@@ -518,12 +517,12 @@ namespace SelteFen.UserControls
             var make = true;
             if (File.Exists(DataHandler.Exportpath($@"{fileName}")))
             {
-                // The export is skipped when the dialog returns Cancel or Yes; any other result
+                // The export is skipped when the dialog returns Cancel or No; any other result
                 // keeps make true.
-                var result = MessageBox.Show(@"Datei exestiert bereits - überschreiben!", @"Frage?", MessageBoxButton.OK, MessageBoxImage.Information);
+                var result = MessageBox.Show(@"Datei exestiert bereits - überschreiben!", @"Frage?", MessageBoxButton.YesNo, MessageBoxImage.Information);
 
                 if (result == MessageBoxResult.Cancel) make = false;
-                if (result == MessageBoxResult.Yes) make = false;
+                if (result == MessageBoxResult.No) make = false;
             }
 
             if (make)

@@ -378,6 +378,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
 
             // For the profit report, entries whose counter account is a revenue account get Konto
             // and GKonto swapped, so the revenue account sits in Konto.
+            vBuchungenFiltered = vBuchungenFiltered.Select(pX => pX.CopyValuesInNewBuchung()).ToList();
             foreach (Buchung vBu in vBuchungenFiltered)
             {
                 if (AppSettings.KontenplanErtragskontoList.Contains(vBu.GKonto) ||

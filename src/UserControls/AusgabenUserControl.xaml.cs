@@ -173,9 +173,9 @@ namespace SelteFen.UserControls
                     tbAfASatz.EditValue = Math.Round(100 / lNutzungsdauer.Value / 100, 4);
 
                     // Remaining years are the useful life minus the calendar years between the
-                    // disposal date's year and the current year; 5 years with a disposal two years
+                    // commissioning date's year and the current year; 5 years with commissioning two years
                     // back gives 3.
-                    decimal lRestjahre = Math.Round(lNutzungsdauer.Value - (decimal)(DateTime.Now.Year - lAbgangsDatum.Year), 2);
+                    decimal lRestjahre = Math.Round(lNutzungsdauer.Value - (decimal)(DateTime.Now.Year - lInbetriebnahme.Year), 2);
                     tbRestjahre.EditValue = lRestjahre;
 
                     // Straight-line yearly depreciation rounded to two places: a cost of 1000 over

@@ -40,7 +40,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         pKunde.KeineUSt = tbKeineUSt.IsChecked.GetValueOrDefault(false);
         pKunde.Uid = tbUid.Text;
         pKunde.UstBefreiungText = cbKeineUStReason.Text;
-        pKunde.Kundenreferenz = tbReferenz.Text;
+        pKunde.Kundenreferenz = tbKundenreferenz.Text;
         pKunde.AdrStrasse = tbAdrStrasse.Text;
         pKunde.AdrPlz = tbAdrPlz.Text;
         pKunde.AdrOrt = tbAdrOrt.Text;

@@ -533,6 +533,8 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         }
         catch(Exception ex)
         {
+            dgSteps.SelectedItemChanged -= DgStepsSelectedItemChanged;
+            dgSteps.SelectedItemChanged += DgStepsSelectedItemChanged;
             Common.HandleException(ex, true);
         }
     }

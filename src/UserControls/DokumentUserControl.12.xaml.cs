@@ -485,6 +485,10 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
                 await AppData.GetDokument(_currentDokumentTyp, IsRecycleBinActive, false);
             await SearchDokumentInContext(tbSearch2.Text, GetCurrentItem()?.ID, vDokumentList, IsRecycleBinActive);
         }
+        catch (Exception vEx)
+        {
+            Common.HandleException(vEx);
+        }
         finally
         {
             Mouse.OverrideCursor = null;

@@ -889,33 +889,43 @@ namespace SelteFen.UserControls
         {
             if (sender is ListBoxItem)
             {
-                ShowLoadingPanel();
-
-                Position source = e.Data.GetData(typeof(Position)) as Position;
-                Position target = ((ListBoxItem) sender).DataContext as Position;
-                var vPosList = positionenLb.ItemsSource as List<Position>;
-
-                // Nothing happens if the dragged data is not a Position, the target has no
-                // Position, the list is not a List<Position>, or the item is dropped on itself.
-                // The panel is still hidden afterwards.
-                if (source != null && target != null && vPosList != null && source.ID != target.ID)
+                try
                 {
-                    // Both indexes come from positionenLb.Items and are applied to vPosList, the
-                    // list bound as ItemsSource.
-                    int sourceIndex = positionenLb.Items.IndexOf(source);
-                    int targetIndex = positionenLb.Items.IndexOf(target);
+                    ShowLoadingPanel();
 
-                    Move(source, sourceIndex, targetIndex, vPosList);
-                    // Renumbers the whole reordered list so the stored order follows the new list
-                    // order.
-                    PositionDal.ReIndexAllList(vPosList.ToArray());
-                    Dokument vCurrentDokument = GetCurrentItem();
-                    await DataBindAsync(true, vCurrentDokument.ID, false, false, AppData.CacheToRefresh.Position);
-                    // Selects the moved line item again after the rebind.
-                    SetPosition(source);
+                    Position source = e.Data.GetData(typeof(Position)) as Position;
+                    Position target = ((ListBoxItem) sender).DataContext as Position;
+                    var vPosList = positionenLb.ItemsSource as List<Position>;
+
+                    // Nothing happens if the dragged data is not a Position, the target has no
+                    // Position, the list is not a List<Position>, or the item is dropped on itself.
+                    // The panel is still hidden afterwards.
+                    if (source != null && target != null && vPosList != null && source.ID != target.ID)
+                    {
+                        // Both indexes come from positionenLb.Items and are applied to vPosList, the
+                        // list bound as ItemsSource.
+                        int sourceIndex = positionenLb.Items.IndexOf(source);
+                        int targetIndex = positionenLb.Items.IndexOf(target);
+
+                        Move(source, sourceIndex, targetIndex, vPosList);
+                        // Renumbers the whole reordered list so the stored order follows the new list
+                        // order.
+                        PositionDal.ReIndexAllList(vPosList.ToArray());
+                        Dokument vCurrentDokument = GetCurrentItem();
+                        await DataBindAsync(true, vCurrentDokument?.ID, false, false, AppData.CacheToRefresh.Position);
+                        // Selects the moved line item again after the rebind.
+                        SetPosition(source);
+                    }
                 }
-
-                HideLoadingPanel();
+                catch (Exception exception)
+                {
+                    Common.HandleException(exception);
+                    Common.ShowExceptionMessageBox(exception);
+                }
+                finally
+                {
+                    HideLoadingPanel();
+                }
             }
         }
 

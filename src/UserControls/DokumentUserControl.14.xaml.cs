@@ -211,8 +211,8 @@ namespace SelteFen.UserControls {
                                         + $"{vPosition.Ustprozent:N2}" + vDelimiter
                                         + $"{vPosition.Ustbetrag:N2}" + vDelimiter
                                         + vKundenBezeichnung + vDelimiter
-                                        + vProduktName + vDelimiter
                                         + vProduktChart + vDelimiter
+                                        + vProduktName + vDelimiter
                                         + vPosition.Feld8 + vDelimiter
                                         + $"{vItem.GesamtPreisBrutto:N2}";
                         vBuilder.AppendLine(vLine);
@@ -408,6 +408,13 @@ namespace SelteFen.UserControls {
                         
                         foreach (var vItem in vItems)
                         {
+                            vWorksheet.Cells["B" + vIntI].Value = AppSettings.MandantName;
+                            vWorksheet.Cells["C" + vIntI].Value = AppSettings.MandantPostfach;
+                            vWorksheet.Cells["D" + vIntI].Value = vStrasse;
+                            vWorksheet.Cells["E" + vIntI].Value = vHausnummer;
+                            vWorksheet.Cells["F" + vIntI].Value = AppSettings.MandantPlz;
+                            vWorksheet.Cells["G" + vIntI].Value = AppSettings.MandantOrt;
+                            vWorksheet.Cells["H" + vIntI].Value = IsoCodeHelper.GetISO3FromISO2(vLand);
                             vWorksheet.Cells["I" + vIntI].Value = vItem.KundenBezeichnung;
                             vWorksheet.Cells["J" + vIntI].Value = vItem.AnredeTitleName;
 

@@ -75,8 +75,14 @@ namespace SelteFen.UserControls
                         else
                         {
                             _needSearchProdukteInContext = false; //Event temporär deaktivieren, weil wir müssen erst den Searchtest löschen
-                            await AddPositionFromProdukt(findProdukt);
-                            _needSearchProdukteInContext = true;
+                            try
+                            {
+                                await AddPositionFromProdukt(findProdukt);
+                            }
+                            finally
+                            {
+                                _needSearchProdukteInContext = true;
+                            }
                         }
 
                         // The handler is detached while the box is cleared. Otherwise setting Text

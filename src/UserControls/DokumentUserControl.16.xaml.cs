@@ -60,7 +60,7 @@ namespace SelteFen.UserControls
                 {
                     var lUst = cbUst.SelectedItem as Ust;
                     // If nothing is selected, the configured standard rate applies.
-                    lUstProzent = lUst?.Prozent ?? AppSettings.StandardUst;
+                    lUstProzent = tbKeineUSt.IsChecked == true ? 0 : (lUst?.Prozent ?? AppSettings.StandardUst);
                 }
                 else
                 {

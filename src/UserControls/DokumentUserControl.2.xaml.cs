@@ -541,7 +541,7 @@ namespace SelteFen.UserControls
         {
             await DoSave(InsiderSource.Save, pNeedPosSave);
             await DataBindAsync();
-            DataBindProdukt(ProduktLB.SelectedItem as Produkt);
+            await DataBindProdukt(ProduktLB.SelectedItem as Produkt);
         }
 
         private async void BtnDeleteClick(object pSender, RoutedEventArgs pE)

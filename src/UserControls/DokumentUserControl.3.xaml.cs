@@ -226,6 +226,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 		const int vDB = 1;
 
 		tbDeckungsbeitrag.Text = "";
+		tbDeckungsbeitragInfo.Text = "";
 
 		decimal? vDeckungsbeitrag;
 		decimal? vDeckungsbeitragProzent = null;
@@ -409,7 +410,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 					var vClean = vItem.Replace(";", "");
 					var vLine = vClean.Split([':'], 2);
 					var vProduktNr = vLine[0].ToInteger();
-					var vProduktMenge = vLine[1].ToDecimal();
+					var vProduktMenge = vLine.Length > 1 ? vLine[1].ToDecimal() : (decimal?)null;
 					if (vProduktNr != null)
 					{
 						var vProduktSub = ProduktDataAccess.Get(pX => pX.Nummer == vProduktNr, false);

@@ -196,7 +196,7 @@ namespace SelteFen.UserControls
                     {
                         // Adds the customer's personal salutation from the report data, followed
                         // by a blank line.
-                        vMessage.Body = vReport.Kunde.PersönlicheAnrede + "\n\n";
+                        vMessage.Body += vReport.Kunde.PersönlicheAnrede + "\n\n";
                     }
 
 
@@ -588,7 +588,7 @@ namespace SelteFen.UserControls
                 List<DAL.Dokument> vDokuments = GetSelectedItems();
                 if (vDokuments == null || vDokuments.Count <= 0) return;
 
-                int vLastDokId = GetCurrentItem().ID;
+                int? vLastDokId = GetCurrentItem()?.ID;
 
                 string vPath;
 
@@ -615,19 +615,9 @@ namespace SelteFen.UserControls
 
                     if (vFolderBrowserDialog.ShowDialog() != DialogResult.OK) return;
 
-                    // With several documents, the chosen folder is opened in Explorer at once,
-                    // before any file is written; failing to open it is only logged.
+                    // With several documents, the chosen folder is opened in Explorer once the
+                    // files are written.
                     vPath = vFolderBrowserDialog.SelectedPath;
-
-                    // FolderDialog öffnen
-                    try
-                    {
-                        Process.Start(vPath);
-                    }
-                    catch (Exception vEx)
-                    {
-                        Common.HandleException(vEx);
-                    }
                 }
 
                 ShowLoadingPanel();

@@ -160,8 +160,8 @@ namespace SelteFen.UserControls
         /// <summary>
         /// Keyboard shortcuts depend on the visible tab. Position shortcuts apply only when
         /// panelsDocumentGroup is on tab 2 and dgSteps on tab 1. Document shortcuts apply on tab 1.
-        /// The loading panel is shown for every key press, and _isDirty is cleared in the finally
-        /// block whether or not a shortcut matched.
+        /// The loading panel is shown for every key press, and _isDirty is cleared only after
+        /// Ctrl+S on tab 1 has saved the document.
         /// </summary>
         private async void MainManger_OnPreviewKeyDown(object pSender, KeyEventArgs pE)
         {
@@ -188,7 +188,10 @@ namespace SelteFen.UserControls
                         pE.Key == Key.Delete)
                         await DoDelete(false);
                     if (pE.Key == Key.S && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
+                    {
                         await DoSaveAndReload(false);
+                        _isDirty = false;
+                    }
                     if (pE.Key == Key.N && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control) await DoNew();
                     // Ctrl+K copies the current document, passing the screen's current document
                     // type.
@@ -204,7 +207,6 @@ namespace SelteFen.UserControls
             finally
             {
                 HideLoadingPanel();
-                _isDirty = false;
             }
         }
         /// <summary>

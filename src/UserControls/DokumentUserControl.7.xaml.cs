@@ -456,8 +456,9 @@ public partial class DokumentUserControl : INotifyPropertyChanged
                 return;
             }
 
-            // The inner catch only logs. Errors while switching tabs therefore reach the user as
-            // no message box, and the outer catch handles only what escapes the inner one.
+            // The inner catch only logs and clears the wait cursor. Errors while switching tabs
+            // therefore reach the user as no message box, and the outer catch handles only what
+            // escapes the inner one.
             try
             {
                 if (pSender is not DocumentGroup vDocumentGroup)
@@ -528,12 +529,6 @@ public partial class DokumentUserControl : INotifyPropertyChanged
                     // current element im Dokumenteport markieren
                     Dokument? vCurrent = GetCurrentItem();
 
-                    if (vCurrent != null)
-                    {
-                        // ScrollIntoView runs before ItemsSource is replaced below.
-                        reportDokumentListBox.ScrollIntoView(vCurrent);
-                    }
-
                     // When ceOnlySelected is checked, only the selected documents are listed.
                     // Otherwise the whole DataContext is used, which becomes null if it is not an
                     // IEnumerable.
@@ -546,12 +541,19 @@ public partial class DokumentUserControl : INotifyPropertyChanged
                         reportDokumentListBox.ItemsSource = DataContext as IEnumerable;
                     }
 
+                    if (vCurrent != null)
+                    {
+                        // ScrollIntoView runs after ItemsSource is replaced above.
+                        reportDokumentListBox.ScrollIntoView(vCurrent);
+                    }
+
                     await ShowVorschauReport();
                 }
             }
             catch (Exception exception)
             {
                 Common.HandleException(exception);
+                SetMouseNull();
             }
         }
         catch (Exception vException)

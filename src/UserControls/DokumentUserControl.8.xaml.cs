@@ -90,6 +90,9 @@ namespace SelteFen.UserControls
             btnSerienBrief.Visibility = Visibility.Collapsed;
 
             BtnNewDok.Visibility = Visibility.Visible;
+            BtnNewDok2.Visibility = Visibility.Visible;
+            btnDelete.Visibility = Visibility.Visible;
+            btnRecycle.Visibility = Visibility.Visible;
             tbBtnAlsBezahlt.Text = DokumentUserControlResource.Done;
 
             lcLeistungsdatum.Visibility = Visibility.Visible;
@@ -386,11 +389,11 @@ namespace SelteFen.UserControls
                     break;
             }
             InitDokument(lDokumentTyp);
-            // Caption, payment group and open-amount columns are set only on the first visit to
-            // this invoice control type.
+            // The caption is set on every visit; payment group and open-amount columns are set only
+            // on the first visit to this invoice control type.
+            lcAddtionalDate.Caption = AppSettings.AddtionalDateTextRechnung;
             if (ControlsIsInitilaized.Contains(pRechnungenControl) == false)
             {
-                lcAddtionalDate.Caption = AppSettings.AddtionalDateTextRechnung;
                 lgZahlungen.Visibility = Visibility.Visible;
                 ShowOffenerBetrag();
             }

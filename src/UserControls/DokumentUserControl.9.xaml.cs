@@ -143,6 +143,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             // Any answer other than Yes leaves all statuses unchanged.
             if (Windows.MessageBox.ShowQuestion(message, DokumentUserControlResource.ChangeStatus) != MessageBoxResult.Yes)
             {
+                HideLoadingPanel();
                 return;
             }
         }

@@ -358,6 +358,8 @@ namespace SelteFen.UserControls
             catch (Exception exception)
             {
                 Common.HandleException(exception);
+                HideLoadingPanel();
+                Common.ShowExceptionMessageBox(exception);
             }
 
             return false;

@@ -133,9 +133,13 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
                 {
                     var lines = File.ReadAllLines(ofd.FileName);
 
-                    // With fewer than four lines, indexing throws IndexOutOfRangeException. For a
-                    // two-line file, address and database are already assigned in memory, the
-                    // third index throws and Save is never reached.
+                    // With fewer than four lines, IndexOutOfRangeException is thrown before any
+                    // setting is assigned, and Save is never reached.
+                    if (lines.Length < 4)
+                    {
+                        throw new IndexOutOfRangeException();
+                    }
+
                     UserSettings.SqlServerAddressEf2 = lines[0];
                     UserSettings.SqlDatabaseEf2 = lines[1];
                     UserSettings.SqlUserIdEf2 = lines[2];
@@ -175,6 +179,11 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
                 if (File.Exists(ofd.FileName))
                 {
                     var lines = File.ReadAllLines(ofd.FileName);
+
+                    if (lines.Length < 4)
+                    {
+                        throw new IndexOutOfRangeException();
+                    }
 
                     UserSettings.SqlServerAddress = lines[0];
                     UserSettings.SqlDatabase = lines[1];

@@ -236,8 +236,14 @@ namespace SelteFen.UserControls
                 if (vDocGrp.SelectedTabIndex == 0)
                 {
                     Mouse.OverrideCursor = Cursors.Wait;
-                    NavigateHome();
-                    Mouse.OverrideCursor = null;
+                    try
+                    {
+                        NavigateHome();
+                    }
+                    finally
+                    {
+                        Mouse.OverrideCursor = null;
+                    }
 
                     return;
                 }
@@ -267,7 +273,9 @@ namespace SelteFen.UserControls
                 var vAnhangs = new List<Anhang>();
                 ReadAttachments(vCurrentItem, vAnhangs);
 
-                var vBinAttachment = vAnhangs.FirstOrDefault()!;
+                var vBinAttachment = vAnhangs.FirstOrDefault();
+                if (vBinAttachment == null)
+                    return;
 
                 var vFileName = SelteFen.Extensions.GetERechnungPath(vBinAttachment.Name!);
                 AttachmentControl.TryDownloadAttachmentFromDb(vBinAttachment, vFileName);
@@ -863,7 +871,10 @@ namespace SelteFen.UserControls
                 //Frage ob Ändern wirklich gewünscht ist
                 var vResult = MessageBox.ShowQuestion(vDialogText, DokumentUserControlResource.ChangeStatus);
                 if (vResult != MessageBoxResult.Yes)
+                {
+                    HideLoadingPanel();
                     return;
+                }
             }
 
             DokumentDal.SetDokumentStatus(pStatus, vSelectedItems);
@@ -1021,7 +1032,7 @@ namespace SelteFen.UserControls
                         vReport.CreateDocument();
                         ReportHelper.SetReportData(vDokument, vReport);
 
-                        var vTool = new ReportPrintTool(vReport, false);
+                        using var vTool = new ReportPrintTool(vReport, false);
                         vTool.PrintingSystem.StartPrint += StartPrint1;
                         vTool.PrintDialog();
                     }

@@ -187,7 +187,7 @@ namespace SelteFen.UserControls
                         produkteListBox.SelectedItem = vRes;
 
                         Dokument vCurrentItem = GetCurrentDokument();
-                        if (vCurrentItem == null)
+                        if (vCurrentItem == null || vCurrentItem.Status != (int)DokumentStatus.Offen)
                             return;
 
                         // Scanning a product that is already on the receipt raises that line's
@@ -450,8 +450,11 @@ namespace SelteFen.UserControls
                 else
                 {
                     InitReport();
-                    pDokument.Calc();
-                    pDokument.CalcUStItemList(false);
+                    if (pDokument.Betreff != AusgabeStornoK)
+                    {
+                        pDokument.Calc();
+                        pDokument.CalcUStItemList(false);
+                    }
                 }
                 // The data source is cleared first, so the preview never shows rows from the
                 // previously selected document.
@@ -805,8 +808,9 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Customer ID picked by MapKundeToControl and written to the receipt by
-        /// MapControlToDokument. It survives switching receipts and is cleared only by BtnNewClick
-        /// and BtnDeleteKundeClick.
+        /// MapControlToDokument. It is reset to the receipt's KundeID, together with the customer
+        /// fields, whenever another receipt becomes current, and cleared by BtnNewClick and
+        /// BtnDeleteKundeClick.
         /// </summary>
         private int? _tmpKundenId;
         /// <summary>
@@ -950,13 +954,28 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// When another receipt becomes current, clears the position selection, product selection
-        /// and position fields, then loads the new receipt's positions.
+        /// and position fields, shows the new receipt's customer in the customer fields, then
+        /// loads its positions.
         /// </summary>
         private void ViewOnCurrentChanged(object pSender, EventArgs pEventArgs)
         {
             _positonenView.MoveCurrentTo(null);
             produkteListBox.UnselectAll();
             ResetPositionFields();
+            Dokument vDok = GetCurrentDokument();
+            _tmpKundenId = vDok?.KundeID;
+            tbAnrede.EditValue = vDok?.Anrede;
+            tbTitel.EditValue = vDok?.Titel;
+            tbVorname.EditValue = vDok?.Vorname;
+            tbNachname.EditValue = vDok?.Nachname;
+            tbFirma.EditValue = vDok?.Firma;
+            tbAbteilung.EditValue = vDok?.Abteilung;
+            tbAdrStrasse.EditValue = vDok?.AdrStrasse;
+            tbAdrPlz.EditValue = vDok?.AdrPlz;
+            tbAdrOrt.EditValue = vDok?.AdrOrt;
+            tbAdrLand.EditValue = vDok?.AdrLand;
+            tbAdrPostfach.EditValue = vDok?.AdrPostfach;
+            tbKundenreferenz.EditValue = vDok?.Kundenreferenz;
             DataBindPositionenListe();
         }
 
@@ -1807,7 +1826,7 @@ namespace SelteFen.UserControls
             {
                 Mouse.OverrideCursor = Cursors.Wait;
                 Dokument vDok = GetCurrentDokument();
-                if (vDok == null)
+                if (vDok == null || vDok.Status != (int)DokumentStatus.Offen)
                 {
                     return;
                 }

@@ -394,6 +394,7 @@ namespace SelteFen.UserControls
                     string vSelectedDir = vFbd.SelectedPath;
 
                     var vAllvCards = new StringBuilder();
+                    var vUsedFileNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
                     foreach (var vCard in vCards.AsParallel())
                     {
                         string vWriter = VCardSerializer.Serialize(vCard);
@@ -423,7 +424,13 @@ namespace SelteFen.UserControls
                                 .Replace("|", "_");
 
 
-                            File.WriteAllText(Path.Combine(vSelectedDir, vFileName + ".vcf"), vWriter);
+                            string vUniqueName = vFileName;
+                            for (var i = 2; !vUsedFileNames.Add(vUniqueName); i++)
+                            {
+                                vUniqueName = vFileName + " (" + i + ")";
+                            }
+
+                            File.WriteAllText(Path.Combine(vSelectedDir, vUniqueName + ".vcf"), vWriter);
                         }
                     }
 
@@ -575,8 +582,9 @@ namespace SelteFen.UserControls
         /// <summary>
         /// Maps the edit control back into a Kunde and writes it. It then refreshes the settings
         /// and product caches and merges the customers returned by AppData.ReadChangedKundeAsync
-        /// into the list instead of reloading the whole list. Errors are only logged here and are
-        /// not passed on, so callers carry on after a failed save.
+        /// into the list instead of reloading the whole list. Errors are logged and shown here and
+        /// are not passed on; one thrown before the write leaves _isDirty set. KundeDal.Update logs
+        /// a failed database write itself and does not throw.
         /// </summary>
         private async Task SaveAsync()
         {
@@ -607,6 +615,7 @@ namespace SelteFen.UserControls
             catch (Exception ex)
             {
                 Common.HandleException(ex);
+                Common.ShowExceptionMessageBox(ex);
             }
             finally
             {
@@ -852,8 +861,9 @@ namespace SelteFen.UserControls
         }
 
         /// <summary>
-        /// There are two delete paths. When every listed row is selected and the view holds more
-        /// than 100 customers, a separate question leads to KundeDal.DeleteAllKunden and a full
+        /// There are two delete paths. When every listed row is selected, no filter is active and
+        /// the view holds more than 100 customers, a separate question leads to
+        /// KundeDal.DeleteAllKunden and a full
         /// reload; 150 of 150 rows takes this path, 100 of 100 does not. Otherwise the question
         /// with the listed names leads to KundeDal.DeleteAsync, and only the changed customers are
         /// merged back. In every case the grid selection is cleared afterwards, even when the user
@@ -863,7 +873,10 @@ namespace SelteFen.UserControls
         {
             Common.Dbg("DeleteItemsAsync 1");
             // _view.Count is the number of rows currently listed after filtering.
-            if (pSelectedItems.Length == _view.Count && _view.Count > 100)
+            if (pSelectedItems.Length == _view.Count && _view.Count > 100 && string.IsNullOrEmpty(_searchString) &&
+                !_isErinnerungen && !_isLieferant && !showRecycleBin &&
+                !cbProduktSearch.SelectedItems.Cast<object>().Any() &&
+                !cbProduktSearchNot.SelectedItems.Cast<object>().Any())
             {
                 if (MessageBox.ShowQuestion(Localization.KundenResource
                         .WollenSieWirklichAlleKundenPermanentLöschenNKeinPapierkorb.ToStringWithNewLine()) ==
@@ -931,7 +944,10 @@ namespace SelteFen.UserControls
             {
                 btnLoad.IsEnabled = false;
                 BtnNew.IsEnabled = false;
-                await AskSaveIfDirty();
+                if (!await AskSaveIfDirty())
+                {
+                    return;
+                }
                 ShowLoadingPanel();
 
                 // Neuer Kunde
@@ -1677,7 +1693,7 @@ namespace SelteFen.UserControls
                 Kunde[]? vItems = null;
                 if (dpDetails.IsActive)
                 {
-                    vItems = new[] {GetCurrentItem()};
+                    vItems = GetCurrentItem() is { } vCurrent ? new[] {vCurrent} : Array.Empty<Kunde>();
                 }
                 else
                 {
@@ -1715,8 +1731,9 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Returns true when leaving may go ahead. With no current customer any dirty flag is
-        /// dropped without asking. Yes saves. No drops the flag and selects the same customer
-        /// again, so the bindings reload it. Cancel returns false.
+        /// dropped without asking. Yes saves and returns false when the save left _isDirty set.
+        /// No drops the flag and selects the same customer again, so the bindings reload it.
+        /// Cancel returns false.
         /// </summary>
         private async Task<bool> AskSaveIfDirty()
         {
@@ -1733,7 +1750,7 @@ namespace SelteFen.UserControls
                 if (vResult == MessageBoxResult.Yes)
                 {
                     await SaveAsync();
-                    return true;
+                    return !_isDirty;
                 }
 
                 if (vResult == MessageBoxResult.No)
@@ -1971,8 +1988,8 @@ namespace SelteFen.UserControls
                 };
             }
 
-            // Telefon and Mobil are both written with type Main and the fax with type Fax; the
-            // list is assigned only when at least one number exists.
+            // Telefon is written with type Main, Mobil with type Cell and the fax with type Fax;
+            // the list is assigned only when at least one number exists.
             var vTelefons = new List<Telephone>();
             if (!string.IsNullOrEmpty(selectedCustomer.Telefon))
             {
@@ -1988,7 +2005,7 @@ namespace SelteFen.UserControls
                 vTelefons.Add(new Telephone
                 {
                     Number = selectedCustomer.Mobil!,
-                    Type = TelephoneType.Main
+                    Type = TelephoneType.Cell
                 });
             }
 
@@ -2108,13 +2125,18 @@ namespace SelteFen.UserControls
             // Import Telefons
             if (pCard.Telephones != null && pCard.Telephones.Any())
             {
-                // Main numbers go to Telefon and Fax numbers to Fax; when several numbers share a
-                // type, the last one wins.
+                // Main numbers go to Telefon, Cell numbers to Mobil and Fax numbers to Fax; when
+                // several numbers share a type, the last one wins.
                 foreach (Telephone vTelephone in pCard.Telephones)
                 {
                     if (vTelephone.Type == TelephoneType.Main)
                     {
                         pKunde.Telefon = vTelephone.Number;
+                    }
+
+                    if (vTelephone.Type == TelephoneType.Cell)
+                    {
+                        pKunde.Mobil = vTelephone.Number;
                     }
 
                     if (vTelephone.Type == TelephoneType.Fax)
@@ -2436,6 +2458,10 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 _searchString = tbSearchGrid.Text;
                 await RefreshView();
+            }
+            catch (Exception vException)
+            {
+                Common.HandleException(vException);
             }
             finally
             {

@@ -91,7 +91,7 @@ namespace MixERP.Net.VCards
                     if (vNumber.StartsWith("tel:", StringComparison.OrdinalIgnoreCase))
                         vNumber = vNumber.Substring(4);
                     pCard.Telephones = (pCard.Telephones ?? Enumerable.Empty<Telephone>())
-                        .Concat(new[] { new Telephone { Number = vNumber, Type = vTypes.Contains("fax") ? TelephoneType.Fax : TelephoneType.Main } }).ToList();
+                        .Concat(new[] { new Telephone { Number = vNumber, Type = vTypes.Contains("fax") ? TelephoneType.Fax : vTypes.Contains("cell") ? TelephoneType.Cell : TelephoneType.Main } }).ToList();
                     break;
                 case "EMAIL":
                     pCard.Emails = (pCard.Emails ?? Enumerable.Empty<Email>())

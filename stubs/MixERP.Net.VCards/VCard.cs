@@ -72,6 +72,7 @@ namespace MixERP.Net.VCards.Types
     public enum TelephoneType
     {
         Main,
+        Cell,
         Fax
     }
 

@@ -45,7 +45,7 @@ namespace MixERP.Net.VCards.Serializer
             if (pCard.DeliveryAddress != null)
                 vLines.Add("LABEL" + AddressTypeParameter(pCard.DeliveryAddress.Type) + ":" + Escape(pCard.DeliveryAddress.Address));
             foreach (var vTelephone in pCard.Telephones ?? Enumerable.Empty<Models.Telephone>())
-                vLines.Add("TEL;TYPE=" + (vTelephone.Type == TelephoneType.Fax ? "fax" : "voice") + ":" + Escape(vTelephone.Number));
+                vLines.Add("TEL;TYPE=" + (vTelephone.Type == TelephoneType.Fax ? "fax" : vTelephone.Type == TelephoneType.Cell ? "cell" : "voice") + ":" + Escape(vTelephone.Number));
             foreach (var vEmail in pCard.Emails ?? Enumerable.Empty<Models.Email>())
                 vLines.Add("EMAIL;TYPE=home:" + Escape(vEmail.EmailAddress));
             vLines.Add("END:VCARD");

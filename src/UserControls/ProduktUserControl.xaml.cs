@@ -114,6 +114,14 @@ namespace SelteFen.UserControls
         /// and ClearSearchFilters resets it to empty.
         /// </summary>
         private string _searchString;
+        /// <summary>
+        /// Counts started searches, so only the result of the newest one is loaded.
+        /// </summary>
+        private int    _searchVersion;
+        /// <summary>
+        /// True when the loaded list is narrowed by search text, the threshold or the recycle bin.
+        /// </summary>
+        private bool   _isListFiltered;
 
         private static SaveFileDialog _sfd       = new SaveFileDialog { Title = ProduktResource.BitteWählenSieDenNameDerGeizhalsDatei, Filter = $"csv |*.csv|{AppSettings.AlleDateien}|*.*", FileName = "Produkt-Geizhals" };
         /// <summary>
@@ -390,10 +398,16 @@ namespace SelteFen.UserControls
             // The search runs on the thread pool with the current text, the threshold flag and the
             // recycle-bin flag, so the user interface stays responsive. Only the result is handed
             // back to the UI thread.
+            var vSearchVersion = ++_searchVersion;
             await Task.Run(() =>
             {
                 vResult = Helpers.SearchInProdukte(_searchString, true, true, _isMeldeschwelleClicked, _showRecycleBin);
             });
+            if (vSearchVersion != _searchVersion)
+            {
+                return;
+            }
+            _isListFiltered = !string.IsNullOrEmpty(_searchString) || _isMeldeschwelleClicked || _showRecycleBin;
             // The selection handler stays unhooked while the new rows load, because the grid
             // clears its selection on reload, and that would otherwise remove every ID from
             // _selectedRowIds.
@@ -669,8 +683,8 @@ namespace SelteFen.UserControls
         /// it returns null nothing is written, but the flag is still cleared and the later steps
         /// still run. pIsDataBindAsyncNeed refreshes the cached settings, customers and products.
         /// pSetCurrentItem reloads the list and makes the saved product current. Exceptions are
-        /// passed to Common.HandleException inside this method, and the loading panel is hidden at
-        /// the end.
+        /// passed to Common.HandleException inside this method and then rethrown, and the loading
+        /// panel is hidden at the end.
         /// </summary>
         private async Task SaveAsync(bool pIsDataBindAsyncNeed = true, bool pSetCurrentItem = false)
         {
@@ -705,6 +719,7 @@ namespace SelteFen.UserControls
             catch (Exception pException)
             {
                 Common.HandleException(pException);
+                throw;
             }
             finally
             {
@@ -718,15 +733,15 @@ namespace SelteFen.UserControls
         #region BtnDeleteClick
 
         /// <summary>
-        /// Chooses between two delete paths. When the selection covers every row in the view and
-        /// there are more than 100 rows, one "delete all" question is asked and
+        /// Chooses between two delete paths. When the selection covers every row in an unfiltered
+        /// view and there are more than 100 rows, one "delete all" question is asked and
         /// DeleteAllProduktsAsync runs without passing the items. For example, 250 of 250 rows
         /// takes the bulk path, while 50 of 50 rows, or 249 of 250, asks about the listed names and
         /// deletes just those items.
         /// </summary>
         private async Task DeleteItemsAsync(Produkt[] pSelectedItems)
         {
-            if (pSelectedItems.Length == _view.Count && _view.Count > 100)
+            if (pSelectedItems.Length == _view.Count && _view.Count > 100 && !_isListFiltered)
             {
                 if (MessageBox.ShowQuestion(ProduktResource.DoYouWantToDeleteAllProd.ToStringWithNewLine()) == MessageBoxResult.Yes)
                 {
@@ -960,6 +975,7 @@ namespace SelteFen.UserControls
 
                 mainDataGrid.UnselectAll();
 
+                await RefreshView(vProd.ID);
                 SetCurrentProdukt(vProd.ID);
             }
             catch (Exception pException)
@@ -989,7 +1005,7 @@ namespace SelteFen.UserControls
 
                 await Copy(vProduktToCopy);
 
-                await RefreshView();
+                await RefreshView(GetCurrentItem()?.ID);
             }
             catch (Exception pException)
             {
@@ -1016,7 +1032,7 @@ namespace SelteFen.UserControls
 
                 await Copy(vProduktToCopy);
 
-                await RefreshView();
+                await RefreshView(GetCurrentItem()?.ID);
             }
             catch (Exception pException)
             {
@@ -1180,7 +1196,7 @@ namespace SelteFen.UserControls
                                 // Each image is named after the product, or after the row number
                                 // when the name is null. Two products with the same name write the
                                 // same file, and the later one replaces the earlier one.
-                                var vImageName      = (vProd.Name ?? vCounter.ToString()) + ".jpg";
+                                var vImageName      = string.Join("_", (vProd.Name ?? vCounter.ToString()).Split(Path.GetInvalidFileNameChars())) + ".jpg";
                                 var vDirectoryPath  = Path.Combine(directory.FullName, vImageName);
                                 File.WriteAllBytes(vDirectoryPath, vProd.Bild);
 
@@ -1455,6 +1471,7 @@ namespace SelteFen.UserControls
             catch (Exception pException)
             {
                 Common.HandleException(pException);
+                Common.ShowExceptionMessageBox(pException);
             }
         }
 
@@ -1498,6 +1515,7 @@ namespace SelteFen.UserControls
             catch (Exception pException)
             {
                 Common.HandleException(pException);
+                Common.ShowExceptionMessageBox(pException);
             }
             finally
             {
@@ -1540,6 +1558,7 @@ namespace SelteFen.UserControls
             catch (Exception pException)
             {
                 Common.HandleException(pException);
+                Common.ShowExceptionMessageBox(pException);
             }
             finally
             {
@@ -1583,6 +1602,7 @@ namespace SelteFen.UserControls
             catch (Exception pException)
             {
                 Common.HandleException(pException);
+                Common.ShowExceptionMessageBox(pException);
             }
             finally
             {
@@ -1682,7 +1702,14 @@ namespace SelteFen.UserControls
         {
             if (pE.Key == Key.S && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
-                await SaveAsync();
+                try
+                {
+                    await SaveAsync();
+                }
+                catch (Exception pException)
+                {
+                    Common.ShowExceptionMessageBox(pException);
+                }
             }
 
             if (pE.Key == Key.N && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
@@ -1698,6 +1725,8 @@ namespace SelteFen.UserControls
                 if (vProducts != null)
                 {
                     await DeleteAsync(vProducts);
+                    await RefreshView();
+                    HideLoadingPanel();
                 }
             }
 
@@ -1876,6 +1905,7 @@ namespace SelteFen.UserControls
             catch (Exception pException)
             {
                 Common.HandleException(pException);
+                Common.ShowExceptionMessageBox(pException);
             }
             finally
             {
@@ -2239,6 +2269,10 @@ namespace SelteFen.UserControls
                 Common.HandleException(pException);
                 Common.ShowExceptionMessageBox(pException);
             }
+            finally
+            {
+                HideLoadingPanel();
+            }
         }
 
         private async void BtnDeletePhysicallyClick(object pSender, RoutedEventArgs pE)
@@ -2253,6 +2287,10 @@ namespace SelteFen.UserControls
             {
                 Common.HandleException(pException);
                 Common.ShowExceptionMessageBox(pException);
+            }
+            finally
+            {
+                HideLoadingPanel();
             }
         }
 
@@ -2275,6 +2313,10 @@ namespace SelteFen.UserControls
                 Common.HandleException(pException);
                 Common.ShowExceptionMessageBox(pException);
             }
+            finally
+            {
+                HideLoadingPanel();
+            }
         }
 
         /// <summary>
@@ -2285,6 +2327,7 @@ namespace SelteFen.UserControls
             try
             {
                 CloseRecycleBin();
+                home.Caption = AppSettings.Hauptmenü;
 
                 await RefreshView();
             }
@@ -2292,6 +2335,10 @@ namespace SelteFen.UserControls
             {
                 Common.HandleException(pException);
                 Common.ShowExceptionMessageBox(pException);
+            }
+            finally
+            {
+                HideLoadingPanel();
             }
         }
         #endregion

@@ -248,6 +248,7 @@ namespace SelteFen.UserControls
             catch (Exception vEx)
             {
                 Common.HandleException(vEx);
+                Common.ShowExceptionMessageBox(vEx);
             }
             finally
             {

@@ -367,12 +367,13 @@ namespace SelteFen.UserControls
                             var vFilename = vBuchung.BelegDateiname;
                             // A booking whose receipt file is missing is skipped without a
                             // message. Found files are read completely into memory and stored with
-                            // no Name, only the date, bytes and type.
+                            // their file name, the date, bytes and type.
                             if (vFiles.TryGetValue(vFilename, out FileInfo vFileInfo))
                             {
                                 Anhang vAnhang = new Anhang()
                                 {
                                     Datum = DateTime.Now,
+                                    Name = vFileInfo.Name,
                                     Value = File.ReadAllBytes(vFileInfo.FullName),
                                     Typ = (short)AnhangTyp.Buchung
                                 };

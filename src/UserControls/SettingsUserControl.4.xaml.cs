@@ -481,7 +481,9 @@ namespace SelteFen.UserControls
                 var vDbConnString = DbHelpers.GetAbsoluteConnectionStringPathLocalDb(AppSettings.SqlLocalDbPath);
 
                 Exception vException = null;
-                SqlConnection vConn = new SqlConnection(AppSettings.SqlLocalDbPath);
+                // The resolved value is a file path or server name, not a connection string, so the
+                // test opens the provider string that SetConnStringSql builds from it.
+                SqlConnection vConn = new SqlConnection(new System.Data.Entity.Core.EntityClient.EntityConnectionStringBuilder(DbHelpers.GetConnStringSql(vDbConnString)).ProviderConnectionString);
 
                 if (vConn.IsConnOpened(ref vException))
                 {

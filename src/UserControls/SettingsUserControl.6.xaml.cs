@@ -498,14 +498,16 @@ namespace SelteFen.UserControls
             {
                 // WMI lists the mapped network drives; the loop keeps only the DeviceID of the
                 // last drive returned, e.g. "Z:", and uses it as the dialog's starting folder.
-                var vSearcher = new ManagementObjectSearcher("root\\CIMV2",
-                                                             "SELECT * FROM Win32_MappedLogicalDisk");
-
                 string vLocDbPath = null;
 
-                foreach (var vFoundPath in vSearcher.Get())
+                using (var vSearcher = new ManagementObjectSearcher("root\\CIMV2",
+                                                                    "SELECT * FROM Win32_MappedLogicalDisk"))
+                using (var vResults = vSearcher.Get())
                 {
-                    vLocDbPath = ((ManagementObject)vFoundPath)["DeviceID"].ToNullString();
+                    foreach (var vFoundPath in vResults)
+                    {
+                        vLocDbPath = ((ManagementObject)vFoundPath)["DeviceID"].ToNullString();
+                    }
                 }
 
                 if (vLocDbPath != null && !string.IsNullOrWhiteSpace(vLocDbPath))
@@ -521,7 +523,7 @@ namespace SelteFen.UserControls
                         // chosen, e.g. "Z:\" plus "\SelteFen\" gives "Z:\\SelteFen\", which
                         // becomes "Z:\SelteFen\"; a path like "Z:\Share" already yields
                         // "Z:\Share\SelteFen\" and stays as it is.
-                        vCyriVelPath = vCyriVelPath.Replace(@"\\", @"\");
+                        vCyriVelPath = vCyriVelPath.Substring(0, 1) + vCyriVelPath.Substring(1).Replace(@"\\", @"\");
                         CreateDirectory(vCyriVelPath);
 
                         //Create the folder directory path in the created directory

@@ -87,7 +87,15 @@ namespace SelteFen.UserControls
         /// </summary>
         private async void RefreshRegistrierkasseReport()
         {
-            _currentReport = await RefreshReport(DokumentTyp.Registrierkasse, null);
+            try
+            {
+                _currentReport = await RefreshReport(DokumentTyp.Registrierkasse, null);
+            }
+            catch (Exception vEx)
+            {
+                Common.HandleException(vEx);
+                Common.ShowExceptionMessageBox(vEx);
+            }
         }
 
         private void BtnSelectRegistrierkassenVorlagenVerzeichnisEntnahmePfadClick(object pSender, RoutedEventArgs pE)

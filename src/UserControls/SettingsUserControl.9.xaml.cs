@@ -380,9 +380,9 @@ namespace SelteFen.UserControls
           .OrderBy(x => x)
           .ToList();
 
-        // A semicolon is appended when the list is non-blank and does not begin with one, before
+        // A semicolon is appended when the list is non-blank and does not end with one, before
         // the new accounts are joined on; a blank list gets no leading separator.
-        if (!string.IsNullOrWhiteSpace(AppSettings.KontenplanAusgaben) && !AppSettings.KontenplanAusgaben.StartsWith(";"))
+        if (!string.IsNullOrWhiteSpace(AppSettings.KontenplanAusgaben) && !AppSettings.KontenplanAusgaben.EndsWith(";"))
         {
           AppSettings.KontenplanAusgaben += ";";
         }

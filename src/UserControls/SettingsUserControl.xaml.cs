@@ -602,6 +602,10 @@ namespace SelteFen.UserControls
             OnPropertyChanged(nameof(IsEasyFirmaUltimateEnabled));
             OnPropertyChanged(nameof(ShowRechnungskreise));
             OnPropertyChanged(nameof(ShowERechnung));
+            OnPropertyChanged(nameof(ShowFe));
+            OnPropertyChanged(nameof(ShowUb20));
+            OnPropertyChanged(nameof(ShowZugferd));
+            OnPropertyChanged(nameof(ShowZugferdKenBind));
             OnPropertyChanged(nameof(ShowDatev));
             Framework.LogInformation("<--");
         }

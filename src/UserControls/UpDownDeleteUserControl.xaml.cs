@@ -290,10 +290,11 @@ namespace SelteFen.UserControls
                     var currentIndex = collection.IndexOf(current);
                     collection.Remove(current);
                     collection.Insert(currentIndex - 1, current);
+                    var other = collection.GetById(current.Id - 1);
                     current.Id = currentIndex - 1;
 
-                    var newIndex = collection.IndexOf(collection.GetById(current.Id + 1));
-                    collection.GetById(current.Id + 1).Id = newIndex;
+                    var newIndex = collection.IndexOf(other);
+                    other.Id = newIndex;
 
                     TableView.GridControl.CurrentRowHandle = currentIndex - 1;
                     TableView.GridControl.DataController.PostEditingData();
@@ -342,10 +343,10 @@ namespace SelteFen.UserControls
                 var lcniRow = lcniDataView[lRowHandle].Row;
 
                 // Remove current row
-                TableView.GridControl.DataController.DeleteRowByKey(lintIdOther);
+                TableView.GridControl.DataController.DeleteRowByKey(idOwn);
 
-                // Add new values at upper row position
-                lcniDataView.Table.Rows.InsertAt(lcniRow, lRowHandle);
+                // Add new values at lower row position
+                lcniDataView.Table.Rows.InsertAt(lcniRow, lRowHandle + 1);
                 lcniDataView[lRowHandle][IdField] = lintIdOther;
                 lcniDataView[lRowHandle + 1][IdField] = idOwn;
 
@@ -365,10 +366,11 @@ namespace SelteFen.UserControls
                     var currentIndex = collection.IndexOf(current);
                     collection.Remove(current);
                     collection.Insert(currentIndex + 1, current);
+                    var other = collection.GetById(current.Id + 1);
                     current.Id = currentIndex + 1;
 
-                    var newIndex = collection.IndexOf(collection.GetById(current.Id - 1));
-                    collection.GetById(current.Id - 1).Id = newIndex;
+                    var newIndex = collection.IndexOf(other);
+                    other.Id = newIndex;
 
                     TableView.GridControl.CurrentRowHandle = currentIndex + 1;
                     TableView.GridControl.DataController.PostEditingData();
@@ -440,6 +442,7 @@ namespace SelteFen.UserControls
                         // the delete. Each one that has a Missing value or is not marked Ignore is
                         // put to the user in a dialog before the item is flagged.
                         var necessaryIdRemoves = item.RemoveNecessaryIds();
+                        var archived = false;
                         foreach ( var necessaryIdRemove in necessaryIdRemoves )
                         {
                             if ( necessaryIdRemove.Missing.HasValue || !necessaryIdRemove.Ignore )
@@ -495,6 +498,7 @@ namespace SelteFen.UserControls
                                 {
                                     item.Visibility = false;
                                     item.Status = Konstanten.Status_Archiv;
+                                    archived = true;
                                 }
                                 else if ( "two".Equals(message.Result) )
                                 {
@@ -508,9 +512,12 @@ namespace SelteFen.UserControls
                             }
                         }
 
-                        // Reached when the loop finishes or breaks. The item is only marked with
-                        // Status_Loeschen and stays in the collection.
-                        item.Status = Konstanten.Status_Loeschen;
+                        // Reached when the loop finishes or breaks. Unless it was archived, the item
+                        // is only marked with Status_Loeschen and stays in the collection.
+                        if (!archived)
+                        {
+                            item.Status = Konstanten.Status_Loeschen;
+                        }
                     }
                 }
             }
@@ -616,7 +623,7 @@ namespace SelteFen.UserControls
         {
             DateChange?.Invoke();
 
-            BtnShowDeletedEnabled = (TableView.GridControl.ItemsSource as BaseObservableList)?.Status != (int)BaseObservableList.StatusEnum.Deleted;
+            BtnShowDeletedEnabled = (TableView?.GridControl.ItemsSource as BaseObservableList)?.Status != (int)BaseObservableList.StatusEnum.Deleted;
             BtnDeleteEnabled = !BtnShowDeletedEnabled;
 
             ((UIElement)pRouted.OriginalSource).RaiseEvent(new RoutedEventArgs(BtnShowDeletedEventClickEvent));

@@ -43,8 +43,7 @@ namespace SelteFen.UserControls
     public partial class VertragUserControl
     {
         /// <summary>
-        /// Last search result; the delete handlers derive the next contract number from it after
-        /// their reload.
+        /// Last search result of the main grid, set on every reload.
         /// </summary>
         private List<VertragViewItem> _mainDataList;
         /// <summary>
@@ -589,6 +588,10 @@ namespace SelteFen.UserControls
                 Common.HandleException(vEx, true);
                 Common.ShowExceptionMessageBox(vEx);
             }
+            finally
+            {
+                Mouse.OverrideCursor = null;
+            }
         }
 
         /// <summary>
@@ -867,10 +870,10 @@ namespace SelteFen.UserControls
                     }
                         break;
                     // Adds a single row titled Vertragsbeginn, dated at the stepping date,
-                    // whenever that date is not before the start. With VerrechnetBis empty it
-                    // equals the start, so an unbilled contract always gets this row.
+                    // while VerrechnetBis is empty and that date is not before the start. With
+                    // VerrechnetBis empty it equals the start, so an unbilled contract always gets this row.
                     case VertragAbbrechnungStatus.Vertragbeginn:
-                        if (vVerrechnetBis >= vVonDatum)
+                        if (vVertrag.VerrechnetBis == null && vVerrechnetBis >= vVonDatum)
                         {
                         AddItems(vVertrag, VertragWindowRes.Vertragsbeginn, vVerrechnetBis);
                     }
@@ -1169,6 +1172,7 @@ namespace SelteFen.UserControls
             {
                 // CloseRecycleBin clears the flag first, so the reload shows the normal list.
                 CloseRecycleBin();
+                Home.Caption = AppSettingsRes.Hauptmenü;
                 await SearchInContext(_showRecycleBin);
             }
             catch (Exception ex)
@@ -1179,7 +1183,7 @@ namespace SelteFen.UserControls
         }
 
         /// <summary>
-        /// Only the panels and the flag are reset; the tab handler restores the home tab caption.
+        /// Only the panels and the flag are reset; callers restore the home tab caption.
         /// </summary>
         private void CloseRecycleBin()
         {
@@ -1256,12 +1260,13 @@ namespace SelteFen.UserControls
                 // not in the bin; the click handler reloads the bin afterwards.
                 await DataBindAndSetSelectedItems();
 
-                if (_mainDataList != null && _mainDataList.Count > 0)
+                var vAlleVertraege = await VertragsDal.Search(string.Empty, false);
+                if (vAlleVertraege != null && vAlleVertraege.Count > 0)
                 {
                     // The next contract number is the highest remaining number plus one, with a
                     // missing number counting as 0; 4, 9 and none give 10. An empty list restarts
                     // at 1, and only numbers are saved.
-                    AppSettings.VertragsNummer = _mainDataList.Max(pX => pX.Nummer.GetValueOrDefault(0)) + 1;
+                    AppSettings.VertragsNummer = vAlleVertraege.Max(pX => pX.Nummer.GetValueOrDefault(0)) + 1;
                 }
                 else
                 {
@@ -1345,11 +1350,12 @@ namespace SelteFen.UserControls
 
                 await DataBindAndSetSelectedItems();
 
-                // As in DeletePhysically, the next number comes from the contracts still listed
-                // after the reload.
-                if (_mainDataList != null && _mainDataList.Count > 0)
+                // As in DeletePhysically, the next number comes from all contracts outside the
+                // bin, whatever the search text.
+                var vAlleVertraege = await VertragsDal.Search(string.Empty, false);
+                if (vAlleVertraege != null && vAlleVertraege.Count > 0)
                 {
-                    AppSettings.VertragsNummer = _mainDataList.Max(pX => pX.Nummer.GetValueOrDefault(0)) + 1;
+                    AppSettings.VertragsNummer = vAlleVertraege.Max(pX => pX.Nummer.GetValueOrDefault(0)) + 1;
                 }
                 else
                 {

@@ -161,7 +161,7 @@ namespace SelteFen.Windows
                 var pointer = GetTextPointerAtOffset(richTextBox.Document.ContentStart, index);
                 if (pointer != null)
                 {
-                    richTextBox.ScrollToVerticalOffset(pointer.GetCharacterRect(LogicalDirection.Forward).Top);
+                    richTextBox.ScrollToVerticalOffset(richTextBox.VerticalOffset + pointer.GetCharacterRect(LogicalDirection.Forward).Top);
                 }
             }
         }

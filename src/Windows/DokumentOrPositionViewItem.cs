@@ -2,7 +2,7 @@
  * Row model for a list that mixes documents and positions. Plain auto-properties carry
  * identifiers, names, amounts and generic Feld, Zahl and Datum slots, while Menge and Preis have
  * backing fields and raise PropertyChanged so bound views refresh. Betrag2 is computed on every
- * read from those two values, and setting Preis also notifies listeners of Betrag2.
+ * read from those two values, and setting Menge or Preis also notifies listeners of Betrag2.
  */
 namespace SelteFen.Windows;
 
@@ -34,6 +34,7 @@ public class DokumentOrPositionViewItem : System.ComponentModel.INotifyPropertyC
             {
                 _menge = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(Betrag2));
             }
         }
     }

@@ -108,7 +108,9 @@ namespace SelteFen.Windows
             if (_kassenstandNeu < 0)
             {
                MessageBox.Show(EntnahmeWindowRes.DerKassenstandNichtNegativ, EntnahmeWindowRes.NegativerKassenstand, MessageBoxButton.OK);
-               tbAmount.EditValue = _kassenstand;
+               tbAmount.EditValue = _istEntnahme == EntnahmeWindowStatus.Ausgabe
+                  ? Math.Max(0m, _kassenstand.GetValueOrDefault() - tbUSt.DisplayText.ToDecimal().GetValueOrDefault())
+                  : _kassenstand;
                return;
             }
 

@@ -143,18 +143,18 @@ namespace SelteFen.Windows
                 // account number starting at the setting's length minus 2; with a setting of
                 // length 5, that means characters at index 3 and 4. Otherwise it falls back to
                 // "11".
-                if (lBuchung.Konto == AppSettings.KontenplanErtragskontoAusland0Prozent)
+                if (lBuchung.GKonto == AppSettings.KontenplanErtragskontoAusland0Prozent)
                 {
-                    string lKtoNr = lBuchung.Konto.GetKontoNummer();
+                    string lKtoNr = lBuchung.GKonto.GetKontoNummer();
 
                     lExportMesonicItem.Steuerzeile = AppSettings.KontenplanErtragskontoAusland0Prozent.Length - 2 >= 0 && lKtoNr.Length > AppSettings.KontenplanErtragskontoAusland0Prozent.Length - 2 ? lKtoNr.Substring(AppSettings.KontenplanErtragskontoAusland0Prozent.Length - 2, 2) : "11";
                 }
 
                 // Same rule for the EU zero-percent account with fallback "7"; because it runs
                 // later, it overrides the previous result if both settings are equal.
-                if (lBuchung.Konto == AppSettings.KontenplanErtragskontoEu0Prozent)
+                if (lBuchung.GKonto == AppSettings.KontenplanErtragskontoEu0Prozent)
                 {
-                    string lKtoNr = lBuchung.Konto.GetKontoNummer();
+                    string lKtoNr = lBuchung.GKonto.GetKontoNummer();
 
                     lExportMesonicItem.Steuerzeile = AppSettings.KontenplanErtragskontoEu0Prozent.Length - 2 >= 0 && lKtoNr.Length > AppSettings.KontenplanErtragskontoEu0Prozent.Length - 2 ? lKtoNr.Substring(AppSettings.KontenplanErtragskontoEu0Prozent.Length - 2, 2) : "7";
                 }

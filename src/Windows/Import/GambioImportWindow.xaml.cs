@@ -239,7 +239,7 @@ namespace SelteFen.Windows.Import
                 AppendText(LocalizedAppSettings.FinishedToRetrieveProducts);
 
                 // Newest order numbers come first, e.g. Ids 7, 12, 9 are shown as 12, 9, 7.
-                GridOrders.ItemsSource = vOrders.OrderByDescending(pX => pX.Id);
+                GridOrders.ItemsSource = vOrders?.OrderByDescending(pX => pX.Id);
             }
             catch (Exception ex)
             {
@@ -309,12 +309,12 @@ namespace SelteFen.Windows.Import
 
                 var vApiKundenByEmailCache =
                     new Dictionary<string, GXCustomer>();
-                // List.Reverse turns the field around in place, so with the keep-first rule the
-                // last fetched customer per email wins, and the field stays reversed afterwards.
-                _customers?.Reverse();
-                if (_customers != null)
+                // A reversed copy is walked, so with the keep-first rule the last fetched
+                // customer per email wins, and the field keeps its order.
+                var vCustomersReversed = _customers?.AsEnumerable().Reverse().ToList();
+                if (vCustomersReversed != null)
                 {
-                    foreach (var vKunde in _customers)
+                    foreach (var vKunde in vCustomersReversed)
                     {
                         if (!vApiKundenByEmailCache.ContainsKey(vKunde.Email))
                         {
@@ -342,7 +342,7 @@ namespace SelteFen.Windows.Import
 
                 // Keyed by the shop's product Id, and products without an Id are left out; two
                 // products with the same Id make ToDictionary throw before any order is imported.
-                var vApiProduktsByIdCache = _products
+                var vApiProduktsByIdCache = (_products ?? new List<GXProduct>())
                     .Where(pX => pX.Id.HasValue)
                     .ToDictionary(pX => pX.Id.Value, pY => pY);
 

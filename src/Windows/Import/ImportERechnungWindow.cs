@@ -14,6 +14,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -86,6 +87,11 @@ namespace SelteFen.Windows.Import
         private readonly List<ErechnungImportViewItem> _eRechnungItems = new List<ErechnungImportViewItem>();
 
         /// <summary>
+        /// Lets only one validation run use the shared work and report files at a time.
+        /// </summary>
+        private readonly SemaphoreSlim _validationLock = new SemaphoreSlim(1, 1);
+
+        /// <summary>
         /// Only the first entry of this list is ever read, parsed or validated.
         /// </summary>
         private readonly List<string> _filenameList;
@@ -146,7 +152,23 @@ namespace SelteFen.Windows.Import
             ContentRendered += ImportERechnungWindow_ContentRendered;
             Closing += ImportERechnungWindow_Closing;
 
-            ValidateXml();
+            StartValidation();
+        }
+
+        /// <summary>
+        /// Runs the initial validation and shows its errors, since the constructor cannot await it.
+        /// </summary>
+        private async void StartValidation()
+        {
+            try
+            {
+                await ValidateXml();
+            }
+            catch (Exception ex)
+            {
+                Common.HandleException(ex);
+                Common.ShowExceptionMessageBox(ex);
+            }
         }
 
         /// <summary>
@@ -865,7 +887,7 @@ namespace SelteFen.Windows.Import
                     vDok.ZfName = kunde.KundenBezeichnung;
                     vDok.ZfUid = kunde.Uid;
                     vDok.ZfSteuernummer = kunde.Steuernummer;
-                    vDok.ZfAnschrift = kunde.AdrPostfach;
+                    vDok.ZfAnschrift = kunde.AdrStrasse;
                     vDok.ZfPostfach = kunde.AdrPostfach;
                     vDok.ZfPlz = kunde.AdrPlz;
                     vDok.ZfOrt = kunde.AdrOrt;
@@ -1219,28 +1241,37 @@ namespace SelteFen.Windows.Import
 
             if (ErechnungFormat == ERechnungFormat.ZUGFeRD || ErechnungFormat == ERechnungFormat.XRechnung)
             {
-                var path = ReadAndGetXmlFilePath();
+                await _validationLock.WaitAsync();
 
-                if (path != null)
+                try
                 {
-                    var selectedSchema = CbSchemaValidation.SelectedItem as string;
+                    var path = ReadAndGetXmlFilePath();
 
-                    ERechnungXmlDataControl.SetValidationTb("Validation started: " + 
-                                                              path + " (schema: " + selectedSchema + ")" + "\r\n" + 
-                                                              "...\r\n");
+                    if (path != null)
+                    {
+                        var selectedSchema = CbSchemaValidation.SelectedItem as string;
 
-                    // The relative file name puts the report in the current working directory;
-                    // every run overwrites it.
-                    string vValidationResultTextFilePath = "validation_result.txt";
+                        ERechnungXmlDataControl.SetValidationTb("Validation started: " + 
+                                                                  path + " (schema: " + selectedSchema + ")" + "\r\n" + 
+                                                                  "...\r\n");
 
-                    await ValidateXml(path, vValidationResultTextFilePath, selectedSchema, pInvoiceFormatVersion);
+                        // The relative file name puts the report in the current working directory;
+                        // every run overwrites it.
+                        string vValidationResultTextFilePath = "validation_result.txt";
 
-                    var textAsString = File.ReadAllText(vValidationResultTextFilePath);
+                        await ValidateXml(path, vValidationResultTextFilePath, selectedSchema, pInvoiceFormatVersion);
 
-                    ERechnungXmlDataControl.SetValidationTb("Validation ended:" + "\r\n");
-                    ERechnungXmlDataControl.SetValidationTb(textAsString);
-                    
-                    validationRes = textAsString;
+                        var textAsString = File.ReadAllText(vValidationResultTextFilePath);
+
+                        ERechnungXmlDataControl.SetValidationTb("Validation ended:" + "\r\n");
+                        ERechnungXmlDataControl.SetValidationTb(textAsString);
+                        
+                        validationRes = textAsString;
+                    }
+                }
+                finally
+                {
+                    _validationLock.Release();
                 }
             }
 

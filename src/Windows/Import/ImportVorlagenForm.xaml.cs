@@ -83,7 +83,7 @@ namespace SelteFen.Windows.Import
                     {
                         foreach (var part in package.GetParts())
                         {
-                            var name = Path.GetFileName(part.Uri.OriginalString);
+                            var name = Uri.UnescapeDataString(Path.GetFileName(part.Uri.OriginalString));
                             if (name.EndsWith(".repx"))
                             {
                                 mainDataList.Add(new ImportVorlagenViewItem
@@ -133,7 +133,7 @@ namespace SelteFen.Windows.Import
                 {
                     foreach (var part in package.GetParts())
                     {
-                        var name = Path.GetFileName(part.Uri.OriginalString);
+                        var name = Uri.UnescapeDataString(Path.GetFileName(part.Uri.OriginalString));
                         if (!name.EndsWith(".repx")) continue;
                         // Parts whose file name is not among the selected rows are skipped; the
                         // selection is read again for every part.

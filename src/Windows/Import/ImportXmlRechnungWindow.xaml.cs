@@ -125,12 +125,15 @@ namespace SelteFen.Windows.Import
                         vKunde = CreateKunde(name, firstNode);
                     }
 
-                    // Only when no document has this name in Feld3 is a new invoice created and
-                    // filled with the customer's data.
+                    // An order whose invoice already has this name in Feld3 is skipped, so a second
+                    // import of the same file creates no duplicate; otherwise a new invoice is
+                    // created and filled with the customer's data.
                     var dokname = $@"XML-Import {AppSettings.Order} {firstNode?["OrderID"]?.InnerText}";
 
                     var vDokument =
                         AppData.DokumentList.FirstOrDefault(pX => pX.Feld3 == dokname);
+
+                    if (vDokument != null) continue;
 
                     if (vDokument == null)
                     {
@@ -152,6 +155,7 @@ namespace SelteFen.Windows.Import
                         vDokument.Uid = vKunde.Uid;
                         vDokument.KeineUSt = vKunde.KeineUSt;
                         vDokument.KundeFeld3 = vKunde.Feld3;
+                        vDokument.Feld3 = dokname;
 
                         
 

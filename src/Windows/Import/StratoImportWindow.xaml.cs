@@ -62,14 +62,17 @@ namespace SelteFen.Windows.Import
                     Multiselect = true
                 };
 
-                // On cancel, Orders keeps its earlier contents and is bound to the grid again
-                // below.
+                // On cancel, nothing is read and the method returns with the grid left empty.
                 if (vOfd.ShowDialog() == true)
                 {
                     await Task.Run(() => 
                     {
                         Orders = StratoDAL.ReadXML(vOfd.FileNames, vProgress);
                     });
+                }
+                else
+                {
+                    return;
                 }
                
                 AppendText("Die XML-Bestellungen wurden erfolgreich eingelesen!", false);

@@ -55,9 +55,10 @@ namespace SelteFen.Windows
 				Mouse.OverrideCursor = Cursors.Wait;
 				await SaveAsync();
 
-				// SaveAsync reports its own exceptions and does not rethrow, so this line runs
-				// even when the update throws, and only IsSaved tells the two cases apart.
-				DialogResult = true;
+				// SaveAsync reports its own exceptions and does not rethrow, so only IsSaved
+				// tells the two cases apart, and the dialog stays open when the update throws.
+				if (IsSaved)
+					DialogResult = true;
 			}
 			catch (Exception ex)
 			{

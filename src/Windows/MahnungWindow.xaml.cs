@@ -204,8 +204,8 @@ namespace SelteFen.Windows
                 var vTage = Common.GetInteger(tbVerzugszinsenTage.EditValue);
                 foreach (var vCurrent in _dokumentList)
                 {
-                    vOffeneSumme += vCurrent.OffeneSumme;
-                    vZinsen += Helpers.CalculateZinsen(vCurrent.OffeneSumme, vZinssatz, vTage);
+                    vOffeneSumme += vCurrent.OffeneSumme.GetValueOrDefault(0M);
+                    vZinsen += Helpers.CalculateZinsen(vCurrent.OffeneSumme, vZinssatz, vTage).GetValueOrDefault(0M);
                 }
 
                 tbVerzugszinsenBetrag.Text = $"{vZinsen:n2}";

@@ -63,9 +63,9 @@ namespace SelteFen.Windows
       {
          try
          {
-            // The current row is saved first, so the user can return to it if they decline to keep
+            // The active company is saved first, so the user can return to it if they decline to keep
             // working with the new database.
-            CompanyFileEntry oldCompany = this.GetFocusedRow();
+            CompanyFileEntry oldCompany = this.GetCurrentCompany();
 
             MandantCreateWindow mandantCreateWindow =
                new MandantCreateWindow(this.GetCompanies())
@@ -87,7 +87,7 @@ namespace SelteFen.Windows
 
                if (MessageBox.ShowQuestion(Window.GetWindow(this),
                                            SettingsUserControlResource.WollenSieMitDerNeuenDatenbankArbeiten) !=
-                  MessageBoxResult.Yes)
+                  MessageBoxResult.Yes && oldCompany != null)
                {
                   // Switching back passes true, so the old database gets its schema update again
                   // after the new one was active.
@@ -110,7 +110,7 @@ namespace SelteFen.Windows
       {
          try
          {
-            CompanyFileEntry vCurrentSelectedCompany = this.GetFocusedRow();
+            CompanyFileEntry vCurrentSelectedCompany = this.GetCurrentCompany();
             List<CompanyFileEntry> companies = this.GetCompanies();
 
             MandantCreateWindow vMandantCreateWindow = new MandantCreateWindow(companies, true)
@@ -139,7 +139,7 @@ namespace SelteFen.Windows
 
                if (MessageBox.ShowQuestion(Window.GetWindow(this),
                                            SettingsUserControlResource.WollenSieMitDerNeuenDatenbankArbeiten) !=
-                  MessageBoxResult.Yes)
+                  MessageBoxResult.Yes && vCurrentSelectedCompany != null)
                {
                   // Unlike the file-based path, returning to the previous company here skips the
                   // schema update.
@@ -297,9 +297,10 @@ namespace SelteFen.Windows
                                                  vSelectedMandant.Name, vSelectedMandant);
             this.ReadCompaniesAndUpdate();
 
-            // The current company is resolved again from the freshly loaded list, because the grid
+            // The relocated company is resolved again from the freshly loaded list, because the grid
             // now holds new entry objects.
-            CompanyFileEntry vSelectedCompany = this.GetCurrentCompany();
+            CompanyFileEntry vSelectedCompany =
+               this.GetCompanies().FirstOrDefault(pX => pX.Name == vSelectedMandant.Name);
 
             if (MessageBox.ShowQuestion(Window.GetWindow(this),
                                         SettingsUserControlResource.WollenSieMitDerNeuenDatenbankArbeiten) ==
@@ -343,14 +344,21 @@ namespace SelteFen.Windows
                if (mandantRenameWindow.ShowDialog() == true)
                {
                   string sqlPathOrDbPath = selectedItem.DbPathOrSqlConnection;
-                  // For a local database under the app's Database folder, every occurrence of the
+                  // For a local database under the app's Database folder, the company folder of the
                   // old name in the path is replaced, for example
                   // "...\Database\Demo\SelteFenDatabase.sdf" with new name "Neu" becomes
                   // "...\Database\Neu\SelteFenDatabase.sdf".
                   if (!selectedItem.IsSqlServer() && CheckIfDatabaseInAppDbFolder(selectedItem))
                   {
-                     sqlPathOrDbPath =
-                        selectedItem.DbPathOrSqlConnection.Replace(selectedItem.Name, mandantRenameWindow.NewMandantName);
+                     string vDbFolder = Helpers.GetExecutingAssemblyPath("Database");
+                     string vOldFolder = Path.Combine(vDbFolder, selectedItem.Name) + Path.DirectorySeparatorChar;
+                     int vFolderIndex = selectedItem.DbPathOrSqlConnection.IndexOf(vOldFolder, StringComparison.Ordinal);
+                     if (vFolderIndex >= 0)
+                     {
+                        sqlPathOrDbPath = selectedItem.DbPathOrSqlConnection.Remove(vFolderIndex, vOldFolder.Length)
+                           .Insert(vFolderIndex,
+                                   Path.Combine(vDbFolder, mandantRenameWindow.NewMandantName) + Path.DirectorySeparatorChar);
+                     }
                   }
 
                   CompanyFileHelper.UpdateMandantEntry(sqlPathOrDbPath,
@@ -527,27 +535,32 @@ namespace SelteFen.Windows
       private void ChangeDatabaseTo(CompanyFileEntry pMandantToChange, bool pNeedDbUpdate = true)
       {
          Mouse.OverrideCursor = Cursors.Wait;
-
-         string dbConnStringOrPath = pMandantToChange.DbPathOrSqlConnection;
-
-         if (dbConnStringOrPath.Contains(".sdf"))
+         try
          {
-            DbHelpers.SetEF3SqlCeConnectionString(dbConnStringOrPath);
-         }
-         else //Sql server
-         {
-            DbHelpers.SetConnStringSql(dbConnStringOrPath);
-         }
+            string dbConnStringOrPath = pMandantToChange.DbPathOrSqlConnection;
+
+            if (dbConnStringOrPath.Contains(".sdf"))
+            {
+               DbHelpers.SetEF3SqlCeConnectionString(dbConnStringOrPath);
+            }
+            else //Sql server
+            {
+               DbHelpers.SetConnStringSql(dbConnStringOrPath);
+            }
 		#region  revisor
 		 if (pNeedDbUpdate)
          {
             DbHelpers.UpdateEf3Db();
          }
 		#endregion
-         AppData.LoadAllDataAndNotify();
+            AppData.LoadAllDataAndNotify();
 
-         MandantWindow.SetCurrentMandantAndSave(pMandantToChange.Name);
-         Mouse.OverrideCursor = null;
+            MandantWindow.SetCurrentMandantAndSave(pMandantToChange.Name);
+         }
+         finally
+         {
+            Mouse.OverrideCursor = null;
+         }
       }
 
       /// <summary>
@@ -737,10 +750,11 @@ namespace SelteFen.Windows
       private static void DeleteFolderAndDbFile(CompanyFileEntry pMandantFileEntry)
       {
          string executingAssemblyPath = Helpers.GetExecutingAssemblyPath("Database");
-         // Deletes only when the database path lies under the app's Database folder and is not
-         // that folder itself, and then removes the whole containing folder recursively.
+         // Deletes only when the database path lies under the app's Database folder and not
+         // directly in that folder, and then removes the whole containing folder recursively.
          if (pMandantFileEntry.DbPathOrSqlConnection.Contains(executingAssemblyPath) &&
-             !(pMandantFileEntry.DbPathOrSqlConnection == executingAssemblyPath))
+             !(Path.GetDirectoryName(pMandantFileEntry.DbPathOrSqlConnection)?.TrimEnd('\\') ==
+               executingAssemblyPath.TrimEnd('\\')))
          {
             string? directoryName = Path.GetDirectoryName(pMandantFileEntry.DbPathOrSqlConnection);
             if (directoryName != null)
@@ -781,9 +795,9 @@ namespace SelteFen.Windows
 
          foreach (string line in pLines)
          {
-            // Only the first two '#'-separated parts are used: the name and the path or connection
-            // string.
-            string[] lineSplit = line.Split('#');
+            // Only the first '#' separates the name from the path or connection string, which may
+            // itself contain '#'.
+            string[] lineSplit = line.Split(new[] { '#' }, 2);
 
             list.Add(new CompanyFileEntry
             {

@@ -86,7 +86,10 @@ namespace SelteFen.Windows
                 Mouse.OverrideCursor = Cursors.Wait;
                 await SaveAsync();
                 // Setting DialogResult closes the dialog and makes ShowDialog return true.
-                DialogResult = true;
+                if (IsSaved)
+                {
+                    DialogResult = true;
+                }
             }
             catch (Exception ex)
             {

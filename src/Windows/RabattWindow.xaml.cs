@@ -156,8 +156,6 @@ public partial class RabattWindow
 
             Fixbetrag2Brutto = pDokument.ZuAbSchlagBetrag4;
             Fixbetrag2Netto = Fixbetrag2Brutto * AnteilUst;
-            tbFixbetrag.EditValue = FixbetragBrutto.ToAbsolute();
-            tbFixbetrag2.EditValue = Fixbetrag2Brutto.ToAbsolute();
         }
         else
         {
@@ -166,9 +164,9 @@ public partial class RabattWindow
 
             Fixbetrag2Netto = pDokument.ZuAbSchlagBetrag4;
             Fixbetrag2Brutto = Fixbetrag2Netto / AnteilUst;
-            tbFixbetrag.EditValue = FixbetragNetto.ToAbsolute();
-            tbFixbetrag2.EditValue = Fixbetrag2Netto.ToAbsolute();
         }
+        tbFixbetrag.EditValue = (pDokument.UseBruttoPreise ? FixbetragBrutto : FixbetragNetto).ToAbsolute();
+        tbFixbetrag2.EditValue = (pDokument.UseBruttoPreise ? Fixbetrag2Brutto : Fixbetrag2Netto).ToAbsolute();
 
         // Calc later reads rbPreiseBrutto to decide which branch runs, so the mode must be
         // selected before the first Calc.

@@ -65,15 +65,17 @@ namespace SelteFen.Windows
 
             TbElapsedTime.Text = GetElapsedTimeFormatted(vSw.Elapsed);
             GetDatabaseSize();
-
-            progressBar.IsIndeterminate = false;
          }
          catch (Exception vEx)
          {
-            // Failures of the load or of the size query land here, and the progress bar reset
-            // above is then skipped.
+            // Failures of the load or of the size query land here, and the progress bar is
+            // still reset below.
             vEx.HandleException();
             vEx.ShowExceptionMessageBox();
+         }
+         finally
+         {
+            progressBar.IsIndeterminate = false;
          }
       }
 

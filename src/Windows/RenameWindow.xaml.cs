@@ -71,6 +71,11 @@ namespace SelteFen.Windows
                 IsEnabled = false;
                 // The old name must be a listed item, while the new name is read from the editor
                 // text.
+                if (cbKontoOriginal.SelectedItem == null)
+                {
+                    return;
+                }
+
                 string vOriginalKonto = cbKontoOriginal.SelectedItem.ToNullString();
                 string vNeuesKonto = cbKontoNeu.Text.ToNullString();
                 List<Buchung> vBuchungenForUpdate = new List<Buchung>();

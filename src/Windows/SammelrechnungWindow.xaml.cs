@@ -727,11 +727,11 @@ namespace SelteFen.Windows
                 }
                 else if (rbEinsZuEins.IsChecked ?? false)
                 {
-                    // Selected rows are mapped back to documents by number. Copies are created in
+                    // Selected rows are mapped back to documents by document ID. Copies are created in
                     // date order, then number order.
-                    var vSelectedItems = GetSelectedItems().Select(pX => pX.Nummer);
+                    var vSelectedItems = GetSelectedItems().Select(pX => pX.DokumentId);
 
-                    var vDokumentsList = _dokumentsList.Where(pX => vSelectedItems.Contains(pX.Nummer ?? -987))
+                    var vDokumentsList = _dokumentsList.Where(pX => vSelectedItems.Contains(pX.ID))
                         .OrderBy(x => x.Datum).ThenBy(x => x.Nummer);
 
                     Common.WriteToLogfile("Dokument copy start.");
@@ -958,8 +958,8 @@ namespace SelteFen.Windows
                 }
 
                 // Reopens the processed source documents. In one-to-one mode they are found by
-                // number; otherwise they are found through the DokumentId of the selected rows,
-                // with duplicates removed.
+                // the selected rows' DokumentId; otherwise they are found through the DokumentId
+                // of the rows matching the selected numbers, with duplicates removed.
                 if (cbOldStatus.IsChecked ?? false)
                 {
                     List<int> vDokumentNr = new List<int>();
@@ -968,7 +968,7 @@ namespace SelteFen.Windows
 
                     if (rbEinsZuEins.IsChecked ?? false)
                     {
-                        vDokumentNr =_dokumentsList.Where(pX => vSelectedItemNummers.Contains(pX.Nummer ?? -987)).Select(vX => vX.ID).Distinct().ToList();
+                        vDokumentNr = GetSelectedItems().Select(pX => pX.DokumentId).Distinct().ToList();
                     }
                     else
                     {

@@ -273,14 +273,13 @@ namespace SelteFen.Windows
 					foreach (var position in item.PositionList)
 					{
 						position.RenewPreise();
-						// Each row takes Brutto, Netto and Ust from the enclosing invoice. Only
-						// Betreff (quantity, unit and name) and the tax rate come from the
-						// position.
+						// Each row takes the line totals Brutto, Netto and Ust, Betreff (quantity,
+						// unit and name) and the tax rate from the position.
 						_schlussrechnungViewItemsList.Add(new SchlussrechnungViewItem()
 						{
-							Brutto = item.Brutto,
-							Netto = item.Netto,
-							Ust = item.Ust,
+							Brutto = position.BruttoGesamt,
+							Netto = position.NettoGesamt,
+							Ust = position.UstGesamt,
 							Betreff = string.Format("{0:n2} {1} {2}", position.Menge, position.Einheit, position.Name),
 							UStProzent = position.Ustprozent,
 							Datum = item.Datum,

@@ -266,6 +266,16 @@ namespace SelteFen.Windows
                 btnFinish.IsEnabled = false;
                 return;
             }
+
+            if (pE.Error != null)
+            {
+                Konfig.Common.HandleException(pE.Error);
+                Konfig.Common.ShowExceptionMessageBox(pE.Error);
+                tbProgressInfo.Text = pE.Error.Message;
+                pBDownloadStatus.Value = 0;
+                btnUpdateStart.IsEnabled = true;
+                return;
+            }
             
             tbProgressInfo.Text = AppDataSettings.Localization.AppSettings.SetupErfolgreichHeruntergeladen;
             btnUpdateStart.IsEnabled = false;

@@ -179,7 +179,7 @@ public partial class UploadDatevWindow : DXWindow
             // Clear also empties LogSave, so a new connect starts with an empty history.
             Clear();
             AppendLine("DATEV verbinden...");
-			DatevApi = new Datev_BLL(DatevBerater, DatevMandant);
+			DatevApi = new Datev_BLL(AppSettings.DatevBerater, AppSettings.DatevMandant);
 			LoginResult = await DatevApi.AuthenticateAsync();
 			// On an authentication error, nothing after this point is built and the window stays
 			// logged out.
@@ -598,6 +598,7 @@ public partial class UploadDatevWindow : DXWindow
                 AppendLine(BitteStellenSieDenBeraterNummerUndMandantNummerImEinstellungenBasisEinstellungen);
             }
             AppSettings.Save();
+            throw;
         }
 
 
@@ -885,7 +886,7 @@ public partial class UploadDatevWindow : DXWindow
 
 
             // Create HTTP client
-            var vClient = new HttpClient();
+            using var vClient = new HttpClient();
 
             // Get the discovery document to find the revocation endpoint
             var vDisco = await vClient.GetDiscoveryDocumentAsync(
@@ -994,6 +995,7 @@ public partial class UploadDatevWindow : DXWindow
     /// </summary>
     private void LoggedOut()
     {
+		HttpClient?.Dispose();
 		HttpClient = null;
 		DatevApi = null;
 		LoginResult = null;
@@ -1022,7 +1024,7 @@ public partial class UploadDatevWindow : DXWindow
         try
         {
             Mouse.OverrideCursor = Cursors.Wait;
-            var vClient = new HttpClient();
+            using var vClient = new HttpClient();
 
 
             var vDisco = await vClient.GetDiscoveryDocumentAsync(

@@ -75,7 +75,7 @@ namespace SelteFen.Windows
 
     /// <summary>
     /// One selected row is removed by reference after a confirmation naming it; several rows get
-    /// one general confirmation, and each is then found in the contract list by `ID` before
+    /// one general confirmation, and each is then found in the contract list by reference before
     /// removal.
     /// </summary>
     private void BtnDeleteClick(object pSender, RoutedEventArgs pE)
@@ -106,7 +106,7 @@ namespace SelteFen.Windows
           {
             foreach (var vSelectedValue in vItems)
             {
-              var vPos = _vertrag.VertragsPosition.FirstOrDefault(pX => pX.ID == vSelectedValue.ID);
+              var vPos = _vertrag.VertragsPosition.FirstOrDefault(pX => ReferenceEquals(pX, vSelectedValue));
               if (vPos != null)
               {
                 _vertrag.VertragsPosition.Remove(vPos);

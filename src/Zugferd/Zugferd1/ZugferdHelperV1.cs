@@ -400,7 +400,7 @@ namespace SelteFen.Zugferd.Zugferd1
                     if (lSumResult != null)
                     {
                         lResult.Netto = lSumResult.LineTotalAmount?.FirstOrDefault()?.Value;
-                        lResult.Brutto = lSumResult.AllowanceTotalAmount?.FirstOrDefault()?.Value;
+                        lResult.Brutto = lSumResult.GrandTotalAmount?.FirstOrDefault()?.Value;
                         lResult.Ust = lSumResult.TaxTotalAmount?.FirstOrDefault()?.Value;
                     }
                 }
@@ -637,7 +637,7 @@ namespace SelteFen.Zugferd.Zugferd1
                             {
                                 ID = new IDType
                                 {
-                                    Value = pDok.ZfSteuernummer ?? pDok.Steuernummer,
+                                    Value = pDok.Steuernummer,
                                     schemeID = "FC"
                                 }
                             }

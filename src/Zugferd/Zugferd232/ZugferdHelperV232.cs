@@ -423,7 +423,7 @@ namespace SelteFen.Zugferd.Zugferd232
                     if (storeMonSumm != null)
                     {
                         vDokument.Netto = storeMonSumm.LineTotalAmount?.Value;
-                        vDokument.Brutto = storeMonSumm.AllowanceTotalAmount?.Value;
+                        vDokument.Brutto = storeMonSumm.GrandTotalAmount?.Value;
                         vDokument.Ust = storeMonSumm.TaxTotalAmount?.FirstOrDefault()?.Value;
 
                         vDokument.TotalPrepaidAmount = storeMonSumm.TotalPrepaidAmount?.Value;

@@ -49,8 +49,8 @@ namespace SelteFen.Zugferd
                     var vFiles = processor.Document.FileAttachments;
 
                     // This is an exact, case-sensitive name match. A file with this name also
-                    // matches the case-insensitive search below, so it can be read by both
-                    // readers.
+                    // matches the case-insensitive search below, so it is skipped there once the
+                    // older reader has read it.
                     var vZugferdCIDFile = vFiles.FirstOrDefault(pX => pX.FileName == "ZUGFeRD-invoice.xml");
                     if (vZugferdCIDFile != null)
                     {
@@ -73,13 +73,14 @@ namespace SelteFen.Zugferd
 
 
                             if (string.IsNullOrWhiteSpace(vActExMessage) || vActExMessage.Contains("<CrossIndustryInvoice ") == false) { throw; }
+                            vZugferdCIDFile = null;
                         }
                     }
 
                     // Attachments with a null name are skipped. The match ignores case, so
                     // "Invoice_XRechnung.xml" becomes "invoice_xrechnung.xml" and matches through
                     // the ending check.
-                    var vZugferdCIIFile = vFiles.FirstOrDefault(pX => pX.FileName != null ? (
+                    var vZugferdCIIFile = vFiles.FirstOrDefault(pX => pX != vZugferdCIDFile && pX.FileName != null ? (
                         pX.FileName.ToLower() == "zugferd-invoice.xml"
                         || pX.FileName.ToLower() == "factur-x.xml"
                         || pX.FileName.ToLower().EndsWith("xrechnung.xml")) : false);
@@ -135,11 +136,12 @@ namespace SelteFen.Zugferd
 
 
                             if (string.IsNullOrWhiteSpace(vActExMessage) || vActExMessage.Contains("<CrossIndustryInvoice ") == false) { throw; }
+                            vZugferdCIDFile = null;
                         }
                     }
 
                     //FacturX attachment
-                    var vZugferdCIIFile = vFiles.FirstOrDefault(pX => pX.FileName != null ? (
+                    var vZugferdCIIFile = vFiles.FirstOrDefault(pX => pX != vZugferdCIDFile && pX.FileName != null ? (
                         pX.FileName.ToLower() == "zugferd-invoice.xml"
                         || pX.FileName.ToLower() == "factur-x.xml"
                         || pX.FileName.ToLower().EndsWith("xrechnung.xml")) : false);
@@ -287,15 +289,15 @@ namespace SelteFen.Zugferd
                 // The name search runs only when the tax id found nothing.
                 if (vKunToSearch == null)
                 {
-                    // Supplier mode needs a candidate with a Vorname whose FirmaName or Vorname
-                    // contains ZfName. For example, ZfName "Alpha" matches FirmaName "Alpha Ltd".
+                    // Supplier mode needs a candidate whose FirmaName or Vorname contains
+                    // ZfName. For example, ZfName "Alpha" matches FirmaName "Alpha Ltd".
                     // Buyer mode needs either an exact FirmaName match or an exact match on both
                     // Vorname and Nachname.
                     if (importVerkäuferLieferanten)
                     {
                         var vNameZugferd = pDok.ZfName;
                         if (!string.IsNullOrWhiteSpace(vNameZugferd))
-                            vKunToSearch = SelteFen.AppDataSettings.AppData.KundeList.FirstOrDefault(pX => pX.Vorname != null && (pDok.FirmaName != null && pX.FirmaName != null && pX.FirmaName.Contains(vNameZugferd) || pDok.Nachname != null && pX.FirmaName != null && pX.FirmaName.Contains(vNameZugferd) || pDok.Vorname != null && pX.Vorname != null && pX.Vorname.Contains(vNameZugferd)));
+                            vKunToSearch = SelteFen.AppDataSettings.AppData.KundeList.FirstOrDefault(pX => pX.FirmaName != null && pX.FirmaName.Contains(vNameZugferd) || pX.Vorname != null && pX.Vorname.Contains(vNameZugferd));
                     }
                     else
                         vKunToSearch = SelteFen.AppDataSettings.AppData.KundeList.FirstOrDefault(pX => pDok.FirmaName != null && pX.FirmaName == pDok.FirmaName || pDok.Nachname != null && pDok.Vorname != null && pX.Nachname == pDok.Nachname && pX.Vorname == pDok.Vorname);

@@ -76,6 +76,38 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
+        public async Task Rechnung_DeletedAndRestored_ItsStockIsBookedBackAndAgain()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vAlt = AppSettings.LagerRechnung;
+            AppSettings.LagerRechnung = true;
+            try
+            {
+                var vProdukt = ProduktDal.CreatePhysical();
+                vProdukt.Lager = true;
+                vProdukt.Bestand = 10;
+                ProduktDal.Update(vProdukt);
+                var vDok = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
+                var vPos = PositionDal.CreateDefault(vDok, 1);
+                vPos.Menge = 3;
+                vPos.ProduktID = vProdukt.ID;
+                PositionDal.Create(vDok, 1, 0.19m, vPos);
+                await AppData.RefreshAsync(AppData.CacheToRefresh.Position);
+
+                DokumentDal.Delete(new[] { vDok });
+                Assert.Equal(10, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Bestand));
+                await DokumentDal.RestoreAsync(new[] { vDok });
+                Assert.Equal(7, Gespeichert(pX => pX.Produkte.Single(pP => pP.ID == vProdukt.ID).Bestand));
+            }
+            finally
+            {
+                AppSettings.LagerRechnung = vAlt;
+                AppSettings.Save();
+            }
+        }
+
+        [Fact]
         public async Task Buchung_DeletedRestoredAndPurged_TheExpenseCounterFollows()
         {
             TestDatabase.EnsureCreated();

@@ -171,6 +171,26 @@ namespace SelteFen.Tests.ApiData
         }
 
         [Fact]
+        public void AmazonOrder_ItemOfTwoPieces_IsPricedPerPiece_AndTheBuyerNameIsSplitAtTheSpace()
+        {
+            var vTag = NewTag();
+            var vOrders = JsonConvert.DeserializeObject<GetOrdersResponse>(@"{ ""payload"": { ""Orders"": [ {
+  ""AmazonOrderId"": ""303-TAG"", ""PurchaseDate"": ""2024-02-03T10:00:00Z"", ""OrderStatus"": ""Shipped"", ""MarketplaceId"": ""A1PA6795UKMFR9"",
+  ""OrderTotal"": { ""CurrencyCode"": ""EUR"", ""Amount"": ""39.60"" }, ""BuyerInfo"": { ""BuyerName"": ""Jan Roth-TAG"" } } ] } }".Replace("TAG", vTag));
+            // ItemPrice is the price of all pieces of the item.
+            var vItems = JsonConvert.DeserializeObject<GetOrderItemsResponse>(@"{ ""payload"": { ""AmazonOrderId"": ""303-TAG"", ""OrderItems"": [ {
+  ""ASIN"": ""B1TAG"", ""Title"": ""Buch"", ""QuantityOrdered"": 2, ""ItemPrice"": { ""CurrencyCode"": ""EUR"", ""Amount"": ""39.60"" } } ] } }".Replace("TAG", vTag));
+            var vRow = new OrderAndShipmentFee { OrderWithOrderItems = new AmazonOrderMerged { Order = vOrders.Payload.Orders[0], OrderItems = vItems.Payload.OrderItems } };
+
+            DokumentDal.ImportRechnungFromAmazonMarketplaceAPI(vRow, new Dictionary<string, Kunde>(), new Dictionary<string, Produkt>(), false, DokumentTyp.Rechnung);
+
+            var (_, vPositionen, vKunde) = Load(pX => pX.Feld8 == "303-" + vTag);
+            Assert.Equal("Jan", vKunde.Vorname);
+            Assert.Equal("Roth-" + vTag, vKunde.Nachname);
+            Assert.Equal(new decimal?[] { 19.80m }, vPositionen.Select(pX => pX.Brutto));
+        }
+
+        [Fact]
         public void StratoXmlOrder_BecomesDocumentWithCustomerAndProduct()
         {
             var vTag = NewTag();

@@ -73,6 +73,11 @@ namespace SelteFen.Tests.Reports
             Assert.Equal(271.98m, vQr.Amount);
             Assert.Equal("EUR", vQr.Currency);
             Assert.Equal(TestInvoice.Faellig, vQr.DueDate);
+
+            // The EPC payment code (GiroCode) of a layout's QR after the amount: purpose code and
+            // structured reference empty, then the remittance text and the note to the payer.
+            Assert.Equal(new[] { "EUR271.98", "", "", vDok.Name, vDok.Referenz },
+                vDok.GeneratePaymentQrCode().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Skip(7));
         }
 
         [Fact]

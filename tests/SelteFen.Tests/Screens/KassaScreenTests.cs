@@ -1,3 +1,5 @@
+using System.Linq;
+using SelteFen.AppDataSettings;
 using SelteFen.DAL;
 using SelteFen.Konfig;
 using Xunit;
@@ -24,6 +26,21 @@ namespace SelteFen.Tests.Screens
             // QR: the payload with the signature in Base64; OCR: turnover, chain value and signature in Base32 (RFC 4648 vectors)
             Assert.Equal("_R1-AT1_K1_7_2024-01-02T10:00:00_1,00_0,00_0,00_0,00_0,00_Zm9vYmFy_ABC_Zm8=_Zm9vYmFy", vBon.Feld4);
             Assert.Equal("_R1-AT1_K1_7_2024-01-02T10:00:00_1,00_0,00_0,00_0,00_0,00_MZXW6YTBOI======_ABC_MZXQ====_MZXW6YTBOI======", vBon.Feld2);
+        }
+
+        [Fact]
+        public void ReceiptFromTextLines_HasOnePositionPerLine()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+
+            PositionDal.CreatePositionsFromArray(new[] { "Brot;2;3", "Milch;1;1.5" });
+
+            using (var vCtx = new DbDal("DbDal"))
+            {
+                var vBonId = vCtx.Dokumente.Where(pX => pX.Typ == (int)DokumentTyp.Registrierkasse).Max(pX => pX.ID);
+                Assert.Equal(new[] { "Brot", "Milch" }, vCtx.Positionen.Where(pX => pX.DokumentID == vBonId).OrderBy(pX => pX.Index).Select(pX => pX.Name).ToArray());
+            }
         }
     }
 }

@@ -95,6 +95,21 @@ namespace SelteFen.Tests.ApiData
         }
 
         [Fact]
+        public void ParseFiles_LinesWithEmptyProcessingFlag_AreSkipped()
+        {
+            Write("DATANORM.001",
+                "B;;4711;KUPFER;;K12;;;;4006381333931;;WG5;7;100;;",
+                "D;;4711;1;1;;Länge 5 m;",
+                "A;N;4711;;Kupferrohr;15 mm;1;2;M;12345;R1;10;LT1");
+
+            var vSaetze = DataNormParser.ParseFiles(_folder).ToList();
+
+            Assert.Equal("4711", Assert.Single(vSaetze.OfType<DataNormHauptSatz1>()).ArtikelNummer);
+            Assert.Empty(vSaetze.OfType<DataNormHauptSatz2>());
+            Assert.Empty(vSaetze.OfType<DataNormDimensionsSatz>());
+        }
+
+        [Fact]
         public void ParseFiles_FolderWithoutDatanormFiles_Throws()
         {
             Write("ARTIKEL.CSV", "A;N;1;;x");

@@ -159,6 +159,24 @@ namespace SelteFen.Tests.EInvoice
         }
 
         [Fact]
+        public void Zugferd1Pdf_ImportsThroughTheOlderReader()
+        {
+            // As the ZUGFeRD 1 PDF export (DokumentUserControl.5), then ImportZugferdClick.
+            var vDok = TestInvoice.Make();
+            vDok.CalcAll();
+            var vReport = new DevExpress.XtraReports.UI.XtraReport { DataSource = new ReportDokumentDataSource { vDok.GenerateReportDokument(true, true) } };
+            vReport.CreateDocument();
+            var vPdfPath = TempFile("invoice.pdf");
+            ZugferdHelperV1.WriteZugferdPdf(vDok, vPdfPath, vReport);
+
+            var vRead = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vPdfPath }).Single();
+
+            Assert.Equal(vDok.Name, vRead.Name);
+            Assert.Equal("Muster Handel GmbH", vRead.Firma);
+            Assert.Equal(new[] { "Beratung", "Fachbuch" }, vRead.Position.OrderBy(pX => pX.Index).Select(pX => pX.Name));
+        }
+
+        [Fact]
         public void EbInterface61Xml_IsBookedAsExpensePerTaxRate()
         {
             TestDatabase.EnsureCreated();

@@ -177,6 +177,23 @@ namespace SelteFen.Tests.EInvoice
         }
 
         [Fact]
+        public void SupplierWithoutVatId_IsFoundAgainOnTheNextImport()
+        {
+            // As ImportERechnungWindow books incoming invoices of a supplier that sends no VAT ID.
+            TestDatabase.EnsureCreated();
+            var vName = "Lieferant " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var vErste = new Dokument { Firma = "Muster Handel GmbH", ZfName = vName, ZfOrt = "Wien" };
+            ZugferdCommonBLL.CheckCustomerAndAdd(vErste, true, true);
+            AppDataSettings.AppData.ReadChangedKunde();
+
+            var vZweite = new Dokument { Firma = "Muster Handel GmbH", ZfName = vName, ZfOrt = "Wien" };
+            ZugferdCommonBLL.CheckCustomerAndAdd(vZweite, true, true);
+
+            Assert.NotNull(vErste.KundeID);
+            Assert.Equal(vErste.KundeID, vZweite.KundeID);
+        }
+
+        [Fact]
         public void EbInterface61Xml_IsBookedAsExpensePerTaxRate()
         {
             TestDatabase.EnsureCreated();

@@ -840,13 +840,14 @@ namespace SelteFen.UserControls
             }
 
 
-            // With VAT billing on, the rate comes from the selected Ust and falls back to
-            // StandardUst when nothing is selected. With VAT billing off, the rate is always 0.
+            // With VAT billing on, the rate is 0 under the no-VAT toggle; otherwise it comes from
+            // the selected Ust and falls back to StandardUst when nothing is selected. With VAT
+            // billing off, the rate is always 0.
             if (AppSettings.VerrechneUst)
             {
                 var vUst = cbUst.SelectedItem as Ust;
 
-                pPosition.Ustprozent = vUst != null ? vUst.Prozent : AppSettings.StandardUst;
+                pPosition.Ustprozent = tbKeineUSt.IsChecked == true ? 0 : (vUst != null ? vUst.Prozent : AppSettings.StandardUst);
             }
             else
             {

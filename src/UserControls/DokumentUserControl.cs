@@ -216,9 +216,9 @@ namespace SelteFen.UserControls
             if (AppDataSettings.AppSettings.PreiseSindBrutto)
             {
                 Ust vSelectedUst = cbUst.SelectedItem as Ust;
-                // The tax of the selected item is used as a fraction in 1 + rate. Without a
-                // selection the application's default rate applies.
-                decimal? vUst = vSelectedUst != null ? vSelectedUst.Prozent : AppSettings.StandardUst;
+                // The tax of the selected item is used as a fraction in 1 + rate, and 0 under the
+                // no-VAT toggle. Without a selection the application's default rate applies.
+                decimal? vUst = tbKeineUSt.IsChecked == true ? 0 : (vSelectedUst != null ? vSelectedUst.Prozent : AppSettings.StandardUst);
 
                 vPreisMitAufschlag = vPreisMitAufschlag * (vFaktor + vUst);
             }

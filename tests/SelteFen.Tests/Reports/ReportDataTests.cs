@@ -81,6 +81,35 @@ namespace SelteFen.Tests.Reports
         }
 
         [Fact]
+        public void SwissPaymentPart_HasDebtorPostcodeWithoutCountryLettersAndNoNumberForAStreetWithoutOne()
+        {
+            var vRd = new ReportDokument();
+            vRd.Dokument.ZfName = "Lieferant AG";
+            vRd.Dokument.ZfAnschrift = "Seeweg";
+            vRd.Dokument.ZfPlz = "8001";
+            vRd.Dokument.ZfOrt = "Zürich";
+            vRd.Dokument.ZfLand = "Schweiz";
+            vRd.Dokument.ZfIban = "CH9300762011623852957";
+            vRd.Dokument.Waehrungsymbol = "CHF";
+            vRd.Dokument.Referenz = "R-1";
+            vRd.Kunde.Firma = "Muster AG";
+            vRd.Kunde.ReAd = new ReportAdresse { Strasse = "Dorfplatz", Plz = "CH8000", Ort = "Bern", Land = "Schweiz" };
+            vRd.Summen.GesamtBruttoBetrag = 100m;
+
+            var vQr = vRd.QRBillPaymentPartData;
+
+            Assert.Equal(new[]
+            {
+                "SPC", "0200", "1", "CH9300762011623852957",
+                "S", "Lieferant AG", "Seeweg", "", "8001", "Zürich", "CH",
+                "", "", "", "", "", "", "",
+                "100.00", "CHF",
+                "S", "Muster AG", "Dorfplatz", "", "8000", "Bern", "CH",
+                "NON", "", "R-1", "EPD"
+            }, vQr.QRCodeData?.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
+        }
+
+        [Fact]
         public void DocumentListReport_RowCarriesTotalsAndVatGroups()
         {
             var vDok = TestInvoice.Make();

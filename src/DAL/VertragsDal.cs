@@ -609,7 +609,7 @@ namespace SelteFen.DAL
                         // IstPreisBrutto
                         if (vVerPosition.IstPreisBrutto.GetValueOrDefault())
                         {
-                            vVerPosition.Brutto = vProdukt.Bruttopreis.GetValueOrDefault();
+                            vVerPosition.Brutto = (vProdukt.Bruttopreis ?? vProdukt.Nettopreis).GetValueOrDefault();
                         }
                         else
                         {

@@ -172,7 +172,7 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 					// gets the product's gross or net price, depending on the setting.
 					tbPreis.EditValue = vProdukt.Preis;
 					if (AppSettings.PreiseSindBrutto)
-						pPosition.Brutto = vProdukt.Bruttopreis;
+						pPosition.Brutto = vProdukt.Bruttopreis ?? vProdukt.Nettopreis;
 					else
 						pPosition.Netto = vProdukt.Nettopreis;
 				}

@@ -974,8 +974,8 @@ public partial class DokumentUserControl : INotifyPropertyChanged
                 // settings branch below also requires Bruttopreis or Nettopreis.
                 if (vPos.ProduktMem?.Preiseinheit != null)
                 {
-                    vPos.Brutto = Helpers.Divide(vPos.ProduktMem.Bruttopreis, vPos.ProduktMem.Preiseinheit,
-                        vPos.ProduktMem.Bruttopreis);
+                    vPos.Brutto = Helpers.Divide(vPos.ProduktMem.Bruttopreis ?? vPos.ProduktMem.Nettopreis, vPos.ProduktMem.Preiseinheit,
+                        vPos.ProduktMem.Bruttopreis ?? vPos.ProduktMem.Nettopreis);
                 }
                 else
                 {

@@ -635,7 +635,7 @@ namespace SelteFen.UserControls
             tbPositionName.Text = pProdukt.Name;
             if (rbBrutto.IsChecked == true)
             {
-                tbPreis.EditValue = pProdukt.Bruttopreis;
+                tbPreis.EditValue = pProdukt.Bruttopreis ?? pProdukt.Nettopreis;
             }
             else
             {

@@ -365,7 +365,7 @@ namespace SelteFen.Windows
         private static void SetProperties(ProduktViewModel pEleList, Produkt pRodukt)
         {
             pEleList.Name = pRodukt.Name;
-            pEleList.Brutto = pRodukt.Bruttopreis;
+            pEleList.Brutto = pRodukt.Bruttopreis ?? pRodukt.Nettopreis;
             pEleList.Netto = pRodukt.Nettopreis;
             pEleList.TotalBrutto = pEleList.Amount.GetValueOrDefault() * pEleList.Brutto.GetValueOrDefault();
             pEleList.TotalNetto = pEleList.Amount.GetValueOrDefault() * pEleList.Netto.GetValueOrDefault();

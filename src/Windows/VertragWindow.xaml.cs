@@ -445,7 +445,7 @@ namespace SelteFen.Windows
       {
         // `SetCurrentValue` changes the value without removing any binding on the editor; the
         // price is gross or net according to `AppSettings.PreiseSindBrutto`.
-        tbPreis.SetCurrentValue(BaseEdit.EditValueProperty, AppSettings.PreiseSindBrutto ? vProdukt.Bruttopreis : vProdukt.Nettopreis);
+        tbPreis.SetCurrentValue(BaseEdit.EditValueProperty, AppSettings.PreiseSindBrutto ? vProdukt.Bruttopreis ?? vProdukt.Nettopreis : vProdukt.Nettopreis);
         tbBeschreibung.SetCurrentValue(BaseEdit.EditValueProperty, vProdukt.Beschreibung);
         tbPosition.SetCurrentValue(BaseEdit.EditValueProperty, vProdukt.Name);
         var vKunde = cbKunde.SelectedItem as Kunde;

@@ -157,7 +157,7 @@ namespace SelteFen.Windows {
                     // zero and the default tax rate.
                     if (SelectedProdukt != null) {
                         lInvoicePositionModel.Name = SelectedProdukt.Name.ToNullString();
-                        lInvoicePositionModel.Brutto = SelectedProdukt.Bruttopreis;
+                        lInvoicePositionModel.Brutto = SelectedProdukt.Bruttopreis ?? SelectedProdukt.Nettopreis;
                         lInvoicePositionModel.Ustprozent = SelectedProdukt.Ust;
                         lInvoicePositionModel.ProduktID = SelectedProdukt.ID;
                     } else {
@@ -187,7 +187,7 @@ namespace SelteFen.Windows {
                 lInvoicePositionModel.IstPreisBrutto = true;
                 if (SelectedProdukt != null) {
                     lInvoicePositionModel.Name = SelectedProdukt.Name.ToNullString();
-                    lInvoicePositionModel.Brutto = SelectedProdukt.Bruttopreis;
+                    lInvoicePositionModel.Brutto = SelectedProdukt.Bruttopreis ?? SelectedProdukt.Nettopreis;
                     lInvoicePositionModel.Ustprozent = SelectedProdukt.Ust;
                     lInvoicePositionModel.ProduktID = SelectedProdukt.ID;
                 } else {

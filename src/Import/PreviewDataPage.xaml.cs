@@ -49,6 +49,7 @@ namespace SelteFen.Import
                 Mouse.OverrideCursor = Cursors.Wait;
                 MapFieldsPage vNextPage = new MapFieldsPage(_dataTable, _parameters);
                 NavigationService?.Navigate(vNextPage);
+                if (NavigationService == null) Mouse.OverrideCursor = null;
             }
             catch (Exception vX)
             {

@@ -90,6 +90,7 @@ namespace SelteFen.Import
 
                 var preview = new PreviewDataPage(_parameters);
                 NavigationService?.Navigate(preview);
+                if (NavigationService == null) Mouse.OverrideCursor = null;
             }
             catch (Exception exception)
             {

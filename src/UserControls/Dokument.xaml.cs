@@ -334,9 +334,9 @@ namespace SelteFen.UserControls
                 cbUst.SelectedIndex = cbUst.ItemsSource.Cast<Ust>().ToList().FindIndex(pX => pX.Prozent == 0);
             }
 
-            // The VAT rate is 0 when VAT is not charged. Otherwise it is the selected rate, or
-            // AppSettings.StandardUst when no rate is selected.
-            decimal? vUstProzent = AppSettings.VerrechneUst ?( (cbUst.SelectedItem as Ust)?.Prozent??AppSettings.StandardUst):0;
+            // The VAT rate is 0 when VAT is not charged or the "no VAT" box is checked. Otherwise it
+            // is the selected rate, or AppSettings.StandardUst when no rate is selected.
+            decimal? vUstProzent = AppSettings.VerrechneUst ? (tbKeineUSt.IsChecked == true ? 0 : ((cbUst.SelectedItem as Ust)?.Prozent??AppSettings.StandardUst)):0;
             var currentPosition= await PositionDal.CreateAsync(vCurrentDokument, vNewPos, vUstProzent);
             // When the bound list holds no positions, the dirty flag is cleared.
             if (vList.Count == 0) _isDirty = false;

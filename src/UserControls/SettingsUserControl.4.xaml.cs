@@ -666,10 +666,11 @@ namespace SelteFen.UserControls
                 if (pOpenFileDialog.ShowDialog() != true) return;
                 if (File.Exists(pOpenFileDialog.FileName))
                 {
-                    // A file with fewer than four lines throws IndexOutOfRangeException, which is
-                    // caught below, so no setting is changed or saved; lines after the fourth are
-                    // ignored.
+                    // A file with fewer than four lines throws IndexOutOfRangeException before any
+                    // setting is assigned, which is caught below, so no setting is changed or
+                    // saved; lines after the fourth are ignored.
                     var vLines = File.ReadAllLines(pOpenFileDialog.FileName);
+                    if (vLines.Length < 4) throw new IndexOutOfRangeException();
 
                     UserSettings.DatenbankSqlServerAddress = vLines[0];
                     UserSettings.DatenbankSqlServerDbName = vLines[1];

@@ -101,11 +101,11 @@ namespace SelteFen.UserControls
                 // null as no selection.
                 if (tDialog.ShowDialog() == true)
                 {
-                    // Lines after the eighth are ignored. With fewer than eight lines, the first
-                    // missing index throws IndexOutOfRangeException; for example, a five-line file
-                    // fails at tLines[5]. The values already assigned stay in AppSettings, but
-                    // Save is never reached, and the catch shows the error.
+                    // Lines after the eighth are ignored. With fewer than eight lines,
+                    // IndexOutOfRangeException is thrown before any setting is assigned, Save is
+                    // never reached, and the catch shows the error.
                     string[] tLines = File.ReadAllLines(tDialog.FileName);
+                    if (tLines.Length < 8) throw new IndexOutOfRangeException();
                     AppSettings.AmazonAwsAccessKey = tLines[0];
                     AppSettings.AmazonAwsSecretKey = tLines[1];
                     AppSettings.AmazonAwsRegion = tLines[2];

@@ -119,7 +119,7 @@ namespace SelteFen.Database.Converters
                 // naming _tableName.
                 vBulkCopy.NotifyAfter = 1;
 
-                var vCommandSql = pSql.CreateCommand();
+                using var vCommandSql = pSql.CreateCommand();
                 vCommandSql.CommandText = "SELECT * FROM " + pTableName;
                 var vReader = vCommandSql.ExecuteReader();
                 try

@@ -177,8 +177,14 @@ namespace SelteFen.UserControls
                 if (vDocumentGroup.SelectedTabIndex == 0)
                 {
                     Mouse.OverrideCursor = Cursors.Wait;
-                    NavigateHome();
-                    Mouse.OverrideCursor = null;
+                    try
+                    {
+                        NavigateHome();
+                    }
+                    finally
+                    {
+                        Mouse.OverrideCursor = null;
+                    }
                 }
             }
         }

@@ -530,7 +530,7 @@ namespace SelteFen.UserControls
 
                         ReportHelper.SetReportData(vDokument, vReport);
 
-                        var vTool = new ReportPrintTool(vReport, false);
+                        using var vTool = new ReportPrintTool(vReport, false);
                         vTool.PrintingSystem.StartPrint += StartPrint1;
 
                         vTool.PrintDialog();

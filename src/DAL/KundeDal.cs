@@ -139,7 +139,7 @@ namespace SelteFen.DAL
 
         /// <summary>
         /// Stamps LastDateChanged so delta reads pick up the change, then writes the customer and
-        /// saves at once. Errors are logged and not rethrown.
+        /// saves at once. Errors are logged and passed on to the caller.
         /// </summary>
         public static void Update(Kunde pKunde, DbDal pCtx = null)
         {
@@ -158,6 +158,7 @@ namespace SelteFen.DAL
             catch (Exception e)
             {
                 Common.LogException(e);
+                throw;
             }
             finally
             {

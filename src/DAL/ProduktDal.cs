@@ -117,8 +117,8 @@ namespace SelteFen.DAL
 
         /// <summary>
         /// Stamps the product with the current time, then inserts it when no row with its key
-        /// exists or copies all its values onto the stored row. Errors are only logged, so the
-        /// caller cannot tell that nothing was saved.
+        /// exists or copies all its values onto the stored row. Errors are logged and passed on
+        /// to the caller.
         /// </summary>
         public static void Update(Produkt pProdukt, DbDal pCtx = null)
         {
@@ -141,6 +141,7 @@ namespace SelteFen.DAL
             catch (Exception vEx)
             {
                 Common.LogException(vEx);
+                throw;
             }
             finally
             {

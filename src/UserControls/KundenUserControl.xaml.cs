@@ -583,8 +583,7 @@ namespace SelteFen.UserControls
         /// Maps the edit control back into a Kunde and writes it. It then refreshes the settings
         /// and product caches and merges the customers returned by AppData.ReadChangedKundeAsync
         /// into the list instead of reloading the whole list. Errors are logged and shown here and
-        /// are not passed on; one thrown before the write leaves _isDirty set. KundeDal.Update logs
-        /// a failed database write itself and does not throw.
+        /// are not passed on; a failed write leaves _isDirty set.
         /// </summary>
         private async Task SaveAsync()
         {

@@ -481,7 +481,9 @@ namespace SelteFen.UserControls
                 var vDbConnString = DbHelpers.GetAbsoluteConnectionStringPathLocalDb(AppSettings.SqlLocalDbPath);
 
                 Exception vException = null;
-                SqlConnection vConn = new SqlConnection(AppSettings.SqlLocalDbPath);
+                // The resolved value is a file path or server name, not a connection string, so the
+                // test opens the provider string that SetConnStringSql builds from it.
+                SqlConnection vConn = new SqlConnection(new System.Data.Entity.Core.EntityClient.EntityConnectionStringBuilder(DbHelpers.GetConnStringSql(vDbConnString)).ProviderConnectionString);
 
                 if (vConn.IsConnOpened(ref vException))
                 {
@@ -664,10 +666,11 @@ namespace SelteFen.UserControls
                 if (pOpenFileDialog.ShowDialog() != true) return;
                 if (File.Exists(pOpenFileDialog.FileName))
                 {
-                    // A file with fewer than four lines throws IndexOutOfRangeException, which is
-                    // caught below, so no setting is changed or saved; lines after the fourth are
-                    // ignored.
+                    // A file with fewer than four lines throws IndexOutOfRangeException before any
+                    // setting is assigned, which is caught below, so no setting is changed or
+                    // saved; lines after the fourth are ignored.
                     var vLines = File.ReadAllLines(pOpenFileDialog.FileName);
+                    if (vLines.Length < 4) throw new IndexOutOfRangeException();
 
                     UserSettings.DatenbankSqlServerAddress = vLines[0];
                     UserSettings.DatenbankSqlServerDbName = vLines[1];

@@ -159,6 +159,41 @@ namespace SelteFen.Tests.EInvoice
         }
 
         [Fact]
+        public void Zugferd1Pdf_ImportsThroughTheOlderReader()
+        {
+            // As the ZUGFeRD 1 PDF export (DokumentUserControl.5), then ImportZugferdClick.
+            var vDok = TestInvoice.Make();
+            vDok.CalcAll();
+            var vReport = new DevExpress.XtraReports.UI.XtraReport { DataSource = new ReportDokumentDataSource { vDok.GenerateReportDokument(true, true) } };
+            vReport.CreateDocument();
+            var vPdfPath = TempFile("invoice.pdf");
+            ZugferdHelperV1.WriteZugferdPdf(vDok, vPdfPath, vReport);
+
+            var vRead = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vPdfPath }).Single();
+
+            Assert.Equal(vDok.Name, vRead.Name);
+            Assert.Equal("Muster Handel GmbH", vRead.Firma);
+            Assert.Equal(new[] { "Beratung", "Fachbuch" }, vRead.Position.OrderBy(pX => pX.Index).Select(pX => pX.Name));
+        }
+
+        [Fact]
+        public void SupplierWithoutVatId_IsFoundAgainOnTheNextImport()
+        {
+            // As ImportERechnungWindow books incoming invoices of a supplier that sends no VAT ID.
+            TestDatabase.EnsureCreated();
+            var vName = "Lieferant " + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var vErste = new Dokument { Firma = "Muster Handel GmbH", ZfName = vName, ZfOrt = "Wien" };
+            ZugferdCommonBLL.CheckCustomerAndAdd(vErste, true, true);
+            AppDataSettings.AppData.ReadChangedKunde();
+
+            var vZweite = new Dokument { Firma = "Muster Handel GmbH", ZfName = vName, ZfOrt = "Wien" };
+            ZugferdCommonBLL.CheckCustomerAndAdd(vZweite, true, true);
+
+            Assert.NotNull(vErste.KundeID);
+            Assert.Equal(vErste.KundeID, vZweite.KundeID);
+        }
+
+        [Fact]
         public void EbInterface61Xml_IsBookedAsExpensePerTaxRate()
         {
             TestDatabase.EnsureCreated();

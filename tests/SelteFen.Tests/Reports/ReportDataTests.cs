@@ -73,6 +73,40 @@ namespace SelteFen.Tests.Reports
             Assert.Equal(271.98m, vQr.Amount);
             Assert.Equal("EUR", vQr.Currency);
             Assert.Equal(TestInvoice.Faellig, vQr.DueDate);
+
+            // The EPC payment code (GiroCode) of a layout's QR after the amount: purpose code and
+            // structured reference empty, then the remittance text and the note to the payer.
+            Assert.Equal(new[] { "EUR271.98", "", "", vDok.Name, vDok.Referenz },
+                vDok.GeneratePaymentQrCode().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).Skip(7));
+        }
+
+        [Fact]
+        public void SwissPaymentPart_HasDebtorPostcodeWithoutCountryLettersAndNoNumberForAStreetWithoutOne()
+        {
+            var vRd = new ReportDokument();
+            vRd.Dokument.ZfName = "Lieferant AG";
+            vRd.Dokument.ZfAnschrift = "Seeweg";
+            vRd.Dokument.ZfPlz = "8001";
+            vRd.Dokument.ZfOrt = "Zürich";
+            vRd.Dokument.ZfLand = "Schweiz";
+            vRd.Dokument.ZfIban = "CH9300762011623852957";
+            vRd.Dokument.Waehrungsymbol = "CHF";
+            vRd.Dokument.Referenz = "R-1";
+            vRd.Kunde.Firma = "Muster AG";
+            vRd.Kunde.ReAd = new ReportAdresse { Strasse = "Dorfplatz", Plz = "CH8000", Ort = "Bern", Land = "Schweiz" };
+            vRd.Summen.GesamtBruttoBetrag = 100m;
+
+            var vQr = vRd.QRBillPaymentPartData;
+
+            Assert.Equal(new[]
+            {
+                "SPC", "0200", "1", "CH9300762011623852957",
+                "S", "Lieferant AG", "Seeweg", "", "8001", "Zürich", "CH",
+                "", "", "", "", "", "", "",
+                "100.00", "CHF",
+                "S", "Muster AG", "Dorfplatz", "", "8000", "Bern", "CH",
+                "NON", "", "R-1", "EPD"
+            }, vQr.QRCodeData?.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         }
 
         [Fact]

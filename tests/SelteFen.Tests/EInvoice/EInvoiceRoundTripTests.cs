@@ -42,7 +42,8 @@ namespace SelteFen.Tests.EInvoice
         public async Task Zugferd232Pdf_EmbedsFacturXAndImportsBackForTheCustomer()
         {
             var vDok = TestInvoice.Make();
-            // As the PDF/mail export (DokumentUserControl.5): calculate, bind the report, write the PDF.
+            // As the PDF/mail export (DokumentUserControl.MailPrintExport.cs): calculate, bind the
+            // report, write the PDF.
             vDok.CalcAll();
             var vReport = new DevExpress.XtraReports.UI.XtraReport { DataSource = new ReportDokumentDataSource { vDok.GenerateReportDokument(true, true) } };
             vReport.CreateDocument();
@@ -54,8 +55,8 @@ namespace SelteFen.Tests.EInvoice
             Assert.Equal(DevExpress.XtraPrinting.PdfACompatibility.PdfA3a, vPdfOptions.PdfACompatibility);
             Assert.Contains("<fx:DocumentFileName>factur-x.xml</fx:DocumentFileName>", vPdfOptions.AdditionalMetadata);
 
-            // As ImportZugferdClick (DokumentUserControl.14): read the PDF's factur-x.xml, find the
-            // customer, link products. (Its last step, DokumentDal.CreateFromAsync, needs EF's
+            // As ImportZugferdClick (DokumentUserControl.ExportsAndCustomerDatabases.cs): read the
+            // PDF's factur-x.xml, find the customer, link products. (Its last step, DokumentDal.CreateFromAsync, needs EF's
             // SaveChangesAsync, which the EntityFramework build the tests run on does not have.)
             var vRead = ZugferdCommonBLL.CreateDokumentsFromZugferd(new[] { vPdfPath }).Single();
             ZugferdCommonBLL.CheckCustomerAndAdd(vRead, true, false);
@@ -88,8 +89,8 @@ namespace SelteFen.Tests.EInvoice
         [Fact]
         public void XRechnungXml_OfASelectedDocument_CarriesKositGuidelineAndMapsForTheImportPreview()
         {
-            // As XRechnungClick (DokumentUserControl.14) with several documents selected: the
-            // documents are written as the list holds them.
+            // As XRechnungClick (DokumentUserControl.ExportsAndCustomerDatabases.cs) with several
+            // documents selected: the documents are written as the list holds them.
             var vDok = TestInvoice.Make();
             var vPath = TempFile("xrechnung.xml");
 
@@ -161,7 +162,7 @@ namespace SelteFen.Tests.EInvoice
         [Fact]
         public void Zugferd1Pdf_ImportsThroughTheOlderReader()
         {
-            // As the ZUGFeRD 1 PDF export (DokumentUserControl.5), then ImportZugferdClick.
+            // As the ZUGFeRD 1 PDF export (DokumentUserControl.MailPrintExport.cs), then ImportZugferdClick.
             var vDok = TestInvoice.Make();
             vDok.CalcAll();
             var vReport = new DevExpress.XtraReports.UI.XtraReport { DataSource = new ReportDokumentDataSource { vDok.GenerateReportDokument(true, true) } };

@@ -362,11 +362,11 @@ namespace SelteFen.Windows
         /// Copies name and prices from the product and computes both totals once; a null amount or
         /// price counts as 0, so the totals must be recomputed after the amount changes.
         /// </summary>
-        private static void SetProperties(ProduktViewModel pEleList, Produkt pRodukt)
+        private static void SetProperties(ProduktViewModel pEleList, Produkt pProdukt)
         {
-            pEleList.Name = pRodukt.Name;
-            pEleList.Brutto = pRodukt.Bruttopreis ?? pRodukt.Nettopreis;
-            pEleList.Netto = pRodukt.Nettopreis;
+            pEleList.Name = pProdukt.Name;
+            pEleList.Brutto = pProdukt.Bruttopreis ?? pProdukt.Nettopreis;
+            pEleList.Netto = pProdukt.Nettopreis;
             pEleList.TotalBrutto = pEleList.Amount.GetValueOrDefault() * pEleList.Brutto.GetValueOrDefault();
             pEleList.TotalNetto = pEleList.Amount.GetValueOrDefault() * pEleList.Netto.GetValueOrDefault();
         }

@@ -82,8 +82,7 @@ namespace SelteFen.Windows
         /// </summary>
         private void Calc(decimal? pProductPrice = null)
         {
-            var parent = pProductPrice ?? ProduktList.Sum(pX => pX.Total);
-            tePreis.EditValue = parent;
+            tePreis.EditValue = pProductPrice ?? ProduktList.Sum(pX => pX.Total);
         }
 
         /// <summary>

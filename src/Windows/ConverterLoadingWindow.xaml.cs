@@ -92,37 +92,37 @@ namespace SelteFen.Windows
             }
         }
 
-        public void UpdateParameters(string pRowsStatus, decimal? pErcentage = null)
+        public void UpdateParameters(string pRowsStatus, decimal? pPercentage = null)
         {
             RowsStatus = pRowsStatus;
 
-            if (pErcentage != null)
+            if (pPercentage != null)
             {   
-               LoadingPercentageValue = pErcentage.Value;
+               LoadingPercentageValue = pPercentage.Value;
             }
         }
 
-        public void UpdatePerc(decimal pErcentage)
+        public void UpdatePerc(decimal pPercentage)
         {
-            LoadingPercentageValue = pErcentage;
+            LoadingPercentageValue = pPercentage;
         }
 
-        public void UpdateStatusAndPerc(string pRowsStatus, decimal? pErcentage = null)
+        public void UpdateStatusAndPerc(string pRowsStatus, decimal? pPercentage = null)
         {
             RowsStatus = pRowsStatus;
 
-            if (pErcentage != null)
+            if (pPercentage != null)
             {
-                UpdatePerc(pErcentage.Value);
+                UpdatePerc(pPercentage.Value);
             }
         }
 
         #region INotify OnPropertyChange members
         public event PropertyChangedEventHandler PropertyChanged;
 
-        protected virtual void OnPropertyChanged([CallerMemberName] string pRopertyName = null)
+        protected virtual void OnPropertyChanged([CallerMemberName] string pPropertyName = null)
         {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pRopertyName));
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(pPropertyName));
         }
         #endregion
 

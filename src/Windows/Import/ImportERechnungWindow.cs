@@ -139,9 +139,9 @@ namespace SelteFen.Windows.Import
         /// Validation comes last because it depends on the format and schema chosen while reading;
         /// it runs asynchronously, so the constructor returns before it finishes.
         /// </summary>
-        public ImportERechnungWindow(List<string> pPfilenameList)
+        public ImportERechnungWindow(List<string> pFilenameList)
         {
-            _filenameList = pPfilenameList;
+            _filenameList = pFilenameList;
             
             DataContext = this;
 

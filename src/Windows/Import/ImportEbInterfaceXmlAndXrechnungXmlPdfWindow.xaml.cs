@@ -51,10 +51,10 @@ namespace SelteFen.Windows.Import
         /// The worker events are subscribed here, once, so each handler fires only once per run
         /// even when the import is started again in the same window.
         /// </summary>
-        public ImportEbInterfaceXmlAndXrechnungXmlPdfWindow(List<String> pPfilenameList)
+        public ImportEbInterfaceXmlAndXrechnungXmlPdfWindow(List<String> pFilenameList)
         {
             InitializeComponent();
-            _filenameList = pPfilenameList;
+            _filenameList = pFilenameList;
 
             _worker.DoWork += WorkerDoWork;
             _worker.RunWorkerCompleted += WorkerRunWorkerCompleted;
@@ -259,9 +259,9 @@ namespace SelteFen.Windows.Import
             var i = 1;
             // The argument comes from RunWorkerAsync in BtnImportClick; without it the method
             // returns before booking or reporting anything.
-            var arameter = pE.Argument as WorkerParameter;
+            var vParameter = pE.Argument as WorkerParameter;
 
-            if (arameter == null)
+            if (vParameter == null)
             {
                 return;
             }
@@ -285,11 +285,11 @@ namespace SelteFen.Windows.Import
                     // ZUGFeRD and unknown files, is booked line by line.
                     if (!String.IsNullOrWhiteSpace(viewItem.Xml))
                     {
-                        WriteXml(arameter, viewItem);
+                        WriteXml(vParameter, viewItem);
                     }
                     else
                     {
-                        WritePlain(arameter, viewItem);
+                        WritePlain(vParameter, viewItem);
                     }
 
                     string text = string.Format(ImportEbInterfacWindowRes.WurdeVerbucht, viewItem.Name);
@@ -326,7 +326,7 @@ namespace SelteFen.Windows.Import
         /// Books one Buchung per VAT line, each sharing the item's date, voucher name and cleaned
         /// subject; when UStItemList is null, nothing is booked or copied.
         /// </summary>
-        private void WritePlain(WorkerParameter pArameter, ImportViewItem pItem)
+        private void WritePlain(WorkerParameter pParameter, ImportViewItem pItem)
         {
             if (pItem.UStItemList != null)
             {
@@ -347,16 +347,16 @@ namespace SelteFen.Windows.Import
                     // and the income account to GKonto, while expenses put the expense account in
                     // Konto and the payment account in GKonto; WriteXml passes the accounts in the
                     // same crossed order.
-                    if (pArameter.IstEinnahme)
+                    if (pParameter.IstEinnahme)
                     {
-                        buchung.Konto = pArameter.Kategorie;
-                        buchung.GKonto = pArameter.Konto;
+                        buchung.Konto = pParameter.Kategorie;
+                        buchung.GKonto = pParameter.Konto;
                         buchung.Typ = (int) BuchungTyp.SonstigeEinnahme;
                     }
                     else
                     {
-                        buchung.Konto = pArameter.Konto;
-                        buchung.GKonto = pArameter.Kategorie;
+                        buchung.Konto = pParameter.Konto;
+                        buchung.GKonto = pParameter.Kategorie;
                         buchung.Typ = (int) BuchungTyp.AusgabeNeu;
                     }
 
@@ -379,16 +379,16 @@ namespace SelteFen.Windows.Import
         /// EbInterfaceV61Helper, choosing only the account order and booking type, then copies the
         /// receipt under its file name.
         /// </summary>
-        private static void WriteXml(WorkerParameter pArameter, ImportViewItem pItem)
+        private static void WriteXml(WorkerParameter pParameter, ImportViewItem pItem)
         {
-            if (pArameter.IstEinnahme)
+            if (pParameter.IstEinnahme)
             {
-                EbInterfaceV61Helper.GenerateAndWriteAusgaben(pItem.Xml, pArameter.Kategorie, pArameter.Konto,
+                EbInterfaceV61Helper.GenerateAndWriteAusgaben(pItem.Xml, pParameter.Kategorie, pParameter.Konto,
                     BuchungTyp.SonstigeEinnahme, pItem.Pfad);
             }
             else
             {
-                EbInterfaceV61Helper.GenerateAndWriteAusgaben(pItem.Xml, pArameter.Konto, pArameter.Kategorie,
+                EbInterfaceV61Helper.GenerateAndWriteAusgaben(pItem.Xml, pParameter.Konto, pParameter.Kategorie,
                     BuchungTyp.AusgabeNeu, pItem.Pfad);
             }
 

@@ -61,7 +61,7 @@ namespace SelteFen.Windows.Import
             _worker.ProgressChanged += WorkerProgressChanged;
         }
 
-        private void ERB_WerbserviceWindow_OnLoaded(object pSender, RoutedEventArgs pE)
+        private void WindowLoaded(object pSender, RoutedEventArgs pE)
         {
             try
             {

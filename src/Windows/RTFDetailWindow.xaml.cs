@@ -17,9 +17,9 @@ namespace SelteFen.Windows
    {
       public Position CurrentPos { get; set; }
 
-      public RTFDetailWindow(Position pGetCurrentPosition)
+      public RTFDetailWindow(Position pPosition)
       {
-         CurrentPos = pGetCurrentPosition;
+         CurrentPos = pPosition;
 
          InitializeComponent();
          // This needs the named control, which exists only after InitializeComponent.
@@ -45,7 +45,7 @@ namespace SelteFen.Windows
 
 
       //***********************************************************
-      private void BtnAbbruchClick(object pSender, RoutedEventArgs pE)
+      private void BtnOkClick(object pSender, RoutedEventArgs pE)
       {
          var vSaveNeeded = false;
          try

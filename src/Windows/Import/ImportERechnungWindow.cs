@@ -415,7 +415,7 @@ namespace SelteFen.Windows.Import
 
                 bool importProducts = CbImportProducts.IsChecked.GetValueOrDefault(false);
                 bool importZahlungen = CbImportZahlungen.IsChecked.GetValueOrDefault(false);
-                bool importVerkäuferLieferatenanlegen = rbVerkäuferalsLieferantenanlegen.IsChecked.GetValueOrDefault(false);
+                bool importVerkäuferLieferantenanlegen = rbVerkäuferalsLieferantenanlegen.IsChecked.GetValueOrDefault(false);
 
                 bool importKunden = rbKaufer.IsChecked.GetValueOrDefault(false);
 
@@ -429,7 +429,7 @@ namespace SelteFen.Windows.Import
                     pImportCustomers = true;
                     pImportVerkäuferLieferanten = false;
 
-                }else if (importVerkäuferLieferatenanlegen)
+                }else if (importVerkäuferLieferantenanlegen)
                 {
                     pImportCustomers = true;
                     pImportVerkäuferLieferanten = true;
@@ -440,9 +440,9 @@ namespace SelteFen.Windows.Import
                 var existingProductsDokument = ProduktDal.GetProductDictCacheByName();
 
                 // Holds a parsed Dokument, or null in manual mode.
-                var xmlFilePath = GetDokument(item.Pfad);
+                var dokument = GetDokument(item.Pfad);
 
-                await MakeERechnugAndBuchung(item, existingProductsDokument, xmlFilePath, importProducts,
+                await MakeERechnungAndBuchung(item, existingProductsDokument, dokument, importProducts,
                     pImportCustomers, importZahlungen, pImportVerkäuferLieferanten);
 
                 AppSettings.Save();
@@ -468,7 +468,7 @@ namespace SelteFen.Windows.Import
         /// </summary>
         private Dokument GetDokument(string pFilePfad)
         {
-            Dokument xmlFilePath = null;
+            Dokument dokument = null;
                 
             if (pFilePfad != null)
             {
@@ -476,16 +476,16 @@ namespace SelteFen.Windows.Import
                 {
                     if (pFilePfad.ToLower().EndsWith(".xml"))
                     {
-                        xmlFilePath = ZugferdCommonBLL.ReadZugferdFromXml(pFilePfad);
+                        dokument = ZugferdCommonBLL.ReadZugferdFromXml(pFilePfad);
                     }
                     else if (pFilePfad.ToLower().EndsWith(".pdf"))
                     {
-                        xmlFilePath = ZugferdCommonBLL.ReadZugferdFromPdf(pFilePfad, out _);
+                        dokument = ZugferdCommonBLL.ReadZugferdFromPdf(pFilePfad, out _);
                     }
                 }
             }
 
-            return xmlFilePath;
+            return dokument;
         }
 
         /// <summary>
@@ -624,19 +624,19 @@ namespace SelteFen.Windows.Import
 
                         // Two-way binding with PropertyChanged writes every selection straight
                         // into the AppSettings resource; it is persisted when settings are saved.
-                        Binding test1Bind = new Binding();
-                        test1Bind.Source = FindResource("AppSettings");
-                        test1Bind.Path = new PropertyPath("AusgabenImportKonto");
-                        test1Bind.Mode = BindingMode.TwoWay;
-                        test1Bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        cbAusgabeKontoOrEinnahmeKategorie.SetBinding(BaseEdit.EditValueProperty, test1Bind);
+                        Binding ausgabeKontoOrEinnahmeKategorieBind = new Binding();
+                        ausgabeKontoOrEinnahmeKategorieBind.Source = FindResource("AppSettings");
+                        ausgabeKontoOrEinnahmeKategorieBind.Path = new PropertyPath("AusgabenImportKonto");
+                        ausgabeKontoOrEinnahmeKategorieBind.Mode = BindingMode.TwoWay;
+                        ausgabeKontoOrEinnahmeKategorieBind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        cbAusgabeKontoOrEinnahmeKategorie.SetBinding(BaseEdit.EditValueProperty, ausgabeKontoOrEinnahmeKategorieBind);
 
-                        Binding test2Bind = new Binding();
-                        test2Bind.Source = FindResource("AppSettings");
-                        test2Bind.Path = new PropertyPath("AusgabenImportKategorie");
-                        test2Bind.Mode = BindingMode.TwoWay;
-                        test2Bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        cbAusgabeKategorieOrEinnahmeKonto.SetBinding(BaseEdit.EditValueProperty, test2Bind);
+                        Binding ausgabeKategorieOrEinnahmeKontoBind = new Binding();
+                        ausgabeKategorieOrEinnahmeKontoBind.Source = FindResource("AppSettings");
+                        ausgabeKategorieOrEinnahmeKontoBind.Path = new PropertyPath("AusgabenImportKategorie");
+                        ausgabeKategorieOrEinnahmeKontoBind.Mode = BindingMode.TwoWay;
+                        ausgabeKategorieOrEinnahmeKontoBind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        cbAusgabeKategorieOrEinnahmeKonto.SetBinding(BaseEdit.EditValueProperty, ausgabeKategorieOrEinnahmeKontoBind);
                     }
                     else
                     {
@@ -645,19 +645,19 @@ namespace SelteFen.Windows.Import
 
                         TbKategorieOrKontoErlName.Text = ImportEbInterfacWindowRes.Erlöskonto;
 
-                        Binding test1Bind = new Binding();
-                        test1Bind.Source = FindResource("AppSettings");
-                        test1Bind.Path = new PropertyPath("AusgabenImportKategorieErl");
-                        test1Bind.Mode = BindingMode.TwoWay;
-                        test1Bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        cbAusgabeKontoOrEinnahmeKategorie.SetBinding(BaseEdit.EditValueProperty, test1Bind);
+                        Binding ausgabeKontoOrEinnahmeKategorieBind = new Binding();
+                        ausgabeKontoOrEinnahmeKategorieBind.Source = FindResource("AppSettings");
+                        ausgabeKontoOrEinnahmeKategorieBind.Path = new PropertyPath("AusgabenImportKategorieErl");
+                        ausgabeKontoOrEinnahmeKategorieBind.Mode = BindingMode.TwoWay;
+                        ausgabeKontoOrEinnahmeKategorieBind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        cbAusgabeKontoOrEinnahmeKategorie.SetBinding(BaseEdit.EditValueProperty, ausgabeKontoOrEinnahmeKategorieBind);
 
-                        Binding test2Bind = new Binding();
-                        test2Bind.Source = FindResource("AppSettings");
-                        test2Bind.Path = new PropertyPath("AusgabenImportKontoErl");
-                        test2Bind.Mode = BindingMode.TwoWay;
-                        test2Bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-                        cbAusgabeKategorieOrEinnahmeKonto.SetBinding(BaseEdit.EditValueProperty, test2Bind);
+                        Binding ausgabeKategorieOrEinnahmeKontoBind = new Binding();
+                        ausgabeKategorieOrEinnahmeKontoBind.Source = FindResource("AppSettings");
+                        ausgabeKategorieOrEinnahmeKontoBind.Path = new PropertyPath("AusgabenImportKontoErl");
+                        ausgabeKategorieOrEinnahmeKontoBind.Mode = BindingMode.TwoWay;
+                        ausgabeKategorieOrEinnahmeKontoBind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+                        cbAusgabeKategorieOrEinnahmeKonto.SetBinding(BaseEdit.EditValueProperty, ausgabeKategorieOrEinnahmeKontoBind);
                     }
                 }
             }
@@ -828,7 +828,7 @@ namespace SelteFen.Windows.Import
         /// addresses from the own company and the selected customer. Totals are calculated, the
         /// document is saved and the file attached, and bookings are added when requested.
         /// </summary>
-        private async Task MakeERechnugAndBuchung(ErechnungImportViewItem pFile, Dictionary<string, Produkt> existingProductsDokument,
+        private async Task MakeERechnungAndBuchung(ErechnungImportViewItem pFile, Dictionary<string, Produkt> existingProductsDokument,
                                                     Dokument pDokument, bool pImportProducts, bool pImportCustomers, 
                                                       bool pImportZahlungen, bool pImportVerkäuferLieferanten)
         {

@@ -832,15 +832,13 @@ namespace SelteFen.Windows.Import
                                                     Dokument pDokument, bool pImportProducts, bool pImportCustomers, 
                                                       bool pImportZahlungen, bool pImportVerkäuferLieferanten)
         {
-            var dokId = (int)DokumentTyp.ERechnung;
-
             // The number is reserved by raising the setting before the document exists; e.g. 42
             // goes to this document and the setting becomes 43. The raised value stays in memory
             // even if a later step throws.
             var vERechnungNummer = AppSettings.ERechnungnummer;
             AppSettings.ERechnungnummer = vERechnungNummer + 1;
             
-            var vDok = DokumentDal.CreateDefault((DokumentTyp)dokId, vERechnungNummer, null, null, null, null, null, true);
+            var vDok = DokumentDal.CreateDefault(DokumentTyp.ERechnung, vERechnungNummer, null, null, null, null, null, true);
 
             if (pDokument != null)
             { 
@@ -1275,11 +1273,9 @@ namespace SelteFen.Windows.Import
                 }
             }
 
-            var vRes = validationRes;
-
             await Application.Current.Dispatcher.InvokeAsync(() =>
             {
-                ERechnungXmlDataControl.SetSelectedTab(!string.IsNullOrWhiteSpace(vRes));
+                ERechnungXmlDataControl.SetSelectedTab(!string.IsNullOrWhiteSpace(validationRes));
             });
         }
 

@@ -132,7 +132,7 @@ namespace SelteFen.Import
             }
         }
 
-        private void HlOpenImportBeispeilePath(object sender, RoutedEventArgs e)
+        private void HlOpenImportBeispielePath(object sender, RoutedEventArgs e)
         {
             try
             {

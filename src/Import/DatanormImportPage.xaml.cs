@@ -109,7 +109,7 @@ namespace SelteFen.Import
                 // The value passed to RunWorkerAsync in BtnStartImportClick.
                 var vPriceImportType = (ProduktPriceImportType)pE.Argument;
 
-                InsertNeuanalge(pE, vPriceImportType);
+                InsertNeuanlage(pE, vPriceImportType);
                 UpdateÄnderungen(pE);
 
                 // Both counts are set to 0, so this message passes the null check in
@@ -135,7 +135,7 @@ namespace SelteFen.Import
         /// insert. The product number setting is saved only after that insert returns, so a cancel
         /// or an exception leaves the stored counter unchanged.
         /// </summary>
-        private void InsertNeuanalge(DoWorkEventArgs pE,
+        private void InsertNeuanlage(DoWorkEventArgs pE,
             ProduktPriceImportType pPriceImportType)
         {
             try
@@ -146,7 +146,7 @@ namespace SelteFen.Import
                         Text = ImportPagesResource.ImportNeuanlageGestartet
                     });
 
-                var table = MakeDataTableAndDisplay();
+                var table = MakeDataTable();
 
                 var importDatum = DateTime.Now;
 
@@ -195,18 +195,18 @@ namespace SelteFen.Import
 
                     // Turns a price quoted per 10, 100 or 1000 units into a per-unit price. Any
                     // other price unit keeps divisor 1. Example: 1200 per 100 becomes 12.
-                    var dividor = 1;
+                    var divisor = 1;
                     if (item.HauptSatz1.Preiseinheit == DataNormMengenEinheit.Per10)
-                        dividor = 10;
+                        divisor = 10;
                     else if (item.HauptSatz1.Preiseinheit == DataNormMengenEinheit.Per100)
-                        dividor = 100;
+                        divisor = 100;
                     else if (item.HauptSatz1.Preiseinheit == DataNormMengenEinheit.Per1000)
-                        dividor = 1000;
+                        divisor = 1000;
 
                     // The divided values are written back onto HauptSatz1 itself, not only into
                     // the row.
-                    item.HauptSatz1.Preis = item.HauptSatz1.Preis / dividor;
-                    item.HauptSatz1.Einkaufspreis = item.HauptSatz1.Einkaufspreis / dividor;
+                    item.HauptSatz1.Preis = item.HauptSatz1.Preis / divisor;
+                    item.HauptSatz1.Einkaufspreis = item.HauptSatz1.Einkaufspreis / divisor;
 
                     datarow["Einkaufspreis"] = item.HauptSatz1.Einkaufspreis;
                     datarow["Nettopreis"] = item.HauptSatz1.Preis;
@@ -489,7 +489,7 @@ namespace SelteFen.Import
                         Dimensionen = vDataNormJoined.DimensionsSatze
                     }).ToList();
 
-                var vDateinNormCount = vLeftJoin3.Count;
+                var vDatanormCount = vLeftJoin3.Count;
 
                 // Change texts by Langtextnummer, handed to the dimension text builder.
                 var textSatzDict = _textSatz
@@ -497,7 +497,7 @@ namespace SelteFen.Import
                     .GroupBy(x => x.Langtextnummer)
                     .ToDictionary(x => x.Key, y => y.ToList());
 
-                for (int i = 0; i < vDateinNormCount; i++)
+                for (int i = 0; i < vDatanormCount; i++)
                 {
                     if (_worker.CancellationPending)
                     {
@@ -545,12 +545,12 @@ namespace SelteFen.Import
                     _worker.ReportProgress((int)
                     (
                         Helpers
-                            .Divide(i, vDateinNormCount, 0)
+                            .Divide(i, vDatanormCount, 0)
                         * vProgressMax),
                         new ImportExportStatus
                         {
                             Aktueller = i,
-                            Anzahl = vDateinNormCount
+                            Anzahl = vDatanormCount
                         });
                 }
 
@@ -559,12 +559,12 @@ namespace SelteFen.Import
                 _worker.ReportProgress((int)
                 (
                     Helpers
-                        .Divide(vDateinNormCount, vDateinNormCount, 0)
+                        .Divide(vDatanormCount, vDatanormCount, 0)
                     * vProgressMax),
                     new ImportExportStatus
                     {
-                        Aktueller = vDateinNormCount,
-                        Anzahl = vDateinNormCount
+                        Aktueller = vDatanormCount,
+                        Anzahl = vDatanormCount
                     });
 
                 Common.DbgTimerStart("End UpdateÄnderungen");
@@ -633,13 +633,13 @@ namespace SelteFen.Import
         /// </summary>
         private void WorkerOnProgressChanged(object? pSender, ProgressChangedEventArgs pE)
         {
-            var divider = 1;
+            var zeroDivisorResult = 1;
             if (pE.UserState is ImportExportStatus vStatus)
             {
                 if (vStatus.Aktueller != null && vStatus.Anzahl != null)
                 {
                     pBDownloadStatus.Value =
-                        Convert.ToDouble(Helpers.Divide(vStatus.Aktueller, vStatus.Anzahl, divider)) *
+                        Convert.ToDouble(Helpers.Divide(vStatus.Aktueller, vStatus.Anzahl, zeroDivisorResult)) *
                         100.0;
 
                     tbProgressInfo.Text =
@@ -765,7 +765,7 @@ namespace SelteFen.Import
         /// Defines the product columns that the insert loop fills by name; a name missing here
         /// makes the row indexer throw ArgumentException. ID is never filled and so stays DBNull.
         /// </summary>
-        private DataTable MakeDataTableAndDisplay()
+        private DataTable MakeDataTable()
         {
             var table = new DataTable();
             DataColumn dc;

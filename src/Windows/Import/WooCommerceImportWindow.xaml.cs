@@ -49,7 +49,7 @@ namespace SelteFen.Windows.Import
         /// Filled on the first fetch only and reused by later imports; each key is a shop product
         /// and its value holds that product's variations.
         /// </summary>
-        public Dictionary<Product, List<Variation>> WooCommercProductsWithVariationsInMemory = new Dictionary<Product, List<Variation>>();
+        public Dictionary<Product, List<Variation>> WooCommerceProductsWithVariationsInMemory = new Dictionary<Product, List<Variation>>();
         public List<Order> Orders = new List<Order>();
         public List<Customer> WooCommerceCustomersInMemory = new List<Customer>();
 
@@ -131,7 +131,7 @@ namespace SelteFen.Windows.Import
 
                 GridOrders.ItemsSource = Orders;
 
-                if (!WooCommercProductsWithVariationsInMemory.Any())
+                if (!WooCommerceProductsWithVariationsInMemory.Any())
                 {
                     AppendText(AppSettings.StartingToRetrieveProducts, true);
 
@@ -139,7 +139,7 @@ namespace SelteFen.Windows.Import
                     {
                         var vResults = await WooCommerceDAL.GetProductsWithVariations(vProgress);
 
-                        WooCommercProductsWithVariationsInMemory = vResults;
+                        WooCommerceProductsWithVariationsInMemory = vResults;
                     });
 
                     AppendText(AppSettings.FinishedToRetrieveProducts, true);
@@ -176,9 +176,9 @@ namespace SelteFen.Windows.Import
             var vZahlung = CbZahlung.IsChecked.GetValueOrDefault(false);
 
 
-            var vStausCoimplete = CbStatusCompleted.IsChecked.GetValueOrDefault(false);
+            var vStatusCompleted = CbStatusCompleted.IsChecked.GetValueOrDefault(false);
 
-            if (vStausCoimplete)
+            if (vStatusCompleted)
             {
                 // With "Nur abgeschlossene Bestellungen" checked, selected orders in any other
                 // status are silently dropped and not counted.
@@ -213,7 +213,7 @@ namespace SelteFen.Windows.Import
                         // A cached product is taken when its SKU or id matches a line-item key, or
                         // when "productId - variationId" for one of its variations does. Example:
                         // product 42 with variations 7 and 8 matches a line item keyed "42 - 7".
-                        var vFiltered = WooCommercProductsWithVariationsInMemory.Where(x => vOrderProduktKeys.Contains(x.Key.sku) || vOrderProduktKeys.Contains(x.Key.id.ToString()) || (x.Key.variations.Any() && vOrderProduktKeys.Overlaps(x.Key.variations.Select(y => x.Key.id + " - " + y)))).ToList();
+                        var vFiltered = WooCommerceProductsWithVariationsInMemory.Where(x => vOrderProduktKeys.Contains(x.Key.sku) || vOrderProduktKeys.Contains(x.Key.id.ToString()) || (x.Key.variations.Any() && vOrderProduktKeys.Overlaps(x.Key.variations.Select(y => x.Key.id + " - " + y)))).ToList();
                         ProduktDal.ImportProductsFromWooCommerce(vFiltered, vProgress);
                     }
 

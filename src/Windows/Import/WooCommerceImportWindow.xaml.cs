@@ -110,9 +110,7 @@ namespace SelteFen.Windows.Import
 
                     await Task.Run(async () =>
                     {
-                        var vResults = await WooCommerceDAL.GetCustomers(vProgress);
-
-                        WooCommerceCustomersInMemory = vResults;
+                        WooCommerceCustomersInMemory = await WooCommerceDAL.GetCustomers(vProgress);
                     });
 
                     AppendText(AppSettings.FinishedToRetrieveCustomers, true);
@@ -122,9 +120,7 @@ namespace SelteFen.Windows.Import
 
                 await Task.Run(async () =>
                 {
-                    var vResults = await WooCommerceDAL.GetOrders(vDateFrom, vDateTo, vProgress);
-
-                    Orders = vResults;
+                    Orders = await WooCommerceDAL.GetOrders(vDateFrom, vDateTo, vProgress);
                 });
 
                 AppendText(AppSettings.FinishedToRetrieveOrders, true);
@@ -137,9 +133,7 @@ namespace SelteFen.Windows.Import
 
                     await Task.Run(async () =>
                     {
-                        var vResults = await WooCommerceDAL.GetProductsWithVariations(vProgress);
-
-                        WooCommerceProductsWithVariationsInMemory = vResults;
+                        WooCommerceProductsWithVariationsInMemory = await WooCommerceDAL.GetProductsWithVariations(vProgress);
                     });
 
                     AppendText(AppSettings.FinishedToRetrieveProducts, true);

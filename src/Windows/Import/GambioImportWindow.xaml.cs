@@ -175,8 +175,8 @@ namespace SelteFen.Windows.Import
                     // Matched by email among the customers of the last fetch; this is null when
                     // nothing matches or no fetch has run yet, and the detail window then receives
                     // null.
-                    GXCustomer vCostumer = _customers?.FirstOrDefault(pX => pX.Email == vOrder.Customer.Email);
-                    Window vWindow = new GambioOrderItemsWindow(vOrder, vCostumer) { Owner = GetWindow(this) };
+                    GXCustomer vCustomer = _customers?.FirstOrDefault(pX => pX.Email == vOrder.Customer.Email);
+                    Window vWindow = new GambioOrderItemsWindow(vOrder, vCustomer) { Owner = GetWindow(this) };
                     vWindow.ShowDialog();
                 }
             }

@@ -61,7 +61,7 @@ namespace SelteFen.Windows.Import
                         // Company and ProductName are HTML-decoded for display, and a missing
                         // element leaves its field null; the whole element is kept so the import
                         // can read the other fields.
-                        _mainDataList.Add(new ImportVorlagenViewItem
+                        _mainDataList.Add(new XmlOrderLineViewItem
                         {
                             OrderDetailsId = node["OrderDetailsID"]?.InnerText,
                             Name = WebUtility.HtmlDecode(node["Company"]?.InnerText),
@@ -100,7 +100,7 @@ namespace SelteFen.Windows.Import
                
                 // Each OrderID group becomes one invoice, and lines without OrderID share one
                 // group with a null key; groups are handled in OrderID text order.
-                foreach (var orderGroup in mainDataGrid.SelectedItems.Cast<ImportVorlagenViewItem>()
+                foreach (var orderGroup in mainDataGrid.SelectedItems.Cast<XmlOrderLineViewItem>()
                              .GroupBy((vX) => vX.XmlNode["OrderID"]?.InnerText).Select((vG) => {
                                  // RecordID is compared as text, so "10" sorts before "9"; this
                                  // order sets the position numbers and decides which line comes
@@ -305,7 +305,7 @@ namespace SelteFen.Windows.Import
         /// <summary>
         /// Rows parsed by WindowLoaded and bound to the grid.
         /// </summary>
-        private readonly List<ImportVorlagenViewItem> _mainDataList = new List<ImportVorlagenViewItem>();
+        private readonly List<XmlOrderLineViewItem> _mainDataList = new List<XmlOrderLineViewItem>();
         #endregion
 
         #region Hilfklasse
@@ -313,7 +313,7 @@ namespace SelteFen.Windows.Import
         /// One grid row per XML order line; XmlNode gives the import access to every field of the
         /// line.
         /// </summary>
-        internal class ImportVorlagenViewItem
+        internal class XmlOrderLineViewItem
         {
             public string OrderDetailsId { get; set; }
 

@@ -26,7 +26,7 @@ namespace SelteFen.Windows
       /// Starts empty, so Refresh before DataBind yields an empty grid; DataBind swaps in the
       /// caller's list itself.
       /// </summary>
-      private IList<Buchung> _dokuments = new List<Buchung>();
+      private IList<Buchung> _buchungen = new List<Buchung>();
 
       //***********************************************************
       #region Constructors
@@ -43,7 +43,7 @@ namespace SelteFen.Windows
       //***********************************************************
       internal void DataBind(IList<Buchung> pObjectList)
       {
-         _dokuments = pObjectList;
+         _buchungen = pObjectList;
          Refresh();
       }
       #endregion
@@ -70,28 +70,28 @@ namespace SelteFen.Windows
          vEinnahmenAccountsList.Add(AppSettings.KontenplanErtragskontoAusland0Prozent);
          vEinnahmenAccountsList.Add(AppSettings.KontenplanErtragskontoEu0Prozent);
 
-         for (var i = 0; i < _dokuments.Count; i++)
+         for (var i = 0; i < _buchungen.Count; i++)
          {
-            var doc   = _dokuments[i];
+            var vBuchung = _buchungen[i];
             var vItem = new ExportBmdItem();
-            vItem.Konto  = Helpers.GetKontoNummer(doc.Konto);
-            vItem.Gkto   = Helpers.GetKontoNummer(doc.GKonto);
+            vItem.Konto  = Helpers.GetKontoNummer(vBuchung.Konto);
+            vItem.Gkto   = Helpers.GetKontoNummer(vBuchung.GKonto);
             // The document number is the 1-based list position, so reordering the input renumbers
             // the export.
             vItem.Belegnr = i + 1;
 
-            if (doc.Datum != null)
-               vItem.Buchdat = string.Format("{0:d4}{1:d2}{2:d2}", doc.Datum.Value.Year, doc.Datum.Value.Month, doc.Datum.Value.Day);
+            if (vBuchung.Datum != null)
+               vItem.Buchdat = string.Format("{0:d4}{1:d2}{2:d2}", vBuchung.Datum.Value.Year, vBuchung.Datum.Value.Month, vBuchung.Datum.Value.Day);
 
             vItem.Belegdat = vItem.Buchdat;  // default
-            if (doc.BelegDatum != null)
-               vItem.Belegdat = string.Format("{0:d4}{1:d2}{2:d2}", doc.BelegDatum.Value.Year, doc.BelegDatum.Value.Month, doc.BelegDatum.Value.Day);
+            if (vBuchung.BelegDatum != null)
+               vItem.Belegdat = string.Format("{0:d4}{1:d2}{2:d2}", vBuchung.BelegDatum.Value.Year, vBuchung.BelegDatum.Value.Month, vBuchung.BelegDatum.Value.Day);
 
             // A null Text or Beleg concatenates as empty, leaving the ' / ' in place.
-            vItem.Text      = doc.Text + " / " + doc.Beleg;
-            vItem.Betrag    = doc.Netto.GetValueOrDefault();
-            vItem.Steuer    = doc.UstBetrag.GetValueOrDefault();
-            vItem.Mwst      = string.Format("{0:n0}", doc.Ust * vBmdUStFactor);
+            vItem.Text      = vBuchung.Text + " / " + vBuchung.Beleg;
+            vItem.Betrag    = vBuchung.Netto.GetValueOrDefault();
+            vItem.Steuer    = vBuchung.UstBetrag.GetValueOrDefault();
+            vItem.Mwst      = string.Format("{0:n0}", vBuchung.Ust * vBmdUStFactor);
 
             // These are defaults that the two checks below may override. When both checks match,
             // the second wins for Symbol, while Bucod keeps 2 from the first.
@@ -101,26 +101,26 @@ namespace SelteFen.Windows
             vItem.Bucod     = "1";
             vItem.Steucod   = "00";
 
-            if (AusgabenUserControl.CheckKontoNummer(doc.Konto, vExpensesList))
+            if (AusgabenUserControl.CheckKontoNummer(vBuchung.Konto, vExpensesList))
             {
                vItem.Symbol = "ER";
                vItem.Bucod  = "2";
             }
 
-            if (AusgabenUserControl.CheckKontoNummer(doc.GKonto, vEinnahmenAccountsList))
+            if (AusgabenUserControl.CheckKontoNummer(vBuchung.GKonto, vEinnahmenAccountsList))
             {
                vItem.Symbol = "AR";
 
                // With tax, account and counter-account are swapped and both values negated: net
                // 100 and tax 20 export as Betrag -100 and Steuer -20. A null or zero tax keeps the
                // signs and uses code 07.
-               if (doc.UstBetrag > 0)
+               if (vBuchung.UstBetrag > 0)
                {
                   vItem.Steucod = "03";
                   var vKontoTemp = vItem.Konto;
                   vItem.Konto    = vItem.Gkto;
                   vItem.Gkto     = vKontoTemp;
-                  vItem.Steuer   = -doc.UstBetrag.GetValueOrDefault();
+                  vItem.Steuer   = -vBuchung.UstBetrag.GetValueOrDefault();
                   vItem.Betrag   = -1 * vItem.Betrag;
                }
                else

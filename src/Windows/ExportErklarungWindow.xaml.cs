@@ -28,7 +28,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     {
         // Replaces the stored bookings with the filtered ones; a booking whose GKonto is not in
         // the list never reaches the grid or either export.
-        _dokuments = pObjectList
+        _buchungen = pObjectList
                      .Where(x => AppDataSettings.AppSettings.KontenplanErtragskontoEu0ProzentList.Contains(x.GKonto))
                      .ToList();
         Refresh();
@@ -39,7 +39,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     {
         // GroupBy keeps the order of first appearance and compares keys case-sensitively, so
         // "atu1" and "ATU1" become two rows; bookings with a null Uid form a group of their own.
-        List<IGrouping<string, DAL.Buchung>?> outerList = _dokuments.GroupBy(x => x.Uid).ToList();
+        List<IGrouping<string, DAL.Buchung>?> outerList = _buchungen.GroupBy(x => x.Uid).ToList();
         foreach (IGrouping<string, DAL.Buchung>? innerlist in outerList)
         {
             // Groups with a null, empty or whitespace Uid get no row, so their amounts appear in
@@ -91,8 +91,8 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
                 // including those with a blank Uid that have no row.
                 BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG erklaerungsUebermittlung =
                     MapBuchungenToEnklarungObject(AppDataSettings.AppSettings.MandantSteuernummer,
-                                                  _dokuments.Min(x => x.Datum),
-                                                  _dokuments.Max(x => x.Datum));
+                                                  _buchungen.Min(x => x.Datum),
+                                                  _buchungen.Max(x => x.Datum));
                 ExportToXml(dialog.FileName, erklaerungsUebermittlung);
                 System.Diagnostics.Process.Start(dialog.FileName);
             }
@@ -141,7 +141,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     }
 
 
-    private System.Collections.Generic.IList<DAL.Buchung>                _dokuments             = new System.Collections.Generic.List<DAL.Buchung>();
+    private System.Collections.Generic.IList<DAL.Buchung>                _buchungen             = new System.Collections.Generic.List<DAL.Buchung>();
     /// <summary>
     /// One row per distinct non-blank Uid, shared by the grid, the text export and the XML mapping,
     /// in that same order.

@@ -33,7 +33,7 @@ namespace SelteFen.Windows
         /// <summary>
         /// Refresh reads only this list, and the row numbers it assigns follow this list's order.
         /// </summary>
-        private IList<Buchung> _dokuments = new List<Buchung>();
+        private IList<Buchung> _buchungen = new List<Buchung>();
         #endregion Propertys
 
         #region ExportMesonicWindow(pIds)
@@ -48,7 +48,7 @@ namespace SelteFen.Windows
         {
             // Bookings are sorted by date, then by document number, so the sequential
             // Buchungsnummer in Refresh runs in date order.
-            this._dokuments = pBuchungen.OrderBy(x => x?.Datum.ToNullDate()).ThenBy(x => x?.Beleg).ToList();
+            this._buchungen = pBuchungen.OrderBy(x => x?.Datum.ToNullDate()).ThenBy(x => x?.Beleg).ToList();
             Refresh();
         }
         #endregion DataBind(pDokuments)
@@ -73,9 +73,9 @@ namespace SelteFen.Windows
             lExportErtragskontenList.Add(AppSettings.KontenplanErtragskontoEu0Prozent);
 
             //ExportItems befüllen
-            for (int i = 0; i < this._dokuments.Count; i++)
+            for (int i = 0; i < this._buchungen.Count; i++)
             {
-                Buchung lBuchung = this._dokuments[i];
+                Buchung lBuchung = this._buchungen[i];
                 // Buchungsnummer is the 1-based position, so the third booking gets "3". Datum
                 // pads the day and month to two digits and the year to four, separated by dots.
                 ExportMesonicItem lExportMesonicItem = new ExportMesonicItem

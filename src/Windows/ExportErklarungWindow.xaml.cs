@@ -3,7 +3,7 @@
  * is in the configured EU zero-rate revenue account list. Refresh then groups them by Uid into one
  * ExportSEItem per VAT ID with the floored net sum and shows these rows in the grid. The two
  * export buttons write the same rows, either as text lines or, through
- * MapBuchungenToEnklarungObject and ExportToXml, as a BMFZusammenfassende012020 XML file, so
+ * MapBuchungenToErklarungObject and ExportToXml, as a BMFZusammenfassende012020 XML file, so
  * DataBind must run before either export.
  */
 using System;
@@ -90,7 +90,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
                 // The period runs from the earliest to the latest Datum of all filtered bookings,
                 // including those with a blank Uid that have no row.
                 BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG erklaerungsUebermittlung =
-                    MapBuchungenToEnklarungObject(AppDataSettings.AppSettings.MandantSteuernummer,
+                    MapBuchungenToErklarungObject(AppDataSettings.AppSettings.MandantSteuernummer,
                                                   _buchungen.Min(x => x.Datum),
                                                   _buchungen.Max(x => x.Datum));
                 ExportToXml(dialog.FileName, erklaerungsUebermittlung);
@@ -148,7 +148,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     /// </summary>
     private System.Collections.Generic.List<ExportSEItem> _exportItems = new System.Collections.Generic.List<ExportSEItem>();
 
-    private BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG MapBuchungenToEnklarungObject (
+    private BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG MapBuchungenToErklarungObject (
         string               pMandantSteuernummer,
         System.Nullable<System.DateTime> pVon,
         System.Nullable<System.DateTime> pBis)

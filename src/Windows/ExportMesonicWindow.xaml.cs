@@ -29,7 +29,7 @@ namespace SelteFen.Windows
         /// Created on the first export and reused afterwards, so later exports open the same dialog
         /// instance with its last selected path.
         /// </summary>
-        private System.Windows.Forms.FolderBrowserDialog vSfd;
+        private System.Windows.Forms.FolderBrowserDialog _folderDialog;
         /// <summary>
         /// Refresh reads only this list, and the row numbers it assigns follow this list's order.
         /// </summary>
@@ -191,9 +191,9 @@ namespace SelteFen.Windows
         #region BtnExportClick(pSender, pE)
         private void BtnExportClick(object pSender, System.Windows.RoutedEventArgs pE)
         {
-            if (this.vSfd == null)
+            if (this._folderDialog == null)
             {
-                this.vSfd = new System.Windows.Forms.FolderBrowserDialog { Description = AppDataSettings.Localization.AppSettings.PleaseSelectTheFolder };
+                this._folderDialog = new System.Windows.Forms.FolderBrowserDialog { Description = AppDataSettings.Localization.AppSettings.PleaseSelectTheFolder };
             }
 
             try
@@ -201,12 +201,12 @@ namespace SelteFen.Windows
                 AppSettings.Save(null, true);
 
                 // Cancelling leaves without writing any file.
-                if (this.vSfd.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                if (this._folderDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
                     return;
                 }
 
-                var lPath = this.vSfd.SelectedPath;
+                var lPath = this._folderDialog.SelectedPath;
 
                 try
                 {

@@ -18,7 +18,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using Fils = System.IO.File;
 
 namespace SelteFen.Windows {
     /// <summary>
@@ -159,11 +158,11 @@ namespace SelteFen.Windows {
                 var lDlg = new OpenFileDialog { Title = SettingsUserControlResource.BitteWählenSieEineZugangsdatenDatei, Filter = @"Txt |*.txt" };
 
                 if (lDlg.ShowDialog().GetValueOrDefault(false)) {
-                    if (Fils.Exists(lDlg.FileName)) {
+                    if (File.Exists(lDlg.FileName)) {
                         // The file must list server, database, user and password on its first four
                         // lines, in that order. A shorter file throws, and the catch below reports
                         // it.
-                        string[] lLines = Fils.ReadAllLines(lDlg.FileName);
+                        string[] lLines = File.ReadAllLines(lDlg.FileName);
                         TEServerAddress.Text = lLines[0];
                         TEDbName.Text = lLines[1];
                         TEUserId.Text = lLines[2];

@@ -345,15 +345,15 @@ namespace SelteFen.Windows
             vBuchung.Beleg = _dokument.Name;
             vBuchung.Netto = vBetrag;
             vBuchung.Ust = 0.00m;
-            // For document type 5 the accounts swap: Konto becomes KontenplanGutschrift, the
-            // chosen account moves to GKonto, and Typ becomes 12.
-            if (_dokument.Typ == 5)
+            // For a credit note the accounts swap: Konto becomes KontenplanGutschrift, the
+            // chosen account moves to GKonto, and Typ becomes ZahlungGutschrift.
+            if (_dokument.Typ == (int)DokumentTyp.Gutschrift)
             {
                 var vTmp = vBuchung.Konto;
                 vBuchung.Konto =
                     AppSettings.KontenplanGutschrift; // für gutschrift ist gegenkonto der einnahme das erlöskonto
                 vBuchung.GKonto = vTmp;
-                vBuchung.Typ = 12;
+                vBuchung.Typ = (int)BuchungTyp.ZahlungGutschrift;
             }
 
             vBuchung.DokumentID = _dokument?.ID;
@@ -398,7 +398,7 @@ namespace SelteFen.Windows
 
         /// <summary>
         /// Like MakeBuchung but adds the remaining amount to the payment, so the document is fully
-        /// covered before the fee is booked; no account swap for type 5 here.
+        /// covered before the fee is booked; no account swap for credit notes here.
         /// </summary>
         private async Task<bool> MakeBuchungGebühren()
         {
@@ -440,7 +440,7 @@ namespace SelteFen.Windows
                 if (vRest > 0.0m)
                 {
                     var vBuchung = BuchungDal.CreateDefault(BuchungTyp.Skonto);
-                    vBuchung.Typ = 1;
+                    vBuchung.Typ = (int)BuchungTyp.Skonto;
                     // Plus 2 because the payment booked just before has taken Count + 1.
                     vBuchung.Nummer = _zahlungen.Count + 2;
                     vBuchung.Datum = deZahlungDatum.EditValue as DateTime?;
@@ -488,8 +488,8 @@ namespace SelteFen.Windows
         {
             try
             {
-                // Bookings of Typ 0 across all documents feed the account and subject suggestions.
-                var vZahlungen = AppData.BuchungList.Where(pX => pX.Typ == 0).ToArray();
+                // Bookings of Typ Zahlung across all documents feed the account and subject suggestions.
+                var vZahlungen = AppData.BuchungList.Where(pX => pX.Typ == (int)BuchungTyp.Zahlung).ToArray();
 
                 // Accounts already used are merged with the configured payment accounts, without
                 // duplicates, and sorted.

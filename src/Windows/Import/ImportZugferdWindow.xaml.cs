@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Windows;
 using static SelteFen.AppDataSettings.Localization.AppSettings;
 using SelteFen.AppDataSettings;
+using SelteFen.Konfig;
 
 namespace SelteFen.Windows.Import;
 
@@ -37,23 +38,23 @@ public partial class ImportZugferdWindow : DXWindow
     {
         var diffTypeSource = new List<DokumentTypeSelected>
         {
-            new() { Name = Offer, Value = 1 },
-            new() { Name = Invoice, Value = 2 },
-            new() { Name = OrderConfirmation, Value = 3 },
-            new() { Name = DeliveryNote, Value = 4 },
-            new() { Name = Credit, Value = 5 },
-            new() { Name = Order, Value = 7 },
-            new() { Name = IncomingGoods, Value = 13 },
-            new() { Name = OpenOrder, Value = 14 }
+            new() { Name = Offer, Value = (int)DokumentTyp.Angebot },
+            new() { Name = Invoice, Value = (int)DokumentTyp.Rechnung },
+            new() { Name = OrderConfirmation, Value = (int)DokumentTyp.Auftragsbestätigung },
+            new() { Name = DeliveryNote, Value = (int)DokumentTyp.Lieferschein },
+            new() { Name = Credit, Value = (int)DokumentTyp.Gutschrift },
+            new() { Name = Order, Value = (int)DokumentTyp.Bestellung },
+            new() { Name = IncomingGoods, Value = (int)DokumentTyp.Wareneingang },
+            new() { Name = OpenOrder, Value = (int)DokumentTyp.OffenerAuftrag }
         };
 
         // The three extra invoice types, numbers 16 to 18, are offered only when the version
         // settings report HasRechnungsKreis.
         if (VersionSettings.HasRechnungsKreis)
         {
-            diffTypeSource.Add(new() { Name = Rechnung2, Value = 16 });
-            diffTypeSource.Add(new() { Name = Rechnung3, Value = 17 });
-            diffTypeSource.Add(new() { Name = Rechnung4, Value = 18 });
+            diffTypeSource.Add(new() { Name = Rechnung2, Value = (int)DokumentTyp.Rechnung2 });
+            diffTypeSource.Add(new() { Name = Rechnung3, Value = (int)DokumentTyp.Rechnung3 });
+            diffTypeSource.Add(new() { Name = Rechnung4, Value = (int)DokumentTyp.Rechnung4 });
         }
 
         CbTyp.ItemsSource = diffTypeSource;

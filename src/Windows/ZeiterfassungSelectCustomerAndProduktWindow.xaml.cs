@@ -141,7 +141,7 @@ namespace SelteFen.Windows {
         public Dokument GenerateInvoice(List<Zeiterfassung> pSelectedAppointments) {
 
             var lNewInvoiceDocumentModel = DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
-            lNewInvoiceDocumentModel.Status = 1;
+            lNewInvoiceDocumentModel.Status = (int)DokumentStatus.Offen;
             lNewInvoiceDocumentModel.Datum = DateTime.Now;
             DokumentDal.InsertKundeValuesToDokument(SelectedKunde, lNewInvoiceDocumentModel);
 

@@ -238,18 +238,18 @@ namespace SelteFen.Windows {
         /// </summary>
         /// <param name="pStartTimestamp">Start timestamp</param>
         /// <param name="pStopTimestamp">End timestamp</param>
-        /// <param name="pZeiterfassungZahl5">Pause in minutes</param>
+        /// <param name="pPauseMinutes">Pause in minutes</param>
         /// <returns>The worked hours between the start and stop timestamps minus the pause</returns>
-        public static decimal DeterminePreciseHours(DateTime pStartTimestamp, DateTime pStopTimestamp, decimal pZeiterfassungZahl5) {
+        public static decimal DeterminePreciseHours(DateTime pStartTimestamp, DateTime pStopTimestamp, decimal pPauseMinutes) {
             // Converts the span to hours through milliseconds; for example, 08:00 to 16:30 gives
             // 8.5.
-            decimal pZeiterfassungZahl6 = (decimal)(pStopTimestamp - pStartTimestamp).TotalMilliseconds / (decimal)60 / (decimal)60 / (decimal)1000;
+            decimal lHours = (decimal)(pStopTimestamp - pStartTimestamp).TotalMilliseconds / (decimal)60 / (decimal)60 / (decimal)1000;
 
             // The pause is in minutes, so 30 becomes 0.5 and the example returns 8.00. A pause
             // longer than the span, or a stop before the start, gives a negative result.
             // Math.Round on decimal rounds midpoints to even, so 1.125 becomes 1.12.
-            decimal pZeiterfassungZahl11 = pZeiterfassungZahl5 / (decimal)60;
-            return Math.Round(pZeiterfassungZahl6 - pZeiterfassungZahl11, 2);
+            decimal lPauseHours = pPauseMinutes / (decimal)60;
+            return Math.Round(lHours - lPauseHours, 2);
         }
     }
 }

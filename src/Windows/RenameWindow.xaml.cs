@@ -25,7 +25,7 @@ namespace SelteFen.Windows
         /// The bookings in this list are changed in place, so the caller's objects carry the new
         /// names.
         /// </summary>
-        private readonly List<Buchung> _pBuchungenToUpdate;
+        private readonly List<Buchung> _buchungenToUpdate;
         /// <summary>
         /// Read only when chkUseAlleKonten is checked, to widen the target list.
         /// </summary>
@@ -36,7 +36,7 @@ namespace SelteFen.Windows
         public RenameWindow(List<Buchung> pEinnahmenAusgabenList, List<Buchung> pAusgabenList)
         {
             InitializeComponent();
-            _pBuchungenToUpdate = pEinnahmenAusgabenList;
+            _buchungenToUpdate = pEinnahmenAusgabenList;
             _allBuchungen = pAusgabenList;
         }
 
@@ -79,7 +79,7 @@ namespace SelteFen.Windows
                 string vOriginalKonto = cbKontoOriginal.SelectedItem.ToNullString();
                 string vNeuesKonto = cbKontoNeu.Text.ToNullString();
                 List<Buchung> vBuchungenForUpdate = new List<Buchung>();
-                foreach (Buchung item in _pBuchungenToUpdate)
+                foreach (Buchung item in _buchungenToUpdate)
                 {
                     bool vIsUpdateNeeded = false;
                     // Bookings without an OriginalBuchungId are skipped even when a name matches.
@@ -168,8 +168,8 @@ namespace SelteFen.Windows
         {
             // Both the source and the target list start from names used in the bookings being
             // updated.
-            var kontoList = AppData.GetAusgabenKonto(_pBuchungenToUpdate);
-            var kategorieList = AppData.GetAusgabenKategorie(_pBuchungenToUpdate);
+            var kontoList = AppData.GetAusgabenKonto(_buchungenToUpdate);
+            var kategorieList = AppData.GetAusgabenKategorie(_buchungenToUpdate);
             var itemSourceKontoOriginal = kontoList.Union(kategorieList);
             var itemSourceKontoNeu = kontoList.Union(kategorieList);
 

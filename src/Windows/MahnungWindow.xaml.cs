@@ -147,10 +147,10 @@ namespace SelteFen.Windows
 
                     // Takes the smallest delay among the documents. Min ignores null values and
                     // returns null when all values are null or the list is empty.
-                    var vMaxTage = _dokumentList.Select(x => x.ZahlungsverzugTage)
+                    var vMinTage = _dokumentList.Select(x => x.ZahlungsverzugTage)
                         .Min();
 
-                    tbVerzugszinsenTage.Text = vMaxTage.ToNullString();
+                    tbVerzugszinsenTage.Text = vMinTage.ToNullString();
 
                     CalcBetrag();
                 }
@@ -286,7 +286,7 @@ namespace SelteFen.Windows
 
                 // Position 1 is reserved for the fee; invoice and interest positions count up from
                 // 2.
-                const int vPositonsNrStart = 2;
+                const int vPositionsNrStart = 2;
 
                 var vZinssatz = tbVerzugszinsen.EditValue.ToDecimal();
 
@@ -319,7 +319,7 @@ namespace SelteFen.Windows
                     vMahnungDokument.Mahnstatus = (int?)vMahnStatus;
                     vMahnungDokument.Betreff = tbBetreff.Text;
 
-                    int vPosNr = vPositonsNrStart;
+                    int vPosNr = vPositionsNrStart;
 
                     // A fee position is added only when both the amount and its label are filled
                     // in. Its price is taken from the amount's display text at 0 percent VAT and
@@ -343,14 +343,14 @@ namespace SelteFen.Windows
                         // price. vPosNr++ hands out the current number and then advances it.
                         // Example with a fee and interest on two invoices: fee 1, invoice A 2,
                         // interest A 3, invoice B 4, interest B 5.
-                        var vPosResponse = PositionDal.Create(vMahnungDokument, vPosNr++);
-                        vMahnungDokument.Position.Add(vPosResponse);
-                        vPosResponse.Name = vDokument.Name;
-                        vPosResponse.Ustprozent = 0M;
-                        vPosResponse.Brutto = vDokument.OffeneSumme;
-                        vPosResponse.IstPreisBrutto = true;
-                        vPosResponse.RenewPreise();
-                        PositionDal.UpdateWithLager(vPosResponse, vMahnungDokument.DokumentTyp);
+                        var vPosDokument = PositionDal.Create(vMahnungDokument, vPosNr++);
+                        vMahnungDokument.Position.Add(vPosDokument);
+                        vPosDokument.Name = vDokument.Name;
+                        vPosDokument.Ustprozent = 0M;
+                        vPosDokument.Brutto = vDokument.OffeneSumme;
+                        vPosDokument.IstPreisBrutto = true;
+                        vPosDokument.RenewPreise();
+                        PositionDal.UpdateWithLager(vPosDokument, vMahnungDokument.DokumentTyp);
 
 
                         // An interest position follows its invoice only when both the rate and its
@@ -364,15 +364,15 @@ namespace SelteFen.Windows
                             // The document's own delay days win, and the days field is used only
                             // when the document has none. So the booked interest can differ from
                             // the CalcBetrag preview, which always uses the field.
-                            int? vTageResponse = vDokument.ZahlungsverzugTage ?? tbVerzugszinsenTage.EditValue.ToInteger();
+                            int? vVerzugsTage = vDokument.ZahlungsverzugTage ?? tbVerzugszinsenTage.EditValue.ToInteger();
 
                             vPosVerzugszins.Name = tbVerzugszinsenText.DisplayText + " " + vDokument.Name;
                             // The description is built from a localized format using the rate as
                             // displayed and the days actually used.
                             vPosVerzugszins.Beschreibung = string.Format(Localization.MahnungWindowRes.VerzugszinsenInDerHöhe,
-                                tbVerzugszinsen.DisplayText, vTageResponse);
+                                tbVerzugszinsen.DisplayText, vVerzugsTage);
                             vPosVerzugszins.Ustprozent = 0M;
-                            vPosVerzugszins.Brutto = Helpers.CalculateZinsen(vOffeneSumme, vZinssatz, vTageResponse);
+                            vPosVerzugszins.Brutto = Helpers.CalculateZinsen(vOffeneSumme, vZinssatz, vVerzugsTage);
                             vPosVerzugszins.IstPreisBrutto = true;
                             vPosVerzugszins.RenewPreise();
                             PositionDal.UpdateWithLager(vPosVerzugszins, vMahnungDokument.DokumentTyp);
@@ -397,7 +397,7 @@ namespace SelteFen.Windows
                             case (int)DokumentTyp.Vollstreckungsbescheid:
                             case (int)DokumentTyp.Titel:
                                 {
-                                    var vRefenz = new List<string>();
+                                    var vReferenzen = new List<string>();
 
                                     if (!string.IsNullOrWhiteSpace(vDokument.Referenz))
                                     {
@@ -408,17 +408,17 @@ namespace SelteFen.Windows
                                             foreach (string vCurrentRefs in vRefs)
                                             {
                                                 if (!string.IsNullOrWhiteSpace(vCurrentRefs))
-                                                    vRefenz.Add(vCurrentRefs);
+                                                    vReferenzen.Add(vCurrentRefs);
                                             }
                                         }
                                         else
                                         {
-                                            vRefenz.Add(vDokument.Referenz);
+                                            vReferenzen.Add(vDokument.Referenz);
                                         }
 
 
 
-                                        foreach (var vDokumentRef in vRefenz)
+                                        foreach (var vDokumentRef in vReferenzen)
                                         {
                                             var vCurrentMahnung = AppData.DokumentList
                                                 .FirstOrDefault(pX => pX.Name == vDokumentRef);

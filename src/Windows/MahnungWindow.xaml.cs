@@ -290,9 +290,7 @@ namespace SelteFen.Windows
 
                 var vZinssatz = tbVerzugszinsen.EditValue.ToDecimal();
 
-                var vDokumente = _dokumentList;
-
-                int vKundeAnzahl = vDokumente.GroupBy(x => x.KundeID)
+                int vKundeAnzahl = _dokumentList.GroupBy(x => x.KundeID)
                     .Count();
 
                 // Documents of more than one customer trigger a question. No stops without closing
@@ -337,7 +335,7 @@ namespace SelteFen.Windows
                     }
 
 
-                    foreach (var vDokument in vDokumente)
+                    foreach (var vDokument in _dokumentList)
                     {
                         // Each invoice becomes one position with its open amount as the gross
                         // price. vPosNr++ hands out the current number and then advances it.

@@ -222,10 +222,10 @@ public partial class ProvisionWindow : DXWindow, IComponentConnector
     {
       vProvisionViewItem.Betrag = Summe * vProvisionViewItem.Provision;
     }
-    RefrehProvisionsList();
+    RefreshProvisionsList();
   }
 
-  private void RefrehProvisionsList()
+  private void RefreshProvisionsList()
   {
     // List<T> raises no change notifications, so the source is reassigned and the data refreshed
     // to show added, removed or rescaled entries.
@@ -470,7 +470,7 @@ public partial class ProvisionWindow : DXWindow, IComponentConnector
         _provisionList.Add(vNew);
       }
 
-      RefrehProvisionsList();
+      RefreshProvisionsList();
     }
     catch (Exception pException)
     {
@@ -516,7 +516,7 @@ public partial class ProvisionWindow : DXWindow, IComponentConnector
   /// </summary>
   /// <param name="pSender"></param>
   /// <param name="pE"></param>
-  private void BtnRemoveEmfpängerClick(object pSender, RoutedEventArgs pE)
+  private void BtnRemoveEmpfängerClick(object pSender, RoutedEventArgs pE)
   {
     try
     {
@@ -524,7 +524,7 @@ public partial class ProvisionWindow : DXWindow, IComponentConnector
       if (empfängerGrid.GetFocusedRow() is ProvisionViewItem vSelectedProvisionViewItem)
         _provisionList.Remove(vSelectedProvisionViewItem);
 
-      RefrehProvisionsList();
+      RefreshProvisionsList();
     }
     catch (Exception pException)
     {

@@ -112,7 +112,7 @@ public partial class RabattWindow
     /// Amount of the net-based deduction as computed by the Dokument, shown in the row after
     /// Brutto.
     /// </summary>
-    internal decimal? ZwischensummeIVA { get; set; }
+    internal decimal? ZwischensummeIRPF { get; set; }
 
     /// <summary>
     /// Net-to-gross ratio of the article totals. Gross becomes net by multiplying and net becomes
@@ -132,10 +132,10 @@ public partial class RabattWindow
     /// </summary>
     internal void Init(Dokument pDokument)
     {
-        var divide = 1;
+        var zeroDivisorResult = 1;
         _dokument = pDokument;
         // The ratio must exist before the fixed amounts below are converted between gross and net.
-        AnteilUst = pDokument.ArtikelNetto.Divide(pDokument.ArtikelBrutto, divide);
+        AnteilUst = pDokument.ArtikelNetto.Divide(pDokument.ArtikelBrutto, zeroDivisorResult);
         USt = pDokument.ArtikelUst;
         Prozent = pDokument.ZuAbSchlagBetrag1;
         FixbetragText = pDokument.ZuAbSchlagText2;
@@ -328,7 +328,7 @@ public partial class RabattWindow
         tbZwischensummeNetto.Text = $"{ZwischensummeNetto:c2}";
         tbZwischensummeUSt.Text = $"{ZwischensummeUSt:c2}";
         tbZwischensummeBrutto.Text = $"{ZwischensummeBrutto:c2}";
-        tbZwischensummeIRPG.Text = $"{ZwischensummeIVA:c2}";
+        tbZwischensummeIRPG.Text = $"{ZwischensummeIRPF:c2}";
 
         tbEndsumme.Text = $"{Endsumme:c2}";
 
@@ -419,7 +419,7 @@ public partial class RabattWindow
         // The Brutto row leaves out the net-based deduction, which has its own row; Endsumme is
         // the Dokument's GesamtPreisBrutto.
         ZwischensummeBrutto = _dokument.Brutto - (_dokument.NettoAbschlagBetragCalc ?? 0);
-        ZwischensummeIVA = _dokument.NettoAbschlagBetragCalc;
+        ZwischensummeIRPF = _dokument.NettoAbschlagBetragCalc;
         Endsumme = _dokument.GesamtPreisBrutto;
     }
 

@@ -1009,7 +1009,7 @@ public partial class UploadDatevWindow : DXWindow
     /// <summary>
     /// Every append moves the caret to the end and scrolls there. The log box also takes focus.
     /// </summary>
-    private void myTextBox_TextChanged(object sender, TextChangedEventArgs e)
+    private void TbLog_TextChanged(object sender, TextChangedEventArgs e)
     {
         tbLog.Focus();
         tbLog.CaretIndex = tbLog.Text.Length;
@@ -1094,7 +1094,7 @@ public partial class UploadDatevWindow : DXWindow
         }
     }
 
-    private void BtnShowEXTFTransacationLogClick(object sender, RoutedEventArgs e)
+    private void BtnShowEXTFTransactionLogClick(object sender, RoutedEventArgs e)
     {
         try
         {

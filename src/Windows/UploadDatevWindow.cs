@@ -528,9 +528,9 @@ public partial class UploadDatevWindow : DXWindow
             // Starts a new import. The job ID is the last segment of the Location header, so a
             // missing header gives an empty ID.
             var xResult = await DatevApi.ImportExtfFileAsync(HttpClient, vFilePath,token);
-            var vJobid = GetLastPartOfUri(xResult.Headers?.Location?.ToString());
+            var vNewJobId = GetLastPartOfUri(xResult.Headers?.Location?.ToString());
             // vTextLog is the prefix of a history entry; a result letter and '#' complete it.
-            var vTextLog = $"{vDatevWindow.ExtfID};{vJobid};";
+            var vTextLog = $"{vDatevWindow.ExtfID};{vNewJobId};";
             var vText = vTextLog + $"\r\nUpload erfolgreich, Verarbeitung steht noch aus: {vFilePath}!";
             AppendLine(vText);
             Common.LogToDatevLog(vText);
@@ -538,7 +538,7 @@ public partial class UploadDatevWindow : DXWindow
             var vPendingLogged = false;
             do
             {
-                var vJob = await DatevApi.GetJob(HttpClient, vJobid, token);
+                var vJob = await DatevApi.GetJob(HttpClient, vNewJobId, token);
                 // vJobId is reused here as the text of this poll's status line. A result other
                 // than the three handled leaves it null, AppendLine then writes an empty line, and
                 // polling continues.
@@ -910,7 +910,7 @@ public partial class UploadDatevWindow : DXWindow
                 return;
             }
             // A revocation failure is only logged and does not stop the next call or LoggedOut.
-            var vRevokeRequest = new TokenRevocationRequest
+            var vRefreshTokenRevokeRequest = new TokenRevocationRequest
             {
                 Address = vDisco.RevocationEndpoint,
                 ClientId = Datev_BLL.ClientId,
@@ -921,16 +921,16 @@ public partial class UploadDatevWindow : DXWindow
             };
 
             // Logged before sending; the Authorization header is left out of the log.
-            LogHttpRequest(vRevokeRequest);
+            LogHttpRequest(vRefreshTokenRevokeRequest);
 
             // Revoke the refresh token
-            var vRevokeResponse = await vClient.RevokeTokenAsync(vRevokeRequest);
+            var vRefreshTokenRevokeResponse = await vClient.RevokeTokenAsync(vRefreshTokenRevokeRequest);
 
-            LogHttpResponse(vRevokeResponse);
+            LogHttpResponse(vRefreshTokenRevokeResponse);
 
-            if (vRevokeResponse.IsError)
+            if (vRefreshTokenRevokeResponse.IsError)
             {
-                var xMsg = $"Fehler beim Refresh-Token-Widerruf: {vRevokeResponse.Error}";
+                var xMsg = $"Fehler beim Refresh-Token-Widerruf: {vRefreshTokenRevokeResponse.Error}";
                 AppendLine(xMsg);
 
                 Common.LogDatevExceptionString(xMsg);
@@ -941,7 +941,7 @@ public partial class UploadDatevWindow : DXWindow
                 AppendLine(xMsg);
             }
 
-            var vRevokeRequest1 = new TokenRevocationRequest
+            var vAccessTokenRevokeRequest = new TokenRevocationRequest
             {
                 Address = vDisco.RevocationEndpoint,
                 ClientId = Datev_BLL.ClientId,
@@ -951,16 +951,16 @@ public partial class UploadDatevWindow : DXWindow
                 ClientCredentialStyle = ClientCredentialStyle.AuthorizationHeader
             };
 
-            LogHttpRequest(vRevokeRequest1);
+            LogHttpRequest(vAccessTokenRevokeRequest);
 
             // Revoke the access token
-            var vRevokeResponse1 = await vClient.RevokeTokenAsync(vRevokeRequest1);
+            var vAccessTokenRevokeResponse = await vClient.RevokeTokenAsync(vAccessTokenRevokeRequest);
 
-            LogHttpResponse(vRevokeResponse1);
+            LogHttpResponse(vAccessTokenRevokeResponse);
 
-            if (vRevokeResponse1.IsError)
+            if (vAccessTokenRevokeResponse.IsError)
             {
-                var xMsg = $"Fehler beim Access-Token-Widerruf: {vRevokeResponse1.Error}";
+                var xMsg = $"Fehler beim Access-Token-Widerruf: {vAccessTokenRevokeResponse.Error}";
                 AppendLine(xMsg);
                 Common.LogDatevExceptionString(xMsg);
             }

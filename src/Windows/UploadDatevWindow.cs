@@ -146,20 +146,15 @@ public partial class UploadDatevWindow : DXWindow
     private void FillBeraterAndMandantNummer()
     {
         // Fills the fields with the persisted numbers, so they survive between sessions.
-        var xBerater = AppSettings.DatevBerater;
-        var xMandant = AppSettings.DatevMandant;
-        TbBeraterNummer.Text = xBerater;
-        TbMandantNummer.Text = xMandant;
+        TbBeraterNummer.Text = AppSettings.DatevBerater;
+        TbMandantNummer.Text = AppSettings.DatevMandant;
     }
     private void SaveBeraterAndMandantNummer()
     {
        // The values are cleaned before they are persisted. These stored values are what
        // BtnConnectClick checks for emptiness.
-       var  xBerater = TbBeraterNummer.Text.CleanUp();
-       var xMandant = TbMandantNummer.Text.CleanUp();
-
-        AppSettings.DatevBerater = xBerater;
-        AppSettings.DatevMandant = xMandant;
+        AppSettings.DatevBerater = TbBeraterNummer.Text.CleanUp();
+        AppSettings.DatevMandant = TbMandantNummer.Text.CleanUp();
         AppSettings.Save();
     }
     private async void BtnConnectClick(object sender, RoutedEventArgs e)
@@ -1363,10 +1358,9 @@ public partial class UploadDatevWindow : DXWindow
     {
         try
         {
-            var xText = "Datev benutzer log";
             var xSaveFileDialog = new SaveFileDialog
             {
-                FileName = xText,
+                FileName = "Datev benutzer log",
                 DefaultExt = ".txt",
                 Filter = "Text documents (*.txt)|*.txt|All files (*.*)|*.*"
             };

@@ -1038,7 +1038,7 @@ namespace SelteFen.Windows
     /// Marks the header text as edited by hand so the next `VertragsDal.Update` receives true for
     /// it.
     /// </summary>
-    private void RtfKopftext_OnContentChanged(object pPsender, RoutedEventArgs pPe)
+    private void RtfKopftext_OnContentChanged(object pSender, RoutedEventArgs pE)
     {
       _kopftextChanged = true;
     }
@@ -1046,14 +1046,14 @@ namespace SelteFen.Windows
     /// <summary>
     /// Marks the main text as edited by hand for the next save.
     /// </summary>
-    private void RtfHaupttext_OnContentChanged(object pPsender, RoutedEventArgs pPe)
+    private void RtfHaupttext_OnContentChanged(object pSender, RoutedEventArgs pE)
     {
       _haupttextChanged = true;
     }
     /// <summary>
     /// Marks the extra text as edited by hand for the next save.
     /// </summary>
-    private void RtfExtratext_OnContentChanged(object pPsender, RoutedEventArgs pPe)
+    private void RtfExtratext_OnContentChanged(object pSender, RoutedEventArgs pE)
     {
       _extratextChanged = true;
     }
@@ -1061,7 +1061,7 @@ namespace SelteFen.Windows
     /// <summary>
     /// Marks the closing text as edited by hand for the next save.
     /// </summary>
-    private void RtfSchlusstext_OnContentChanged(object pPsender, RoutedEventArgs pPe)
+    private void RtfSchlusstext_OnContentChanged(object pSender, RoutedEventArgs pE)
     {
       _schlusstextChanged = true;
     }

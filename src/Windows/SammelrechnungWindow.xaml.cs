@@ -470,11 +470,11 @@ namespace SelteFen.Windows
                 // DataBind checked rbPositionen in order mode, the merge branch then handles it.
                 if (_dokumentTyp == DokumentTyp.Bestellung && IsBestellungenButton && rbLeerbestellung.IsChecked != true)
                 {
-                    // Maps supplier customer ID to a map of product ID to quantity. vProdektIdDict
+                    // Maps supplier customer ID to a map of product ID to quantity. vProduktIdDict
                     // first sums the quantities per product over all selected positions.
                     Dictionary<int, Dictionary<int, decimal>> vSammelBestDict = new Dictionary<int, Dictionary<int, decimal>>();
 
-                    Dictionary<int, decimal> vProdektIdDict = new Dictionary<int, decimal>();
+                    Dictionary<int, decimal> vProduktIdDict = new Dictionary<int, decimal>();
 
                     var vPositionWithoutProdukt = new List<Position>();
 
@@ -490,15 +490,15 @@ namespace SelteFen.Windows
                             int vProduktId = vPosition.ProduktID.Value;
 
                             //produkt id key
-                            if (vProdektIdDict.ContainsKey(vProduktId))
+                            if (vProduktIdDict.ContainsKey(vProduktId))
                             {
                                 // A missing quantity counts as one. Example: two positions of the
                                 // same product with Menge 3 and null add up to 4.
-                                vProdektIdDict[vProduktId] += vPosition.Menge ?? decimal.One;
+                                vProduktIdDict[vProduktId] += vPosition.Menge ?? decimal.One;
                             }
                             else
                             {
-                                vProdektIdDict[vProduktId] = vPosition.Menge ?? decimal.One;
+                                vProduktIdDict[vProduktId] = vPosition.Menge ?? decimal.One;
                             }
                         }
                         else if (vPosition != null)
@@ -509,7 +509,7 @@ namespace SelteFen.Windows
 
                     //nach kunde sortieren
                     var vKey = 0;
-                    foreach (KeyValuePair<int, decimal> vKeyValuePair in vProdektIdDict)
+                    foreach (KeyValuePair<int, decimal> vKeyValuePair in vProduktIdDict)
                     {
                         // Products that cannot be loaded are dropped from every order.
                         Produkt vProdukt = ProduktDataAccess.Get(vKeyValuePair.Key);
@@ -522,14 +522,14 @@ namespace SelteFen.Windows
                             {
                                 if (vSammelBestDict.ContainsKey(vKey))
                                 {
-                                    Dictionary<int, decimal> vKundeLeder = vSammelBestDict[vKey];
-                                    if (vKundeLeder.ContainsKey(vKeyValuePair.Key))
+                                    Dictionary<int, decimal> vKundeLedger = vSammelBestDict[vKey];
+                                    if (vKundeLedger.ContainsKey(vKeyValuePair.Key))
                                     {
-                                        vKundeLeder[vKeyValuePair.Key] += vKeyValuePair.Value;
+                                        vKundeLedger[vKeyValuePair.Key] += vKeyValuePair.Value;
                                     }
                                     else
                                     {
-                                        vKundeLeder[vKeyValuePair.Key] = vKeyValuePair.Value;
+                                        vKundeLedger[vKeyValuePair.Key] = vKeyValuePair.Value;
                                     }
                                 }
                                 else
@@ -600,14 +600,14 @@ namespace SelteFen.Windows
                                 vDokument.Anhang += vDokumentOld.Anhang;
                             }
 
-                            foreach (var vAnhnge in _dokumentsList)
+                            foreach (var vSourceDokument in _dokumentsList)
                             {
-                                var vAnhaenge = vAnhnge.AnhaengeList;
+                                var vAnhaenge = vSourceDokument.AnhaengeList;
                                 if (vAnhaenge == null)
                                     continue;
-                                foreach (var vAnhaenge1 in vAnhaenge)
+                                foreach (var vAnhang in vAnhaenge)
                                 {
-                                    await AnhangDal.AddAnhangAsync(vDokument, vAnhaenge1);
+                                    await AnhangDal.AddAnhangAsync(vDokument, vAnhang);
                                 }
                             }
                         }
@@ -738,17 +738,17 @@ namespace SelteFen.Windows
 
                     foreach (var vDokument in vDokumentsList)
                     {
-                        var vdokumNew = await DokumentDal.CreatePhysicalAsync(_dokumentTyp);
+                        var vDokumentNew = await DokumentDal.CreatePhysicalAsync(_dokumentTyp);
 
                         if (cbCopyDatum.IsChecked ?? false)
                         {
-                            vdokumNew.Datum = vDokument.Datum;
+                            vDokumentNew.Datum = vDokument.Datum;
                         }
 
                         // The checkbox flags control texts, subject, payments, stock and
                         // attachments. The other arguments are passed as fixed values.
                         await DokumentDal.CopyDokPlain(vDokument,
-                            vdokumNew, _dokumentTyp, true, cbCopyTexte.IsChecked ?? false, cbCopyBetreff.IsChecked ?? false,
+                            vDokumentNew, _dokumentTyp, true, cbCopyTexte.IsChecked ?? false, cbCopyBetreff.IsChecked ?? false,
                             cbCopyZahlungen.IsChecked ?? false, false, false, vChangeStock, false, false,
                             cbAnhangKopieren.IsChecked ?? false);
 
@@ -756,11 +756,11 @@ namespace SelteFen.Windows
                         // the copy only if its own reference is empty.
                         if (cbCopyReferenz.IsChecked ?? false)
                         {
-                            vdokumNew.Referenz = vDokument.Name;
+                            vDokumentNew.Referenz = vDokument.Name;
 
                             if (string.IsNullOrEmpty(vDokument.Referenz))
                             {
-                                vDokument.Referenz = vdokumNew.Name;
+                                vDokument.Referenz = vDokumentNew.Name;
                             }
                         }
 
@@ -768,12 +768,12 @@ namespace SelteFen.Windows
                         // one document is copied.
                         if ((cbCopyBetreff.IsChecked ?? true) && vDokumentsList.Count() == 1)
                         {
-                            vdokumNew.Betreff = tbBetreff.Text;
+                            vDokumentNew.Betreff = tbBetreff.Text;
                         }
 
                         if (_viewItemsList.Count == 1)
                         {
-                            NewDokId = vdokumNew.ID;
+                            NewDokId = vDokumentNew.ID;
                         }
 
                         // Reduction sets every source position's quantity to 0. History is written
@@ -785,16 +785,16 @@ namespace SelteFen.Windows
                             {
                                 vPosition.Menge = 0;
                                 vPosition.RenewPreise();
-                                DokumentDal.MakeWriteHistorie(vdokumNew, SammelrechnungWindowRes.BestandReduzieren + " : " + vDokument.Name);
-                                DokumentDal.MakeWriteHistorie(vDokument, SammelrechnungWindowRes.BestandReduzieren + " : " + vdokumNew.Name);
+                                DokumentDal.MakeWriteHistorie(vDokumentNew, SammelrechnungWindowRes.BestandReduzieren + " : " + vDokument.Name);
+                                DokumentDal.MakeWriteHistorie(vDokument, SammelrechnungWindowRes.BestandReduzieren + " : " + vDokumentNew.Name);
                             }
                         }
 
                         // The source document and its positions are saved too, so the
                         // back-reference and the reduced quantities persist.
-                        vdokumNew.Calc();
+                        vDokumentNew.Calc();
 
-                        await DokumentDal.UpdateAsync(vdokumNew);
+                        await DokumentDal.UpdateAsync(vDokumentNew);
                         await DokumentDal.UpdateAsync(vDokument);
                         await PositionDal.UpdateBulkAsync(vDokument.PositionList);
 
@@ -915,14 +915,14 @@ namespace SelteFen.Windows
                             vDokument.Anhang += vOldDokument.Anhang;
                         }
 
-                        foreach (var vAnhnge in _dokumentsList)
+                        foreach (var vSourceDokument in _dokumentsList)
                         {
-                            var vAnhaenge = vAnhnge.AnhaengeList;
+                            var vAnhaenge = vSourceDokument.AnhaengeList;
                             if(vAnhaenge == null)
                             continue;
-                            foreach (var vAnhaenge1 in vAnhaenge)
+                            foreach (var vAnhang in vAnhaenge)
                             {
-                                await AnhangDal.AddAnhangAsync(vDokument, vAnhaenge1);
+                                await AnhangDal.AddAnhangAsync(vDokument, vAnhang);
                             }
                         }
                     }

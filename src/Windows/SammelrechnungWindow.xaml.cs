@@ -330,13 +330,13 @@ namespace SelteFen.Windows
                     // Back-computes the surcharge share from the total. Example: total 110 and
                     // ZuAbSchlagBetrag1 0.1 give 110 - 110 / 1.1 = 10. A value of -1 makes the
                     // decimal divisor zero, which throws DivideByZeroException.
-                    vZuAbSchlagBetrag1.Betrag = ((decimal?)
-                    (pDokument.GesamtPreisBrutto - (pDokument.GesamtPreisBrutto / (vPos + pDokument.ZuAbSchlagBetrag1)))).RoundTo2Decimal();
+                    vZuAbSchlagBetrag1.Betrag =
+                    (pDokument.GesamtPreisBrutto - (pDokument.GesamtPreisBrutto / (vPos + pDokument.ZuAbSchlagBetrag1))).RoundTo2Decimal();
                 }
                 else
                 {
-                    vZuAbSchlagBetrag1.Betrag = ((decimal?)
-                    (pDokument.GesamtPreisNetto - (pDokument.GesamtPreisNetto / (vPos + pDokument.ZuAbSchlagBetrag1)))).RoundTo2Decimal();
+                    vZuAbSchlagBetrag1.Betrag =
+                    (pDokument.GesamtPreisNetto - (pDokument.GesamtPreisNetto / (vPos + pDokument.ZuAbSchlagBetrag1))).RoundTo2Decimal();
                 }             
 
                 _viewItemsList.Add(vZuAbSchlagBetrag1);

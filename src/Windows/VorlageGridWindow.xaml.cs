@@ -124,15 +124,13 @@ namespace SelteFen.Windows
             {
                 VorlagenLokalGrid.ShowLoadingPanel = true;
 
-                var vJustShowVorlagen = pJustShowVorlagen;
-
                 var vVorlagen = new List<FileInfo>();
                 // Reading the folder runs on the thread pool; the list it assigns is only read
                 // after the await has finished.
                 await Task.Run(() =>
                 {
                     var vFilter = "";
-                    if (vJustShowVorlagen)
+                    if (pJustShowVorlagen)
                         vFilter = AppSettings.FilterDokumente;
 
                     // The filter passed is either empty or the document prefix, depending on the

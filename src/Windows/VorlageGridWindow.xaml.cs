@@ -139,7 +139,7 @@ namespace SelteFen.Windows
                 });
 
                 var vVorlagenList = new List<Anhang>();
-                foreach (var v in vVorlagen)
+                foreach (var vFile in vVorlagen)
                 {
                     // Each file becomes an Anhang that holds its file name and last write time, so
                     // both grids show the same columns and CalcOlderOverYounger can compare dates.
@@ -147,8 +147,8 @@ namespace SelteFen.Windows
                     // place.
                     vVorlagenList.Add(new Anhang
                     {
-                        Name = v.Name,
-                        Datum = v.LastWriteTime,
+                        Name = vFile.Name,
+                        Datum = vFile.LastWriteTime,
                         Typ = (short)AnhangTyp.Vorlage,
                         IsLocal = true
                     });
@@ -286,16 +286,16 @@ namespace SelteFen.Windows
 
                 await Task.Run(() =>
                 {
-                    foreach (var v in vListToBeCopy)
+                    foreach (var vVorlage in vListToBeCopy)
                     {
                         // Entries for which GetVorlagenPath gives null are skipped.
-                        var vPath = Extensions.GetVorlagenPath(v.Name, true);
+                        var vPath = Extensions.GetVorlagenPath(vVorlage.Name, true);
                         if (vPath != null)
                         {
-                            File.WriteAllBytes(vPath, v.Value);
+                            File.WriteAllBytes(vPath, vVorlage.Value);
                             // The file's write time is set to the database date, so the next
                             // comparison does not flag this copy as older.
-                            File.SetLastWriteTime(vPath, v.Datum.Value);
+                            File.SetLastWriteTime(vPath, vVorlage.Datum.Value);
                         }
                     }
                 });

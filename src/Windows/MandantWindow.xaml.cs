@@ -436,10 +436,8 @@ namespace SelteFen.Windows
       /// set and otherwise the Database folder next to the executable. For the name "Demo" the
       /// result is "&lt;base&gt;\Demo\SelteFenDatabase.sdf".
       /// </summary>
-      private static CompanyFileEntry? CreateNewFolderAndDatabase(string pFileNameAndMandantName)
+      private static CompanyFileEntry? CreateNewFolderAndDatabase(string pMandantName)
       {
-         string mandantName = pFileNameAndMandantName;
-
 		 string folderPath;
 		 if (AppSettings.IsAwsMode)
 		 {
@@ -450,7 +448,7 @@ namespace SelteFen.Windows
 			 folderPath = Helpers.GetExecutingAssemblyPath(Path.Combine("Database"));
 		 }
 
-         string mandantFolderPath = Path.Combine(folderPath, mandantName);
+         string mandantFolderPath = Path.Combine(folderPath, pMandantName);
          string dbPath = Path.Combine(mandantFolderPath,
                                       "SelteFenDatabase.sdf");
 
@@ -464,7 +462,7 @@ namespace SelteFen.Windows
 
          return new CompanyFileEntry
          {
-            Name = mandantName,
+            Name = pMandantName,
             DbPathOrSqlConnection = dbPath
          };
       }

@@ -712,13 +712,13 @@ namespace SelteFen.Windows
 
       public static void AddToMandantFile(CompanyFileEntry pMandantFileEntry)
       {
-         string oleDbTxtFilePath = GetMandantFilePath();
+         string mandantFilePath = GetMandantFilePath();
 
-         string ändernEntryRow = CreateEntryRow(pMandantFileEntry);
+         string entryRow = CreateEntryRow(pMandantFileEntry);
 
          // AppendAllText creates the file if it is missing, and every row ends in a newline so
          // later appends start on a new line.
-         File.AppendAllText(oleDbTxtFilePath, ändernEntryRow, Encoding.UTF8);
+         File.AppendAllText(mandantFilePath, entryRow, Encoding.UTF8);
 
       }
 

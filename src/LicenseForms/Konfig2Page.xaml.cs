@@ -105,7 +105,7 @@ namespace SelteFen.LicenseForms
 				Hide();
 
 				SaveMandant();
-				GenerateKOpfFubzAbsender();
+				GenerateKopfFubzAbsender();
 
 				Konfig.Helpers.ShowWindowAndHideSplash(new MainWindow(), true);
 				Close();
@@ -141,7 +141,7 @@ namespace SelteFen.LicenseForms
 			AppSettings.MandantBic = TeBic.Text;
 		}
 
-        private void GenerateKOpfFubzAbsender()
+        private void GenerateKopfFubzAbsender()
 		{
 			// IsChecked is a nullable bool; an indeterminate state counts as unchecked.
 			if (ChkKopfzeile.IsChecked.GetValueOrDefault())
@@ -159,11 +159,11 @@ namespace SelteFen.LicenseForms
 			{
 				_closedFine = true;
 				// Since this page is itself a Window, GetWindow returns this instance.
-				var window1 = Window.GetWindow(this);
-				window1?.Hide();
+				var window = Window.GetWindow(this);
+				window?.Hide();
 				var form = new KonfigPage();
 				form.Show();
-				window1?.Close();
+				window?.Close();
 			}
 			catch (Exception ex)
 			{
@@ -244,7 +244,7 @@ namespace SelteFen.LicenseForms
 				// the caller then receives true.
 				DialogResult = true;
 				SaveMandant();
-				GenerateKOpfFubzAbsender();
+				GenerateKopfFubzAbsender();
 				Close();
 
 				AppSettings.Save();

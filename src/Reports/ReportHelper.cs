@@ -28,7 +28,6 @@ namespace SelteFen.Reports {
     using Reports.DataSources;
     using UserControls.Localization;
     using Windows;
-    using DataSouce = DAL.Dokument;
     using Image = System.Drawing.Image;
     using MessageBox = Windows.MessageBox;
     using Orientation = System.Windows.Controls.Orientation;
@@ -492,7 +491,7 @@ namespace SelteFen.Reports {
         /// not implementing IReportSetData is left unchanged. The document's own DokumentTyp is
         /// passed, not the type the template was read for. Errors are logged, not rethrown.
         /// </summary>
-        public static void SetReportData(DataSouce pSelectedDok, XtraReport pReport) {
+        public static void SetReportData(DAL.Dokument pSelectedDok, XtraReport pReport) {
             try {
                 if (pSelectedDok == null || pReport == null) {
                     return;

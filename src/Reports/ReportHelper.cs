@@ -47,7 +47,7 @@ namespace SelteFen.Reports {
         /// to show. Any exception goes to Common.HandleException and the method returns without a
         /// designer.
         /// </summary>
-        public static void LoadReportDesigner(DokumentTyp pDokumentTyp, object pDataSouce = null) {
+        public static void LoadReportDesigner(DokumentTyp pDokumentTyp, object pDataSource = null) {
             // The previous override cursor is saved so the finally block can restore it whether
             // the designer closes normally or fails.
             var oldCursor = Mouse.OverrideCursor;
@@ -62,8 +62,8 @@ namespace SelteFen.Reports {
                     XtraReport newreport = ReadReport(pDokumentTyp);
                     newreport.DisplayName = LanguageHelper.GetDokumentName(pDokumentTyp);
 
-                    if (pDataSouce != null) {
-                        newreport.DataSource = pDataSouce;
+                    if (pDataSource != null) {
+                        newreport.DataSource = pDataSource;
                     }
                     else {
                         newreport.DataSource = new ReportDokumentDataSource();
@@ -97,10 +97,10 @@ namespace SelteFen.Reports {
         /// Opens the designer for an explicit template file or for a report that is already built.
         /// When pReport is given it is used unchanged, including its data source, and pFilePath is
         /// not read; otherwise the file is read with the Rechnung type for the currency hooks and
-        /// pDataSouce is attached. A FileNotFoundException reaching this method is also shown to
+        /// pDataSource is attached. A FileNotFoundException reaching this method is also shown to
         /// the user; other errors are only passed to Common.HandleException.
         /// </summary>
-        public static void LoadReportDesigner(string pFilePath, string pDisplayName, object pDataSouce, XtraReport pReport = null) {
+        public static void LoadReportDesigner(string pFilePath, string pDisplayName, object pDataSource, XtraReport pReport = null) {
             var oldCursor = Mouse.OverrideCursor;
             Mouse.OverrideCursor = Cursors.Wait;
             try {
@@ -113,7 +113,7 @@ namespace SelteFen.Reports {
                     // throws, the error is logged and the designer still opens.
                     if (pReport == null) {
                         try {
-                            newreport.DataSource = pDataSouce;
+                            newreport.DataSource = pDataSource;
                         }
                         catch (Exception ex) {
                             Common.HandleException(ex);

@@ -691,34 +691,34 @@ namespace SelteFen.Reports {
         /// every other type, including null, uses Logo. The base logo is converted first even when
         /// a numbered one replaces it.
         /// </summary>
-        internal static Image SetImage(DokumentTyp? pDokument) {
+        internal static Image SetImage(DokumentTyp? pDokumentTyp) {
             Image image = AppDataSettings.AppSettings.Logo.ImageFromBuffer();
-            if (pDokument.HasValue) {
-                if (DokumentTyp.Rechnung2 == pDokument) {
+            if (pDokumentTyp.HasValue) {
+                if (DokumentTyp.Rechnung2 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo2.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung3 == pDokument) {
+                else if (DokumentTyp.Rechnung3 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo3.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung4 == pDokument) {
+                else if (DokumentTyp.Rechnung4 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo4.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung5 == pDokument) {
+                else if (DokumentTyp.Rechnung5 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo5.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung6 == pDokument) {
+                else if (DokumentTyp.Rechnung6 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo6.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung7 == pDokument) {
+                else if (DokumentTyp.Rechnung7 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo7.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung8 == pDokument) {
+                else if (DokumentTyp.Rechnung8 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo8.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung9 == pDokument) {
+                else if (DokumentTyp.Rechnung9 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo9.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung10 == pDokument) {
+                else if (DokumentTyp.Rechnung10 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo10.ImageFromBuffer();
                 }
             }

@@ -84,10 +84,8 @@ namespace SelteFen.Reports
             Dokument = new ReportDaten();
             Summen = new ReportSummen();
             Mahnung = new ReportMahnung();
-            // 27.01.2023 xb-ab 6.2
             Zahlungen = new List<DAL.Buchung>();
 
-            // 03.02.2023 UST X-XR-5
             UStListe = new List<UStItem>();
             Mandant = new ReportMandant();
         }
@@ -364,9 +362,9 @@ namespace SelteFen.Reports
         public bool HatZuOderAbschlag { get; set; }
         public bool HatZwischenSummen { get; set; }
         public bool HatUid { get; set; }
-        public bool HatUSt { get; set; }     // 03.02.2023 UST X-XR-5
-        public bool HatUidUndUSt { get; set; }   // 03.02.2023 UST X-XR-5
-        public bool HatZahlungen { get; set; }     // 03.02.2023 UST X-XR-5
+        public bool HatUSt { get; set; }
+        public bool HatUidUndUSt { get; set; }
+        public bool HatZahlungen { get; set; }
 
         public string Feld1 { get; set; }
         public string Feld2 { get; set; }
@@ -417,12 +415,11 @@ namespace SelteFen.Reports
         public string AnredeTitleName { get; set; }
 
         public string AdresseGesamt { get; set; }
-        public string LiefAdresseGesamt { get; set; }      // 27.01.2023 xb-ab 6.2
+        public string LiefAdresseGesamt { get; set; }
 
         public string Kommentar { get; set; }
         public string Historie { get; set; }
 
-        // 27.01.2023 xb-ab 6.2
         public decimal? KundeZahl1 { get; set; }
         public decimal? KundeZahl2 { get; set; }
         public decimal? KundeZahl3 { get; set; }
@@ -462,7 +459,6 @@ namespace SelteFen.Reports
         public DateTime? KundeDatum5 { get; set; }
         public DateTime? KundeDatum6 { get; set; }
 
-        // 03.02.2023 UST X-XR-5
         public String Umsatzsteuerbefreiung { get; set; }
 
         // saldo zum Anzeigen von Betrag/Zahlung max Anzahl im Report
@@ -480,7 +476,6 @@ namespace SelteFen.Reports
         public QRBillPaymentPartData QrBillData { get; set; }
 
         #region Mandant
-        // 28.01.2023 xb-A 7.5 Mandant
         public string ZfIncludeNote { get; set; }
         /// <summary>
         /// Each Zf value that is not null replaces the matching AppSettings company value in the
@@ -526,7 +521,6 @@ namespace SelteFen.Reports
         public string ZfFeld5 { get; set; }
         #endregion
 
-        //03.02.2023 UST X-XR-4
         public string Telefon { get; set; }
         public string ZfElectronicAddress { get; set; }
         public string ZfElectronicAddressScheme { get; set; }
@@ -601,7 +595,7 @@ namespace SelteFen.Reports
     {
         public string Name { get; set; }
         public string Uid { get; set; }
-        public string Anschrift { get; set; } // 28.01.2023 xb-A 7.5 Mandant
+        public string Anschrift { get; set; }
         public string Postfach { get; set; }
         public string Ort { get; set; }
         public string Plz { get; set; }
@@ -612,9 +606,9 @@ namespace SelteFen.Reports
         public string Kontoinhaber { get; set; }
         public string Iban { get; set; }
         public string Bic { get; set; }
-        public string Lieferantennummer { get; set; } // 27.01.2023 xb-ab 6.2 Mandant
-        public string Steuernummer { get; set; }      // 27.01.2023 xb-ab 6.2 Mandant
-        public string Kuerzel { get; set; }             // 28.01.2023 xb-A 7.5 Mandant
+        public string Lieferantennummer { get; set; }
+        public string Steuernummer { get; set; }
+        public string Kuerzel { get; set; }
 
         public string ElektronischeAdresse { get; set; }
         public string GlobalID { get; set; }

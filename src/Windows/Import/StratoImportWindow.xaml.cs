@@ -53,7 +53,7 @@ namespace SelteFen.Windows.Import
                 Clear();
                 // Created on the UI thread, so Report calls from the background task run UpdateUi
                 // on the UI thread, where the text box may be touched.
-                IProgress<string> vProgress = new Progress<string>(UpdateUi);//1.Neue Aktualisierungslogik
+                IProgress<string> vProgress = new Progress<string>(UpdateUi);
 
                 OpenFileDialog vOfd = new OpenFileDialog
                 {
@@ -101,7 +101,7 @@ namespace SelteFen.Windows.Import
         {
             GridOrders.ShowLoadingPanel = true;
             IProgress<string> vProgress =
-                    new Progress<string>(UpdateUi); //1.Neue Aktualisierungslogik
+                    new Progress<string>(UpdateUi);
 
             // Sorting by CreationDate imports the oldest order first; for example, an order from
             // the 3rd is imported before one from the 5th, whatever their grid order.

@@ -18,7 +18,7 @@ namespace SelteFen.Windows
 {
    public partial class EntnahmeWindow
    {
-      private readonly EntnahmeWindowStatus _istEntnahme;
+      private readonly EntnahmeWindowStatus _entnahmeStatus;
       private readonly decimal?             _kassenstand;
       public           decimal?             Betrag;
       public           decimal?             USt;
@@ -35,18 +35,18 @@ namespace SelteFen.Windows
       //***********************************************************
       #region Constructors
       //***********************************************************
-      public EntnahmeWindow(EntnahmeWindowStatus pIstEntnahme, decimal? pKassenstand)
+      public EntnahmeWindow(EntnahmeWindowStatus pEntnahmeStatus, decimal? pKassenstand)
       {
-         _istEntnahme    = pIstEntnahme;
+         _entnahmeStatus = pEntnahmeStatus;
          _kassenstand    = pKassenstand;
          _kassenstandNeu = 0;
 
          InitializeComponent();
-         tbTitel.Text = LanguageHelper.GetEntnahmeWindowStatusName(pIstEntnahme);
+         tbTitel.Text = LanguageHelper.GetEntnahmeWindowStatusName(pEntnahmeStatus);
 
          // Only expenses carry an account and a tax amount; for the other kinds both rows are
          // collapsed.
-         if (pIstEntnahme == EntnahmeWindowStatus.Ausgabe)
+         if (pEntnahmeStatus == EntnahmeWindowStatus.Ausgabe)
          {
             lcKonto.Visibility = Visibility.Visible;
             liUst.Visibility   = Visibility.Visible;
@@ -108,7 +108,7 @@ namespace SelteFen.Windows
             if (_kassenstandNeu < 0)
             {
                MessageBox.Show(EntnahmeWindowRes.DerKassenstandNichtNegativ, EntnahmeWindowRes.NegativerKassenstand, MessageBoxButton.OK);
-               tbAmount.EditValue = _istEntnahme == EntnahmeWindowStatus.Ausgabe
+               tbAmount.EditValue = _entnahmeStatus == EntnahmeWindowStatus.Ausgabe
                   ? Math.Max(0m, _kassenstand.GetValueOrDefault() - tbUSt.DisplayText.ToDecimal().GetValueOrDefault())
                   : _kassenstand;
                return;
@@ -157,7 +157,7 @@ namespace SelteFen.Windows
             // movement comes only from the dialog kind.
             decimal? vActValue = Math.Abs((pE.NewValue as decimal?).GetValueOrDefault());
 
-            switch (_istEntnahme)
+            switch (_entnahmeStatus)
             {
                case EntnahmeWindowStatus.Entnahme:
                   _kassenstandNeu = _kassenstand.GetValueOrDefault() - vActValue.GetValueOrDefault();
@@ -201,7 +201,7 @@ namespace SelteFen.Windows
 
             // Only the expense branch combines both fields, and the tax row is visible only for
             // expenses.
-            switch (_istEntnahme)
+            switch (_entnahmeStatus)
             {
                case EntnahmeWindowStatus.Entnahme:
                   _kassenstandNeu = _kassenstand.GetValueOrDefault() - vActValue.GetValueOrDefault();

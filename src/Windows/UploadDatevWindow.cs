@@ -4,7 +4,7 @@
  * generates the booking export file, imports it and polls the import job until it ends.
  * Disconnecting revokes both tokens. Session objects and the log text are static, so a window
  * opened later reuses the sign-in and gets the earlier log back. Import outcomes are appended to
- * AppSettings.DatevExtfTransactions as "id;job;result#" entries, which StringWrapper parses to
+ * AppSettings.DatevExtfTransactions as "id;job;result#" entries, which ExtfTransactionHistory parses to
  * find earlier imports of the same export.
  */
 using System;
@@ -464,7 +464,7 @@ public partial class UploadDatevWindow : DXWindow
             token.ThrowIfCancellationRequested();
             // The whole history string is parsed on each run. Example: "X;J1;P#X;J1;S#" gives key
             // X with two entries, P then S.
-            var vUploadedEXTFTransactions =  new StringWrapper(AppSettings.DatevExtfTransactions);
+            var vUploadedEXTFTransactions =  new ExtfTransactionHistory(AppSettings.DatevExtfTransactions);
             string? vJobId;
             if (vUploadedEXTFTransactions.ContainsKey(vDatevWindow.ExtfID))
             {
@@ -1402,12 +1402,12 @@ public partial class UploadDatevWindow : DXWindow
     /// Parses the history string into lists keyed by ExtfID. Entries are separated by '#' and have
     /// three ';' fields: key, job ID and result letter.
     /// </summary>
-    public class StringWrapper
+    public class ExtfTransactionHistory
     {
         private Dictionary<string, List<ResultEntry>> data;
 
         // Constructor that takes the input string and parses it
-        public StringWrapper(string input)
+        public ExtfTransactionHistory(string input)
         {
             data = new Dictionary<string, List<ResultEntry>>();
             ParseInput(input);

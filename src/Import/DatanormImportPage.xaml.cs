@@ -477,7 +477,7 @@ namespace SelteFen.Import
                 // insert phase runs first, this product list is read after the new rows have been
                 // written. Two products that share an Artikelnummer both appear and are both
                 // updated.
-                var vLeftJoin3 = (from vDataNormJoined in vDatanorms
+                var vProduktJoin = (from vDataNormJoined in vDatanorms
                     join vProd in ProduktDataAccess.GetAll() on vDataNormJoined.HauptSatz1.ArtikelNummer equals
                         vProd.Artikelnummer
                     select new
@@ -489,7 +489,7 @@ namespace SelteFen.Import
                         Dimensionen = vDataNormJoined.DimensionsSatze
                     }).ToList();
 
-                var vDatanormCount = vLeftJoin3.Count;
+                var vDatanormCount = vProduktJoin.Count;
 
                 // Change texts by Langtextnummer, handed to the dimension text builder.
                 var textSatzDict = _textSatz
@@ -505,7 +505,7 @@ namespace SelteFen.Import
                         return;
                     }
 
-                    var item = vLeftJoin3[i];
+                    var item = vProduktJoin[i];
 
                     var vDatanormSatz = item.Satz;
                     // Runs the Where filter from the join once for each record.

@@ -803,7 +803,7 @@ namespace SelteFen.Windows
                 }
                 else if (rbPositionen.IsChecked ?? false)
                 {
-                    List<Position> vPositionWithoutProdukt = new List<Position>();
+                    List<Position> vReducedPositions = new List<Position>();
 
                     Dokument vDokument = await DokumentDal.CreatePhysicalAsync(_dokumentTyp);
 
@@ -831,7 +831,7 @@ namespace SelteFen.Windows
                                 // Subtracts the row quantity from the live source position and
                                 // clamps the result at 0. Example: 10 minus 4 gives 6, and 10
                                 // minus 12 gives 0. The reduced positions are collected in
-                                // vPositionWithoutProdukt.
+                                // vReducedPositions.
                                 vFindPosition.Menge = vFindPosition.Menge - vItem.Menge;
 
                                 if (vFindPosition.Menge < 0)
@@ -841,7 +841,7 @@ namespace SelteFen.Windows
 
                                 vFindPosition.RenewPreise();
 
-                                vPositionWithoutProdukt.Add(vFindPosition);
+                                vReducedPositions.Add(vFindPosition);
                             }
                         }
                         else
@@ -934,16 +934,16 @@ namespace SelteFen.Windows
 
                     // For each distinct source document of the reduced positions, history is
                     // written in both directions, then those positions are saved in bulk.
-                    if (vPositionWithoutProdukt.Any())
+                    if (vReducedPositions.Any())
                     {
-                        foreach (var vDokumentId in vPositionWithoutProdukt.Select(x => x.DokumentID).Distinct())
+                        foreach (var vDokumentId in vReducedPositions.Select(x => x.DokumentID).Distinct())
                         {
                             var vDokumentOld = AppDataSettings.AppData.DokumentList.GetById(vDokumentId);
                             await DokumentDal.WriteHistorieAsync(vDokumentOld, SammelrechnungWindowRes.BestandReduzieren + " : " + vDokument.Name);
                             await DokumentDal.WriteHistorieAsync(vDokument, SammelrechnungWindowRes.BestandReduzieren + " : " + vDokumentOld.Name);
                         }
 
-                        await PositionDal.UpdateBulkAsync(vPositionWithoutProdukt);
+                        await PositionDal.UpdateBulkAsync(vReducedPositions);
                     }
 
                     // The color is carried over only when all sources share the same one.

@@ -28,7 +28,6 @@ namespace SelteFen.Reports {
     using Reports.DataSources;
     using UserControls.Localization;
     using Windows;
-    using DataSouce = DAL.Dokument;
     using Image = System.Drawing.Image;
     using MessageBox = Windows.MessageBox;
     using Orientation = System.Windows.Controls.Orientation;
@@ -48,7 +47,7 @@ namespace SelteFen.Reports {
         /// to show. Any exception goes to Common.HandleException and the method returns without a
         /// designer.
         /// </summary>
-        public static void LoadReportDesigner(DokumentTyp pDokumentTyp, object pDataSouce = null) {
+        public static void LoadReportDesigner(DokumentTyp pDokumentTyp, object pDataSource = null) {
             // The previous override cursor is saved so the finally block can restore it whether
             // the designer closes normally or fails.
             var oldCursor = Mouse.OverrideCursor;
@@ -63,8 +62,8 @@ namespace SelteFen.Reports {
                     XtraReport newreport = ReadReport(pDokumentTyp);
                     newreport.DisplayName = LanguageHelper.GetDokumentName(pDokumentTyp);
 
-                    if (pDataSouce != null) {
-                        newreport.DataSource = pDataSouce;
+                    if (pDataSource != null) {
+                        newreport.DataSource = pDataSource;
                     }
                     else {
                         newreport.DataSource = new ReportDokumentDataSource();
@@ -98,10 +97,10 @@ namespace SelteFen.Reports {
         /// Opens the designer for an explicit template file or for a report that is already built.
         /// When pReport is given it is used unchanged, including its data source, and pFilePath is
         /// not read; otherwise the file is read with the Rechnung type for the currency hooks and
-        /// pDataSouce is attached. A FileNotFoundException reaching this method is also shown to
+        /// pDataSource is attached. A FileNotFoundException reaching this method is also shown to
         /// the user; other errors are only passed to Common.HandleException.
         /// </summary>
-        public static void LoadReportDesigner(string pFilePath, string pDisplayName, object pDataSouce, XtraReport pReport = null) {
+        public static void LoadReportDesigner(string pFilePath, string pDisplayName, object pDataSource, XtraReport pReport = null) {
             var oldCursor = Mouse.OverrideCursor;
             Mouse.OverrideCursor = Cursors.Wait;
             try {
@@ -114,7 +113,7 @@ namespace SelteFen.Reports {
                     // throws, the error is logged and the designer still opens.
                     if (pReport == null) {
                         try {
-                            newreport.DataSource = pDataSouce;
+                            newreport.DataSource = pDataSource;
                         }
                         catch (Exception ex) {
                             Common.HandleException(ex);
@@ -492,7 +491,7 @@ namespace SelteFen.Reports {
         /// not implementing IReportSetData is left unchanged. The document's own DokumentTyp is
         /// passed, not the type the template was read for. Errors are logged, not rethrown.
         /// </summary>
-        public static void SetReportData(DataSouce pSelectedDok, XtraReport pReport) {
+        public static void SetReportData(DAL.Dokument pSelectedDok, XtraReport pReport) {
             try {
                 if (pSelectedDok == null || pReport == null) {
                     return;
@@ -692,34 +691,34 @@ namespace SelteFen.Reports {
         /// every other type, including null, uses Logo. The base logo is converted first even when
         /// a numbered one replaces it.
         /// </summary>
-        internal static Image SetImage(DokumentTyp? pDokument) {
+        internal static Image SetImage(DokumentTyp? pDokumentTyp) {
             Image image = AppDataSettings.AppSettings.Logo.ImageFromBuffer();
-            if (pDokument.HasValue) {
-                if (DokumentTyp.Rechnung2 == pDokument) {
+            if (pDokumentTyp.HasValue) {
+                if (DokumentTyp.Rechnung2 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo2.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung3 == pDokument) {
+                else if (DokumentTyp.Rechnung3 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo3.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung4 == pDokument) {
+                else if (DokumentTyp.Rechnung4 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo4.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung5 == pDokument) {
+                else if (DokumentTyp.Rechnung5 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo5.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung6 == pDokument) {
+                else if (DokumentTyp.Rechnung6 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo6.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung7 == pDokument) {
+                else if (DokumentTyp.Rechnung7 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo7.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung8 == pDokument) {
+                else if (DokumentTyp.Rechnung8 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo8.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung9 == pDokument) {
+                else if (DokumentTyp.Rechnung9 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo9.ImageFromBuffer();
                 }
-                else if (DokumentTyp.Rechnung10 == pDokument) {
+                else if (DokumentTyp.Rechnung10 == pDokumentTyp) {
                     image = AppDataSettings.AppSettings.Logo10.ImageFromBuffer();
                 }
             }

@@ -3,7 +3,7 @@
  * is in the configured EU zero-rate revenue account list. Refresh then groups them by Uid into one
  * ExportSEItem per VAT ID with the floored net sum and shows these rows in the grid. The two
  * export buttons write the same rows, either as text lines or, through
- * MapBuchungenToEnklarungObject and ExportToXml, as a BMFZusammenfassende012020 XML file, so
+ * MapBuchungenToErklarungObject and ExportToXml, as a BMFZusammenfassende012020 XML file, so
  * DataBind must run before either export.
  */
 using System;
@@ -28,7 +28,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     {
         // Replaces the stored bookings with the filtered ones; a booking whose GKonto is not in
         // the list never reaches the grid or either export.
-        _dokuments = pObjectList
+        _buchungen = pObjectList
                      .Where(x => AppDataSettings.AppSettings.KontenplanErtragskontoEu0ProzentList.Contains(x.GKonto))
                      .ToList();
         Refresh();
@@ -39,7 +39,7 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     {
         // GroupBy keeps the order of first appearance and compares keys case-sensitively, so
         // "atu1" and "ATU1" become two rows; bookings with a null Uid form a group of their own.
-        List<IGrouping<string, DAL.Buchung>?> outerList = _dokuments.GroupBy(x => x.Uid).ToList();
+        List<IGrouping<string, DAL.Buchung>?> outerList = _buchungen.GroupBy(x => x.Uid).ToList();
         foreach (IGrouping<string, DAL.Buchung>? innerlist in outerList)
         {
             // Groups with a null, empty or whitespace Uid get no row, so their amounts appear in
@@ -90,9 +90,9 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
                 // The period runs from the earliest to the latest Datum of all filtered bookings,
                 // including those with a blank Uid that have no row.
                 BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG erklaerungsUebermittlung =
-                    MapBuchungenToEnklarungObject(AppDataSettings.AppSettings.MandantSteuernummer,
-                                                  _dokuments.Min(x => x.Datum),
-                                                  _dokuments.Max(x => x.Datum));
+                    MapBuchungenToErklarungObject(AppDataSettings.AppSettings.MandantSteuernummer,
+                                                  _buchungen.Min(x => x.Datum),
+                                                  _buchungen.Max(x => x.Datum));
                 ExportToXml(dialog.FileName, erklaerungsUebermittlung);
                 System.Diagnostics.Process.Start(dialog.FileName);
             }
@@ -141,14 +141,14 @@ public partial class ExportErklarungWindow : DevExpress.Xpf.Core.DXWindow
     }
 
 
-    private System.Collections.Generic.IList<DAL.Buchung>                _dokuments             = new System.Collections.Generic.List<DAL.Buchung>();
+    private System.Collections.Generic.IList<DAL.Buchung>                _buchungen             = new System.Collections.Generic.List<DAL.Buchung>();
     /// <summary>
     /// One row per distinct non-blank Uid, shared by the grid, the text export and the XML mapping,
     /// in that same order.
     /// </summary>
     private System.Collections.Generic.List<ExportSEItem> _exportItems = new System.Collections.Generic.List<ExportSEItem>();
 
-    private BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG MapBuchungenToEnklarungObject (
+    private BMFZusammenfassende012020.ERKLAERUNGS_UEBERMITTLUNG MapBuchungenToErklarungObject (
         string               pMandantSteuernummer,
         System.Nullable<System.DateTime> pVon,
         System.Nullable<System.DateTime> pBis)

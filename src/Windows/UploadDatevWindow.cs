@@ -4,7 +4,7 @@
  * generates the booking export file, imports it and polls the import job until it ends.
  * Disconnecting revokes both tokens. Session objects and the log text are static, so a window
  * opened later reuses the sign-in and gets the earlier log back. Import outcomes are appended to
- * AppSettings.DatevExtfTransactions as "id;job;result#" entries, which StringWrapper parses to
+ * AppSettings.DatevExtfTransactions as "id;job;result#" entries, which ExtfTransactionHistory parses to
  * find earlier imports of the same export.
  */
 using System;
@@ -146,20 +146,15 @@ public partial class UploadDatevWindow : DXWindow
     private void FillBeraterAndMandantNummer()
     {
         // Fills the fields with the persisted numbers, so they survive between sessions.
-        var xBerater = AppSettings.DatevBerater;
-        var xMandant = AppSettings.DatevMandant;
-        TbBeraterNummer.Text = xBerater;
-        TbMandantNummer.Text = xMandant;
+        TbBeraterNummer.Text = AppSettings.DatevBerater;
+        TbMandantNummer.Text = AppSettings.DatevMandant;
     }
     private void SaveBeraterAndMandantNummer()
     {
        // The values are cleaned before they are persisted. These stored values are what
        // BtnConnectClick checks for emptiness.
-       var  xBerater = TbBeraterNummer.Text.CleanUp();
-       var xMandant = TbMandantNummer.Text.CleanUp();
-
-        AppSettings.DatevBerater = xBerater;
-        AppSettings.DatevMandant = xMandant;
+        AppSettings.DatevBerater = TbBeraterNummer.Text.CleanUp();
+        AppSettings.DatevMandant = TbMandantNummer.Text.CleanUp();
         AppSettings.Save();
     }
     private async void BtnConnectClick(object sender, RoutedEventArgs e)
@@ -469,7 +464,7 @@ public partial class UploadDatevWindow : DXWindow
             token.ThrowIfCancellationRequested();
             // The whole history string is parsed on each run. Example: "X;J1;P#X;J1;S#" gives key
             // X with two entries, P then S.
-            var vUploadedEXTFTransactions =  new StringWrapper(AppSettings.DatevExtfTransactions);
+            var vUploadedEXTFTransactions =  new ExtfTransactionHistory(AppSettings.DatevExtfTransactions);
             string? vJobId;
             if (vUploadedEXTFTransactions.ContainsKey(vDatevWindow.ExtfID))
             {
@@ -528,9 +523,9 @@ public partial class UploadDatevWindow : DXWindow
             // Starts a new import. The job ID is the last segment of the Location header, so a
             // missing header gives an empty ID.
             var xResult = await DatevApi.ImportExtfFileAsync(HttpClient, vFilePath,token);
-            var vJobid = GetLastPartOfUri(xResult.Headers?.Location?.ToString());
+            var vNewJobId = GetLastPartOfUri(xResult.Headers?.Location?.ToString());
             // vTextLog is the prefix of a history entry; a result letter and '#' complete it.
-            var vTextLog = $"{vDatevWindow.ExtfID};{vJobid};";
+            var vTextLog = $"{vDatevWindow.ExtfID};{vNewJobId};";
             var vText = vTextLog + $"\r\nUpload erfolgreich, Verarbeitung steht noch aus: {vFilePath}!";
             AppendLine(vText);
             Common.LogToDatevLog(vText);
@@ -538,7 +533,7 @@ public partial class UploadDatevWindow : DXWindow
             var vPendingLogged = false;
             do
             {
-                var vJob = await DatevApi.GetJob(HttpClient, vJobid, token);
+                var vJob = await DatevApi.GetJob(HttpClient, vNewJobId, token);
                 // vJobId is reused here as the text of this poll's status line. A result other
                 // than the three handled leaves it null, AppendLine then writes an empty line, and
                 // polling continues.
@@ -910,7 +905,7 @@ public partial class UploadDatevWindow : DXWindow
                 return;
             }
             // A revocation failure is only logged and does not stop the next call or LoggedOut.
-            var vRevokeRequest = new TokenRevocationRequest
+            var vRefreshTokenRevokeRequest = new TokenRevocationRequest
             {
                 Address = vDisco.RevocationEndpoint,
                 ClientId = Datev_BLL.ClientId,
@@ -921,16 +916,16 @@ public partial class UploadDatevWindow : DXWindow
             };
 
             // Logged before sending; the Authorization header is left out of the log.
-            LogHttpRequest(vRevokeRequest);
+            LogHttpRequest(vRefreshTokenRevokeRequest);
 
             // Revoke the refresh token
-            var vRevokeResponse = await vClient.RevokeTokenAsync(vRevokeRequest);
+            var vRefreshTokenRevokeResponse = await vClient.RevokeTokenAsync(vRefreshTokenRevokeRequest);
 
-            LogHttpResponse(vRevokeResponse);
+            LogHttpResponse(vRefreshTokenRevokeResponse);
 
-            if (vRevokeResponse.IsError)
+            if (vRefreshTokenRevokeResponse.IsError)
             {
-                var xMsg = $"Fehler beim Refresh-Token-Widerruf: {vRevokeResponse.Error}";
+                var xMsg = $"Fehler beim Refresh-Token-Widerruf: {vRefreshTokenRevokeResponse.Error}";
                 AppendLine(xMsg);
 
                 Common.LogDatevExceptionString(xMsg);
@@ -941,7 +936,7 @@ public partial class UploadDatevWindow : DXWindow
                 AppendLine(xMsg);
             }
 
-            var vRevokeRequest1 = new TokenRevocationRequest
+            var vAccessTokenRevokeRequest = new TokenRevocationRequest
             {
                 Address = vDisco.RevocationEndpoint,
                 ClientId = Datev_BLL.ClientId,
@@ -951,16 +946,16 @@ public partial class UploadDatevWindow : DXWindow
                 ClientCredentialStyle = ClientCredentialStyle.AuthorizationHeader
             };
 
-            LogHttpRequest(vRevokeRequest1);
+            LogHttpRequest(vAccessTokenRevokeRequest);
 
             // Revoke the access token
-            var vRevokeResponse1 = await vClient.RevokeTokenAsync(vRevokeRequest1);
+            var vAccessTokenRevokeResponse = await vClient.RevokeTokenAsync(vAccessTokenRevokeRequest);
 
-            LogHttpResponse(vRevokeResponse1);
+            LogHttpResponse(vAccessTokenRevokeResponse);
 
-            if (vRevokeResponse1.IsError)
+            if (vAccessTokenRevokeResponse.IsError)
             {
-                var xMsg = $"Fehler beim Access-Token-Widerruf: {vRevokeResponse1.Error}";
+                var xMsg = $"Fehler beim Access-Token-Widerruf: {vAccessTokenRevokeResponse.Error}";
                 AppendLine(xMsg);
                 Common.LogDatevExceptionString(xMsg);
             }
@@ -1009,7 +1004,7 @@ public partial class UploadDatevWindow : DXWindow
     /// <summary>
     /// Every append moves the caret to the end and scrolls there. The log box also takes focus.
     /// </summary>
-    private void myTextBox_TextChanged(object sender, TextChangedEventArgs e)
+    private void TbLog_TextChanged(object sender, TextChangedEventArgs e)
     {
         tbLog.Focus();
         tbLog.CaretIndex = tbLog.Text.Length;
@@ -1094,7 +1089,7 @@ public partial class UploadDatevWindow : DXWindow
         }
     }
 
-    private void BtnShowEXTFTransacationLogClick(object sender, RoutedEventArgs e)
+    private void BtnShowEXTFTransactionLogClick(object sender, RoutedEventArgs e)
     {
         try
         {
@@ -1363,10 +1358,9 @@ public partial class UploadDatevWindow : DXWindow
     {
         try
         {
-            var xText = "Datev benutzer log";
             var xSaveFileDialog = new SaveFileDialog
             {
-                FileName = xText,
+                FileName = "Datev benutzer log",
                 DefaultExt = ".txt",
                 Filter = "Text documents (*.txt)|*.txt|All files (*.*)|*.*"
             };
@@ -1408,12 +1402,12 @@ public partial class UploadDatevWindow : DXWindow
     /// Parses the history string into lists keyed by ExtfID. Entries are separated by '#' and have
     /// three ';' fields: key, job ID and result letter.
     /// </summary>
-    public class StringWrapper
+    public class ExtfTransactionHistory
     {
         private Dictionary<string, List<ResultEntry>> data;
 
         // Constructor that takes the input string and parses it
-        public StringWrapper(string input)
+        public ExtfTransactionHistory(string input)
         {
             data = new Dictionary<string, List<ResultEntry>>();
             ParseInput(input);

@@ -124,15 +124,13 @@ namespace SelteFen.Windows
             {
                 VorlagenLokalGrid.ShowLoadingPanel = true;
 
-                var vJustShowVorlagen = pJustShowVorlagen;
-
                 var vVorlagen = new List<FileInfo>();
                 // Reading the folder runs on the thread pool; the list it assigns is only read
                 // after the await has finished.
                 await Task.Run(() =>
                 {
                     var vFilter = "";
-                    if (vJustShowVorlagen)
+                    if (pJustShowVorlagen)
                         vFilter = AppSettings.FilterDokumente;
 
                     // The filter passed is either empty or the document prefix, depending on the
@@ -141,7 +139,7 @@ namespace SelteFen.Windows
                 });
 
                 var vVorlagenList = new List<Anhang>();
-                foreach (var v in vVorlagen)
+                foreach (var vFile in vVorlagen)
                 {
                     // Each file becomes an Anhang that holds its file name and last write time, so
                     // both grids show the same columns and CalcOlderOverYounger can compare dates.
@@ -149,8 +147,8 @@ namespace SelteFen.Windows
                     // place.
                     vVorlagenList.Add(new Anhang
                     {
-                        Name = v.Name,
-                        Datum = v.LastWriteTime,
+                        Name = vFile.Name,
+                        Datum = vFile.LastWriteTime,
                         Typ = (short)AnhangTyp.Vorlage,
                         IsLocal = true
                     });
@@ -288,16 +286,16 @@ namespace SelteFen.Windows
 
                 await Task.Run(() =>
                 {
-                    foreach (var v in vListToBeCopy)
+                    foreach (var vVorlage in vListToBeCopy)
                     {
                         // Entries for which GetVorlagenPath gives null are skipped.
-                        var vPath = Extensions.GetVorlagenPath(v.Name, true);
+                        var vPath = Extensions.GetVorlagenPath(vVorlage.Name, true);
                         if (vPath != null)
                         {
-                            File.WriteAllBytes(vPath, v.Value);
+                            File.WriteAllBytes(vPath, vVorlage.Value);
                             // The file's write time is set to the database date, so the next
                             // comparison does not flag this copy as older.
-                            File.SetLastWriteTime(vPath, v.Datum.Value);
+                            File.SetLastWriteTime(vPath, vVorlage.Datum.Value);
                         }
                     }
                 });

@@ -61,7 +61,7 @@ namespace SelteFen.Windows.Import
                         // Company and ProductName are HTML-decoded for display, and a missing
                         // element leaves its field null; the whole element is kept so the import
                         // can read the other fields.
-                        _mainDataList.Add(new ImportVorlagenViewItem
+                        _mainDataList.Add(new XmlOrderLineViewItem
                         {
                             OrderDetailsId = node["OrderDetailsID"]?.InnerText,
                             Name = WebUtility.HtmlDecode(node["Company"]?.InnerText),
@@ -100,7 +100,7 @@ namespace SelteFen.Windows.Import
                
                 // Each OrderID group becomes one invoice, and lines without OrderID share one
                 // group with a null key; groups are handled in OrderID text order.
-                foreach (var orderGroup in mainDataGrid.SelectedItems.Cast<ImportVorlagenViewItem>()
+                foreach (var orderGroup in mainDataGrid.SelectedItems.Cast<XmlOrderLineViewItem>()
                              .GroupBy((vX) => vX.XmlNode["OrderID"]?.InnerText).Select((vG) => {
                                  // RecordID is compared as text, so "10" sorts before "9"; this
                                  // order sets the position numbers and decides which line comes
@@ -259,28 +259,28 @@ namespace SelteFen.Windows.Import
         {
             var kunde = KundeDal.CreatePhysical();
             kunde.Name = pName;
-            var item = pXmlrecord["Company"];
-            if (item != null) kunde.Firma = WebUtility.HtmlDecode(item.InnerText);
-            var xmlElement = pXmlrecord["BillTo_Prefix"];
-            if (xmlElement != null) kunde.Anrede = WebUtility.HtmlDecode(xmlElement.InnerText);
-            var element = pXmlrecord["BillTo_Titel"];
-            if (element != null) kunde.Titel = WebUtility.HtmlDecode(element.InnerText);
-            var xmlElement1 = pXmlrecord["BillTo_FirstName"];
-            if (xmlElement1 != null) kunde.Vorname = WebUtility.HtmlDecode(xmlElement1.InnerText);
-            var item1 = pXmlrecord["BillTo_LastName"];
-            if (item1 != null) kunde.Nachname = WebUtility.HtmlDecode(item1.InnerText);
-            var xmlElement2 = pXmlrecord["BillTo_Email"];
-            if (xmlElement2 != null) kunde.Email = WebUtility.HtmlDecode(xmlElement2.InnerText);
-            var pXmlElement = pXmlrecord["BillTo_Website"];
-            if (pXmlElement != null) kunde.Homepage = WebUtility.HtmlDecode(pXmlElement.InnerText);
-            var xmlElement3 = pXmlrecord["BillTo_Street"];
-            if (xmlElement3 != null) kunde.AdrStrasse = WebUtility.HtmlDecode(xmlElement3.InnerText);
-            var xmlElement4 = pXmlrecord["BillTo_City"];
-            if (xmlElement4 != null) kunde.AdrOrt = WebUtility.HtmlDecode(xmlElement4.InnerText);
-            var xmlElement5 = pXmlrecord["BillTo_PostalCode"];
-            if (xmlElement5 != null) kunde.AdrPlz = WebUtility.HtmlDecode(xmlElement5.InnerText);
-            var element1 = pXmlrecord["TaxIdentNumber"];
-            if (element1 != null) kunde.Uid = element1.InnerText;
+            var company = pXmlrecord["Company"];
+            if (company != null) kunde.Firma = WebUtility.HtmlDecode(company.InnerText);
+            var prefix = pXmlrecord["BillTo_Prefix"];
+            if (prefix != null) kunde.Anrede = WebUtility.HtmlDecode(prefix.InnerText);
+            var titel = pXmlrecord["BillTo_Titel"];
+            if (titel != null) kunde.Titel = WebUtility.HtmlDecode(titel.InnerText);
+            var firstName = pXmlrecord["BillTo_FirstName"];
+            if (firstName != null) kunde.Vorname = WebUtility.HtmlDecode(firstName.InnerText);
+            var lastName = pXmlrecord["BillTo_LastName"];
+            if (lastName != null) kunde.Nachname = WebUtility.HtmlDecode(lastName.InnerText);
+            var email = pXmlrecord["BillTo_Email"];
+            if (email != null) kunde.Email = WebUtility.HtmlDecode(email.InnerText);
+            var website = pXmlrecord["BillTo_Website"];
+            if (website != null) kunde.Homepage = WebUtility.HtmlDecode(website.InnerText);
+            var street = pXmlrecord["BillTo_Street"];
+            if (street != null) kunde.AdrStrasse = WebUtility.HtmlDecode(street.InnerText);
+            var city = pXmlrecord["BillTo_City"];
+            if (city != null) kunde.AdrOrt = WebUtility.HtmlDecode(city.InnerText);
+            var postalCode = pXmlrecord["BillTo_PostalCode"];
+            if (postalCode != null) kunde.AdrPlz = WebUtility.HtmlDecode(postalCode.InnerText);
+            var taxIdentNumber = pXmlrecord["TaxIdentNumber"];
+            if (taxIdentNumber != null) kunde.Uid = taxIdentNumber.InnerText;
             // CustomerTax "0" marks the customer as exempt from VAT, and any other present value
             // clears the flag.
             if (pXmlrecord["CustomerTax"] != null) kunde.KeineUSt = pXmlrecord["CustomerTax"].InnerText == "0";
@@ -305,7 +305,7 @@ namespace SelteFen.Windows.Import
         /// <summary>
         /// Rows parsed by WindowLoaded and bound to the grid.
         /// </summary>
-        private readonly List<ImportVorlagenViewItem> _mainDataList = new List<ImportVorlagenViewItem>();
+        private readonly List<XmlOrderLineViewItem> _mainDataList = new List<XmlOrderLineViewItem>();
         #endregion
 
         #region Hilfklasse
@@ -313,7 +313,7 @@ namespace SelteFen.Windows.Import
         /// One grid row per XML order line; XmlNode gives the import access to every field of the
         /// line.
         /// </summary>
-        internal class ImportVorlagenViewItem
+        internal class XmlOrderLineViewItem
         {
             public string OrderDetailsId { get; set; }
 

@@ -253,12 +253,11 @@ namespace SelteFen.DAL
             {
                 foreach (var vDokText in pDokTexts)
                 {
-                    var vtestText = vCtx.DokTexte.FirstOrDefault(x => x.ID == vDokText.ID);
-                    if (vtestText == null)
+                    var vDokTextDb = vCtx.DokTexte.FirstOrDefault(x => x.ID == vDokText.ID);
+                    if (vDokTextDb == null)
                     {
                         continue;
                     }
-                    var vDokTextDb = vtestText;
                     // The linked text is read before the row is removed, because it is deleted
                     // only after the row is gone.
                     var vText = vDokTextDb.RtfTextMem;

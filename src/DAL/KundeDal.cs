@@ -423,8 +423,7 @@ namespace SelteFen.DAL
         {
             Common.Dbg("KundeDal CopyAsync 1");
 
-            var ToVorgang = await CreatePhysicalAsync();
-            var vKunde = ToVorgang;
+            var vKunde = await CreatePhysicalAsync();
 
             using (var vContext = new DbDal("DbDal"))
             {

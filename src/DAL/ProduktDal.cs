@@ -664,12 +664,11 @@ namespace SelteFen.DAL
                     {
                         if (viewProdukt != null)
                         {
-                            var vDbProdukt = viewProdukt;
                             // The caller's object itself is changed, not a copy taken from the
                             // database.
-                            vDbProdukt.Status = 1;
+                            viewProdukt.Status = 1;
 
-                            Update(vDbProdukt, vDb);
+                            Update(viewProdukt, vDb);
                         }
                     }
 

@@ -433,19 +433,18 @@ namespace SelteFen.DAL
         public static void SetDokTexteNameBetreff(Dokument pDokument, string pHaupttext = null,
             string pKopftext = null, string pExtratext = null, string pSchlusstext = null, string pBetreff = null, bool pNeedTexteSaveToDb = true)
         {
-            // Local alias only. The document is changed in place, so the caller's object gets the
+            // The document is changed in place, so the caller's object gets the
             // new texts, name and subject.
-            var dokument = pDokument;
             // An empty or whitespace subject leaves any existing Betreff untouched instead of
             // clearing it.
             if (!string.IsNullOrWhiteSpace(pBetreff))
-                dokument.Betreff = pBetreff; // Der Betreff muss von der Methode SetTextsAndZahlungsziel NICHT mehr gesetzt werden.
+                pDokument.Betreff = pBetreff; // Der Betreff muss von der Methode SetTextsAndZahlungsziel NICHT mehr gesetzt werden.
             // Receives the text arguments as given, including nulls, together with the
             // type-dependent document. Per the note above, it no longer has to set the subject.
-            SetTextsAndZahlungsziel(dokument.DokumentTyp, pHaupttext, pKopftext, pExtratext, pSchlusstext, dokument, pNeedTexteSaveToDb);
+            SetTextsAndZahlungsziel(pDokument.DokumentTyp, pHaupttext, pKopftext, pExtratext, pSchlusstext, pDokument, pNeedTexteSaveToDb);
             // Must run after the text step because it derives the name and subject from the type
             // and the number already stored on the document.
-            SetDokumentNameAndBetreff(dokument.DokumentTyp, dokument, dokument.Nummer);
+            SetDokumentNameAndBetreff(pDokument.DokumentTyp, pDokument, pDokument.Nummer);
         }
     }
 }

@@ -336,9 +336,7 @@ namespace SelteFen.DAL
 
                     vItem.Betrag = vNewBrutto - vItem.Netto;
 
-                    var vOriginalUstBetragWithoutRound = vBruttoItemsSum;
-
-                    vItem.UstBetragOriginal = vOriginalUstBetragWithoutRound - Helpers.Divide(vBruttoItemsSum, 1 + vItem.Prozent, vBruttoItemsSum) ?? 0;
+                    vItem.UstBetragOriginal = vBruttoItemsSum - Helpers.Divide(vBruttoItemsSum, 1 + vItem.Prozent, vBruttoItemsSum) ?? 0;
 
                     vItem.NettoOriginal = vBruttoItemsSum - vItem.UstBetragOriginal;
                 }

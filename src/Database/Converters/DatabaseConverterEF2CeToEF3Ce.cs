@@ -442,10 +442,9 @@ namespace SelteFen.Database.Converters
             var tableName = _tableName = pDataTable.TableName;
             try
             {
-                var vDt = pDataTable;
                 // The transform runs before the cancellation check. A cancel requested during a
                 // long transform is therefore caught here only after that transform has finished.
-                FormatDataTable(vDt, pCts);
+                FormatDataTable(pDataTable, pCts);
 
 
                 // if cts was set
@@ -453,7 +452,7 @@ namespace SelteFen.Database.Converters
 
                 // The source connection is passed so HandleColumnMappings can read the source
                 // schema's column names for this table.
-                WriteToServer(pEF2CeFrom, pEF3CeTo, tableName, vDt, true);
+                WriteToServer(pEF2CeFrom, pEF3CeTo, tableName, pDataTable, true);
             }
             catch (Exception ex)
             {

@@ -479,7 +479,7 @@ namespace SelteFen.DAL
                 // The old level's name is read before Mahnstatus is overwritten; if the order were
                 // swapped, both names in the history would be the same.
                 string lOldMahnStatus = LanguageHelper.GetMahnStatusName(pDok.Mahnstatus);
-                string lNewMahnStatus = LanguageHelper.GetMahnStatusName((MahnStatus)pMahnStatus);
+                string lNewMahnStatus = LanguageHelper.GetMahnStatusName(pMahnStatus);
                 string template = AppDataSettings.Localization.AppSettings._0GMahnstatusVon1Auf2;
 
                 // A new line is appended to the history with the current time, the old name and

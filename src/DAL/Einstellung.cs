@@ -30,7 +30,7 @@ namespace SelteFen.DAL
             if ((object)this == (object)other)
                 return true;
 
-            return ID.Equals((int)other.ID);
+            return ID.Equals(other.ID);
         }
 
 

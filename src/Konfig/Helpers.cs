@@ -921,7 +921,7 @@ namespace SelteFen.Konfig
             if (!string.IsNullOrWhiteSpace(pKonto))
             {
                 foreach (Match vItem in Regex.Matches(pKonto))
-                    return ((Match)vItem).Value.Replace("(", "").Replace(")", "");
+                    return vItem.Value.Replace("(", "").Replace(")", "");
             }
 
             return "0000";

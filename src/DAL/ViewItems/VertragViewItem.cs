@@ -50,7 +50,7 @@ namespace SelteFen.DAL.ViewItems
                 // AppSettings.EndeShort, and every other type shows its own localized name.
                 // IntervalTyp must then hold a WiederholungIntervalTyp member name, because
                 // Enum.Parse throws on null or unknown text.
-                switch ((VertragAbbrechnungStatus) VerrechnungsTyp)
+                switch (VerrechnungsTyp)
                 {
                     case VertragAbbrechnungStatus.Individuell:
                         return $"{Interval} {VertragHelper.GetResxStringByEnum((WiederholungIntervalTyp) Enum.Parse(typeof(WiederholungIntervalTyp),IntervalTyp))}";

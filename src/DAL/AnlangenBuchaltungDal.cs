@@ -105,7 +105,7 @@ public static class AnlangenBuchaltungDal
     private static void Delete(DbDal pCtx, Anlagenbuchhaltung pAnlagenbuchhaltung)
     {
         if (pAnlagenbuchhaltung.Nummer == AppSettings.Kundennummer) AppSettings.Anlagenbuchhaltungnummer--;
-        pAnlagenbuchhaltung.Status = 200;
+        pAnlagenbuchhaltung.Status = (int)DokumentStatus.Deleted;
         Update(pAnlagenbuchhaltung, pCtx);
     }
 
@@ -229,7 +229,7 @@ public static class AnlangenBuchaltungDal
             using var vCtx = new DbDal("DbDal");
 
             AppSettings.Anlagenbuchhaltungnummer = vCtx.Anlagenbuchhaltung
-                .Where(vX => vX.Status != 200)
+                .Where(vX => vX.Status != (int)DokumentStatus.Deleted)
                 .Select(pX => new { pX.Datum, pX.Nummer })
                 .OrderByDescending(pX => pX.Datum)
                 .ToList()

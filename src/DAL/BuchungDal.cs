@@ -78,7 +78,7 @@ namespace SelteFen.DAL
                 {
                     vBuchung,
                     vBuchungDatum=vBuchung.Datum
-                }).Where(h => h.vBuchung.Status!=200&&
+                }).Where(h => h.vBuchung.Status!=(int)DokumentStatus.Deleted&&
                               (pDatumVon==null||h.vBuchungDatum==null||pDatumVon<=h.vBuchungDatum)&&
                               (vBisDatum==null||h.vBuchungDatum==null||vBisDatum>=h.vBuchungDatum)).Select(h => h.vBuchung);
                 var tmp1=tmp0.ToList();
@@ -317,7 +317,7 @@ namespace SelteFen.DAL
             {
                 using (var vCtx = new DbDal("DbDal"))
                 {
-                    var pQuery = vCtx.Buchungen.Where(vX => vX.Status != 200 && vX.Typ != null&&
+                    var pQuery = vCtx.Buchungen.Where(vX => vX.Status != (int)DokumentStatus.Deleted && vX.Typ != null&&
                                                                (BuchungTyp) vX.Typ!=BuchungTyp.Urlaubsantrag);
                     AppSettings.Ausgabennummer = pQuery.Select(pX => new {pX.Datum, pX.Nummer}).OrderByDescending(pX => pX.Datum).ToList().Count + 1;
 
@@ -355,7 +355,7 @@ namespace SelteFen.DAL
                     {
                         var vDok=vCur.Dokument;
 
-                        vCur.Status=200;
+                        vCur.Status=(int)DokumentStatus.Deleted;
                         vCur.LastDateChanged=DateTime.Now;
 
                         if (vDok != null)

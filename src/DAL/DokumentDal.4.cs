@@ -47,12 +47,12 @@ namespace SelteFen.DAL
             {
                 vTempFilteredList =
                     pDal.Dokumente.Where(vX =>
-                        vX.Typ != null && vX.Status != null && vX.Status != 200 &&
+                        vX.Typ != null && vX.Status != null && vX.Status != (int)DokumentStatus.Deleted &&
                         (vX.Typ == 8 || vX.Typ == 9 || vX.Typ == 10));
             }
             else
             {
-                vTempFilteredList = pDal.Dokumente.Where(vX => vX.Typ != null && vX.Status != null && vX.Status != 200 && vX.Typ == (int)pDokTyp);
+                vTempFilteredList = pDal.Dokumente.Where(vX => vX.Typ != null && vX.Status != null && vX.Status != (int)DokumentStatus.Deleted && vX.Typ == (int)pDokTyp);
             }
 
             // Only Nummer and Datum are loaded; the ordering below runs in memory on these pairs.

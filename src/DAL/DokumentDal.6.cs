@@ -419,7 +419,7 @@ namespace SelteFen.DAL
         {
             // The Where query is lazy and reads the AppData cache while the loop runs; only
             // DokumentID is changed, not the list itself.
-            var lBuchungList = AppData.BuchungList.Where(pBuchung => pBuchung.DokumentID == pSourceDok.ID && pBuchung.Status != 200);
+            var lBuchungList = AppData.BuchungList.Where(pBuchung => pBuchung.DokumentID == pSourceDok.ID && pBuchung.Status != (int)DokumentStatus.Deleted);
             foreach (Buchung eineBuchung in lBuchungList)
             {
                 // After this change the booking belongs to the target alone, so the source no

@@ -375,7 +375,7 @@ namespace SelteFen.DAL
                 // Filters the global document list by ID, skips Status 200, sorts newest first and
                 // then applies ToVersionFilters, freshly on every get.
                 return (AppDataSettings.AppData.DokumentList
-                            .Where(pX => pX.KundeID == ID && pX.Status != 200)
+                            .Where(pX => pX.KundeID == ID && pX.Status != (int)DokumentStatus.Deleted)
                             .ToList()
                     )
                     .OrderByDescending(x => x.Datum).ToVersionFilters();
@@ -411,13 +411,13 @@ namespace SelteFen.DAL
                 var vProdIds = new HashSet<int>();
 
                 // The same document filter as DokumentListe, without the date sort.
-                var vRechnungFilter = AppDataSettings.AppData.DokumentList.Where(x => x.KundeID == ID && x.Status != 200).ToVersionFilters();
+                var vRechnungFilter = AppDataSettings.AppData.DokumentList.Where(x => x.KundeID == ID && x.Status != (int)DokumentStatus.Deleted).ToVersionFilters();
 
                 if (vRechnungFilter != null)
                     foreach (var vDokument in vRechnungFilter)
                     {
                         var vReferences = AppDataSettings.AppData.PositionDict.GetPositionsToDocument(vDokument.ID)
-                                                         .Where(x => x.Status != 200).ToList();
+                                                         .Where(x => x.Status != (int)DokumentStatus.Deleted).ToList();
 
                         if (vReferences.Count > 0)
                         {

@@ -202,7 +202,7 @@ namespace SelteFen.DAL
                     {
                         // Status 200 is the archived marker that numbering, the import cache and
                         // RestoreAsync rely on.
-                        vKunde.Status = 200;
+                        vKunde.Status = (int)DokumentStatus.Deleted;
                         Update(vKunde, vCtx);
                     }
 
@@ -213,7 +213,7 @@ namespace SelteFen.DAL
                     // Takes the highest Nummer among non-archived rows plus one. With no such
                     // rows, FirstOrDefault yields null, null + 1 stays null and ?? gives 1.
                     // Example: active numbers 3, 17 and 41 give 42.
-                    AppSettings.Kundennummer = query?.Select(x => new { x.Nummer, x.Status }).Where(x => x.Status != 200).ToList().OrderByDescending(pX => pX.Nummer).Select(x => x.Nummer).FirstOrDefault() + 1 ?? 1;
+                    AppSettings.Kundennummer = query?.Select(x => new { x.Nummer, x.Status }).Where(x => x.Status != (int)DokumentStatus.Deleted).ToList().OrderByDescending(pX => pX.Nummer).Select(x => x.Nummer).FirstOrDefault() + 1 ?? 1;
 
                     // Writes the recomputed number through this context; the SaveChanges below
                     // commits it.
@@ -745,7 +745,7 @@ namespace SelteFen.DAL
                     // Archived customers are left out, so a row carrying an archived number
                     // becomes a new customer. If two active customers share a number, the first
                     // one loaded is the one updated.
-                    var kundenList = vCtx.Kunden.Where(x => x.Status != 200).ToList();
+                    var kundenList = vCtx.Kunden.Where(x => x.Status != (int)DokumentStatus.Deleted).ToList();
                     foreach (var lKunde in kundenList.Where(x => lNummers.Contains(x.Nummer)).ToList())
                     {
                         if (!vKundenDictCacheByNummer.ContainsKey(lKunde.Nummer))

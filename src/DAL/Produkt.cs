@@ -295,7 +295,7 @@ namespace SelteFen.DAL
                     var dokument = item.GetDokument();
                     // Skips positions whose document is missing, whose Status is not 200, or that
                     // DokumentCanShowByVersion rejects.
-                    if (dokument == null || dokument.Status != 200 || !dokument.DokumentCanShowByVersion()) continue;
+                    if (dokument == null || dokument.Status != (int)Konfig.DokumentStatus.Deleted || !dokument.DokumentCanShowByVersion()) continue;
 
                     yield return new ViewItems.KundePositionHistorieViewItem(dokument, item, this);
                 }

@@ -239,7 +239,7 @@ namespace SelteFen.DAL
             // The row stays in the table. Queries elsewhere in this class skip Status 200, for
             // example the counter recount in DeleteAsync and the lookup of existing products
             // during import.
-            pProdukt.Status = 200; //Gelöscht
+            pProdukt.Status = (int)DokumentStatus.Deleted; //Gelöscht
             // Update saves at once on the caller's context, so every deleted product is its own
             // SaveChanges.
             Update(pProdukt, pCtx);
@@ -267,7 +267,7 @@ namespace SelteFen.DAL
                     // plus one, replacing whatever Delete did to the counter. With products 1 to 7
                     // left this gives 8; with none left, FirstOrDefault yields null, which becomes
                     // 0 and then 1.
-                    AppSettings.Produktnummer = vDb.Produkte.Where(pX => pX.Status != 200).OrderByDescending(pX => pX.Nummer).Select(y => y.Nummer).FirstOrDefault().GetValueOrDefault() + 1;
+                    AppSettings.Produktnummer = vDb.Produkte.Where(pX => pX.Status != (int)DokumentStatus.Deleted).OrderByDescending(pX => pX.Nummer).Select(y => y.Nummer).FirstOrDefault().GetValueOrDefault() + 1;
                     AppSettings.Save(vDb, true);
                 }
             });
@@ -680,7 +680,7 @@ namespace SelteFen.DAL
             // saved.
             await AppData.RefreshAsync(AppData.CacheToRefresh.Produkt);
 
-            var vMaxProduktNummer = AppData.ProduktList.Where(pX => pX.Status != 200).OrderByDescending(pX => pX.Nummer).FirstOrDefault()?.Nummer;
+            var vMaxProduktNummer = AppData.ProduktList.Where(pX => pX.Status != (int)DokumentStatus.Deleted).OrderByDescending(pX => pX.Nummer).FirstOrDefault()?.Nummer;
 
             AppSettings.Produktnummer = vMaxProduktNummer.GetValueOrDefault() + 1;
             AppSettings.Save(null, true);
@@ -949,7 +949,7 @@ namespace SelteFen.DAL
                     // numbers then happens in memory. Where a number occurs twice, the first
                     // product found is kept.
                     foreach (var vProduktFromD in vDb.Produkte
-                        .Where(pX => pX.Status != 200)
+                        .Where(pX => pX.Status != (int)DokumentStatus.Deleted)
                         .ToList()
                         .Where(pX => vNummers.Contains(pX.Nummer))
                         .ToList())

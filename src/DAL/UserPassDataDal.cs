@@ -66,7 +66,7 @@ namespace SelteFen.DAL
                 vCtx = pCtx ?? new DbDal("DbDal");
 
                 var vDoks = vCtx.Dokumente
-                    .Where(x => x.KundeID == pKundeId && x.Status != 200)
+                    .Where(x => x.KundeID == pKundeId && x.Status != (int)DokumentStatus.Deleted)
                     .ToList();
 
                 var vDoksId = vDoks.Select(x => x.ID)

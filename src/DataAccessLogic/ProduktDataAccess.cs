@@ -120,7 +120,7 @@ namespace SelteFen.DataAccessLogic
         {
             // Status 200 is the value the not-deleted filters exclude; e.g. x => x.Nummer == "A1"
             // becomes x => x.Nummer == "A1" && x.Status != 200.
-            Expression<Func<Produkt, bool>> vPredicate2 = x => x.Status != 200;
+            Expression<Func<Produkt, bool>> vPredicate2 = x => x.Status != (int)DokumentStatus.Deleted;
             return ExpressionAnd(pPredicate1, vPredicate2);
         }
 

@@ -329,9 +329,9 @@ namespace SelteFen.Konfig
             // The Status check reduces to this: with pIsShowJustDeleted false only Status other
             // than 200 passes, and with it true only Status 200 passes. For example false with
             // Status 5 gives 1, and true with Status 5 gives 0.
-            if ((pIsShowJustDeleted == false && pDokument.Status != 200
+            if ((pIsShowJustDeleted == false && pDokument.Status != (int)DokumentStatus.Deleted
                     ? 1
-                    : pIsShowJustDeleted ? (pDokument.Status == 200 ? 1 : 0) : 0) == 1)
+                    : pIsShowJustDeleted ? (pDokument.Status == (int)DokumentStatus.Deleted ? 1 : 0) : 0) == 1)
                 return string.IsNullOrWhiteSpace(pSearch) || Common.SearchFields(pSearch, pDokument.Name) 
                     || Common.SearchFields(pSearch, pDokument.Nummer) || Common.SearchFields(pSearch, pDokument.Firma) 
                     || Common.SearchFields(pSearch, pDokument.Kundenreferenz)  || Common.SearchFields(pSearch, pDokument.Abteilung) 
@@ -1120,9 +1120,9 @@ namespace SelteFen.Konfig
         /// </summary>
         internal static bool SearchInKunde(string pSearch, Kunde pX, bool pIsShowJustDeleted = false)
         {
-            if ((pIsShowJustDeleted == false && pX.Status != 200
+            if ((pIsShowJustDeleted == false && pX.Status != (int)DokumentStatus.Deleted
                     ? 1
-                    : pIsShowJustDeleted ? (pX.Status == 200 ? 1 : 0) : 0) ==
+                    : pIsShowJustDeleted ? (pX.Status == (int)DokumentStatus.Deleted ? 1 : 0) : 0) ==
                 1) return string.IsNullOrWhiteSpace(pSearch) || Common.SearchFields(pSearch, pX.Nummer.ToString())
                                                             || Common.SearchFields(pSearch, pX.Name)
                                                             || Common.SearchFields(pSearch, pX.Anrede)
@@ -1208,7 +1208,7 @@ namespace SelteFen.Konfig
                 // and a stock at or below it. A null Bestand counts as 0, so with Minimalbestand 5
                 // it is kept.
                 Expression<Func<Produkt, bool>> vOtherFunc =
-                    pX => (!pNeedJustDeletedOrJustNotDeleted || (pNeedJustDeletedOrJustNotDeleted && pX.Status == 200))
+                    pX => (!pNeedJustDeletedOrJustNotDeleted || (pNeedJustDeletedOrJustNotDeleted && pX.Status == (int)DokumentStatus.Deleted))
                           && !(!pShowGesperrt && (pX.Gesperrt ?? false))
                           && (!pIsMeldeschwelleClicked || ((pX.Lager ?? false) && pX.Minimalbestand.HasValue && (pX.Bestand ?? 0) <= pX.Minimalbestand));
 
@@ -1287,9 +1287,9 @@ namespace SelteFen.Konfig
         /// </summary>
         internal static bool SearchInZeiterfassung(string pSearch, Zeiterfassung pX, DateTime? pStartDate, DateTime? pEndDate, bool pIsShowJustDeleted = false)
         {
-            if ((pIsShowJustDeleted == false && pX.Status != 200
+            if ((pIsShowJustDeleted == false && pX.Status != (int)DokumentStatus.Deleted
                     ? 1
-                    : pIsShowJustDeleted ? (pX.Status == 200 ? 1 : 0) : 0) ==
+                    : pIsShowJustDeleted ? (pX.Status == (int)DokumentStatus.Deleted ? 1 : 0) : 0) ==
                 1)
                 if (!pStartDate.HasValue || pX.Von >= pStartDate)
                     if (!pEndDate.HasValue || pX.Bis <= pEndDate)
@@ -1465,9 +1465,9 @@ namespace SelteFen.Konfig
         /// </summary>
         public static bool SearchInAnlagenBuch(Anlagenbuchhaltung pX, string pSearch, bool pIsShowJustDeleted = false)
         {
-            if ((pIsShowJustDeleted == false && pX.Status != 200
+            if ((pIsShowJustDeleted == false && pX.Status != (int)DokumentStatus.Deleted
                     ? 1
-                    : pIsShowJustDeleted ? (pX.Status == 200 ? 1 : 0) : 0) ==
+                    : pIsShowJustDeleted ? (pX.Status == (int)DokumentStatus.Deleted ? 1 : 0) : 0) ==
                 1) return string.IsNullOrWhiteSpace(pSearch) || Common.SearchFields(pSearch, pX.Nummer.ToString())
                                                                      || Common.SearchFields(pSearch, pX.Name)
                                                                      || Common.SearchFields(pSearch, pX.Beschreibung)
@@ -1501,9 +1501,9 @@ namespace SelteFen.Konfig
         /// </summary>
         public static bool SearchInAusgabe(Buchung pX, string pSearch, bool pIsShowJustDeleted = false)
         {
-            if ((pIsShowJustDeleted == false && pX.Status != 200
+            if ((pIsShowJustDeleted == false && pX.Status != (int)DokumentStatus.Deleted
                     ? 1
-                    : pIsShowJustDeleted ? (pX.Status == 200 ? 1 : 0) : 0) ==
+                    : pIsShowJustDeleted ? (pX.Status == (int)DokumentStatus.Deleted ? 1 : 0) : 0) ==
                 1) return string.IsNullOrWhiteSpace(pSearch) || Common.SearchFields(pSearch, pX.Nummer.ToString())
                                                                      || Common.SearchFields(pSearch, pX.Konto)
                                                                      || Common.SearchFields(pSearch, pX.GKonto)

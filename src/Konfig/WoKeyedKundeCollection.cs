@@ -44,7 +44,7 @@ public class SolmeRelKeyedKundeCollection : KeyedCollection<int, SelteFen.DAL.Ku
         if(pDeletedNeed)
             return Dictionary?.Values?.Where(x => !string.IsNullOrWhiteSpace(x.Email))?.GroupBy(x => x.Email)?.ToDictionary(y => y.Key, z => z.First());
         else
-            return Dictionary?.Values?.Where(x => x.Status != 200)?.Where(x => !string.IsNullOrWhiteSpace(x.Email))?.GroupBy(x => x.Email)?.ToDictionary(y => y.Key, z => z.First());
+            return Dictionary?.Values?.Where(x => x.Status != (int)DokumentStatus.Deleted)?.Where(x => !string.IsNullOrWhiteSpace(x.Email))?.GroupBy(x => x.Email)?.ToDictionary(y => y.Key, z => z.First());
 
     }
 

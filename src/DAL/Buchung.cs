@@ -157,7 +157,7 @@ namespace SelteFen.DAL
             this.KundeBezeichnung = pSource.KundenBezeichnung;
             this.Leistungsdatum = pSource.Leistungsdatum ?? pSource.Datum;
 
-            if (pSource.Typ == 5)
+            if (pSource.Typ == (int)DokumentTyp.Gutschrift)
             {
                 this.Konto = AppSettings.KontenplanGutschrift;
                 this.GKonto = AppSettings.KontenplanVerbindlichkeitGutschrift;

@@ -163,16 +163,16 @@ public partial class Dokument : IEquatable<Dokument>{
                 else
                 {
                     var type = Typ;
-                    if (type == 2
-                        || type == 16
-                        || type == 17
-                        || type == 18
-                        || type == 19
-                        || type == 20
-                        || type == 21
-                        || type == 22
-                        || type == 23
-                        || type == 24
+                    if (type == (int)DokumentTyp.Rechnung
+                        || type == (int)DokumentTyp.Rechnung2
+                        || type == (int)DokumentTyp.Rechnung3
+                        || type == (int)DokumentTyp.Rechnung4
+                        || type == (int)DokumentTyp.Rechnung5
+                        || type == (int)DokumentTyp.Rechnung6
+                        || type == (int)DokumentTyp.Rechnung7
+                        || type == (int)DokumentTyp.Rechnung8
+                        || type == (int)DokumentTyp.Rechnung9
+                        || type == (int)DokumentTyp.Rechnung10
                        )
                     {
                         result.Dokument.LeistungsZeitraumText = AppSettings.LeistungsdatumText;

@@ -48,7 +48,7 @@ namespace SelteFen.DAL
                 vTempFilteredList =
                     pDal.Dokumente.Where(vX =>
                         vX.Typ != null && vX.Status != null && vX.Status != (int)DokumentStatus.Deleted &&
-                        (vX.Typ == 8 || vX.Typ == 9 || vX.Typ == 10));
+                        (vX.Typ == (int)DokumentTyp.Zahlungserinnerung || vX.Typ == (int)DokumentTyp.ErsteMahnung || vX.Typ == (int)DokumentTyp.LetzteMahnung));
             }
             else
             {

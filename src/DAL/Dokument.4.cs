@@ -326,14 +326,14 @@ namespace SelteFen.DAL
                 get
                 {
                     // For Status 4 or 14 the amount is always zero, whatever the totals are.
-                    if (Status is 4 or 14)
+                    if (Status is (int)DokumentStatus.Bezahlt or (int)DokumentStatus.GesperrtBezahlt)
                     {
                         return new decimal?(0m);
                     }
 
                     // For Status 6 or 16 with a negative gross, the difference is returned without
                     // the optional rounding.
-                    if ((Status is 6 or 16)
+                    if ((Status is (int)DokumentStatus.Storniert or (int)DokumentStatus.GesperrtStorniert)
                         && GesamtPreisBrutto.GetValueOrDefault(0m) < 0m)
                     {
                         return GesamtPreisBrutto.GetValueOrDefault(0m) - Offen.GetValueOrDefault(0m);

@@ -63,7 +63,7 @@ namespace SelteFen.DAL
             {
                 // Only shop status 99 changes the document status, and every other status keeps
                 // the default from CreateDefault.
-                newDoc.Status = 6;
+                newDoc.Status = (int)DokumentStatus.Storniert;
             }
             
             var email = pOrder.Customer.Email;

@@ -297,17 +297,17 @@ namespace SelteFen.DAL
         /// three false.
         /// </summary>
         [JsonIgnore]
-        public bool IsOffen => Status == null || Status == 1;
+        public bool IsOffen => Status == null || Status == (int)DokumentStatus.Offen;
 
         /// <summary>Whether the customer's e-invoice data still has to be checked; not stored.</summary>
         [JsonIgnore]
         public bool NeedSchemaTest { get; set; }
 
         [JsonIgnore]
-        public bool IsYellow => Status != null && Status == 101;
+        public bool IsYellow => Status != null && Status == (int)DokumentStatus.Yellow;
 
         [JsonIgnore]
-        public bool IsRed => Status != null && Status == 100;
+        public bool IsRed => Status != null && Status == (int)DokumentStatus.Red;
 
         [JsonIgnore]
         public string TypText

@@ -43,7 +43,7 @@ namespace SelteFen.DAL
             vWiederholung.Von = DateTime.Now.Date;
             vWiederholung.LetzteBisAnzahl = 0;
             vWiederholung.BisAnzahl = 1;
-            vWiederholung.Typ = 2;
+            vWiederholung.Typ = (int)VertragAbbrechnungStatus.Monatsbeginn;
             vWiederholung.IntervalTyp = Enum.GetName(typeof(WiederholungIntervalTyp), WiederholungIntervalTyp.Monat);
             vWiederholung.Interval = 1;
 

@@ -423,66 +423,66 @@ namespace SelteFen.DAL
             if (pTargetDokument == null) return;
 
             // The new position takes pIdx when it is given, otherwise the source position's Index.
-            var vNeuePostion = await PositionDal.CreateAsync(pTargetDokument, pIdx ?? pOs.Index, null, null, true);
+            var vNeuePosition = await PositionDal.CreateAsync(pTargetDokument, pIdx ?? pOs.Index, null, null, true);
 
-            CopyPosition(pTargetDokument, pOs, vNeuePostion, pDokumentIsStorno);
+            CopyPosition(pTargetDokument, pOs, vNeuePosition, pDokumentIsStorno);
 
             // Produkt an Lager auf- or abbuchen:
-            await PositionDal.UpdateWithLagerAsync(vNeuePostion,
+            await PositionDal.UpdateWithLagerAsync(vNeuePosition,
                 pTargetDokument.DokumentTyp, pNeedStockHandling);
 
             // The position is added to the in-memory collection only after the copy and the stock
             // booking have finished.
-            pTargetDokument.Position.Add(vNeuePostion);
+            pTargetDokument.Position.Add(vNeuePosition);
         }
 
         /// <summary>
         /// Copies the value fields from the source position onto an already created position and
         /// links it to the target document by ID; nothing is saved here.
         /// </summary>
-        public static void CopyPosition(Dokument pTargetDokument, Position pOriginalpOs,
-            Position vNeuePostion, bool pDokumentIsStorno = false)
+        public static void CopyPosition(Dokument pTargetDokument, Position pOriginalPos,
+            Position vNeuePosition, bool pDokumentIsStorno = false)
         {
             const int vMyCorrectionFactor = -1;
 
-            vNeuePostion.DokumentID = pTargetDokument.ID;
-            vNeuePostion.Name = pOriginalpOs.Name;
-            vNeuePostion.Menge = pOriginalpOs.Menge;
-            vNeuePostion.Netto = pOriginalpOs.Netto;
-            vNeuePostion.Ustbetrag = pOriginalpOs.Ustbetrag;
-            vNeuePostion.Ustprozent = pOriginalpOs.Ustprozent;
-            vNeuePostion.Brutto = pOriginalpOs.Brutto;
-            vNeuePostion.IstPreisBrutto = pOriginalpOs.IstPreisBrutto;
-            vNeuePostion.Beschreibung = pOriginalpOs.Beschreibung;
-            vNeuePostion.IstLohn = pOriginalpOs.IstLohn;
-            vNeuePostion.RtfTextID = pOriginalpOs.RtfTextID; // watchout! link als guid ist nicht von position zu position, auftrag-rechnung ist anderes thema!
+            vNeuePosition.DokumentID = pTargetDokument.ID;
+            vNeuePosition.Name = pOriginalPos.Name;
+            vNeuePosition.Menge = pOriginalPos.Menge;
+            vNeuePosition.Netto = pOriginalPos.Netto;
+            vNeuePosition.Ustbetrag = pOriginalPos.Ustbetrag;
+            vNeuePosition.Ustprozent = pOriginalPos.Ustprozent;
+            vNeuePosition.Brutto = pOriginalPos.Brutto;
+            vNeuePosition.IstPreisBrutto = pOriginalPos.IstPreisBrutto;
+            vNeuePosition.Beschreibung = pOriginalPos.Beschreibung;
+            vNeuePosition.IstLohn = pOriginalPos.IstLohn;
+            vNeuePosition.RtfTextID = pOriginalPos.RtfTextID; // watchout! link als guid ist nicht von position zu position, auftrag-rechnung ist anderes thema!
 
-            vNeuePostion.Rabatt = pOriginalpOs.Rabatt;
-            vNeuePostion.Rabattprozent = pOriginalpOs.Rabattprozent;
+            vNeuePosition.Rabatt = pOriginalPos.Rabatt;
+            vNeuePosition.Rabattprozent = pOriginalPos.Rabattprozent;
 
-            vNeuePostion.Kategorie = pOriginalpOs.Kategorie;
-            vNeuePostion.Subkategorie = pOriginalpOs.Subkategorie;
+            vNeuePosition.Kategorie = pOriginalPos.Kategorie;
+            vNeuePosition.Subkategorie = pOriginalPos.Subkategorie;
 
-            vNeuePostion.ProduktID = pOriginalpOs.ProduktID;
-            vNeuePostion.PositionIndex = pOriginalpOs.PositionIndex;
-            vNeuePostion.Einheit = pOriginalpOs.Einheit;
-            vNeuePostion.Aufmass = pOriginalpOs.Aufmass;
-            vNeuePostion.IstLohn = pOriginalpOs.IstLohn;
-            vNeuePostion.Einkaufspreis = pOriginalpOs.Einkaufspreis;
+            vNeuePosition.ProduktID = pOriginalPos.ProduktID;
+            vNeuePosition.PositionIndex = pOriginalPos.PositionIndex;
+            vNeuePosition.Einheit = pOriginalPos.Einheit;
+            vNeuePosition.Aufmass = pOriginalPos.Aufmass;
+            vNeuePosition.IstLohn = pOriginalPos.IstLohn;
+            vNeuePosition.Einkaufspreis = pOriginalPos.Einkaufspreis;
 
-            vNeuePostion.GlobalID = pOriginalpOs.GlobalID;
-            vNeuePostion.GlobalIDSchema = pOriginalpOs.GlobalIDSchema;
+            vNeuePosition.GlobalID = pOriginalPos.GlobalID;
+            vNeuePosition.GlobalIDSchema = pOriginalPos.GlobalIDSchema;
 
             // The alternative flag is carried over only when the target is an offer; on other
             // document types the new position keeps its own value.
             if (pTargetDokument.Typ == (int)DokumentTyp.Angebot)
             {
-                vNeuePostion.IstAlternativ = pOriginalpOs.IstAlternativ;
+                vNeuePosition.IstAlternativ = pOriginalPos.IstAlternativ;
             }
 
-            PositionDal.CopyFreeFieldsPos(pOriginalpOs, vNeuePostion);
+            PositionDal.CopyFreeFieldsPos(pOriginalPos, vNeuePosition);
 
-            vNeuePostion.LicenseKey = pOriginalpOs.LicenseKey;
+            vNeuePosition.LicenseKey = pOriginalPos.LicenseKey;
 
             // A reversal negates the quantity when there is one, so 3 becomes -3. Without a
             // quantity, it negates the net and gross prices instead, so Netto 50 becomes -50;
@@ -490,20 +490,20 @@ namespace SelteFen.DAL
             if (pDokumentIsStorno)
             {
                 // negative menge, or negative preise if there is no menge
-                if (vNeuePostion.Menge != null)
+                if (vNeuePosition.Menge != null)
                 {
-                    vNeuePostion.Menge = vNeuePostion.Menge == null ? null : vMyCorrectionFactor * vNeuePostion.Menge;
+                    vNeuePosition.Menge = vNeuePosition.Menge == null ? null : vMyCorrectionFactor * vNeuePosition.Menge;
                 }
                 else
                 {
-                    vNeuePostion.Netto = vNeuePostion.Netto == null ? null : vMyCorrectionFactor * vNeuePostion.Netto;
-                    vNeuePostion.Brutto = vNeuePostion.Brutto == null ? null : vMyCorrectionFactor * vNeuePostion.Brutto;
+                    vNeuePosition.Netto = vNeuePosition.Netto == null ? null : vMyCorrectionFactor * vNeuePosition.Netto;
+                    vNeuePosition.Brutto = vNeuePosition.Brutto == null ? null : vMyCorrectionFactor * vNeuePosition.Brutto;
                 }
             }
 
             // RenewPreise runs after the sign change, so it works on the final quantity and
             // prices.
-            vNeuePostion.RenewPreise();
+            vNeuePosition.RenewPreise();
         }
 
         /// <summary>

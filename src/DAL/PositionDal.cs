@@ -653,47 +653,47 @@ namespace SelteFen.DAL
         /// Copies the same Feld, Zahl and Datum fields from the first position to the second; the
         /// Zf fields are not included.
         /// </summary>
-        public static void CopyFreeFieldsPos(Position pOriginalpOs, Position vNeuePostion)
+        public static void CopyFreeFieldsPos(Position pOriginalPos, Position vNeuePosition)
         {
-            vNeuePostion.Feld1 = pOriginalpOs.Feld1;
-            vNeuePostion.Feld2 = pOriginalpOs.Feld2;
-            vNeuePostion.Feld3 = pOriginalpOs.Feld3;
-            vNeuePostion.Feld4 = pOriginalpOs.Feld4;
-            vNeuePostion.Feld5 = pOriginalpOs.Feld5;
-            vNeuePostion.Feld6 = pOriginalpOs.Feld6;
-            vNeuePostion.Feld7 = pOriginalpOs.Feld7;
-            vNeuePostion.Feld8 = pOriginalpOs.Feld8;
-            vNeuePostion.Feld9 = pOriginalpOs.Feld9;
-            vNeuePostion.Feld10 = pOriginalpOs.Feld10;
-            vNeuePostion.Feld11 = pOriginalpOs.Feld11;
-            vNeuePostion.Feld12 = pOriginalpOs.Feld12;
-            vNeuePostion.Feld13 = pOriginalpOs.Feld13;
-            vNeuePostion.Feld14 = pOriginalpOs.Feld14;
-            vNeuePostion.Feld15 = pOriginalpOs.Feld15;
-            vNeuePostion.Feld16 = pOriginalpOs.Feld16;
-            vNeuePostion.Feld17 = pOriginalpOs.Feld17;
-            vNeuePostion.Feld18 = pOriginalpOs.Feld18;
-            vNeuePostion.Feld19 = pOriginalpOs.Feld19;
-            vNeuePostion.Feld20 = pOriginalpOs.Feld20;
+            vNeuePosition.Feld1 = pOriginalPos.Feld1;
+            vNeuePosition.Feld2 = pOriginalPos.Feld2;
+            vNeuePosition.Feld3 = pOriginalPos.Feld3;
+            vNeuePosition.Feld4 = pOriginalPos.Feld4;
+            vNeuePosition.Feld5 = pOriginalPos.Feld5;
+            vNeuePosition.Feld6 = pOriginalPos.Feld6;
+            vNeuePosition.Feld7 = pOriginalPos.Feld7;
+            vNeuePosition.Feld8 = pOriginalPos.Feld8;
+            vNeuePosition.Feld9 = pOriginalPos.Feld9;
+            vNeuePosition.Feld10 = pOriginalPos.Feld10;
+            vNeuePosition.Feld11 = pOriginalPos.Feld11;
+            vNeuePosition.Feld12 = pOriginalPos.Feld12;
+            vNeuePosition.Feld13 = pOriginalPos.Feld13;
+            vNeuePosition.Feld14 = pOriginalPos.Feld14;
+            vNeuePosition.Feld15 = pOriginalPos.Feld15;
+            vNeuePosition.Feld16 = pOriginalPos.Feld16;
+            vNeuePosition.Feld17 = pOriginalPos.Feld17;
+            vNeuePosition.Feld18 = pOriginalPos.Feld18;
+            vNeuePosition.Feld19 = pOriginalPos.Feld19;
+            vNeuePosition.Feld20 = pOriginalPos.Feld20;
             
             
-            vNeuePostion.Zahl1 = pOriginalpOs.Zahl1;
-            vNeuePostion.Zahl2 = pOriginalpOs.Zahl2;
-            vNeuePostion.Zahl3 = pOriginalpOs.Zahl3;
-            vNeuePostion.Zahl4 = pOriginalpOs.Zahl4;
-            vNeuePostion.Zahl5 = pOriginalpOs.Zahl5;
-            vNeuePostion.Zahl6 = pOriginalpOs.Zahl6;
-            vNeuePostion.Zahl7 = pOriginalpOs.Zahl7;
-            vNeuePostion.Zahl8 = pOriginalpOs.Zahl8;
-            vNeuePostion.Zahl9 = pOriginalpOs.Zahl9;
-            vNeuePostion.Zahl10 = pOriginalpOs.Zahl10;
+            vNeuePosition.Zahl1 = pOriginalPos.Zahl1;
+            vNeuePosition.Zahl2 = pOriginalPos.Zahl2;
+            vNeuePosition.Zahl3 = pOriginalPos.Zahl3;
+            vNeuePosition.Zahl4 = pOriginalPos.Zahl4;
+            vNeuePosition.Zahl5 = pOriginalPos.Zahl5;
+            vNeuePosition.Zahl6 = pOriginalPos.Zahl6;
+            vNeuePosition.Zahl7 = pOriginalPos.Zahl7;
+            vNeuePosition.Zahl8 = pOriginalPos.Zahl8;
+            vNeuePosition.Zahl9 = pOriginalPos.Zahl9;
+            vNeuePosition.Zahl10 = pOriginalPos.Zahl10;
 
-            vNeuePostion.Datum1 = pOriginalpOs.Datum1;
-            vNeuePostion.Datum2 = pOriginalpOs.Datum2;
-            vNeuePostion.Datum3 = pOriginalpOs.Datum3;
-            vNeuePostion.Datum4 = pOriginalpOs.Datum4;
-            vNeuePostion.Datum5 = pOriginalpOs.Datum5;
-            vNeuePostion.Datum6 = pOriginalpOs.Datum6;
+            vNeuePosition.Datum1 = pOriginalPos.Datum1;
+            vNeuePosition.Datum2 = pOriginalPos.Datum2;
+            vNeuePosition.Datum3 = pOriginalPos.Datum3;
+            vNeuePosition.Datum4 = pOriginalPos.Datum4;
+            vNeuePosition.Datum5 = pOriginalPos.Datum5;
+            vNeuePosition.Datum6 = pOriginalPos.Datum6;
         }
 
         /// <summary>

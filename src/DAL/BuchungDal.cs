@@ -471,16 +471,16 @@ namespace SelteFen.DAL
         /// Appends a timestamped line in the current culture's general date format to Historie and,
         /// by default, saves the booking through Update on a context this method owns and disposes.
         /// </summary>
-        public static void WriteHistorie(Buchung pcurrentBuchung, string pText, bool pNeedUpdate=true)
+        public static void WriteHistorie(Buchung pCurrentBuchung, string pText, bool pNeedUpdate=true)
         {
             using (var vCtx = new DbDal("DbDal"))
             {
-                if(pcurrentBuchung.Historie==null)
-                    pcurrentBuchung.Historie=$@"{DateTime.Now:G} - {pText} ";
+                if(pCurrentBuchung.Historie==null)
+                    pCurrentBuchung.Historie=$@"{DateTime.Now:G} - {pText} ";
                 else
-                    pcurrentBuchung.Historie=pcurrentBuchung.Historie + Environment.NewLine + $@"{DateTime.Now:G} - {pText} ";
+                    pCurrentBuchung.Historie=pCurrentBuchung.Historie + Environment.NewLine + $@"{DateTime.Now:G} - {pText} ";
 
-                if(pNeedUpdate) Update(pcurrentBuchung, vCtx);
+                if(pNeedUpdate) Update(pCurrentBuchung, vCtx);
             }
         }
 

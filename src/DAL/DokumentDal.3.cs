@@ -516,10 +516,10 @@ namespace SelteFen.DAL
 
         /// <summary>
         /// Inserts the document with whatever Nummer it already has, since no counter is touched
-        /// here. The history entry can be skipped with pWriteHistoreNeed, and a context passed in
+        /// here. The history entry can be skipped with pWriteHistorieNeed, and a context passed in
         /// is left open for the caller.
         /// </summary>
-        public static Dokument Add(Dokument pDokument, DbDal pCtx = null, bool pWriteHistoreNeed = true)
+        public static Dokument Add(Dokument pDokument, DbDal pCtx = null, bool pWriteHistorieNeed = true)
         {
             Common.Dbg("DokumentDal Add 1");
 
@@ -529,7 +529,7 @@ namespace SelteFen.DAL
                 pDokument.LastDateChanged = DateTime.Now;
                 vCtx.Dokumente.Add(pDokument);
                 vCtx.SaveChanges();
-                if (pWriteHistoreNeed) {
+                if (pWriteHistorieNeed) {
                     WriteHistorie(pDokument, AppDataSettings.Localization.AppSettings.Erstellt);
                 }
             }

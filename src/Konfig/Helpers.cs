@@ -900,11 +900,11 @@ namespace SelteFen.Konfig
             return pList.Split(';').ToList();
         }
 
-        public static decimal? Divide(this decimal? pDividend, decimal? pDivisior, decimal? pDefaultNullValue = null)
+        public static decimal? Divide(this decimal? pDividend, decimal? pDivisor, decimal? pDefaultNullValue = null)
         {
             // A zero divisor returns pDefaultNullValue. A null divisor makes the comparison false,
             // so the division with null returns null instead of the default.
-            return pDivisior == 0 ? pDefaultNullValue : pDividend / pDivisior;
+            return pDivisor == 0 ? pDefaultNullValue : pDividend / pDivisor;
         }
 
         public static decimal? Abs(this decimal? pBrutto)

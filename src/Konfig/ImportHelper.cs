@@ -16,19 +16,19 @@ namespace SelteFen.Konfig
 {
     class ImportHelper
     {
-        public static List<ImportFieldsMappingItem> GetProperties(Type pType, ResourceManager pManger, bool pAlwaysAddProperty = false)
+        public static List<ImportFieldsMappingItem> GetProperties(Type pType, ResourceManager pManager, bool pAlwaysAddProperty = false)
         {
             List<ImportFieldsMappingItem> mShow = new List<ImportFieldsMappingItem>();
             // This sets the flag on the caller's manager instance, so later lookups through it
             // also ignore case.
-            pManger.IgnoreCase = true;
+            pManager.IgnoreCase = true;
             // LINQ's OrderBy is stable, so the reversal only decides the order among entries that
             // share a display name.
             foreach (var lItem in pType.GetProperties().Reverse())
             {
                 if (lItem.CanWrite == false)
                     continue;
-                string lValue = pManger.GetString(lItem.Name);
+                string lValue = pManager.GetString(lItem.Name);
 
                 if (String.IsNullOrEmpty(lValue) == false)
                 {

@@ -144,11 +144,11 @@ namespace SelteFen.Konfig
         /// <summary>
         /// With the default false, every invoice type collapses to the one generic invoice label.
         /// </summary>
-        public static string GetDokumentName(DokumentTyp pDokumentTyp, bool pDistuingishInvoices = false)
+        public static string GetDokumentName(DokumentTyp pDokumentTyp, bool pDistinguishInvoices = false)
         {
-            return GetDokumentName((int)pDokumentTyp, pDistuingishInvoices);
+            return GetDokumentName((int)pDokumentTyp, pDistinguishInvoices);
         }
-        public static string GetDokumentName(int? pTyp, bool pDistuingishInvoices = false)
+        public static string GetDokumentName(int? pTyp, bool pDistinguishInvoices = false)
         {
             // Precondition: the argument must not be null, because .Value throws.
             DokumentTyp iType = (DokumentTyp)pTyp.Value;
@@ -170,31 +170,31 @@ namespace SelteFen.Konfig
                 // and with false it gives the generic invoice text. Plain Rechnung always gives
                 // the generic text.
                 case DokumentTyp.Rechnung2:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk2Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk2Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung3:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk3Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk3Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung4:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk4Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk4Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung5:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk5Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk5Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung6:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk6Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk6Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung7:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk7Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk7Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung8:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk8Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk8Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung9:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk9Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk9Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Rechnung10:
-                    typeText = (pDistuingishInvoices ? AppDataSettings.AppSettings.Rk10Name : AppDataSettings.Localization.AppSettings.Invoice);
+                    typeText = (pDistinguishInvoices ? AppDataSettings.AppSettings.Rk10Name : AppDataSettings.Localization.AppSettings.Invoice);
                     break;
                 case DokumentTyp.Auftragsbestätigung:
                     typeText = AppDataSettings.Localization.AppSettings.OrderConfirmation;

@@ -515,7 +515,7 @@ namespace SelteFen.Database.Converters
         /// through the ref parameter, renames Verfügbar to Gesperrt and VerrechneMwst to KeineUSt;
         /// other names stay as passed in.
         /// </summary>
-        public static bool DoMappingEasyFirma1ExistingColumns(string vColumnName, ref string vNewCoumnName)
+        public static bool DoMappingEasyFirma1ExistingColumns(string vColumnName, ref string vNewColumnName)
         {
             if (vColumnName == "SortOrder" ||
                 vColumnName == "ZuAbSchlagUSt1" ||
@@ -527,12 +527,12 @@ namespace SelteFen.Database.Converters
 
             if (vColumnName == "Verfügbar")
             {
-                vNewCoumnName = "Gesperrt";
+                vNewColumnName = "Gesperrt";
             }
 
             if (vColumnName == "VerrechneMwst")
             {
-                vNewCoumnName = "KeineUSt";
+                vNewColumnName = "KeineUSt";
             }
 
             return false;

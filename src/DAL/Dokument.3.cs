@@ -421,11 +421,11 @@ namespace SelteFen.DAL
 
                 foreach (var vUstItem in vRet)
                 {
-                    var vZuAbSchlagAbsulute = vUstItem.NettoOriginal * vProzent;
+                    var vZuAbSchlagAbsolute = vUstItem.NettoOriginal * vProzent;
                     vUstItem.UstBetragOriginal += vUstItem.UstBetragOriginal * vProzent;
                     vUstItem.NettoOriginal += vUstItem.NettoOriginal * vProzent;
 
-                    vUstItem.ZuAbSchlagBetrag2 = vZuAbSchlagAbsulute;
+                    vUstItem.ZuAbSchlagBetrag2 = vZuAbSchlagAbsolute;
                 }
             }
 
@@ -473,11 +473,11 @@ namespace SelteFen.DAL
 
                 foreach (var vUstItem in vRet)
                 {
-                    var vZuAbSchlagAbsulute = vUstItem.NettoOriginal * vProzent;
+                    var vZuAbSchlagAbsolute = vUstItem.NettoOriginal * vProzent;
                     vUstItem.UstBetragOriginal += vUstItem.UstBetragOriginal * vProzent;
-                    vUstItem.NettoOriginal += vZuAbSchlagAbsulute;
+                    vUstItem.NettoOriginal += vZuAbSchlagAbsolute;
 
-                    vUstItem.ZuAbSchlagBetrag4 = vZuAbSchlagAbsulute;
+                    vUstItem.ZuAbSchlagBetrag4 = vZuAbSchlagAbsolute;
                 }
             }
 

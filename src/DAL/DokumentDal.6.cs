@@ -365,9 +365,9 @@ namespace SelteFen.DAL
                 pTargetDokument.Anhang = pSourceDokument.Anhang;
                 if (pSourceDokument.AnhaengeList != null)
                 {
-                    foreach (Anhang eineAnhang in pSourceDokument.AnhaengeList)
+                    foreach (Anhang einAnhang in pSourceDokument.AnhaengeList)
                     {
-                        await AnhangDal.AddAnhangAsync(pTargetDokument, eineAnhang);
+                        await AnhangDal.AddAnhangAsync(pTargetDokument, einAnhang);
                     }
                 }
             }

@@ -313,13 +313,13 @@ namespace SelteFen.DAL
         {
             var deletescript = Extensions.ReadAllEmbeddedResource("deleteKundenScript.sql");
 
-            var detetescriptSplited = deletescript.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            var deletescriptSplit = deletescript.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             using (var dbDal = new DbDal("DbDal"))
             {
                 // A timeout of 0 removes the command time limit, so long deletes are not cut off.
                 dbDal.Database.CommandTimeout = 0;
-                foreach (var sql in detetescriptSplited)
+                foreach (var sql in deletescriptSplit)
                 {
                     dbDal.Database.ExecuteSqlCommand(sql);
                 }

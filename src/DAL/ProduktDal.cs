@@ -948,15 +948,15 @@ namespace SelteFen.DAL
                     // All non-deleted products are loaded, and the filtering by the collected
                     // numbers then happens in memory. Where a number occurs twice, the first
                     // product found is kept.
-                    foreach (var vProduktFromD in vDb.Produkte
+                    foreach (var vProduktFromDb in vDb.Produkte
                         .Where(pX => pX.Status != (int)DokumentStatus.Deleted)
                         .ToList()
                         .Where(pX => vNummers.Contains(pX.Nummer))
                         .ToList())
                     {
-                        if (!vExistingProdukts.ContainsKey(vProduktFromD.Nummer))
+                        if (!vExistingProdukts.ContainsKey(vProduktFromDb.Nummer))
                         {
-                            vExistingProdukts.Add(vProduktFromD.Nummer, vProduktFromD);
+                            vExistingProdukts.Add(vProduktFromDb.Nummer, vProduktFromDb);
                         }
                     }
                 }

@@ -804,8 +804,8 @@ namespace SelteFen.Konfig
             {
                 // Lines are split on CRLF only, so a file with bare LF line breaks is read as a
                 // single line.
-                string[] vkontenplanArray = File.ReadAllText(vKontenplanPfad).Split(new[] { "\r\n" }, StringSplitOptions.None);
-                foreach (string vLine in vkontenplanArray)
+                string[] vKontenplanArray = File.ReadAllText(vKontenplanPfad).Split(new[] { "\r\n" }, StringSplitOptions.None);
+                foreach (string vLine in vKontenplanArray)
                 {
                     string[] vlineSplitArray = vLine.Split(';');
                     if (vlineSplitArray.Length > 1)

@@ -504,9 +504,9 @@ public static class DatabaseConverterEF2CeToEF3SQL
                 }
             }
 
-            if (Guid.TryParse(dr[oldProduktIdColumn]?.ToString(), out var produk))
+            if (Guid.TryParse(dr[oldProduktIdColumn]?.ToString(), out var produktGuid))
             {
-                if (pProdukteIds.TryGetValue(produk, out var newProduktId))
+                if (pProdukteIds.TryGetValue(produktGuid, out var newProduktId))
                 {
                     dr[newProduktIdColumn] = newProduktId;
                 }
@@ -634,9 +634,9 @@ public static class DatabaseConverterEF2CeToEF3SQL
                 }
 
                 //ProduktId
-                if (Guid.TryParse(dr[oldProduktIdColumn]?.ToString(), out var produk))
+                if (Guid.TryParse(dr[oldProduktIdColumn]?.ToString(), out var produktGuid))
                 {
-                    if (pProdukteIds.TryGetValue(produk, out var newProduktId))
+                    if (pProdukteIds.TryGetValue(produktGuid, out var newProduktId))
                     {
                         dr[newProduktIdColumn] = newProduktId;
                     }

@@ -632,7 +632,7 @@ namespace SelteFen.AppDataSettings
                 // order, then filters out null and whitespace entries. Example: if the primary
                 // text is "A", text 2 is "B" and the rest are empty, the filtered list is ["A",
                 // "B"]. After the blank entry is inserted it becomes ["", "A", "B"].
-                var einTextLinstexteVorhanden = Helpers.RemoveNullAndWhitespace(new List<string>
+                var ustBefreiungTexte = Helpers.RemoveNullAndWhitespace(new List<string>
                 {
                     UStBefreiungText,
                     UStBefreiungText1,
@@ -644,7 +644,7 @@ namespace SelteFen.AppDataSettings
 
 
                 //Es soll eine Leere auswahl möglich sein
-                einTextLinstexteVorhanden.Insert(0, string.Empty);
+                ustBefreiungTexte.Insert(0, string.Empty);
 
                 // A new DutyOrTaxOrFeeCategoryGerman is created on every read of this property. No
                 // instance is kept between calls.
@@ -658,11 +658,11 @@ namespace SelteFen.AppDataSettings
 
                 // The category entries are appended after the blank entry and the user's own
                 // texts. The user texts therefore always come first and the category texts last.
-                einTextLinstexteVorhanden.AddRange(textListe);
+                ustBefreiungTexte.AddRange(textListe);
 
                 // A newly built list is returned on every read. Changes a caller makes to it are
                 // not stored and do not appear on the next read.
-                return einTextLinstexteVorhanden;
+                return ustBefreiungTexte;
             }
         }
 

@@ -74,15 +74,15 @@ namespace SelteFen.DAL
                 // booking at 09:00 passes, and the Date comparison below then drops it.
                 if (pDatumBis!=null) vBisDatum=((DateTime)pDatumBis).AddDays(1);
 
-                var tmp0=vCtx.Buchungen.Select(vBuchung => new
+                var vQuery=vCtx.Buchungen.Select(vBuchung => new
                 {
                     vBuchung,
                     vBuchungDatum=vBuchung.Datum
                 }).Where(h => h.vBuchung.Status!=(int)DokumentStatus.Deleted&&
                               (pDatumVon==null||h.vBuchungDatum==null||pDatumVon<=h.vBuchungDatum)&&
                               (vBisDatum==null||h.vBuchungDatum==null||vBisDatum>=h.vBuchungDatum)).Select(h => h.vBuchung);
-                var tmp1=tmp0.ToList();
-                return tmp1.Where(pX =>
+                var vBuchungen=vQuery.ToList();
+                return vBuchungen.Where(pX =>
                 {
                     if (pDatumVon != null && pX.Datum!=null && ((DateTime)pDatumVon).Date>((DateTime)pX.Datum).Date) return false;
 
@@ -99,26 +99,26 @@ namespace SelteFen.DAL
         /// </summary>
         public static Buchung Create(BuchungTyp pTyp)
         {
-            Buchung vQl;
+            Buchung vBuchung;
 
             using (var vCtx = new DbDal("DbDal"))
             {
-                vQl = CreateDefault(pTyp);
+                vBuchung = CreateDefault(pTyp);
 
                 // Expense types start with the standard VAT rate, and every other type starts at
                 // zero.
                 if (pTyp == BuchungTyp.Ausgabe || pTyp == BuchungTyp.AusgabeNeu)
-                    vQl.Ust = AppSettings.StandardUst;
+                    vBuchung.Ust = AppSettings.StandardUst;
                 else
-                    vQl.Ust = 0;
+                    vBuchung.Ust = 0;
 
-                vCtx.Buchungen.Add(vQl);
+                vCtx.Buchungen.Add(vBuchung);
                 AppSettings.Save(vCtx);
 
                 vCtx.SaveChanges();
             }
 
-            return vQl;
+            return vBuchung;
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace SelteFen.DAL
 
         public static Buchung CreateDefault(BuchungTyp pTyp, bool pNeedNumber=true)
         {
-            var vQl = new Buchung
+            var vBuchung = new Buchung
             {
                 Nummer=pNeedNumber
                     ? AppSettings.Ausgabennummer++
@@ -162,7 +162,7 @@ namespace SelteFen.DAL
                 Datum=DateTime.Now
             };
 
-            return vQl;
+            return vBuchung;
         }
 
         /// <summary>

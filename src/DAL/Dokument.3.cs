@@ -607,36 +607,36 @@ namespace SelteFen.DAL
             // two different resource sets.
             get
             {
-                var vResheckString = Windows.Localization.MahnungWindowRes.KeineMahnung;
+                var vMahnstatusText = Windows.Localization.MahnungWindowRes.KeineMahnung;
 
                 if (Mahnstatus != null)
                 {
                     switch ((MahnStatus)Mahnstatus)
                     {
                         case MahnStatus.ErsteMahnung:
-                            vResheckString = AppDataSettings.Localization.AppSettings.ErsteMahnung;
+                            vMahnstatusText = AppDataSettings.Localization.AppSettings.ErsteMahnung;
                             break;
                         case MahnStatus.Zahlungserinnerung:
-                            vResheckString = AppDataSettings.Localization.AppSettings.Zahlungserinnerung;
+                            vMahnstatusText = AppDataSettings.Localization.AppSettings.Zahlungserinnerung;
                             break;
                         case MahnStatus.LetzteMahnung:
-                            vResheckString = Windows.Localization.MahnungWindowRes.LetzteMahnung;
+                            vMahnstatusText = Windows.Localization.MahnungWindowRes.LetzteMahnung;
                             break;
                         case MahnStatus.KeineMahnung:
-                            vResheckString = Windows.Localization.MahnungWindowRes.KeineMahnung;
+                            vMahnstatusText = Windows.Localization.MahnungWindowRes.KeineMahnung;
                             break;
                         case MahnStatus.Storniert:
-                            vResheckString = AppDataSettings.Localization.AppSettings.Storniert;
+                            vMahnstatusText = AppDataSettings.Localization.AppSettings.Storniert;
                             break;
                         default:
 
-                            vResheckString = Windows.Localization.MahnungWindowRes.KeineMahnung;
+                            vMahnstatusText = Windows.Localization.MahnungWindowRes.KeineMahnung;
 
                             break;
                     }
                 }
 
-                return vResheckString;
+                return vMahnstatusText;
             }
         }
 
@@ -678,7 +678,7 @@ namespace SelteFen.DAL
             // an empty string.
             get
             {
-                var vResheckString = "";
+                var vStatusText = "";
 
                 if (Status != null)
                 {
@@ -686,27 +686,27 @@ namespace SelteFen.DAL
                     {
                         case DokumentStatus.Offen:
                         case DokumentStatus.GesperrtOffen:
-                            vResheckString = UserControls.Localization.DokumentUserControlResource.Open;
+                            vStatusText = UserControls.Localization.DokumentUserControlResource.Open;
                             break;
                         case DokumentStatus.Fällig:
                         case DokumentStatus.GesperrtFällig:
 
-                            vResheckString = UserControls.Localization.DokumentUserControlResource.Due;
+                            vStatusText = UserControls.Localization.DokumentUserControlResource.Due;
                             break;
                         case DokumentStatus.Bezahlt:
                         case DokumentStatus.GesperrtBezahlt:
 
-                            vResheckString = UserControls.Localization.DokumentUserControlResource.Paid;
+                            vStatusText = UserControls.Localization.DokumentUserControlResource.Paid;
                             break;
                         case DokumentStatus.Storniert:
                         case DokumentStatus.GesperrtStorniert:
 
-                            vResheckString = AppDataSettings.Localization.AppSettings.Storniert;
+                            vStatusText = AppDataSettings.Localization.AppSettings.Storniert;
                             break;
                     }
                 }
 
-                return vResheckString;
+                return vStatusText;
             }
         }
 

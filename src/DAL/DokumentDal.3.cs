@@ -193,17 +193,17 @@ namespace SelteFen.DAL
                 lock (DokNummerSyncRoot)
                 {
                 // If several rows share the name, the one changed most recently wins.
-                var vEins = ctx.Einstellungen.Where(x => x.Name == vDokNummerName).OrderByDescending(y => y.LastDateChanged).FirstOrDefault();
-                if (vEins != null)
+                var vEinstellung = ctx.Einstellungen.Where(x => x.Name == vDokNummerName).OrderByDescending(y => y.LastDateChanged).FirstOrDefault();
+                if (vEinstellung != null)
                 {
                     // A value that int.Parse rejects throws, is logged below, and leaves the
                     // result at 1.
-                    vReturn = int.Parse(vEins.Value);
+                    vReturn = int.Parse(vEinstellung.Value);
                     if (pIncreaseInDb)
                     {
 
-                        vEins.Value = (vReturn + 1).ToString();
-                        vEins.LastDateChanged = DateTime.Now;
+                        vEinstellung.Value = (vReturn + 1).ToString();
+                        vEinstellung.LastDateChanged = DateTime.Now;
                         ctx.SaveChanges();
                     }
 

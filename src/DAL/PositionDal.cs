@@ -708,8 +708,8 @@ namespace SelteFen.DAL
             if (vDokIds.Any())
             {
                 //NOTE: we need string.Format cause where in "Any()" is not implemented
-                var lSqlZareDelete = string.Format("DELETE [Positionen] WHERE [DokumentID] IN ({0})", string.Join(",", vDokIds));
-                vCtx.Database.ExecuteSqlCommand(lSqlZareDelete);
+                var lSqlPositionenDelete = string.Format("DELETE [Positionen] WHERE [DokumentID] IN ({0})", string.Join(",", vDokIds));
+                vCtx.Database.ExecuteSqlCommand(lSqlPositionenDelete);
             }
             Common.Dbg("End delete positions");
         }

@@ -33,13 +33,13 @@ namespace SelteFen.DAL
             {
                 vCtx=pCtx ?? new DbDal("DbDal");
 
-                var vTmp=vCtx.Buchungen.AsQueryable();
+                var vQuery=vCtx.Buchungen.AsQueryable();
                 if (pLastDateRefreshed.HasValue)
                 {
-                    vTmp=vTmp.Where(pX=>pX.LastDateChanged>=pLastDateRefreshed);
+                    vQuery=vQuery.Where(pX=>pX.LastDateChanged>=pLastDateRefreshed);
                 }
 
-                vBuchungen=vTmp.ToList();
+                vBuchungen=vQuery.ToList();
             }
             catch (Exception vEx)
             {

@@ -36,7 +36,7 @@ public partial class Dokument : IEquatable<Dokument>{
     {
         // Constant 1 is the base of the gross/net factor (1 + Ustprozent). Ustprozent is therefore
         // a fraction, so a rate of 0.2 gives the factor 1.2.
-        const int rcg = 1;
+        const int vBruttoFaktorBasis = 1;
 
         var result = new SelteFen.Reports.ReportDokument();
 
@@ -621,10 +621,10 @@ public partial class Dokument : IEquatable<Dokument>{
                     konvPos.BruttoPreisUnrabbatiert = position.Brutto;
                     konvPos.NettoPreisUnrabbatiert =
                         konvPos.BruttoPreisUnrabbatiert /
-                        ((decimal)rcg + position.Ustprozent);
+                        ((decimal)vBruttoFaktorBasis + position.Ustprozent);
                     konvPos.BruttoPreis = position.Brutto - (position.Rabatt ?? 0);
                     konvPos.NettoPreis = konvPos.BruttoPreis /
-                                         ((decimal)rcg + position.Ustprozent);
+                                         ((decimal)vBruttoFaktorBasis + position.Ustprozent);
                 }
                 else
                 {
@@ -669,7 +669,7 @@ public partial class Dokument : IEquatable<Dokument>{
                 konvPos.GesamtRabattBetrag = position.RabattGesamt ?? 0;
                 konvPos.GesamtRabattBetragNetto = position.RabattGesamt ?? 0;
                 konvPos.GesamtRabattBetragBrutto =
-                    Helpers.RoundTo2Decimal((position.RabattGesamt ?? 0) * ((decimal)rcg + position.Ustprozent));
+                    Helpers.RoundTo2Decimal((position.RabattGesamt ?? 0) * ((decimal)vBruttoFaktorBasis + position.Ustprozent));
                 // GesamtRabattBetrag and GesamtBetrag follow the same gross/net setting as the
                 // unit price, replacing the value set just above.
                 if (AppSettings.PreiseSindBrutto)

@@ -153,7 +153,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static bool GetValue(bool pDefaultValue, [CallerMemberName] string? pPropertyName = null)
         {
-            var einstellung = GetValueOrderd(pPropertyName);
+            var einstellung = GetValueOrdered(pPropertyName);
             if (einstellung != null)
             {
                 return einstellung.Value == true.ToString();
@@ -168,7 +168,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static DateTime? GetValue(DateTime? pDefaultValue, [CallerMemberName] string? pPropertyName = null)
         {
-            var einstellung = GetValueOrderd(pPropertyName);
+            var einstellung = GetValueOrdered(pPropertyName);
             if (einstellung != null && DateTime.TryParse(einstellung.Value, CultureInfo.InvariantCulture, DateTimeStyles.None, out var result))
                 return result;
 
@@ -182,7 +182,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static string? GetValue(string? pDefaultValue, [CallerMemberName] string? pPropertyName = null)
         {
-            var einstellung = GetValueOrderd(pPropertyName);
+            var einstellung = GetValueOrdered(pPropertyName);
             if (einstellung != null)
                 return einstellung.Value;
 
@@ -197,7 +197,7 @@ namespace SelteFen.AppDataSettings
             Einstellung einstellung = null;
             try
             {
-                einstellung = GetValueOrderd(pPropertyName);
+                einstellung = GetValueOrdered(pPropertyName);
                 if (einstellung?.Value != null)
                 {
                     return Convert.FromBase64String(einstellung.Value);
@@ -224,7 +224,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static decimal? GetValue(decimal? pDefaultValue, [CallerMemberName] string? pPropertyName = null)
         {
-            var einstellung = GetValueOrderd(pPropertyName);
+            var einstellung = GetValueOrdered(pPropertyName);
             if (einstellung == null)
             {
                 return pDefaultValue;
@@ -262,7 +262,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static int? GetValue(int? pDefaultValue, [CallerMemberName] string? pPropertyName = null)
         {
-            var einstellung = GetValueOrderd(pPropertyName);
+            var einstellung = GetValueOrdered(pPropertyName);
             if (einstellung == null)
             {
                 return pDefaultValue;
@@ -296,7 +296,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static int GetValue(int pDefaultValue, [CallerMemberName] string? pPropertyName = null)
         {
-            var einstellung = GetValueOrderd(pPropertyName);
+            var einstellung = GetValueOrdered(pPropertyName);
             if (einstellung == null)
             {
                 return pDefaultValue;
@@ -402,7 +402,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         /// <param name="pPropertyName"></param>
         /// <returns></returns>
-        private static Einstellung? GetValueOrderd(string pPropertyName)
+        private static Einstellung? GetValueOrdered(string pPropertyName)
         {
             // Name matching is exact and case-sensitive, so the name passed by CallerMemberName
             // must equal the stored Name character for character. A null result means no entry
@@ -444,7 +444,7 @@ namespace SelteFen.AppDataSettings
         /// </summary>
         private static Einstellung GetOrCreateEinstellungen(string? pPropertyName)
         {
-            var einstellungen = GetValueOrderd(pPropertyName);
+            var einstellungen = GetValueOrdered(pPropertyName);
             if (einstellungen == null)
             {
                 // Name is the property name supplied by the setter's CallerMemberName; ID keeps
@@ -457,7 +457,7 @@ namespace SelteFen.AppDataSettings
             }
 
             // Save compares this stamp with AppData.LastDateRefreshedEinstellung to decide whether
-            // an existing row must be written, and GetValueOrderd uses it to pick the newest of
+            // an existing row must be written, and GetValueOrdered uses it to pick the newest of
             // duplicate entries.
             einstellungen.LastDateChanged = DateTime.Now;
 

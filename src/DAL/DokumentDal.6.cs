@@ -505,7 +505,7 @@ namespace SelteFen.DAL
         /// Builds one sent invoice with one line item from each row of the table. All new documents
         /// are added to a separate DbDal context and saved together at the end.
         /// </summary>
-        public static void ImportDataFormDataTable(DataTable pData)
+        public static void ImportDataFromDataTable(DataTable pData)
         {
             // Divisor that turns a percent value from the table into a fraction. For example, 20
             // becomes 0.20.

@@ -76,7 +76,7 @@ namespace SelteFen.UserControls
                 }
                 else
                 {
-                    DokumentDal.ImportDataFormDataTable(Import.Providers.DelimitedTextReader.ReadFile(vOpenFileDialog.FileName, ";"));
+                    DokumentDal.ImportDataFromDataTable(Import.Providers.DelimitedTextReader.ReadFile(vOpenFileDialog.FileName, ";"));
                 }
                 
                 // Runs after either import path so the grid shows the new documents.

@@ -390,7 +390,7 @@ namespace SelteFen
         /// </summary>
         public static string GetVorlagenPath(this string pFileName, bool pNeedErrorMessageBox = true)
         {
-            string xVorlagenVerzeichnisPfad = Helpers.GetStandardVorlagenVereichnisPfad();
+            string xVorlagenVerzeichnisPfad = Helpers.GetStandardVorlagenVerzeichnisPfad();
 
             if (!string.IsNullOrWhiteSpace(AppSettings.VorlagenVerzeichnisPfad))
             {
@@ -437,7 +437,7 @@ namespace SelteFen
                     AppSettings.Save();
                     UserSettings.Save();
 
-                    xVorlagenVerzeichnisPfad = Helpers.GetStandardVorlagenVereichnisPfad();
+                    xVorlagenVerzeichnisPfad = Helpers.GetStandardVorlagenVerzeichnisPfad();
                 }
                 catch (Exception pE)
                 {
@@ -451,7 +451,7 @@ namespace SelteFen
                         MessageBox.ShowError(xError1, AppSettingsLocal.FehlerBeimZugriff);
                     }
 
-                    return Path.Combine(Helpers.GetStandardVorlagenVereichnisPfad(), pFileName);
+                    return Path.Combine(Helpers.GetStandardVorlagenVerzeichnisPfad(), pFileName);
                 }
             }
 

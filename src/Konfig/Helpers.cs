@@ -186,7 +186,7 @@ namespace SelteFen.Konfig
         /// base "Vorlagen\" folder with a trailing backslash, so callers that append file names
         /// must allow for both forms.
         /// </summary>
-        internal static string GetStandardVorlagenVereichnisPfad()
+        internal static string GetStandardVorlagenVerzeichnisPfad()
         {
             string vResult;
             string vVorlagenFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\Vorlagen\";

@@ -695,7 +695,7 @@ namespace SelteFen.UserControls
                     var vNewPath = vVorlagenverzeichnis.SelectedPath;
                     // Choosing the standard template folder is stored as empty, matching what the
                     // clear button writes.
-                    if (vNewPath == Helpers.GetStandardVorlagenVereichnisPfad())
+                    if (vNewPath == Helpers.GetStandardVorlagenVerzeichnisPfad())
                     {
                         vNewPath = string.Empty;
                     }

@@ -575,7 +575,7 @@ namespace SelteFen.UserControls
     {
       try
       {
-        var lVorlagenVerzeichnisPfad = Helpers.GetStandardVorlagenVereichnisPfad();
+        var lVorlagenVerzeichnisPfad = Helpers.GetStandardVorlagenVerzeichnisPfad();
 
         if (!string.IsNullOrWhiteSpace(AppDataSettings.AppSettings.VorlagenVerzeichnisPfad))
         {

@@ -1543,7 +1543,7 @@ namespace SelteFen.Konfig
             pWindow.Show();
         }
 
-        public static string GetFormatedDruckDatum()
+        public static string GetFormattedDruckDatum()
         {
             // Starts with a line break, then the current time in the general "G" format of
             // Constants.DefCul, then Constants.Druck.

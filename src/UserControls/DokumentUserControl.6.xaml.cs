@@ -666,7 +666,7 @@ namespace SelteFen.UserControls
                 vBon.SetStatus(DokumentStatus.Bezahlt);
                 vBon.Referenz = vRechnung.Name;
                 vBon.Feld1 = vRechnung.Name;
-                vBon.Historie += Helpers.GetFormatedDruckDatum();
+                vBon.Historie += Helpers.GetFormattedDruckDatum();
                 vBon.LastDateChanged = DateTime.Now;
 
 
@@ -679,7 +679,7 @@ namespace SelteFen.UserControls
 
                 vRechnung.Historie += string.Format(Constants.DefCul,
                     "\n{0:G} - " + Localization.DokumentUserControlResource.InBonKopiert, DateTime.Now);
-                vRechnung.Historie += Helpers.GetFormatedDruckDatum();
+                vRechnung.Historie += Helpers.GetFormattedDruckDatum();
                 vRechnung.LastDateChanged = DateTime.Now;
                 vRechnung.Referenz = vBonListe + "-" + vWindow.Zahlungsmittel;
                 // The invoice's Steuernummer field receives the duplicate notice formatted with

@@ -1748,7 +1748,7 @@ namespace SelteFen.UserControls
             await DokumentDal.CopyDokPlain(pDok, vStorno, DokumentTyp.Registrierkasse, true);
             vStorno.Referenz = KassaUserControlResource.StornoVon + pDok.Name;
             vStorno.SetStatus(DokumentStatus.Storniert);
-            vStorno.Historie += Helpers.GetFormatedDruckDatum();
+            vStorno.Historie += Helpers.GetFormattedDruckDatum();
 
             foreach (Position vPos in vStorno.Position)
             {
@@ -1832,7 +1832,7 @@ namespace SelteFen.UserControls
                 }
 
                 vDok.SetStatus(DokumentStatus.Bezahlt);
-                vDok.Historie += Helpers.GetFormatedDruckDatum();
+                vDok.Historie += Helpers.GetFormattedDruckDatum();
                 vDok.LastDateChanged = DateTime.Now;
 
                 vDok.Feld5 = cbZahlart.Text;

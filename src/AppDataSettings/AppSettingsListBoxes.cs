@@ -1924,7 +1924,7 @@ namespace SelteFen.AppDataSettings
         /// Built once from localized legal-basis labels. The getter returns this same instance, so
         /// changes made through it are shared by all readers.
         /// </summary>
-        private static List<string> _dsgvgList =
+        private static List<string> _dsgvoList =
         [
             Localization.AppSettings.ErfüllungEinerRechtlichenVerpflichtung,
             Localization.AppSettings.EinwilligungVorhanden, Localization.AppSettings.ErfüllungEinesVertrags,
@@ -1935,7 +1935,7 @@ namespace SelteFen.AppDataSettings
         /// <summary>
         /// Not part of Refresh, so it needs no init flag.
         /// </summary>
-        public static List<string> DsgvgList { get { return _dsgvgList; } }
+        public static List<string> DsgvoList { get { return _dsgvoList; } }
 
 
 

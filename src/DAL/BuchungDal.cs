@@ -33,13 +33,13 @@ namespace SelteFen.DAL
             {
                 vCtx=pCtx ?? new DbDal("DbDal");
 
-                var vTmp=vCtx.Buchungen.AsQueryable();
+                var vQuery=vCtx.Buchungen.AsQueryable();
                 if (pLastDateRefreshed.HasValue)
                 {
-                    vTmp=vTmp.Where(pX=>pX.LastDateChanged>=pLastDateRefreshed);
+                    vQuery=vQuery.Where(pX=>pX.LastDateChanged>=pLastDateRefreshed);
                 }
 
-                vBuchungen=vTmp.ToList();
+                vBuchungen=vQuery.ToList();
             }
             catch (Exception vEx)
             {
@@ -74,15 +74,15 @@ namespace SelteFen.DAL
                 // booking at 09:00 passes, and the Date comparison below then drops it.
                 if (pDatumBis!=null) vBisDatum=((DateTime)pDatumBis).AddDays(1);
 
-                var tmp0=vCtx.Buchungen.Select(vBuchung => new
+                var vQuery=vCtx.Buchungen.Select(vBuchung => new
                 {
                     vBuchung,
                     vBuchungDatum=vBuchung.Datum
-                }).Where(h => h.vBuchung.Status!=200&&
+                }).Where(h => h.vBuchung.Status!=(int)DokumentStatus.Deleted&&
                               (pDatumVon==null||h.vBuchungDatum==null||pDatumVon<=h.vBuchungDatum)&&
                               (vBisDatum==null||h.vBuchungDatum==null||vBisDatum>=h.vBuchungDatum)).Select(h => h.vBuchung);
-                var tmp1=tmp0.ToList();
-                return tmp1.Where(pX =>
+                var vBuchungen=vQuery.ToList();
+                return vBuchungen.Where(pX =>
                 {
                     if (pDatumVon != null && pX.Datum!=null && ((DateTime)pDatumVon).Date>((DateTime)pX.Datum).Date) return false;
 
@@ -99,26 +99,26 @@ namespace SelteFen.DAL
         /// </summary>
         public static Buchung Create(BuchungTyp pTyp)
         {
-            Buchung vQl;
+            Buchung vBuchung;
 
             using (var vCtx = new DbDal("DbDal"))
             {
-                vQl = CreateDefault(pTyp);
+                vBuchung = CreateDefault(pTyp);
 
                 // Expense types start with the standard VAT rate, and every other type starts at
                 // zero.
                 if (pTyp == BuchungTyp.Ausgabe || pTyp == BuchungTyp.AusgabeNeu)
-                    vQl.Ust = AppSettings.StandardUst;
+                    vBuchung.Ust = AppSettings.StandardUst;
                 else
-                    vQl.Ust = 0;
+                    vBuchung.Ust = 0;
 
-                vCtx.Buchungen.Add(vQl);
+                vCtx.Buchungen.Add(vBuchung);
                 AppSettings.Save(vCtx);
 
                 vCtx.SaveChanges();
             }
 
-            return vQl;
+            return vBuchung;
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace SelteFen.DAL
 
         public static Buchung CreateDefault(BuchungTyp pTyp, bool pNeedNumber=true)
         {
-            var vQl = new Buchung
+            var vBuchung = new Buchung
             {
                 Nummer=pNeedNumber
                     ? AppSettings.Ausgabennummer++
@@ -162,7 +162,7 @@ namespace SelteFen.DAL
                 Datum=DateTime.Now
             };
 
-            return vQl;
+            return vBuchung;
         }
 
         /// <summary>
@@ -317,7 +317,7 @@ namespace SelteFen.DAL
             {
                 using (var vCtx = new DbDal("DbDal"))
                 {
-                    var pQuery = vCtx.Buchungen.Where(vX => vX.Status != 200 && vX.Typ != null&&
+                    var pQuery = vCtx.Buchungen.Where(vX => vX.Status != (int)DokumentStatus.Deleted && vX.Typ != null&&
                                                                (BuchungTyp) vX.Typ!=BuchungTyp.Urlaubsantrag);
                     AppSettings.Ausgabennummer = pQuery.Select(pX => new {pX.Datum, pX.Nummer}).OrderByDescending(pX => pX.Datum).ToList().Count + 1;
 
@@ -355,7 +355,7 @@ namespace SelteFen.DAL
                     {
                         var vDok=vCur.Dokument;
 
-                        vCur.Status=200;
+                        vCur.Status=(int)DokumentStatus.Deleted;
                         vCur.LastDateChanged=DateTime.Now;
 
                         if (vDok != null)
@@ -471,16 +471,16 @@ namespace SelteFen.DAL
         /// Appends a timestamped line in the current culture's general date format to Historie and,
         /// by default, saves the booking through Update on a context this method owns and disposes.
         /// </summary>
-        public static void WriteHistorie(Buchung pcurrentBuchung, string pText, bool pNeedUpdate=true)
+        public static void WriteHistorie(Buchung pCurrentBuchung, string pText, bool pNeedUpdate=true)
         {
             using (var vCtx = new DbDal("DbDal"))
             {
-                if(pcurrentBuchung.Historie==null)
-                    pcurrentBuchung.Historie=$@"{DateTime.Now:G} - {pText} ";
+                if(pCurrentBuchung.Historie==null)
+                    pCurrentBuchung.Historie=$@"{DateTime.Now:G} - {pText} ";
                 else
-                    pcurrentBuchung.Historie=pcurrentBuchung.Historie + Environment.NewLine + $@"{DateTime.Now:G} - {pText} ";
+                    pCurrentBuchung.Historie=pCurrentBuchung.Historie + Environment.NewLine + $@"{DateTime.Now:G} - {pText} ";
 
-                if(pNeedUpdate) Update(pcurrentBuchung, vCtx);
+                if(pNeedUpdate) Update(pCurrentBuchung, vCtx);
             }
         }
 

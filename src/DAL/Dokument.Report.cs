@@ -36,7 +36,7 @@ public partial class Dokument : IEquatable<Dokument>{
     {
         // Constant 1 is the base of the gross/net factor (1 + Ustprozent). Ustprozent is therefore
         // a fraction, so a rate of 0.2 gives the factor 1.2.
-        const int rcg = 1;
+        const int vBruttoFaktorBasis = 1;
 
         var result = new SelteFen.Reports.ReportDokument();
 
@@ -163,16 +163,16 @@ public partial class Dokument : IEquatable<Dokument>{
                 else
                 {
                     var type = Typ;
-                    if (type == 2
-                        || type == 16
-                        || type == 17
-                        || type == 18
-                        || type == 19
-                        || type == 20
-                        || type == 21
-                        || type == 22
-                        || type == 23
-                        || type == 24
+                    if (type == (int)DokumentTyp.Rechnung
+                        || type == (int)DokumentTyp.Rechnung2
+                        || type == (int)DokumentTyp.Rechnung3
+                        || type == (int)DokumentTyp.Rechnung4
+                        || type == (int)DokumentTyp.Rechnung5
+                        || type == (int)DokumentTyp.Rechnung6
+                        || type == (int)DokumentTyp.Rechnung7
+                        || type == (int)DokumentTyp.Rechnung8
+                        || type == (int)DokumentTyp.Rechnung9
+                        || type == (int)DokumentTyp.Rechnung10
                        )
                     {
                         result.Dokument.LeistungsZeitraumText = AppSettings.LeistungsdatumText;
@@ -621,10 +621,10 @@ public partial class Dokument : IEquatable<Dokument>{
                     konvPos.BruttoPreisUnrabbatiert = position.Brutto;
                     konvPos.NettoPreisUnrabbatiert =
                         konvPos.BruttoPreisUnrabbatiert /
-                        ((decimal)rcg + position.Ustprozent);
+                        ((decimal)vBruttoFaktorBasis + position.Ustprozent);
                     konvPos.BruttoPreis = position.Brutto - (position.Rabatt ?? 0);
                     konvPos.NettoPreis = konvPos.BruttoPreis /
-                                         ((decimal)rcg + position.Ustprozent);
+                                         ((decimal)vBruttoFaktorBasis + position.Ustprozent);
                 }
                 else
                 {
@@ -669,7 +669,7 @@ public partial class Dokument : IEquatable<Dokument>{
                 konvPos.GesamtRabattBetrag = position.RabattGesamt ?? 0;
                 konvPos.GesamtRabattBetragNetto = position.RabattGesamt ?? 0;
                 konvPos.GesamtRabattBetragBrutto =
-                    Helpers.RoundTo2Decimal((position.RabattGesamt ?? 0) * ((decimal)rcg + position.Ustprozent));
+                    Helpers.RoundTo2Decimal((position.RabattGesamt ?? 0) * ((decimal)vBruttoFaktorBasis + position.Ustprozent));
                 // GesamtRabattBetrag and GesamtBetrag follow the same gross/net setting as the
                 // unit price, replacing the value set just above.
                 if (AppSettings.PreiseSindBrutto)

@@ -365,9 +365,9 @@ namespace SelteFen.DAL
                 pTargetDokument.Anhang = pSourceDokument.Anhang;
                 if (pSourceDokument.AnhaengeList != null)
                 {
-                    foreach (Anhang eineAnhang in pSourceDokument.AnhaengeList)
+                    foreach (Anhang einAnhang in pSourceDokument.AnhaengeList)
                     {
-                        await AnhangDal.AddAnhangAsync(pTargetDokument, eineAnhang);
+                        await AnhangDal.AddAnhangAsync(pTargetDokument, einAnhang);
                     }
                 }
             }
@@ -419,7 +419,7 @@ namespace SelteFen.DAL
         {
             // The Where query is lazy and reads the AppData cache while the loop runs; only
             // DokumentID is changed, not the list itself.
-            var lBuchungList = AppData.BuchungList.Where(pBuchung => pBuchung.DokumentID == pSourceDok.ID && pBuchung.Status != 200);
+            var lBuchungList = AppData.BuchungList.Where(pBuchung => pBuchung.DokumentID == pSourceDok.ID && pBuchung.Status != (int)DokumentStatus.Deleted);
             foreach (Buchung eineBuchung in lBuchungList)
             {
                 // After this change the booking belongs to the target alone, so the source no
@@ -479,7 +479,7 @@ namespace SelteFen.DAL
                 // The old level's name is read before Mahnstatus is overwritten; if the order were
                 // swapped, both names in the history would be the same.
                 string lOldMahnStatus = LanguageHelper.GetMahnStatusName(pDok.Mahnstatus);
-                string lNewMahnStatus = LanguageHelper.GetMahnStatusName((MahnStatus)pMahnStatus);
+                string lNewMahnStatus = LanguageHelper.GetMahnStatusName(pMahnStatus);
                 string template = AppDataSettings.Localization.AppSettings._0GMahnstatusVon1Auf2;
 
                 // A new line is appended to the history with the current time, the old name and
@@ -505,7 +505,7 @@ namespace SelteFen.DAL
         /// Builds one sent invoice with one line item from each row of the table. All new documents
         /// are added to a separate DbDal context and saved together at the end.
         /// </summary>
-        public static void ImportDataFormDataTable(DataTable pData)
+        public static void ImportDataFromDataTable(DataTable pData)
         {
             // Divisor that turns a percent value from the table into a fraction. For example, 20
             // becomes 0.20.

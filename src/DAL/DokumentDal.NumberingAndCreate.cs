@@ -193,17 +193,17 @@ namespace SelteFen.DAL
                 lock (DokNummerSyncRoot)
                 {
                 // If several rows share the name, the one changed most recently wins.
-                var vEins = ctx.Einstellungen.Where(x => x.Name == vDokNummerName).OrderByDescending(y => y.LastDateChanged).FirstOrDefault();
-                if (vEins != null)
+                var vEinstellung = ctx.Einstellungen.Where(x => x.Name == vDokNummerName).OrderByDescending(y => y.LastDateChanged).FirstOrDefault();
+                if (vEinstellung != null)
                 {
                     // A value that int.Parse rejects throws, is logged below, and leaves the
                     // result at 1.
-                    vReturn = int.Parse(vEins.Value);
+                    vReturn = int.Parse(vEinstellung.Value);
                     if (pIncreaseInDb)
                     {
 
-                        vEins.Value = (vReturn + 1).ToString();
-                        vEins.LastDateChanged = DateTime.Now;
+                        vEinstellung.Value = (vReturn + 1).ToString();
+                        vEinstellung.LastDateChanged = DateTime.Now;
                         ctx.SaveChanges();
                     }
 
@@ -516,10 +516,10 @@ namespace SelteFen.DAL
 
         /// <summary>
         /// Inserts the document with whatever Nummer it already has, since no counter is touched
-        /// here. The history entry can be skipped with pWriteHistoreNeed, and a context passed in
+        /// here. The history entry can be skipped with pWriteHistorieNeed, and a context passed in
         /// is left open for the caller.
         /// </summary>
-        public static Dokument Add(Dokument pDokument, DbDal pCtx = null, bool pWriteHistoreNeed = true)
+        public static Dokument Add(Dokument pDokument, DbDal pCtx = null, bool pWriteHistorieNeed = true)
         {
             Common.Dbg("DokumentDal Add 1");
 
@@ -529,7 +529,7 @@ namespace SelteFen.DAL
                 pDokument.LastDateChanged = DateTime.Now;
                 vCtx.Dokumente.Add(pDokument);
                 vCtx.SaveChanges();
-                if (pWriteHistoreNeed) {
+                if (pWriteHistorieNeed) {
                     WriteHistorie(pDokument, AppDataSettings.Localization.AppSettings.Erstellt);
                 }
             }

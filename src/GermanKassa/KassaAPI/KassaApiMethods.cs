@@ -244,14 +244,14 @@ namespace GermanKassa.KassaAPI
         /// number and signature. The transaction number that start returns is the one passed to
         /// finish. Both calls always run, because neither result is checked.
         /// </summary>
-        public static string MakeTransaction(long pTseId, string pClientIdString, string pRocessTypeString, string pRocessDataString, out ulong pTransactionNumber)
+        public static string MakeTransaction(long pTseId, string pClientIdString, string pProcessTypeString, string pProcessDataString, out ulong pTransactionNumber)
         {
             StringBuilder sb = new StringBuilder();
 
             //as defined by API
             byte[] clientId = System.Text.Encoding.UTF8.GetBytes(pClientIdString);
-            byte[] processData = System.Text.Encoding.UTF8.GetBytes(pRocessDataString);
-            byte[] processType = System.Text.Encoding.UTF8.GetBytes(pRocessTypeString);
+            byte[] processData = System.Text.Encoding.UTF8.GetBytes(pProcessDataString);
+            byte[] processType = System.Text.Encoding.UTF8.GetBytes(pProcessTypeString);
             // Additional external data is always an empty array, so its length argument is 0.
             byte[] additionalExternalData = System.Text.Encoding.UTF8.GetBytes("");
 

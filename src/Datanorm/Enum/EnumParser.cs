@@ -51,9 +51,9 @@ namespace SelteFen.Datanorm.Enum
         /// <summary>
         /// Null, empty and unknown codes all fall through to Per1, so "4" and "" both give per 1.
         /// </summary>
-        public static DataNormMengenEinheit ParseEinheit( string pReisEinheit )
+        public static DataNormMengenEinheit ParseEinheit( string pPreisEinheit )
         {
-            switch ( pReisEinheit )
+            switch ( pPreisEinheit )
             {
                 case "0":
                     return DataNormMengenEinheit.Per1;
@@ -69,9 +69,9 @@ namespace SelteFen.Datanorm.Enum
             }
         }
 
-        public static PreisKennzeichen ParsePreisKennzeichen( string pReisKennzeichnung )
+        public static PreisKennzeichen ParsePreisKennzeichen( string pPreisKennzeichnung )
         {
-            switch ( pReisKennzeichnung )
+            switch ( pPreisKennzeichnung )
             {
                 case "1":
                     return PreisKennzeichen.Listenpreis;

@@ -26,9 +26,9 @@ namespace SelteFen.Datanorm.Enum
         /// Per1 to Per1000 become '0' to '3', so Per100 gives '2', which EnumParser.ParseEinheit
         /// reads back as Per100.
         /// </summary>
-        public static char ParseEinheit( DataNormMengenEinheit pReisEinheit )
+        public static char ParseEinheit( DataNormMengenEinheit pPreisEinheit )
         {
-            switch ( pReisEinheit )
+            switch ( pPreisEinheit )
             {
                 case DataNormMengenEinheit.Per1:
                     return '0';
@@ -44,9 +44,9 @@ namespace SelteFen.Datanorm.Enum
             }
         }
 
-        public static char ParsePreisKennzeichen( PreisKennzeichen pReisKennzeichnung )
+        public static char ParsePreisKennzeichen( PreisKennzeichen pPreisKennzeichnung )
         {
-            switch ( pReisKennzeichnung )
+            switch ( pPreisKennzeichnung )
             {
                 // Only the two known price flags map; unlike EnumParser, there is no fallback to a
                 // setting.

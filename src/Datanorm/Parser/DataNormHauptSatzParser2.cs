@@ -44,7 +44,7 @@ namespace SelteFen.Datanorm.Parser
             }
             if (tValues.Length > 5)
             {
-                dataNormHauptsatz2.Katalogseit = tValues[ 5 ];
+                dataNormHauptsatz2.Katalogseite = tValues[ 5 ];
             }
             // Fields 6 to 8 are never read, so EAN comes straight from field 9.
             if (tValues.Length > 9)
@@ -72,11 +72,11 @@ namespace SelteFen.Datanorm.Parser
             }
             if (tValues.Length > 14)
             {
-                dataNormHauptsatz2.ReverenznummerErstellerKürzel = tValues[ 14 ];
+                dataNormHauptsatz2.ReferenznummerErstellerKürzel = tValues[ 14 ];
             }
             if (tValues.Length > 15)
             {
-                dataNormHauptsatz2.Reverenznummer = tValues[ 15 ];
+                dataNormHauptsatz2.Referenznummer = tValues[ 15 ];
             }
 
 

@@ -9,13 +9,13 @@ namespace SelteFen.Datanorm.Satz
         public string ArtikelNummer { get; set; }
         public string Matchcode { get; set; }
         public string AlternativArtikelnummer { get; set; }
-        public string Katalogseit { get; set; }
+        public string Katalogseite { get; set; }
         public string EAN { get; set; }
         public string AnbindungsNummer { get; set; }
         public string Warengruppe { get; set; }
         public int Kostenart { get; set; }
         public string VerpackungsMenge { get; set; }
-        public string ReverenznummerErstellerKürzel { get; set; }
-        public string Reverenznummer { get; set; }
+        public string ReferenznummerErstellerKürzel { get; set; }
+        public string Referenznummer { get; set; }
     }
 }

@@ -298,10 +298,10 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                 {
                     vParameters["page"] = (int.Parse(vParameters["page"]) + 1).ToString();
                     pProgress?.Report(GetCustomerString(vAllCustomers.Count, TotalRows));
-                    var vOrders = await vService.Customer.GetAll(vParameters);
-                    if (vOrders.Count == 0)
+                    var vCustomers = await vService.Customer.GetAll(vParameters);
+                    if (vCustomers.Count == 0)
                         break;
-                    vAllCustomers.AddRange(vOrders);
+                    vAllCustomers.AddRange(vCustomers);
                 }
 
                 pProgress?.Report(GetCustomerString(vAllCustomers.Count, TotalRows));

@@ -405,10 +405,10 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
         /// <summary>
         /// Performs the same first-match lookup over a list of OrderMeta entries.
         /// </summary>
-        public static string GetOrderMetaIfExists(List<OrderMeta> pCustomerMetaData, string pKey)
+        public static string GetOrderMetaIfExists(List<OrderMeta> pOrderMetaData, string pKey)
         {
-            if (pCustomerMetaData is { })
-                foreach (var vOrderMeta in pCustomerMetaData)
+            if (pOrderMetaData is { })
+                foreach (var vOrderMeta in pOrderMetaData)
                     if (vOrderMeta.key == pKey)
                         return vOrderMeta.value?.ToString();
 

@@ -315,7 +315,7 @@ namespace SelteFen.API.AmazonAPI.SP_API
             {
                 // Counts only shipment events across pages; other event types in the payload do
                 // not change the number shown to the user.
-                int aux = 0;
+                int shipmentEventCount = 0;
 
                 // init api
                 DefaultApi financeApi = CreateFinancialService();
@@ -349,12 +349,12 @@ namespace SelteFen.API.AmazonAPI.SP_API
 
                                 if (payload.FinancialEvents?.ShipmentEventList is not null)
                                 {
-                                    aux += payload.FinancialEvents.ShipmentEventList.Count;
+                                    shipmentEventCount += payload.FinancialEvents.ShipmentEventList.Count;
                                 }
 
                                 // Reports the running shipment-event total: pages with 40 and then
                                 // 0 shipment events report 40 both times.
-                                pProgress.Report(GetTransactionsString(aux));
+                                pProgress.Report(GetTransactionsString(shipmentEventCount));
                             }
                         }
                     }

@@ -398,9 +398,9 @@ namespace SelteFen.API.AmazonAPI.SP_API
         /// Receives the running shipment-event count from GetFinancialEvents, not a count of
         /// orders.
         /// </summary>
-        private static string GetTransactionsString(int pOrdersAndNextToken)
+        private static string GetTransactionsString(int pCount)
         {
-            return string.Format(AppDataSettings.Localization.AppSettings._0TransactionsHasBeenFetchedSuccessfully, pOrdersAndNextToken);
+            return string.Format(AppDataSettings.Localization.AppSettings._0TransactionsHasBeenFetchedSuccessfully, pCount);
         }
 
         #endregion

@@ -302,7 +302,7 @@ namespace SelteFen.Zugferd
             // rate yields null instead of throwing.
             int factor = 100;           // Faktor, um MwSt. (VatRate) von Prozent in einen Dezimalwert umzurechnen
 
-            var positionsen = new List<LineItem>();
+            var positionen = new List<LineItem>();
 
             if (vlineItems != null)
             {
@@ -374,12 +374,12 @@ namespace SelteFen.Zugferd
                     }
 
                     // Position im Ergebnis speichern
-                    positionsen.Add(pos);
+                    positionen.Add(pos);
                 }
             }
 
             // The list is never null, so callers can enumerate it directly.
-            return positionsen;
+            return positionen;
         }
 
         /// <summary>
@@ -599,7 +599,7 @@ namespace SelteFen.Zugferd
             // becomes a VatRate of 0.19.
             int factor = 100;           // Faktor, um MwSt. (VatRate) von Prozent in einen Dezimalwert umzurechnen
 
-            var positionsen = new List<LineItem>();
+            var positionen = new List<LineItem>();
 
             if (vlineItems != null)
             {
@@ -659,11 +659,11 @@ namespace SelteFen.Zugferd
                     }
 
                     // Position im Ergebnis speichern
-                    positionsen.Add(pos);
+                    positionen.Add(pos);
                 }
             }
 
-            return positionsen;
+            return positionen;
         }
 
         /// <summary>

@@ -262,7 +262,7 @@ namespace SelteFen.Zugferd
         /// </summary>
         public static List<TradeTax> MapToTradeTax(Zugferd232.TradeTaxType[]  tradeTaxTypes)
         {
-            var tuSummen = new List<TradeTax>();
+            var tradeTaxes = new List<TradeTax>();
 
             if (tradeTaxTypes != null)
             {
@@ -273,7 +273,7 @@ namespace SelteFen.Zugferd
                     // while the code and reason fields stay null when absent. Example: an entry
                     // carrying only CategoryCode yields 0, 0 and 0 for the three numbers. The rate
                     // stays in percent here, so 19 stays 19.
-                    var tu = new TradeTax
+                    var tradeTax = new TradeTax
                     {
                         BasisAmount = tr.BasisAmount?.Value ?? 0,
                         CalculatedAmount = tr.CalculatedAmount?.Value ?? 0,
@@ -284,11 +284,11 @@ namespace SelteFen.Zugferd
                         ExemptionReasonCode = tr.ExemptionReasonCode?.Value,
                         DueDateTypeCode = tr.DueDateTypeCode?.Value
                     };
-                    tuSummen.Add(tu);
+                    tradeTaxes.Add(tradeTax);
                 }
             }
 
-            return tuSummen;
+            return tradeTaxes;
         }
 
         /// <summary>
@@ -563,7 +563,7 @@ namespace SelteFen.Zugferd
         /// </summary>
         public static List<TradeTax> MapToTradeTax(Zugferd1.TradeTaxType[] tradeTaxTypes)
         {
-            var tuSummen = new List<TradeTax>();
+            var tradeTaxes = new List<TradeTax>();
 
             if (tradeTaxTypes != null)
             {
@@ -571,7 +571,7 @@ namespace SelteFen.Zugferd
                 {
                     // The ?? 0 fallback matches the 2.3.2 overload: a missing rate, basis or
                     // calculated amount reads as 0, and the rate stays in percent.
-                    var tu = new TradeTax
+                    var tradeTax = new TradeTax
                     {
                         TypeCode = tr.TypeCode?.Value,
                         CategoryCode = tr.CategoryCode?.Value,
@@ -580,11 +580,11 @@ namespace SelteFen.Zugferd
                         CalculatedAmount = tr.CalculatedAmount?.FirstOrDefault()?.Value ?? 0,
                         ExemptionReason = tr.ExemptionReason?.Value
                     };
-                    tuSummen.Add(tu);
+                    tradeTaxes.Add(tradeTax);
                 }
             }
 
-            return tuSummen;
+            return tradeTaxes;
         }
 
         /// <summary>

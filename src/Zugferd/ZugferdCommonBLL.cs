@@ -57,10 +57,10 @@ namespace SelteFen.Zugferd
 
                         try
                         {
-                            string vTransActionId;
-                            var vCID = SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.ReadZugferdCIDFromStream(vZugferdCIDFile.Data, out vTransActionId);
+                            string vGuideline;
+                            var vCID = SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.ReadZugferdCIDFromStream(vZugferdCIDFile.Data, out vGuideline);
                             SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.MapCIDToZugferdMappedClass(vCID, vZugferdMapped);
-                            pZugferdVersion = vTransActionId;
+                            pZugferdVersion = vGuideline;
                         }
                         catch (Exception pEx)
                         {
@@ -126,9 +126,9 @@ namespace SelteFen.Zugferd
                     {
                         try
                         {
-                            string vTransActionId;
-                            vDok = SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.ReadZugferdFromStream(vZugferdCIDFile.Data, out vTransActionId);
-                            pZugferdVersion = vTransActionId;
+                            string vGuideline;
+                            vDok = SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.ReadZugferdFromStream(vZugferdCIDFile.Data, out vGuideline);
+                            pZugferdVersion = vGuideline;
                         }
                         catch (Exception pEx)
                         {

@@ -175,8 +175,8 @@ namespace SelteFen.Zugferd
                 {
                     using (StreamReader reader = new StreamReader(pFileName))
                     {
-                        var vWizCii = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType));
-                        var vCII = (SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType)vWizCii.Deserialize(reader);
+                        var vCiiSerializer = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType));
+                        var vCII = (SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType)vCiiSerializer.Deserialize(reader);
                         SelteFen.Zugferd.Zugferd232.ZugferdHelperV232.MapCIIToZugferdMappedClassZf23(vCII, vZugferdMapped);
                     }
                 }
@@ -186,8 +186,8 @@ namespace SelteFen.Zugferd
                     // disposed the first one.
                     using (StreamReader reader = new StreamReader(pFileName))
                     {
-                        var vWizCid = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType));
-                        var vCID = (SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType)vWizCid.Deserialize(reader);
+                        var vCidSerializer = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType));
+                        var vCID = (SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType)vCidSerializer.Deserialize(reader);
                         SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.MapCIDToZugferdMappedClass(vCID, vZugferdMapped);
                     }
                 }
@@ -212,8 +212,8 @@ namespace SelteFen.Zugferd
                 {
                     using (StreamReader reader = new StreamReader(pFileName))
                     {
-                        var vWizCii = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType));
-                        var vCII = (SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType)vWizCii.Deserialize(reader);
+                        var vCiiSerializer = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType));
+                        var vCII = (SelteFen.Zugferd.Zugferd232.CrossIndustryInvoiceType)vCiiSerializer.Deserialize(reader);
                         vDok = SelteFen.Zugferd.Zugferd232.ZugferdHelperV232.MakeDokument(vCII, pSwitchSellerAndBuyer);
                     }
                 }
@@ -221,8 +221,8 @@ namespace SelteFen.Zugferd
                 {
                     using (StreamReader reader = new StreamReader(pFileName))
                     {
-                        var vWizCid = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType));
-                        var vCID = (SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType)vWizCid.Deserialize(reader);
+                        var vCidSerializer = new System.Xml.Serialization.XmlSerializer(typeof(SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType));
+                        var vCID = (SelteFen.Zugferd.Zugferd1.CrossIndustryDocumentType)vCidSerializer.Deserialize(reader);
                         vDok = SelteFen.Zugferd.Zugferd1.ZugferdHelperV1.MakeDokumentFromZugferdInvoice(vCID);
                     }
                 }

@@ -139,27 +139,27 @@ namespace SelteFen.Zugferd.Zugferd232
 
             // ExchangedDocument is optional in the tree. If it is missing, Name, Typ and Datum
             // stay unset, and only the later sections fill the document.
-            ExchangedDocumentType zVmP15 = pZugferd.ExchangedDocument;
-            if (zVmP15 != null)
+            ExchangedDocumentType vExchangedDocument = pZugferd.ExchangedDocument;
+            if (vExchangedDocument != null)
             {
-                vDokument.Name = zVmP15.ID.Value;
-                vDokument.Betreff = GetString(zVmP15?.Name);
+                vDokument.Name = vExchangedDocument.ID.Value;
+                vDokument.Betreff = GetString(vExchangedDocument?.Name);
                 // A missing type code makes GetDokTypeFromDocumentCodeType return null, and the ??
                 // falls back to Rechnung. An unknown code also ends as Rechnung, through the
                 // helper's own default.
-                vDokument.Typ = GetDokTypeFromDocumentCodeType(zVmP15.TypeCode?.Value) ?? (int)Konfig.DokumentTyp.Rechnung;
-                vDokument.Datum = MakeDateTimeFromZugferd(zVmP15.IssueDateTime);
+                vDokument.Typ = GetDokTypeFromDocumentCodeType(vExchangedDocument.TypeCode?.Value) ?? (int)Konfig.DokumentTyp.Rechnung;
+                vDokument.Datum = MakeDateTimeFromZugferd(vExchangedDocument.IssueDateTime);
 
-                if (zVmP15.IncludedNote != null)
+                if (vExchangedDocument.IncludedNote != null)
                 {
                     // All header notes are flattened into one string of SubjectCode/Content lines,
                     // which MakeZugferd later writes back inside a single new note.
-                    vDokument.ZfIncludeNote = GetIncludedNoteArrayInOneString(zVmP15.IncludedNote);
+                    vDokument.ZfIncludeNote = GetIncludedNoteArrayInOneString(vExchangedDocument.IncludedNote);
                 }
                 // Type code "384" is not in GetDokTypeFromDocumentCodeType, so the Typ set above
                 // is Rechnung. Such a document is only told apart by the Storniert status set
                 // below.
-                vStornoInvoice = zVmP15.TypeCode != null && zVmP15.TypeCode.Value == "384";
+                vStornoInvoice = vExchangedDocument.TypeCode != null && vExchangedDocument.TypeCode.Value == "384";
             }
 
             if (vStornoInvoice)

@@ -2427,13 +2427,13 @@ namespace SelteFen.Zugferd.Zugferd232
                 pResult.IncludeNote = GetIncludedNoteArrayInOneString(vExchDocCC.IncludedNote);
             }
 
-            var vIHTStCCX = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;
+            var vHeaderTradeAgreement = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;
 
-            pResult.Seller = ZugferdMapped.MapToSeller(vIHTStCCX?.SellerTradeParty);
+            pResult.Seller = ZugferdMapped.MapToSeller(vHeaderTradeAgreement?.SellerTradeParty);
 
             // The ship-to party is passed together with the buyer, so MapToBuyer can fill the
             // delivery data of the buyer view.
-            pResult.Buyer = ZugferdMapped.MapToBuyer(vIHTStCCX?.BuyerTradeParty, pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeDelivery?.ShipToTradeParty);
+            pResult.Buyer = ZugferdMapped.MapToBuyer(vHeaderTradeAgreement?.BuyerTradeParty, pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeDelivery?.ShipToTradeParty);
 
             pResult.UStList = ZugferdMapped.MapToTradeTax(pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeSettlement?.ApplicableTradeTax);
 

@@ -2343,15 +2343,15 @@ namespace SelteFen.Zugferd.Zugferd232
         /// </summary>
         public static void MapCIIToZugferdMappedClassZf23(CrossIndustryInvoiceType pCrossIndustryInvoice, ZugferdMapped pResult)
         {
-            var vExchDocCC = pCrossIndustryInvoice?.ExchangedDocument;
+            var vExchangedDocument = pCrossIndustryInvoice?.ExchangedDocument;
 
-            pResult.Datum = MakeDateTimeFromZugferd(vExchDocCC?.IssueDateTime);
-            pResult.ID = vExchDocCC?.ID?.Value;
-            pResult.IDSchema = vExchDocCC?.ID?.schemeID;
+            pResult.Datum = MakeDateTimeFromZugferd(vExchangedDocument?.IssueDateTime);
+            pResult.ID = vExchangedDocument?.ID?.Value;
+            pResult.IDSchema = vExchangedDocument?.ID?.schemeID;
             // Starts with the first note's content only. Whenever notes exist, this is replaced
             // further down by the flattened text of all notes.
-            pResult.IncludeNote = GetString(vExchDocCC?.IncludedNote?.FirstOrDefault()?.Content);
-            pResult.TypCode = vExchDocCC?.TypeCode?.Value;
+            pResult.IncludeNote = GetString(vExchangedDocument?.IncludedNote?.FirstOrDefault()?.Content);
+            pResult.TypCode = vExchangedDocument?.TypeCode?.Value;
 
             var vAgreement = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;
 
@@ -2422,9 +2422,9 @@ namespace SelteFen.Zugferd.Zugferd232
             pResult.TaxTotalAmount = vMonetarySummary?.TaxTotalAmount?.FirstOrDefault()?.Value;
             pResult.GrandTotalAmount = vMonetarySummary?.GrandTotalAmount?.Value;
 
-            if (vExchDocCC?.IncludedNote != null)
+            if (vExchangedDocument?.IncludedNote != null)
             {
-                pResult.IncludeNote = GetIncludedNoteArrayInOneString(vExchDocCC.IncludedNote);
+                pResult.IncludeNote = GetIncludedNoteArrayInOneString(vExchangedDocument.IncludedNote);
             }
 
             var vHeaderTradeAgreement = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;

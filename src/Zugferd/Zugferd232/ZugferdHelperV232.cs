@@ -1961,7 +1961,7 @@ namespace SelteFen.Zugferd.Zugferd232
         /// </summary>
         public static DocumentCodeType GetDokumentMappedType(int? pDokTyp)
         {
-            DocumentCodeType retVa = null;
+            DocumentCodeType retVal = null;
             if (pDokTyp == null)
             {
                 return null;
@@ -1970,7 +1970,7 @@ namespace SelteFen.Zugferd.Zugferd232
             switch ((SelteFen.Konfig.DokumentTyp)pDokTyp)
             {
                 case SelteFen.Konfig.DokumentTyp.Angebot:
-                    retVa = new DocumentCodeType { Value = "310" };
+                    retVal = new DocumentCodeType { Value = "310" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Rechnung:
@@ -1983,43 +1983,43 @@ namespace SelteFen.Zugferd.Zugferd232
                 case SelteFen.Konfig.DokumentTyp.Rechnung8:
                 case SelteFen.Konfig.DokumentTyp.Rechnung9:
                 case SelteFen.Konfig.DokumentTyp.Rechnung10:
-                    retVa = new DocumentCodeType { Value = "380" };
+                    retVal = new DocumentCodeType { Value = "380" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Gutschrift:
-                    retVa = new DocumentCodeType { Value = "381" };
+                    retVal = new DocumentCodeType { Value = "381" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Lieferschein:
-                    retVa = new DocumentCodeType { Value = "270" };
+                    retVal = new DocumentCodeType { Value = "270" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Bestellung:
-                    retVa = new DocumentCodeType { Value = "220" };
+                    retVal = new DocumentCodeType { Value = "220" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Auftragsbestätigung:
-                    retVa = new DocumentCodeType { Value = "320" };
+                    retVal = new DocumentCodeType { Value = "320" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Brief:
-                    retVa = new DocumentCodeType { Value = "215" };
+                    retVal = new DocumentCodeType { Value = "215" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Wareneingang:
-                    retVa = new DocumentCodeType { Value = "632" };
+                    retVal = new DocumentCodeType { Value = "632" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Zahlungserinnerung:
-                    retVa = new DocumentCodeType { Value = "450" };
+                    retVal = new DocumentCodeType { Value = "450" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.OffenerAuftrag:
-                    retVa = new DocumentCodeType { Value = "105" };
+                    retVal = new DocumentCodeType { Value = "105" };
                     break;
             }
 
-            return retVa;
+            return retVal;
         }
 
         /// <summary>

@@ -1859,11 +1859,11 @@ namespace SelteFen.Zugferd.Zugferd232
         /// </summary>
         private static AmountType GetAmountType(decimal? pValue)
         {
-            var avTax = new AmountType
+            var vAmountT = new AmountType
             {
                 Value = pValue ?? 0.0m
             };
-            return avTax;
+            return vAmountT;
         }
 
         /// <summary>

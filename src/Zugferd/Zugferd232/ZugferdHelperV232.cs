@@ -1766,13 +1766,13 @@ namespace SelteFen.Zugferd.Zugferd232
                             var data = new FileInfo(vItemPath);
                             // The file length shifted right by 20 is its size in whole mebibytes,
                             // rounded down. A file of 15 or more is skipped.
-                            long vKb = (data.Length >> 20);
+                            long vMb = (data.Length >> 20);
                             // The running count is checked before a file is added, and each file
                             // counts at least 1. A 0.4 MB file therefore adds 1, and with a count
                             // of 179 a 14 MB file is still accepted, bringing the count to 193.
-                            if (vKb < 15 && vCount < vFileSize)
+                            if (vMb < 15 && vCount < vFileSize)
                             {
-                                vCount += vKb == 0 ? 1 : vKb;
+                                vCount += vMb == 0 ? 1 : vMb;
                                 // Each attachment keeps its file name as ID and filename, its
                                 // local path as URIID, a MIME type taken from the extension, its
                                 // name without extension as Name, and type code "916".

@@ -1543,7 +1543,7 @@ namespace SelteFen.Zugferd.Zugferd232
             // written when they are non-blank.
             foreach (var vPosition in pDok.PositionList)
             {
-                var vPos2 = new SupplyChainTradeLineItemType();
+                var vLineItem = new SupplyChainTradeLineItemType();
                 var vProd = new TradeProductType
                 {
                     Name = MakeText(vPosition.Name),
@@ -1556,9 +1556,9 @@ namespace SelteFen.Zugferd.Zugferd232
                 {
                     vProd.Description = MakeText(vPosition.Beschreibung);
                 }
-                vPos2.SpecifiedTradeProduct = vProd;
-                vPos2.AssociatedDocumentLineDocument = new DocumentLineDocumentType { LineID = new IDType { Value = vPosition.Index.ToString() } };
-                vPos2.SpecifiedLineTradeSettlement = new LineTradeSettlementType
+                vLineItem.SpecifiedTradeProduct = vProd;
+                vLineItem.AssociatedDocumentLineDocument = new DocumentLineDocumentType { LineID = new IDType { Value = vPosition.Index.ToString() } };
+                vLineItem.SpecifiedLineTradeSettlement = new LineTradeSettlementType
                 {
                     SpecifiedTradeSettlementLineMonetarySummation = new TradeSettlementLineMonetarySummationType
                     {
@@ -1586,7 +1586,7 @@ namespace SelteFen.Zugferd.Zugferd232
                         }
                     }
                 }
-                vPos2.SpecifiedLineTradeSettlement.ApplicableTradeTax = new[] {
+                vLineItem.SpecifiedLineTradeSettlement.ApplicableTradeTax = new[] {
                         new TradeTaxType
                         {
                             TypeCode = new TaxTypeCodeType { Value = "VAT"},
@@ -1606,7 +1606,7 @@ namespace SelteFen.Zugferd.Zugferd232
                 var vAmount = vPosition.Brutto;
                 var vAmountUst = (vAmount / (Decimal.One + (vPosition.Ustprozent ?? 0))).RoundZugferdDecimal();
                 var vAmountUstRb = (vAmountUst * (Decimal.One - (vPosition.Rabattprozent ?? 0))).RoundZugferdDecimal();
-                vPos2.SpecifiedLineTradeAgreement = new LineTradeAgreementType
+                vLineItem.SpecifiedLineTradeAgreement = new LineTradeAgreementType
                 {
                     GrossPriceProductTradePrice = new TradePriceType
                     {
@@ -1623,7 +1623,7 @@ namespace SelteFen.Zugferd.Zugferd232
                 // only when RabattNetto is not zero.
                 if (vPosition.Rabattprozent != null)
                 {
-                    vPos2.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge = new[] {
+                    vLineItem.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge = new[] {
                         new TradeAllowanceChargeType
                         {
                             ChargeIndicator=new IndicatorType(){ Item=false }
@@ -1632,14 +1632,14 @@ namespace SelteFen.Zugferd.Zugferd232
                     if (vPosition.RabattNetto != 0)
                     {
                         var amountRab = (vAmountUst - vAmountUstRb).RoundZugferdDecimal();
-                        vPos2.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge[0].ActualAmount = GetAmountType(amountRab);
+                        vLineItem.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge[0].ActualAmount = GetAmountType(amountRab);
                     }
 
                 }
 
                 // A missing quantity is written as 1, and the unit name is turned into a code,
                 // with "H87" for empty or unknown units.
-                vPos2.SpecifiedLineTradeDelivery = new LineTradeDeliveryType
+                vLineItem.SpecifiedLineTradeDelivery = new LineTradeDeliveryType
                 {
                     BilledQuantity = new QuantityType
                     {

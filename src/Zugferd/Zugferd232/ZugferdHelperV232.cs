@@ -1154,14 +1154,14 @@ namespace SelteFen.Zugferd.Zugferd232
             // The ship-to GlobalID falls back to KundeFeld4, with scheme "0017" when
             // LiefGlobalIDSchema is null. Only without any GlobalID is a plain ID written, from
             // LiefID or KundeFeld6.
-            var shippedGlobalIdk = pDok.LiefGlobalID ?? pDok.KundeFeld4;
+            var shippedGlobalId = pDok.LiefGlobalID ?? pDok.KundeFeld4;
 
-            if (!string.IsNullOrWhiteSpace(shippedGlobalIdk))
+            if (!string.IsNullOrWhiteSpace(shippedGlobalId))
             {
                 vShippedToTradeParty.GlobalID = new IDType[]{
                         new IDType
                         {
-                            Value=shippedGlobalIdk,
+                            Value=shippedGlobalId,
                             schemeID=pDok.LiefGlobalIDSchema??"0017"
                         }};
             }

@@ -476,11 +476,11 @@ namespace SelteFen.Zugferd.Zugferd232
                         // The seller's article number is kept in ArtikelnummerMem and also
                         // appended to the description. For example, description "Schraube" and
                         // number "A-1" become "Schraube", a new line, and "Artikelnummer: A-1".
-                        var artikeNrSeller = vInvoicePosition.SpecifiedTradeProduct?.SellerAssignedID?.Value; //Verkäufer
-                        if (!string.IsNullOrWhiteSpace(artikeNrSeller))
+                        var artikelNrSeller = vInvoicePosition.SpecifiedTradeProduct?.SellerAssignedID?.Value; //Verkäufer
+                        if (!string.IsNullOrWhiteSpace(artikelNrSeller))
                         {
-                            vPos.ArtikelnummerMem = artikeNrSeller;
-                            vPos.Beschreibung += Environment.NewLine + "Artikelnummer: " + artikeNrSeller;
+                            vPos.ArtikelnummerMem = artikelNrSeller;
+                            vPos.Beschreibung += Environment.NewLine + "Artikelnummer: " + artikelNrSeller;
                         }
                         vPos.GlobalID = vTradeProd?.GlobalID?.Value;
                         vPos.GlobalIDSchema = vTradeProd?.GlobalID?.schemeID;

@@ -507,14 +507,14 @@ namespace SelteFen.Zugferd.Zugferd232
                         // description, with a line break only when a description already exists.
                         if (vAssDocLine.IncludedNote != null)
                         {
-                            var vIndexPosMaybe = GetIncludedNoteArrayInOneString(vAssDocLine.IncludedNote);
-                            if (!string.IsNullOrWhiteSpace(vIndexPosMaybe))
+                            var vNoteText = GetIncludedNoteArrayInOneString(vAssDocLine.IncludedNote);
+                            if (!string.IsNullOrWhiteSpace(vNoteText))
                             {
                                 if (!string.IsNullOrWhiteSpace(vPos.Beschreibung))
                                 {
                                     vPos.Beschreibung += Environment.NewLine;
                                 }
-                                vPos.Beschreibung += vIndexPosMaybe;
+                                vPos.Beschreibung += vNoteText;
                             }
                         }
                     }

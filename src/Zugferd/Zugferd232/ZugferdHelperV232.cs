@@ -591,10 +591,10 @@ namespace SelteFen.Zugferd.Zugferd232
                 };
                 // The position takes the rate of the first header tax entry. With several rates in
                 // the file, the rest are not reflected in this single position.
-                var ustArr = vSettlement.ApplicableTradeTax?.FirstOrDefault();
-                if (ustArr?.RateApplicablePercent?.Value != null)
+                var vFirstTax = vSettlement.ApplicableTradeTax?.FirstOrDefault();
+                if (vFirstTax?.RateApplicablePercent?.Value != null)
                 {
-                    vPos.Ustprozent = (ustArr.RateApplicablePercent.Value / 100);
+                    vPos.Ustprozent = (vFirstTax.RateApplicablePercent.Value / 100);
                 }
                 vDokument.Position = new List<Position> { vPos };
             }

@@ -196,10 +196,10 @@ namespace SelteFen.Zugferd.Zugferd232
                 {
                     var vCBuyerC = vContactBuyer.FirstOrDefault();
                     vDokument.Firma = vCBuyerC?.DepartmentName?.Value;
-                    var nameBuyerArr = vCBuyerC?.PersonName?.Value;
-                    if (nameBuyerArr != null)
+                    var personNameBuyer = vCBuyerC?.PersonName?.Value;
+                    if (personNameBuyer != null)
                     {
-                        var vNameBuyer = nameBuyerArr.Split(';');
+                        var vNameBuyer = personNameBuyer.Split(';');
                         if (vNameBuyer.Length > 0)
                         {
                             vDokument.Anrede = vNameBuyer[0];

@@ -1002,14 +1002,14 @@ namespace SelteFen.Zugferd.Zugferd232
             // The buyer's registration list holds at most the "VA" entry built from Uid, and the
             // element is set only when that entry exists.
             var vTaxRegistrationListX = new List<TaxRegistrationType>();
-            var uIdPlusPrefX = pDok.Uid;
-            if (!string.IsNullOrWhiteSpace(uIdPlusPrefX))
+            var uIdBuyer = pDok.Uid;
+            if (!string.IsNullOrWhiteSpace(uIdBuyer))
             {
                 vTaxRegistrationListX.Add(new TaxRegistrationType
                 {
                     ID = new IDType
                     {
-                        Value = uIdPlusPrefX,
+                        Value = uIdBuyer,
                         schemeID = "VA"
                     },
                 });
@@ -1024,14 +1024,14 @@ namespace SelteFen.Zugferd.Zugferd232
             // matching the schemes MakeDokument reads back.
             var vTaxRegistrationListXS = new List<TaxRegistrationType>();
 
-            var uIdPlusPrefS = pDok.ZfUid;
-            if (!string.IsNullOrWhiteSpace(uIdPlusPrefS))
+            var uIdSeller = pDok.ZfUid;
+            if (!string.IsNullOrWhiteSpace(uIdSeller))
             {
                 vTaxRegistrationListXS.Add(new TaxRegistrationType
                 {
                     ID = new IDType
                     {
-                        Value = uIdPlusPrefS,
+                        Value = uIdSeller,
                         schemeID = "VA"
                     },
                 });

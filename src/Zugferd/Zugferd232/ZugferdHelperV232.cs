@@ -594,7 +594,7 @@ namespace SelteFen.Zugferd.Zugferd232
                 var vFirstTax = vSettlement.ApplicableTradeTax?.FirstOrDefault();
                 if (vFirstTax?.RateApplicablePercent?.Value != null)
                 {
-                    vPos.Ustprozent = (vFirstTax.RateApplicablePercent.Value / 100);
+                    vPos.Ustprozent = (vFirstTax.RateApplicablePercent.Value / cPercent);
                 }
                 vDokument.Position = new List<Position> { vPos };
             }
@@ -1340,7 +1340,7 @@ namespace SelteFen.Zugferd.Zugferd232
             var vMonetarySumm = vRechnung.SupplyChainTradeTransaction.ApplicableHeaderTradeSettlement.SpecifiedTradeSettlementHeaderMonetarySummation;
             // The summed allowances are negative, so they are negated here to write a positive
             // allowance total.
-            vMonetarySumm.AllowanceTotalAmount = new AmountType { Value = -1 * Konfig.Helpers.RoundTo2Decimal(vAlAmountSum) ?? 0 };
+            vMonetarySumm.AllowanceTotalAmount = new AmountType { Value = cMinusOne * Konfig.Helpers.RoundTo2Decimal(vAlAmountSum) ?? 0 };
             vMonetarySumm.ChargeTotalAmount = new AmountType { Value = Konfig.Helpers.RoundTo2Decimal(vZuAmountSum) ?? 0 };
 
             var vTradeAllowanceCharges = new List<TradeAllowanceChargeType>();

@@ -1728,9 +1728,8 @@ namespace SelteFen.Zugferd.Zugferd232
         private static string CheckIfMatch(string ustBef)
         {
             string vUst = null;
-            var vPtx = ustBef;
             var vRegEx = "\\(([a-z]+)\\) (.+)";
-            var vRegXMatch = Regex.Match(vPtx, vRegEx, RegexOptions.IgnoreCase);
+            var vRegXMatch = Regex.Match(ustBef, vRegEx, RegexOptions.IgnoreCase);
             if (vRegXMatch.Success)
             {
                 vUst = vRegXMatch.Groups[1].Value;

@@ -419,16 +419,12 @@ namespace SelteFen.Zugferd.Zugferd232
                 var vMonetarySumm = vSettlement.SpecifiedTradeSettlementHeaderMonetarySummation;
                 if (vMonetarySumm != null)
                 {
-                    var storeMonSumm = vMonetarySumm;
-                    if (storeMonSumm != null)
-                    {
-                        vDokument.Netto = storeMonSumm.LineTotalAmount?.Value;
-                        vDokument.Brutto = storeMonSumm.GrandTotalAmount?.Value;
-                        vDokument.Ust = storeMonSumm.TaxTotalAmount?.FirstOrDefault()?.Value;
+                    vDokument.Netto = vMonetarySumm.LineTotalAmount?.Value;
+                    vDokument.Brutto = vMonetarySumm.GrandTotalAmount?.Value;
+                    vDokument.Ust = vMonetarySumm.TaxTotalAmount?.FirstOrDefault()?.Value;
 
-                        vDokument.TotalPrepaidAmount = storeMonSumm.TotalPrepaidAmount?.Value;
-                        vDokument.DuePayableAmount = storeMonSumm.DuePayableAmount?.Value;
-                    }
+                    vDokument.TotalPrepaidAmount = vMonetarySumm.TotalPrepaidAmount?.Value;
+                    vDokument.DuePayableAmount = vMonetarySumm.DuePayableAmount?.Value;
                 }
 
                 // Only the first payment term is read. Its due date is stored as Nextmahnung,

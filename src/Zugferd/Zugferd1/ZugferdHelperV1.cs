@@ -776,7 +776,7 @@ namespace SelteFen.Zugferd.Zugferd1
                     BasisAmount = GetAmount(lU.Netto),  // UST-Relevanter Gesamtbetrag
                     LineTotalBasisAmount = GetAmount(lU.Netto), // BG-22 Summe der Rechnungspositionsbeträge auf USt. Kategoriebasis in Summe
 
-                    ApplicablePercent = new PercentType {Value = lU.Prozent * 100},
+                    ApplicablePercent = new PercentType {Value = lU.Prozent * lPercentMul},
                     TypeCode = new TaxTypeCodeType { Value = "VAT" },
                     CalculatedAmount = GetAmount(lU.Betrag),
                     CategoryCode = new TaxCategoryCodeType

@@ -1075,10 +1075,10 @@ namespace SelteFen.Zugferd.Zugferd1
 
             if (!string.IsNullOrWhiteSpace(pAdrLand))
             {
-                var lCountryName = IsoCodeHelper.GetISO2FromCountryGermanLang(pAdrLand);
-                if (!string.IsNullOrEmpty(lCountryName))
+                var lIso2 = IsoCodeHelper.GetISO2FromCountryGermanLang(pAdrLand);
+                if (!string.IsNullOrEmpty(lIso2))
                 {
-                    lResult = new CountryIDType { Value = lCountryName };
+                    lResult = new CountryIDType { Value = lIso2 };
                 }
             }
 

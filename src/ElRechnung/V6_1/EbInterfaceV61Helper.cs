@@ -86,7 +86,7 @@ namespace SelteFen.ElRechnung.V6_1
 
             // Only when Status equals 6 does the invoice reference a cancelled original. The
             // document's Referenz is used as that original's number.
-            if (pDokument.Status == 6)
+            if (pDokument.Status == (int)Konfig.DokumentStatus.Storniert)
                 xInvoiceType.CancelledOriginalDocument =
                                     new  CancelledOriginalDocumentType ()
                                     {

@@ -307,7 +307,7 @@ namespace SelteFen.ElRechnung.V6_1
                     TaxableAmount = Konfig.Helpers.RoundTo2Decimal ( xUst.Netto ) ?? 0,
                     TaxPercent = new TaxPercentType()
                     {
-                        Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * 100 ) ?? 0,
+                        Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * mwStRate ) ?? 0,
                         TaxCategoryCode = "S"
                     },
                     TaxAmount = Konfig.Helpers.RoundTo2Decimal ( xUst.Betrag ) ?? 0,
@@ -344,7 +344,7 @@ namespace SelteFen.ElRechnung.V6_1
                         {
                             TaxPercent = new TaxPercentType()
                             {
-                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * 100 ) ?? 0,
+                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * mwStRate ) ?? 0,
                                 TaxCategoryCode = "S"
                             }
                         },
@@ -377,7 +377,7 @@ namespace SelteFen.ElRechnung.V6_1
                         {
                             TaxPercent = new TaxPercentType()
                             {
-                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * 100 ) ?? 0,
+                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * mwStRate ) ?? 0,
                                 TaxCategoryCode = "S"
                             }
                         }
@@ -402,7 +402,7 @@ namespace SelteFen.ElRechnung.V6_1
                         {
                             TaxPercent = new TaxPercentType()
                             {
-                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * 100 ) ?? 0,
+                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * mwStRate ) ?? 0,
                                 TaxCategoryCode = "S"
                             }
                         }
@@ -427,7 +427,7 @@ namespace SelteFen.ElRechnung.V6_1
                         {
                             TaxPercent = new TaxPercentType()
                             {
-                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * 100 ) ?? 0,
+                                Value = Konfig.Helpers.RoundTo2Decimal ( xUst.Prozent * mwStRate ) ?? 0,
                                 TaxCategoryCode = "S"
                             }
                         }

@@ -1644,7 +1644,7 @@ namespace SelteFen.Zugferd.Zugferd232
                     }
                 };
 
-                vInvoicePositions.Add(vPos2);
+                vInvoicePositions.Add(vLineItem);
             }
 
             vRechnung.SupplyChainTradeTransaction.IncludedSupplyChainTradeLineItem = vInvoicePositions.ToArray();

@@ -298,10 +298,10 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
                 {
                     vParameters["page"] = (int.Parse(vParameters["page"]) + 1).ToString();
                     pProgress?.Report(GetCustomerString(vAllCustomers.Count, TotalRows));
-                    var vOrders = await vService.Customer.GetAll(vParameters);
-                    if (vOrders.Count == 0)
+                    var vCustomers = await vService.Customer.GetAll(vParameters);
+                    if (vCustomers.Count == 0)
                         break;
-                    vAllCustomers.AddRange(vOrders);
+                    vAllCustomers.AddRange(vCustomers);
                 }
 
                 pProgress?.Report(GetCustomerString(vAllCustomers.Count, TotalRows));
@@ -405,10 +405,10 @@ namespace SelteFen.API.Wordpress_WoocommerceAPI
         /// <summary>
         /// Performs the same first-match lookup over a list of OrderMeta entries.
         /// </summary>
-        public static string GetOrderMetaIfExists(List<OrderMeta> pCustomerMetaData, string pKey)
+        public static string GetOrderMetaIfExists(List<OrderMeta> pOrderMetaData, string pKey)
         {
-            if (pCustomerMetaData is { })
-                foreach (var vOrderMeta in pCustomerMetaData)
+            if (pOrderMetaData is { })
+                foreach (var vOrderMeta in pOrderMetaData)
                     if (vOrderMeta.key == pKey)
                         return vOrderMeta.value?.ToString();
 

@@ -139,27 +139,27 @@ namespace SelteFen.Zugferd.Zugferd232
 
             // ExchangedDocument is optional in the tree. If it is missing, Name, Typ and Datum
             // stay unset, and only the later sections fill the document.
-            ExchangedDocumentType zVmP15 = pZugferd.ExchangedDocument;
-            if (zVmP15 != null)
+            ExchangedDocumentType vExchangedDocument = pZugferd.ExchangedDocument;
+            if (vExchangedDocument != null)
             {
-                vDokument.Name = zVmP15.ID.Value;
-                vDokument.Betreff = GetString(zVmP15?.Name);
+                vDokument.Name = vExchangedDocument.ID.Value;
+                vDokument.Betreff = GetString(vExchangedDocument?.Name);
                 // A missing type code makes GetDokTypeFromDocumentCodeType return null, and the ??
                 // falls back to Rechnung. An unknown code also ends as Rechnung, through the
                 // helper's own default.
-                vDokument.Typ = GetDokTypeFromDocumentCodeType(zVmP15.TypeCode?.Value) ?? (int)Konfig.DokumentTyp.Rechnung;
-                vDokument.Datum = MakeDateTimeFromZugferd(zVmP15.IssueDateTime);
+                vDokument.Typ = GetDokTypeFromDocumentCodeType(vExchangedDocument.TypeCode?.Value) ?? (int)Konfig.DokumentTyp.Rechnung;
+                vDokument.Datum = MakeDateTimeFromZugferd(vExchangedDocument.IssueDateTime);
 
-                if (zVmP15.IncludedNote != null)
+                if (vExchangedDocument.IncludedNote != null)
                 {
                     // All header notes are flattened into one string of SubjectCode/Content lines,
                     // which MakeZugferd later writes back inside a single new note.
-                    vDokument.ZfIncludeNote = GetIncludedNoteArrayInOneString(zVmP15.IncludedNote);
+                    vDokument.ZfIncludeNote = GetIncludedNoteArrayInOneString(vExchangedDocument.IncludedNote);
                 }
                 // Type code "384" is not in GetDokTypeFromDocumentCodeType, so the Typ set above
                 // is Rechnung. Such a document is only told apart by the Storniert status set
                 // below.
-                vStornoInvoice = zVmP15.TypeCode != null && zVmP15.TypeCode.Value == "384";
+                vStornoInvoice = vExchangedDocument.TypeCode != null && vExchangedDocument.TypeCode.Value == "384";
             }
 
             if (vStornoInvoice)
@@ -196,10 +196,10 @@ namespace SelteFen.Zugferd.Zugferd232
                 {
                     var vCBuyerC = vContactBuyer.FirstOrDefault();
                     vDokument.Firma = vCBuyerC?.DepartmentName?.Value;
-                    var nameBuyerArr = vCBuyerC?.PersonName?.Value;
-                    if (nameBuyerArr != null)
+                    var personNameBuyer = vCBuyerC?.PersonName?.Value;
+                    if (personNameBuyer != null)
                     {
-                        var vNameBuyer = nameBuyerArr.Split(';');
+                        var vNameBuyer = personNameBuyer.Split(';');
                         if (vNameBuyer.Length > 0)
                         {
                             vDokument.Anrede = vNameBuyer[0];
@@ -419,16 +419,12 @@ namespace SelteFen.Zugferd.Zugferd232
                 var vMonetarySumm = vSettlement.SpecifiedTradeSettlementHeaderMonetarySummation;
                 if (vMonetarySumm != null)
                 {
-                    var storeMonSumm = vMonetarySumm;
-                    if (storeMonSumm != null)
-                    {
-                        vDokument.Netto = storeMonSumm.LineTotalAmount?.Value;
-                        vDokument.Brutto = storeMonSumm.GrandTotalAmount?.Value;
-                        vDokument.Ust = storeMonSumm.TaxTotalAmount?.FirstOrDefault()?.Value;
+                    vDokument.Netto = vMonetarySumm.LineTotalAmount?.Value;
+                    vDokument.Brutto = vMonetarySumm.GrandTotalAmount?.Value;
+                    vDokument.Ust = vMonetarySumm.TaxTotalAmount?.FirstOrDefault()?.Value;
 
-                        vDokument.TotalPrepaidAmount = storeMonSumm.TotalPrepaidAmount?.Value;
-                        vDokument.DuePayableAmount = storeMonSumm.DuePayableAmount?.Value;
-                    }
+                    vDokument.TotalPrepaidAmount = vMonetarySumm.TotalPrepaidAmount?.Value;
+                    vDokument.DuePayableAmount = vMonetarySumm.DuePayableAmount?.Value;
                 }
 
                 // Only the first payment term is read. Its due date is stored as Nextmahnung,
@@ -476,11 +472,11 @@ namespace SelteFen.Zugferd.Zugferd232
                         // The seller's article number is kept in ArtikelnummerMem and also
                         // appended to the description. For example, description "Schraube" and
                         // number "A-1" become "Schraube", a new line, and "Artikelnummer: A-1".
-                        var artikeNrSeller = vInvoicePosition.SpecifiedTradeProduct?.SellerAssignedID?.Value; //Verkäufer
-                        if (!string.IsNullOrWhiteSpace(artikeNrSeller))
+                        var artikelNrSeller = vInvoicePosition.SpecifiedTradeProduct?.SellerAssignedID?.Value; //Verkäufer
+                        if (!string.IsNullOrWhiteSpace(artikelNrSeller))
                         {
-                            vPos.ArtikelnummerMem = artikeNrSeller;
-                            vPos.Beschreibung += Environment.NewLine + "Artikelnummer: " + artikeNrSeller;
+                            vPos.ArtikelnummerMem = artikelNrSeller;
+                            vPos.Beschreibung += Environment.NewLine + "Artikelnummer: " + artikelNrSeller;
                         }
                         vPos.GlobalID = vTradeProd?.GlobalID?.Value;
                         vPos.GlobalIDSchema = vTradeProd?.GlobalID?.schemeID;
@@ -507,14 +503,14 @@ namespace SelteFen.Zugferd.Zugferd232
                         // description, with a line break only when a description already exists.
                         if (vAssDocLine.IncludedNote != null)
                         {
-                            var vIndexPosMaybe = GetIncludedNoteArrayInOneString(vAssDocLine.IncludedNote);
-                            if (!string.IsNullOrWhiteSpace(vIndexPosMaybe))
+                            var vNoteText = GetIncludedNoteArrayInOneString(vAssDocLine.IncludedNote);
+                            if (!string.IsNullOrWhiteSpace(vNoteText))
                             {
                                 if (!string.IsNullOrWhiteSpace(vPos.Beschreibung))
                                 {
                                     vPos.Beschreibung += Environment.NewLine;
                                 }
-                                vPos.Beschreibung += vIndexPosMaybe;
+                                vPos.Beschreibung += vNoteText;
                             }
                         }
                     }
@@ -591,10 +587,10 @@ namespace SelteFen.Zugferd.Zugferd232
                 };
                 // The position takes the rate of the first header tax entry. With several rates in
                 // the file, the rest are not reflected in this single position.
-                var ustArr = vSettlement.ApplicableTradeTax?.FirstOrDefault();
-                if (ustArr?.RateApplicablePercent?.Value != null)
+                var vFirstTax = vSettlement.ApplicableTradeTax?.FirstOrDefault();
+                if (vFirstTax?.RateApplicablePercent?.Value != null)
                 {
-                    vPos.Ustprozent = (ustArr.RateApplicablePercent.Value / 100);
+                    vPos.Ustprozent = (vFirstTax.RateApplicablePercent.Value / cPercent);
                 }
                 vDokument.Position = new List<Position> { vPos };
             }
@@ -1002,14 +998,14 @@ namespace SelteFen.Zugferd.Zugferd232
             // The buyer's registration list holds at most the "VA" entry built from Uid, and the
             // element is set only when that entry exists.
             var vTaxRegistrationListX = new List<TaxRegistrationType>();
-            var uIdPlusPrefX = pDok.Uid;
-            if (!string.IsNullOrWhiteSpace(uIdPlusPrefX))
+            var uIdBuyer = pDok.Uid;
+            if (!string.IsNullOrWhiteSpace(uIdBuyer))
             {
                 vTaxRegistrationListX.Add(new TaxRegistrationType
                 {
                     ID = new IDType
                     {
-                        Value = uIdPlusPrefX,
+                        Value = uIdBuyer,
                         schemeID = "VA"
                     },
                 });
@@ -1024,14 +1020,14 @@ namespace SelteFen.Zugferd.Zugferd232
             // matching the schemes MakeDokument reads back.
             var vTaxRegistrationListXS = new List<TaxRegistrationType>();
 
-            var uIdPlusPrefS = pDok.ZfUid;
-            if (!string.IsNullOrWhiteSpace(uIdPlusPrefS))
+            var uIdSeller = pDok.ZfUid;
+            if (!string.IsNullOrWhiteSpace(uIdSeller))
             {
                 vTaxRegistrationListXS.Add(new TaxRegistrationType
                 {
                     ID = new IDType
                     {
-                        Value = uIdPlusPrefS,
+                        Value = uIdSeller,
                         schemeID = "VA"
                     },
                 });
@@ -1154,14 +1150,14 @@ namespace SelteFen.Zugferd.Zugferd232
             // The ship-to GlobalID falls back to KundeFeld4, with scheme "0017" when
             // LiefGlobalIDSchema is null. Only without any GlobalID is a plain ID written, from
             // LiefID or KundeFeld6.
-            var shippedGlobalIdk = pDok.LiefGlobalID ?? pDok.KundeFeld4;
+            var shippedGlobalId = pDok.LiefGlobalID ?? pDok.KundeFeld4;
 
-            if (!string.IsNullOrWhiteSpace(shippedGlobalIdk))
+            if (!string.IsNullOrWhiteSpace(shippedGlobalId))
             {
                 vShippedToTradeParty.GlobalID = new IDType[]{
                         new IDType
                         {
-                            Value=shippedGlobalIdk,
+                            Value=shippedGlobalId,
                             schemeID=pDok.LiefGlobalIDSchema??"0017"
                         }};
             }
@@ -1340,7 +1336,7 @@ namespace SelteFen.Zugferd.Zugferd232
             var vMonetarySumm = vRechnung.SupplyChainTradeTransaction.ApplicableHeaderTradeSettlement.SpecifiedTradeSettlementHeaderMonetarySummation;
             // The summed allowances are negative, so they are negated here to write a positive
             // allowance total.
-            vMonetarySumm.AllowanceTotalAmount = new AmountType { Value = -1 * Konfig.Helpers.RoundTo2Decimal(vAlAmountSum) ?? 0 };
+            vMonetarySumm.AllowanceTotalAmount = new AmountType { Value = cMinusOne * Konfig.Helpers.RoundTo2Decimal(vAlAmountSum) ?? 0 };
             vMonetarySumm.ChargeTotalAmount = new AmountType { Value = Konfig.Helpers.RoundTo2Decimal(vZuAmountSum) ?? 0 };
 
             var vTradeAllowanceCharges = new List<TradeAllowanceChargeType>();
@@ -1543,7 +1539,7 @@ namespace SelteFen.Zugferd.Zugferd232
             // written when they are non-blank.
             foreach (var vPosition in pDok.PositionList)
             {
-                var vPos2 = new SupplyChainTradeLineItemType();
+                var vLineItem = new SupplyChainTradeLineItemType();
                 var vProd = new TradeProductType
                 {
                     Name = MakeText(vPosition.Name),
@@ -1556,9 +1552,9 @@ namespace SelteFen.Zugferd.Zugferd232
                 {
                     vProd.Description = MakeText(vPosition.Beschreibung);
                 }
-                vPos2.SpecifiedTradeProduct = vProd;
-                vPos2.AssociatedDocumentLineDocument = new DocumentLineDocumentType { LineID = new IDType { Value = vPosition.Index.ToString() } };
-                vPos2.SpecifiedLineTradeSettlement = new LineTradeSettlementType
+                vLineItem.SpecifiedTradeProduct = vProd;
+                vLineItem.AssociatedDocumentLineDocument = new DocumentLineDocumentType { LineID = new IDType { Value = vPosition.Index.ToString() } };
+                vLineItem.SpecifiedLineTradeSettlement = new LineTradeSettlementType
                 {
                     SpecifiedTradeSettlementLineMonetarySummation = new TradeSettlementLineMonetarySummationType
                     {
@@ -1586,7 +1582,7 @@ namespace SelteFen.Zugferd.Zugferd232
                         }
                     }
                 }
-                vPos2.SpecifiedLineTradeSettlement.ApplicableTradeTax = new[] {
+                vLineItem.SpecifiedLineTradeSettlement.ApplicableTradeTax = new[] {
                         new TradeTaxType
                         {
                             TypeCode = new TaxTypeCodeType { Value = "VAT"},
@@ -1606,7 +1602,7 @@ namespace SelteFen.Zugferd.Zugferd232
                 var vAmount = vPosition.Brutto;
                 var vAmountUst = (vAmount / (Decimal.One + (vPosition.Ustprozent ?? 0))).RoundZugferdDecimal();
                 var vAmountUstRb = (vAmountUst * (Decimal.One - (vPosition.Rabattprozent ?? 0))).RoundZugferdDecimal();
-                vPos2.SpecifiedLineTradeAgreement = new LineTradeAgreementType
+                vLineItem.SpecifiedLineTradeAgreement = new LineTradeAgreementType
                 {
                     GrossPriceProductTradePrice = new TradePriceType
                     {
@@ -1623,7 +1619,7 @@ namespace SelteFen.Zugferd.Zugferd232
                 // only when RabattNetto is not zero.
                 if (vPosition.Rabattprozent != null)
                 {
-                    vPos2.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge = new[] {
+                    vLineItem.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge = new[] {
                         new TradeAllowanceChargeType
                         {
                             ChargeIndicator=new IndicatorType(){ Item=false }
@@ -1632,14 +1628,14 @@ namespace SelteFen.Zugferd.Zugferd232
                     if (vPosition.RabattNetto != 0)
                     {
                         var amountRab = (vAmountUst - vAmountUstRb).RoundZugferdDecimal();
-                        vPos2.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge[0].ActualAmount = GetAmountType(amountRab);
+                        vLineItem.SpecifiedLineTradeAgreement.GrossPriceProductTradePrice.AppliedTradeAllowanceCharge[0].ActualAmount = GetAmountType(amountRab);
                     }
 
                 }
 
                 // A missing quantity is written as 1, and the unit name is turned into a code,
                 // with "H87" for empty or unknown units.
-                vPos2.SpecifiedLineTradeDelivery = new LineTradeDeliveryType
+                vLineItem.SpecifiedLineTradeDelivery = new LineTradeDeliveryType
                 {
                     BilledQuantity = new QuantityType
                     {
@@ -1648,7 +1644,7 @@ namespace SelteFen.Zugferd.Zugferd232
                     }
                 };
 
-                vInvoicePositions.Add(vPos2);
+                vInvoicePositions.Add(vLineItem);
             }
 
             vRechnung.SupplyChainTradeTransaction.IncludedSupplyChainTradeLineItem = vInvoicePositions.ToArray();
@@ -1728,9 +1724,8 @@ namespace SelteFen.Zugferd.Zugferd232
         private static string CheckIfMatch(string ustBef)
         {
             string vUst = null;
-            var vPtx = ustBef;
             var vRegEx = "\\(([a-z]+)\\) (.+)";
-            var vRegXMatch = Regex.Match(vPtx, vRegEx, RegexOptions.IgnoreCase);
+            var vRegXMatch = Regex.Match(ustBef, vRegEx, RegexOptions.IgnoreCase);
             if (vRegXMatch.Success)
             {
                 vUst = vRegXMatch.Groups[1].Value;
@@ -1766,13 +1761,13 @@ namespace SelteFen.Zugferd.Zugferd232
                             var data = new FileInfo(vItemPath);
                             // The file length shifted right by 20 is its size in whole mebibytes,
                             // rounded down. A file of 15 or more is skipped.
-                            long vKb = (data.Length >> 20);
+                            long vMb = (data.Length >> 20);
                             // The running count is checked before a file is added, and each file
                             // counts at least 1. A 0.4 MB file therefore adds 1, and with a count
                             // of 179 a 14 MB file is still accepted, bringing the count to 193.
-                            if (vKb < 15 && vCount < vFileSize)
+                            if (vMb < 15 && vCount < vFileSize)
                             {
-                                vCount += vKb == 0 ? 1 : vKb;
+                                vCount += vMb == 0 ? 1 : vMb;
                                 // Each attachment keeps its file name as ID and filename, its
                                 // local path as URIID, a MIME type taken from the extension, its
                                 // name without extension as Name, and type code "916".
@@ -1859,11 +1854,11 @@ namespace SelteFen.Zugferd.Zugferd232
         /// </summary>
         private static AmountType GetAmountType(decimal? pValue)
         {
-            var avTax = new AmountType
+            var vAmountT = new AmountType
             {
                 Value = pValue ?? 0.0m
             };
-            return avTax;
+            return vAmountT;
         }
 
         /// <summary>
@@ -1961,7 +1956,7 @@ namespace SelteFen.Zugferd.Zugferd232
         /// </summary>
         public static DocumentCodeType GetDokumentMappedType(int? pDokTyp)
         {
-            DocumentCodeType retVa = null;
+            DocumentCodeType retVal = null;
             if (pDokTyp == null)
             {
                 return null;
@@ -1970,7 +1965,7 @@ namespace SelteFen.Zugferd.Zugferd232
             switch ((SelteFen.Konfig.DokumentTyp)pDokTyp)
             {
                 case SelteFen.Konfig.DokumentTyp.Angebot:
-                    retVa = new DocumentCodeType { Value = "310" };
+                    retVal = new DocumentCodeType { Value = "310" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Rechnung:
@@ -1983,43 +1978,43 @@ namespace SelteFen.Zugferd.Zugferd232
                 case SelteFen.Konfig.DokumentTyp.Rechnung8:
                 case SelteFen.Konfig.DokumentTyp.Rechnung9:
                 case SelteFen.Konfig.DokumentTyp.Rechnung10:
-                    retVa = new DocumentCodeType { Value = "380" };
+                    retVal = new DocumentCodeType { Value = "380" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Gutschrift:
-                    retVa = new DocumentCodeType { Value = "381" };
+                    retVal = new DocumentCodeType { Value = "381" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Lieferschein:
-                    retVa = new DocumentCodeType { Value = "270" };
+                    retVal = new DocumentCodeType { Value = "270" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Bestellung:
-                    retVa = new DocumentCodeType { Value = "220" };
+                    retVal = new DocumentCodeType { Value = "220" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Auftragsbestätigung:
-                    retVa = new DocumentCodeType { Value = "320" };
+                    retVal = new DocumentCodeType { Value = "320" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Brief:
-                    retVa = new DocumentCodeType { Value = "215" };
+                    retVal = new DocumentCodeType { Value = "215" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Wareneingang:
-                    retVa = new DocumentCodeType { Value = "632" };
+                    retVal = new DocumentCodeType { Value = "632" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.Zahlungserinnerung:
-                    retVa = new DocumentCodeType { Value = "450" };
+                    retVal = new DocumentCodeType { Value = "450" };
                     break;
 
                 case SelteFen.Konfig.DokumentTyp.OffenerAuftrag:
-                    retVa = new DocumentCodeType { Value = "105" };
+                    retVal = new DocumentCodeType { Value = "105" };
                     break;
             }
 
-            return retVa;
+            return retVal;
         }
 
         /// <summary>
@@ -2343,15 +2338,15 @@ namespace SelteFen.Zugferd.Zugferd232
         /// </summary>
         public static void MapCIIToZugferdMappedClassZf23(CrossIndustryInvoiceType pCrossIndustryInvoice, ZugferdMapped pResult)
         {
-            var vExchDocCC = pCrossIndustryInvoice?.ExchangedDocument;
+            var vExchangedDocument = pCrossIndustryInvoice?.ExchangedDocument;
 
-            pResult.Datum = MakeDateTimeFromZugferd(vExchDocCC?.IssueDateTime);
-            pResult.ID = vExchDocCC?.ID?.Value;
-            pResult.IDSchema = vExchDocCC?.ID?.schemeID;
+            pResult.Datum = MakeDateTimeFromZugferd(vExchangedDocument?.IssueDateTime);
+            pResult.ID = vExchangedDocument?.ID?.Value;
+            pResult.IDSchema = vExchangedDocument?.ID?.schemeID;
             // Starts with the first note's content only. Whenever notes exist, this is replaced
             // further down by the flattened text of all notes.
-            pResult.IncludeNote = GetString(vExchDocCC?.IncludedNote?.FirstOrDefault()?.Content);
-            pResult.TypCode = vExchDocCC?.TypeCode?.Value;
+            pResult.IncludeNote = GetString(vExchangedDocument?.IncludedNote?.FirstOrDefault()?.Content);
+            pResult.TypCode = vExchangedDocument?.TypeCode?.Value;
 
             var vAgreement = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;
 
@@ -2422,18 +2417,18 @@ namespace SelteFen.Zugferd.Zugferd232
             pResult.TaxTotalAmount = vMonetarySummary?.TaxTotalAmount?.FirstOrDefault()?.Value;
             pResult.GrandTotalAmount = vMonetarySummary?.GrandTotalAmount?.Value;
 
-            if (vExchDocCC?.IncludedNote != null)
+            if (vExchangedDocument?.IncludedNote != null)
             {
-                pResult.IncludeNote = GetIncludedNoteArrayInOneString(vExchDocCC.IncludedNote);
+                pResult.IncludeNote = GetIncludedNoteArrayInOneString(vExchangedDocument.IncludedNote);
             }
 
-            var vIHTStCCX = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;
+            var vHeaderTradeAgreement = pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeAgreement;
 
-            pResult.Seller = ZugferdMapped.MapToSeller(vIHTStCCX?.SellerTradeParty);
+            pResult.Seller = ZugferdMapped.MapToSeller(vHeaderTradeAgreement?.SellerTradeParty);
 
             // The ship-to party is passed together with the buyer, so MapToBuyer can fill the
             // delivery data of the buyer view.
-            pResult.Buyer = ZugferdMapped.MapToBuyer(vIHTStCCX?.BuyerTradeParty, pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeDelivery?.ShipToTradeParty);
+            pResult.Buyer = ZugferdMapped.MapToBuyer(vHeaderTradeAgreement?.BuyerTradeParty, pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeDelivery?.ShipToTradeParty);
 
             pResult.UStList = ZugferdMapped.MapToTradeTax(pCrossIndustryInvoice?.SupplyChainTradeTransaction?.ApplicableHeaderTradeSettlement?.ApplicableTradeTax);
 

@@ -315,7 +315,7 @@ namespace SelteFen.API.AmazonAPI.SP_API
             {
                 // Counts only shipment events across pages; other event types in the payload do
                 // not change the number shown to the user.
-                int aux = 0;
+                int shipmentEventCount = 0;
 
                 // init api
                 DefaultApi financeApi = CreateFinancialService();
@@ -349,12 +349,12 @@ namespace SelteFen.API.AmazonAPI.SP_API
 
                                 if (payload.FinancialEvents?.ShipmentEventList is not null)
                                 {
-                                    aux += payload.FinancialEvents.ShipmentEventList.Count;
+                                    shipmentEventCount += payload.FinancialEvents.ShipmentEventList.Count;
                                 }
 
                                 // Reports the running shipment-event total: pages with 40 and then
                                 // 0 shipment events report 40 both times.
-                                pProgress.Report(GetTransactionsString(aux));
+                                pProgress.Report(GetTransactionsString(shipmentEventCount));
                             }
                         }
                     }
@@ -398,9 +398,9 @@ namespace SelteFen.API.AmazonAPI.SP_API
         /// Receives the running shipment-event count from GetFinancialEvents, not a count of
         /// orders.
         /// </summary>
-        private static string GetTransactionsString(int pOrdersAndNextToken)
+        private static string GetTransactionsString(int pCount)
         {
-            return string.Format(AppDataSettings.Localization.AppSettings._0TransactionsHasBeenFetchedSuccessfully, pOrdersAndNextToken);
+            return string.Format(AppDataSettings.Localization.AppSettings._0TransactionsHasBeenFetchedSuccessfully, pCount);
         }
 
         #endregion

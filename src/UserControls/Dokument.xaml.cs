@@ -85,12 +85,12 @@ namespace SelteFen.UserControls
             await HandleSammelrechnung(pDokumentTyp, pIsBestellungenButton);
         }
 
-        #region ControlsIsInitilaized
+        #region ControlsIsInitialized
         /// <summary>
         /// Because it is static, this set is shared by every instance of the control in the
         /// process.
         /// </summary>
-        private static readonly HashSet<ControlType> ControlsIsInitilaized = new();
+        private static readonly HashSet<ControlType> ControlsIsInitialized = new();
         #endregion
 
         #region Sorter-Klasse:

@@ -2,7 +2,7 @@
  * Sets up one shared document screen for whichever document type is being shown, and holds the
  * helpers that screen uses. InitControlNames first puts buttons and layout groups back to a common
  * baseline. It then applies the settings for the chosen type, calling InitDokument for the title
- * and icon and InitRechnungenControls for the ten invoice types. The ControlsIsInitilaized set
+ * and icon and InitRechnungenControls for the ten invoice types. The ControlsIsInitialized set
  * records which control types have already been set up, so grid column visibility is configured
  * only on the first visit to each type. Other helpers set the date filter without firing its
  * handlers, switch panels, select customers and products in their lists, build the delete
@@ -66,7 +66,7 @@ namespace SelteFen.UserControls
         /// <summary>
         /// The same controls are reused for every document type, so each call starts from a fixed
         /// baseline and then applies the changes for pControlName. Column visibility is touched
-        /// only on the first call for a given type, because membership in ControlsIsInitilaized is
+        /// only on the first call for a given type, because membership in ControlsIsInitialized is
         /// checked before the type is added at the very end.
         /// </summary>
         private void InitControlNames(ControlType pControlName)
@@ -114,7 +114,7 @@ namespace SelteFen.UserControls
                 }
                 // Open-amount columns are hidden only on the first visit to offers, so later
                 // visits leave the grid columns as they are.
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                 }
@@ -153,7 +153,7 @@ namespace SelteFen.UserControls
                 btnProvision.Visibility = Visibility.Visible;
                 lcAddtionalDate.Caption = AppSettings.AddtionalDateTextLieferschein;
                 lgRabatte.Visibility = Visibility.Collapsed;
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                 }
@@ -168,7 +168,7 @@ namespace SelteFen.UserControls
                 lcAddtionalDate.Caption = AppSettings.AddtionalDateTextGutschrift;
                 btnProvision.Visibility = Visibility.Visible;
                 lgZahlungen.Visibility = Visibility.Visible;
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                 }
@@ -188,7 +188,7 @@ namespace SelteFen.UserControls
                 spKopieren.Visibility = Visibility.Collapsed;
                 lcLeistungsdatumBis.Visibility = Visibility.Collapsed;
                 lgRabatte.Visibility = Visibility.Collapsed;
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     // Whether the open-amount columns appear is decided inside ShowOffenerBetrag
                     // from _controlType, not from pControlName.
@@ -213,7 +213,7 @@ namespace SelteFen.UserControls
                 lcAddtionalDate.Caption = AppSettings.AddtionalDateTextBestellung;
                 tbKundeListBoxLabel.Text = DokumentUserControlResource.SupplierSearch;
                 btnProvision.Visibility = Visibility.Visible;
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                 }
@@ -232,7 +232,7 @@ namespace SelteFen.UserControls
                 InitDokument(DokumentTyp.Wareneingang);
                 lcAddtionalDate.Caption = AppSettings.AddtionalDateTextBestellung;
                 tbKundeListBoxLabel.Text = DokumentUserControlResource.SupplierSearch;
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                 }
@@ -243,7 +243,7 @@ namespace SelteFen.UserControls
                 InitDokument(DokumentTyp.OffenerAuftrag);
                 lcAddtionalDate.Caption = AppSettings.AddtionalDateTextBestellung;
                 btnProvision.Visibility = Visibility.Visible;
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                 }
@@ -290,7 +290,7 @@ namespace SelteFen.UserControls
                 }
                 // Amount and date columns are hidden only on the first visit to letters; later
                 // calls keep whatever column state exists.
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     HideOffenerBertrag();
                     colUst.Visible = false;
@@ -308,7 +308,7 @@ namespace SelteFen.UserControls
                 dpStepTexte.Caption = "3. " + DokumentUserControlResource.Texts + ", ..."; ;
                 dpStepKommentar.Caption = "4. " + DokumentUserControlResource.Comment;
                 // Columns are switched back on only on the first visit of a non-letter type.
-                if (ControlsIsInitilaized.Contains(pControlName) == false)
+                if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
                     colUst.Visible = true;
                     colBetrag.Visible = true;
@@ -323,9 +323,9 @@ namespace SelteFen.UserControls
             // The type is recorded only after all the first-visit checks above, and after those in
             // the helpers they call, so during the first call every check still sees the type as
             // new.
-            if (ControlsIsInitilaized.Contains(pControlName) == false)
+            if (ControlsIsInitialized.Contains(pControlName) == false)
             {
-                ControlsIsInitilaized.Add(pControlName);
+                ControlsIsInitialized.Add(pControlName);
             }
         }
 
@@ -392,7 +392,7 @@ namespace SelteFen.UserControls
             // The caption is set on every visit; payment group and open-amount columns are set only
             // on the first visit to this invoice control type.
             lcAddtionalDate.Caption = AppSettings.AddtionalDateTextRechnung;
-            if (ControlsIsInitilaized.Contains(pRechnungenControl) == false)
+            if (ControlsIsInitialized.Contains(pRechnungenControl) == false)
             {
                 lgZahlungen.Visibility = Visibility.Visible;
                 ShowOffenerBetrag();

@@ -59,79 +59,79 @@ namespace SelteFen.UserControls;
 public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
 {
     /// <summary>
-    /// Copies product pRodukt into the item editors and remembers its ID in _tmpPositionProduktId.
+    /// Copies product pProdukt into the item editors and remembers its ID in _tmpPositionProduktId.
     /// A null product changes nothing. Later steps can overwrite the price set by earlier ones, so
     /// the order of the blocks below decides which price wins.
     /// </summary>
-    private void MapProdukt(Produkt pRodukt)
+    private void MapProdukt(Produkt pProdukt)
     {
-        if(pRodukt == null)
+        if(pProdukt == null)
             return;
 
-        SelteFen.Konfig.Common.Dbg("MapProdukt: " + pRodukt.ToNullString());
+        SelteFen.Konfig.Common.Dbg("MapProdukt: " + pProdukt.ToNullString());
 
         // Stores the product ID so the item can refer back to it; ClearPositionControls resets it
         // to null.
-        _tmpPositionProduktId = pRodukt.ID;
-        cbFeldPos1.EditValue = pRodukt.Feld1;
-        cbFeldPos2.EditValue = pRodukt.Feld2;
-        cbFeldPos3.EditValue = pRodukt.Feld3;
-        cbFeldPos4.EditValue = pRodukt.Feld4;
-        cbFeldPos5.EditValue = pRodukt.Feld5;
-        cbFeldPos6.EditValue = pRodukt.Feld6;
-        cbFeldPos7.EditValue = pRodukt.Feld7;
-        cbFeldPos8.EditValue = pRodukt.Feld8;
-        cbFeldPos9.EditValue = pRodukt.Feld9;
-        cbFeldPos10.EditValue = pRodukt.Feld10;
-        cbFeldPos11.EditValue = pRodukt.Feld11;
-        cbFeldPos12.EditValue = pRodukt.Feld12;
-        cbFeldPos13.EditValue = pRodukt.Feld13;
-        cbFeldPos14.EditValue = pRodukt.Feld14;
-        cbFeldPos15.EditValue = pRodukt.Feld15;
-        cbFeldPos16.EditValue = pRodukt.Feld16;
-        cbFeldPos17.EditValue = pRodukt.Feld17;
-        cbFeldPos18.EditValue = pRodukt.Feld18;
-        cbFeldPos19.EditValue = pRodukt.Feld19;
-        cbFeldPos20.EditValue = pRodukt.Feld20;
+        _tmpPositionProduktId = pProdukt.ID;
+        cbFeldPos1.EditValue = pProdukt.Feld1;
+        cbFeldPos2.EditValue = pProdukt.Feld2;
+        cbFeldPos3.EditValue = pProdukt.Feld3;
+        cbFeldPos4.EditValue = pProdukt.Feld4;
+        cbFeldPos5.EditValue = pProdukt.Feld5;
+        cbFeldPos6.EditValue = pProdukt.Feld6;
+        cbFeldPos7.EditValue = pProdukt.Feld7;
+        cbFeldPos8.EditValue = pProdukt.Feld8;
+        cbFeldPos9.EditValue = pProdukt.Feld9;
+        cbFeldPos10.EditValue = pProdukt.Feld10;
+        cbFeldPos11.EditValue = pProdukt.Feld11;
+        cbFeldPos12.EditValue = pProdukt.Feld12;
+        cbFeldPos13.EditValue = pProdukt.Feld13;
+        cbFeldPos14.EditValue = pProdukt.Feld14;
+        cbFeldPos15.EditValue = pProdukt.Feld15;
+        cbFeldPos16.EditValue = pProdukt.Feld16;
+        cbFeldPos17.EditValue = pProdukt.Feld17;
+        cbFeldPos18.EditValue = pProdukt.Feld18;
+        cbFeldPos19.EditValue = pProdukt.Feld19;
+        cbFeldPos20.EditValue = pProdukt.Feld20;
 
-        tbZahlPos1.EditValue = pRodukt.Zahl1;
-        tbZahlPos2.EditValue = pRodukt.Zahl2;
-        tbZahlPos3.EditValue = pRodukt.Zahl3;
-        tbZahlPos4.EditValue = pRodukt.Zahl4;
-        tbZahlPos5.EditValue = pRodukt.Zahl5;
-        tbZahlPos6.EditValue = pRodukt.Zahl6;
-        tbZahlPos7.EditValue = pRodukt.Zahl7;
-        tbZahlPos8.EditValue = pRodukt.Zahl8;
-        tbZahlPos9.EditValue = pRodukt.Zahl9;
-        tbZahlPos10.EditValue = pRodukt.Zahl10;
+        tbZahlPos1.EditValue = pProdukt.Zahl1;
+        tbZahlPos2.EditValue = pProdukt.Zahl2;
+        tbZahlPos3.EditValue = pProdukt.Zahl3;
+        tbZahlPos4.EditValue = pProdukt.Zahl4;
+        tbZahlPos5.EditValue = pProdukt.Zahl5;
+        tbZahlPos6.EditValue = pProdukt.Zahl6;
+        tbZahlPos7.EditValue = pProdukt.Zahl7;
+        tbZahlPos8.EditValue = pProdukt.Zahl8;
+        tbZahlPos9.EditValue = pProdukt.Zahl9;
+        tbZahlPos10.EditValue = pProdukt.Zahl10;
 
-        tbPosDatum1.EditValue = pRodukt.Datum1;
-        tbPosDatum2.EditValue = pRodukt.Datum2;
-        tbPosDatum3.EditValue = pRodukt.Datum3;
-        tbPosDatum4.EditValue = pRodukt.Datum4;
-        tbPosDatum5.EditValue = pRodukt.Datum5;
-        tbPosDatum6.EditValue = pRodukt.Datum6;
+        tbPosDatum1.EditValue = pProdukt.Datum1;
+        tbPosDatum2.EditValue = pProdukt.Datum2;
+        tbPosDatum3.EditValue = pProdukt.Datum3;
+        tbPosDatum4.EditValue = pProdukt.Datum4;
+        tbPosDatum5.EditValue = pProdukt.Datum5;
+        tbPosDatum6.EditValue = pProdukt.Datum6;
 
-        tbPositionName.Text = pRodukt.Name;
-        tbEinheit.Text = pRodukt.Einheit;
-        tbEinkaufspreis.EditValue = pRodukt.Einkaufspreis;
-        ckIstLohn.EditValue = pRodukt.IstLohn;
-        tbPosGlobalID.EditValue = pRodukt.GlobalID;
-        cbPosGlobalIDSchema.EditValue = pRodukt.GlobalIDSchema;
+        tbPositionName.Text = pProdukt.Name;
+        tbEinheit.Text = pProdukt.Einheit;
+        tbEinkaufspreis.EditValue = pProdukt.Einkaufspreis;
+        ckIstLohn.EditValue = pProdukt.IstLohn;
+        tbPosGlobalID.EditValue = pProdukt.GlobalID;
+        cbPosGlobalIDSchema.EditValue = pProdukt.GlobalIDSchema;
         // Markup calculation runs only when calculation is checked, a markup is entered and the
         // product has a purchase price; otherwise the customer-type branch below is used.
-        if(ckKalkulation.IsChecked == true && !string.IsNullOrWhiteSpace(tbAufschlag.DisplayText) && pRodukt.Einkaufspreis != null)
+        if(ckKalkulation.IsChecked == true && !string.IsNullOrWhiteSpace(tbAufschlag.DisplayText) && pProdukt.Einkaufspreis != null)
         {
             // Price is purchase price times one plus the markup, rounded to
             // AppSettings.NachkommastellenPreis decimals; for example 100 with markup 0.25 gives
             // 125. An empty markup value counts as 0.
-            tbPreis.EditValue = Math.Round((pRodukt.Einkaufspreis * (1 + (tbAufschlag.EditValue.ToDecimal() ?? 0))).GetValueOrDefault(), AppSettings.NachkommastellenPreis);
+            tbPreis.EditValue = Math.Round((pProdukt.Einkaufspreis * (1 + (tbAufschlag.EditValue.ToDecimal() ?? 0))).GetValueOrDefault(), AppSettings.NachkommastellenPreis);
         }
         else
         {
             // The product's list price is the default and stays unless a customer-type rule below
             // replaces it.
-            tbPreis.EditValue = pRodukt.Preis;
+            tbPreis.EditValue = pProdukt.Preis;
 
             Dokument dokument = GetCurrentItem();
             if (dokument == null)
@@ -155,13 +155,13 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
                 {
                     // Private customers get the maximum price, or the list price when no maximum
                     // is set.
-                    decimal? preis = pRodukt.Maximalpreis ?? pRodukt.Preis;
+                    decimal? preis = pProdukt.Maximalpreis ?? pProdukt.Preis;
 
-                    if (pRodukt.Preiseinheit != null)
+                    if (pProdukt.Preiseinheit != null)
                     {
                         // With a price unit set, the price is divided by it; the current price is
                         // passed as the third argument.
-                        preis = Helpers.Divide(preis, pRodukt.Preiseinheit.Value, preis);
+                        preis = Helpers.Divide(preis, pProdukt.Preiseinheit.Value, preis);
                     }
 
                     tbPreis.EditValue = preis;
@@ -170,11 +170,11 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
                 {
                     // Business customers get the minimum price, or the list price when no minimum
                     // is set.
-                    decimal? preis = pRodukt.Minimalpreis ?? pRodukt.Preis;
+                    decimal? preis = pProdukt.Minimalpreis ?? pProdukt.Preis;
 
-                    if (pRodukt.Preiseinheit != null)
+                    if (pProdukt.Preiseinheit != null)
                     {
-                        preis = Helpers.Divide(preis, pRodukt.Preiseinheit.Value, preis);
+                        preis = Helpers.Divide(preis, pProdukt.Preiseinheit.Value, preis);
                     }
 
                     tbPreis.EditValue = preis;
@@ -190,29 +190,29 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             case DokumentTyp.Bestellung:
             case DokumentTyp.Wareneingang:
 
-                if(pRodukt.Einkaufspreis != null)
+                if(pProdukt.Einkaufspreis != null)
                 {
                     if(AppSettings.PreiseSindBrutto && tbKeineUSt.IsChecked != true)
                     {
                         // Gross mode adds the product's tax rate, stored as a fraction: 10 with
                         // Ust 0.19 gives 11.9. A missing rate counts as 0.
-                        tbPreis.EditValue = pRodukt.Einkaufspreis * (1 + (pRodukt.Ust ?? 0));
+                        tbPreis.EditValue = pProdukt.Einkaufspreis * (1 + (pProdukt.Ust ?? 0));
                     }
                     else
                     {
                         // Net mode, or a document marked as tax-free, takes the purchase price as
                         // it is.
-                        tbPreis.EditValue = pRodukt.Einkaufspreis;
+                        tbPreis.EditValue = pProdukt.Einkaufspreis;
                     }
 
                 }
                 break;
         }
 
-        rtfProdukt.Text = pRodukt.Beschreibung;
+        rtfProdukt.Text = pProdukt.Beschreibung;
         // The total is cleared so that no old value stays next to the new product.
         tbGesamtpreis.Text = string.Empty;
-        tbHauptgruppe.Text = pRodukt.Kategorie;
+        tbHauptgruppe.Text = pProdukt.Kategorie;
 
         if(cbUst.ItemsSource != null)
         {
@@ -220,14 +220,14 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
             // the product's Ust. FindIndex returns -1 when no entry matches.
             cbUst.SelectedIndex = tbKeineUSt.IsChecked ?? false
                 ? ((IEnumerable)cbUst.ItemsSource).Cast<Ust>().ToList().FindIndex(pX => pX.Prozent == 0)
-                : ((IEnumerable)cbUst.ItemsSource).Cast<Ust>().ToList().FindIndex(pX => pX.Prozent == pRodukt.Ust);
+                : ((IEnumerable)cbUst.ItemsSource).Cast<Ust>().ToList().FindIndex(pX => pX.Prozent == pProdukt.Ust);
         }
 
         if(AppSettings.CopyRabatt == true)
         {
             // Copies the product's maximum discount only when CopyRabatt is on; the reset below
             // runs afterwards and can blank it again.
-            tbRabatt.EditValue = pRodukt.Maximalerrabatt;
+            tbRabatt.EditValue = pProdukt.Maximalerrabatt;
         }
 
         // With ResetMengeRabatt on, quantity and discount start empty for every newly picked

@@ -693,11 +693,11 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 detailsList.IsWaitIndicatorVisible = true;
 
-                var vRodukt = produktEditControl.MapProdukt();
+                var vProdukt = produktEditControl.MapProdukt();
 
-                if (vRodukt != null)
+                if (vProdukt != null)
                 {
-                    await ProduktDal.UpdateAsync(vRodukt);
+                    await ProduktDal.UpdateAsync(vProdukt);
                 }
 
                 _isDirty = false;
@@ -709,7 +709,7 @@ namespace SelteFen.UserControls
 
                 if (pSetCurrentItem)
                 {
-                    await RefreshView(vRodukt?.ID);
+                    await RefreshView(vProdukt?.ID);
                 }
 
                 // Refreshes the application's shared list-box settings after every save attempt,

@@ -640,10 +640,10 @@ namespace SelteFen.UserControls
         /// Copies the control values into the position, writes it for the current document type and
         /// then marks the editor as unchanged.
         /// </summary>
-        private async Task SavePosition(Position pOsition)
+        private async Task SavePosition(Position pPosition)
         {
-            MapPositionFromControls(pOsition, true);
-            await PositionDal.UpdateAsync(pOsition, _currentDokumentTyp, true);
+            MapPositionFromControls(pPosition, true);
+            await PositionDal.UpdateAsync(pPosition, _currentDokumentTyp, true);
             // The dirty flag is cleared only after the awaited update returns; if the update
             // throws, the flag stays set.
             _isDirty = false;

@@ -640,11 +640,11 @@ namespace SelteFen.UserControls
         /// Turns billing rows into document positions numbered from 1 in list order, so the
         /// caller's ordering decides the position order.
         /// </summary>
-        private static void SetPositions(List<VertragsPositionViewItem> pOsitions, Dokument pDokument)
+        private static void SetPositions(List<VertragsPositionViewItem> pPositions, Dokument pDokument)
         {
-            for (int i = 0; i < pOsitions.Count(); i++)
+            for (int i = 0; i < pPositions.Count(); i++)
             {
-                var vItem = pOsitions.ToList()[i];
+                var vItem = pPositions.ToList()[i];
                 // Each position is created for the document with its 1-based index; it is added to
                 // pDokument.Position only at the end of this iteration.
                 var vPosition = PositionDal.Create(pDokument, i + 1, null, null, true);

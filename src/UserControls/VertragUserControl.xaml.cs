@@ -269,10 +269,10 @@ namespace SelteFen.UserControls
             {
                 // GenerateNew returns the new contract before the dialog opens; the list is
                 // rebound with it whether or not the dialog was confirmed.
-                var vErtragWindow = new VertragWindow {Owner = Window.GetWindow(this)};
+                var vVertragWindow = new VertragWindow {Owner = Window.GetWindow(this)};
 
-                var vItem = await vErtragWindow.GenerateNew();
-                vErtragWindow.ShowDialog();
+                var vItem = await vVertragWindow.GenerateNew();
+                vVertragWindow.ShowDialog();
 
                 await DataBind(vItem);
             }
@@ -290,16 +290,16 @@ namespace SelteFen.UserControls
                 var vCurrentItem = GetCurrentItem();
                 if (vCurrentItem != null)
                 {
-                    var vErtragWindow = new VertragWindow
+                    var vVertragWindow = new VertragWindow
                     {
                         Owner = Window.GetWindow(this),
                     };
 
-                    vErtragWindow.Edit(vCurrentItem);
+                    vVertragWindow.Edit(vCurrentItem);
 
                     // Only a confirmed dialog triggers a reload; the bin panel's visibility keeps
                     // the reload in the same mode.
-                    if (vErtragWindow.ShowDialog().GetValueOrDefault(false))
+                    if (vVertragWindow.ShowDialog().GetValueOrDefault(false))
                     {
                         await DataBind(vCurrentItem, RecyclePanel.Visibility == Visibility.Visible);
                     }
@@ -356,17 +356,17 @@ namespace SelteFen.UserControls
             // it was.
             if (pIsRechnung)
             {
-                foreach (var vErtragViewItem in vSelectedVertragItems)
+                foreach (var vVertragViewItem in vSelectedVertragItems)
                 {
                     // The latest period among this contract's selected rows becomes the new
                     // LetzteBisDatum. Example: rows for Jan, Feb and Mar set it to the Mar row's
                     // date.
-                    var vVertragsPositionViewItem = vSelectedBuchungItems.Where(pX => pX.VertragID == vErtragViewItem.ID).OrderByDescending(pX => pX.LeistungszeitraumDate).FirstOrDefault();
+                    var vVertragsPositionViewItem = vSelectedBuchungItems.Where(pX => pX.VertragID == vVertragViewItem.ID).OrderByDescending(pX => pX.LeistungszeitraumDate).FirstOrDefault();
                     if (vVertragsPositionViewItem != null)
                     {
                         // A contract with no selected billing row gets null above and is skipped,
                         // so its stored date stays unchanged.
-                        var vWiederholung = VertragsDal.Read(vErtragViewItem.ID);
+                        var vWiederholung = VertragsDal.Read(vVertragViewItem.ID);
                         if (vWiederholung != null)
                         {
                             vWiederholung.LetzteBisDatum = vVertragsPositionViewItem.LeistungszeitraumDate;
@@ -469,13 +469,13 @@ namespace SelteFen.UserControls
             {
                 var vCurrentItem = GetCurrentItem();
 
-                var vErtragWindow = new VertragWindow
+                var vVertragWindow = new VertragWindow
                 {
                     Owner = Window.GetWindow(this),
                 };
 
-                vErtragWindow.Edit(vCurrentItem);
-                vErtragWindow.ShowDialog();
+                vVertragWindow.Edit(vCurrentItem);
+                vVertragWindow.ShowDialog();
                 await DataBind(vCurrentItem);
             }
             catch (Exception vEx)

@@ -92,17 +92,17 @@ namespace SelteFen {
           var user = Environment.GetEnvironmentVariable("USERNAME");
           Common.WriteToLogfile("USERNAME: " + user);
           if (string.IsNullOrEmpty(UserSettings.DatenbankSqlServerAddress)) {
-            var serverAdress = "203.0.113.10";
+            var serverAddress = "203.0.113.10";
             var database = "UserPasswords";
 
             var passWordConnectionDb =
-              DbHelpers.GetSqlServerConnectionString("ef3databasecreator", "<DB_CREATOR_PASSWORD>", serverAdress, database,
+              DbHelpers.GetSqlServerConnectionString("ef3databasecreator", "<DB_CREATOR_PASSWORD>", serverAddress, database,
                 true, UserSettings.SqlServerConnTimeout, UserSettings.SqlActiveMultipleResultSet);
 
             var userPassData = UserPassDataDal.GenerateDatabase(user, passWordConnectionDb);
 
             if (userPassData != null) {
-              UserSettings.DatenbankSqlServerAddress = serverAdress;
+              UserSettings.DatenbankSqlServerAddress = serverAddress;
               UserSettings.DatenbankSqlServerDbName = userPassData.DbName;
               UserSettings.DatenbankSqlServerUserId = userPassData.Username;
               UserSettings.DatenbankSqlServerPwd = userPassData.Password;
@@ -112,7 +112,7 @@ namespace SelteFen {
                 userPassData.Username, null);
 
               var efSqlServerConnectionString = DbHelpers.GetSqlServerConnectionString(userPassData.Username,
-                userPassData.Password, serverAdress, userPassData.DbName, UserSettings.SqlServerAuth,
+                userPassData.Password, serverAddress, userPassData.DbName, UserSettings.SqlServerAuth,
                 UserSettings.SqlServerConnTimeout, UserSettings.SqlActiveMultipleResultSet);
               DbHelpers.CreateNewDatabaseSqlServer(efSqlServerConnectionString);
 

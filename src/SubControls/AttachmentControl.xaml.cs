@@ -183,12 +183,12 @@ namespace SelteFen.SubControls
             return vAnhangList;
         }
 
-        public static string AddAttachmentAnhangProperty(string pAnhangString, Anhang pNewAhnang)
+        public static string AddAttachmentAnhangProperty(string pAnhangString, Anhang pNewAnhang)
         {
             // The duplicate test is a substring check, so any entry that contains the name counts
             // as present. A null string concatenates to just the new entry, e.g. "a.pdf#;".
-            if (pAnhangString == null || !pAnhangString.Contains(pNewAhnang.Name))
-                pAnhangString += pNewAhnang.Name + (pNewAhnang.AttachToEmail ? "#" : "") + ";";
+            if (pAnhangString == null || !pAnhangString.Contains(pNewAnhang.Name))
+                pAnhangString += pNewAnhang.Name + (pNewAnhang.AttachToEmail ? "#" : "") + ";";
 
             return pAnhangString;
         }
@@ -317,12 +317,12 @@ namespace SelteFen.SubControls
                 // the entry is added. An existing file with the same name is overwritten.
                 File.Copy(pFileName, vPath, true);
 
-                var vNewAhnang = new Anhang
+                var vNewAnhang = new Anhang
                 {
                     Name = vShortFileName
                 };
 
-                vAnhang = AddAttachmentAnhangProperty(vAnhang, vNewAhnang);
+                vAnhang = AddAttachmentAnhangProperty(vAnhang, vNewAnhang);
             }
 
             return vAnhang;

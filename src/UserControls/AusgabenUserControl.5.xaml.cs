@@ -272,7 +272,7 @@ namespace SelteFen.UserControls
 
             // Totals expense Netto per account over the whole list, with no period grouping, using
             // absolute values and sorting ascending by amount.
-            var vChartByMerchand = _buchungenList
+            var vChartByMerchant = _buchungenList
                                                   .Where(vX => vX.TypTextEA == Buchung.AusgabeK)
                                                   .GroupBy(vX => vX.Konto)
                                                   .Select(vG => new AusgabenChartViewItem { Konto = vG.Key, Betrag = vG.Sum(pX => pX.Netto.ToAbsolute()) })
@@ -280,7 +280,7 @@ namespace SelteFen.UserControls
                                                   .ToList();
 
 
-            chartControlAusgaben.DataSource = vChartByMerchand;
+            chartControlAusgaben.DataSource = vChartByMerchant;
             chartControlAusgaben.UpdateData();
 
 

@@ -343,11 +343,11 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
     {
         var vOlditem = cbReportName.SelectedItem;
         var vData = AppSettings.FilterAusgaben;
-        var vRechungsvorlagenList = ReportHelper.GetDokumentReports(vData, true);
-        cbReportName.ItemsSource = vRechungsvorlagenList;
+        var vRechnungsvorlagenList = ReportHelper.GetDokumentReports(vData, true);
+        cbReportName.ItemsSource = vRechnungsvorlagenList;
         // The previous choice is found again by its string form after the list is reloaded. If it
         // is gone, FirstOrDefault gives null and nothing stays selected.
-        cbReportName.SelectedItem = vOlditem != null ? vRechungsvorlagenList.FirstOrDefault(pX => pX.ToNullString() == vOlditem.ToNullString()) : vRechungsvorlagenList.FirstOrDefault();
+        cbReportName.SelectedItem = vOlditem != null ? vRechnungsvorlagenList.FirstOrDefault(pX => pX.ToNullString() == vOlditem.ToNullString()) : vRechnungsvorlagenList.FirstOrDefault();
     }
 
     private DevExpress.XtraReports.UI.XtraReport GetReport(string pReportName, bool pFilterDatum = false)

@@ -340,16 +340,16 @@ namespace SelteFen.UserControls
             var currentPosition= await PositionDal.CreateAsync(vCurrentDokument, vNewPos, vUstProzent);
             // When the bound list holds no positions, the dirty flag is cleared.
             if (vList.Count == 0) _isDirty = false;
-            List<int>? postionsProdukteToRefresh = null;
+            List<int>? positionsProdukteToRefresh = null;
             if (vNewCreated && vPosition?.ProduktID != null)
             {
-                postionsProdukteToRefresh = new List<int> { vPosition.ProduktID.Value };
+                positionsProdukteToRefresh = new List<int> { vPosition.ProduktID.Value };
 
             }
            
                 // Refreshes the view with the new position and, if the earlier position was saved
                 // and has a product, that product as well.
-                await RefreshPositionAndDokument(vCurrentDokument, currentPosition, postionsProdukteToRefresh);
+                await RefreshPositionAndDokument(vCurrentDokument, currentPosition, positionsProdukteToRefresh);
             Common.Dbg("BtnPositionNewClick End");
             }
             finally

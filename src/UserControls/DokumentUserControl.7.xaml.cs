@@ -117,7 +117,7 @@ public partial class DokumentUserControl : INotifyPropertyChanged
     /// Has no try/catch of its own, so any exception from KundeEdit escapes this async void handler
     /// unhandled.
     /// </summary>
-    private async void KundeListBox_OnOpenKunde(object pPsender, RoutedEventArgs pPe)
+    private async void KundeListBox_OnOpenKunde(object pSender, RoutedEventArgs pPe)
     {
         await KundeEdit();
     }

@@ -209,9 +209,9 @@ namespace SelteFen.UserControls
 
             //muss zuerst berechnet werden! sonst Probleme bei Rundungen bei ckKalkulation
             decimal? vPreisMitAufschlag = null;
-            decimal? vPositionEkaufspreis = tbEinkaufspreis.EditValue.ToDecimal();
+            decimal? vPositionEinkaufspreis = tbEinkaufspreis.EditValue.ToDecimal();
 
-            vPreisMitAufschlag = vPositionEkaufspreis * (vFaktor + (vPositionAufschlagProzent ?? 0));
+            vPreisMitAufschlag = vPositionEinkaufspreis * (vFaktor + (vPositionAufschlagProzent ?? 0));
 
             if (AppDataSettings.AppSettings.PreiseSindBrutto)
             {
@@ -428,7 +428,7 @@ namespace SelteFen.UserControls
                 // and only the header editor's state is checked before starting.
                 _ = Task.Run(() =>
                 {
-                    var vSpellcheker = RechtschreibChecker.Spellchecker;
+                    var vSpellchecker = RechtschreibChecker.Spellchecker;
                 }).ContinueWith((t) =>
                 {
                     rtfKopftext.SetSpellChecker();

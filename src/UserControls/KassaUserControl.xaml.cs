@@ -2679,8 +2679,8 @@ namespace SelteFen.UserControls
                 MapProduktToControls(_produktView.CurrentItem as Produkt);
                 var vProdukt1 = produkteListBox.ItemsSource as ListCollectionView;
                 var vProdukts = vProdukt1.SourceCollection as List<Produkt>;
-                var sleectedItem = produkteListBox.SelectedItem as Produkt;
-                var vProdukt = vProdukts?.FirstOrDefault(x => sleectedItem != null && x.ID == sleectedItem.ID);
+                var selectedItem = produkteListBox.SelectedItem as Produkt;
+                var vProdukt = vProdukts?.FirstOrDefault(x => selectedItem != null && x.ID == selectedItem.ID);
                 produkteListBox.ScrollIntoView(vProdukt);
             }
             catch (Exception pExc)

@@ -1190,8 +1190,8 @@ namespace SelteFen.UserControls
                 vReport.ExportToPdf(vTempfilePath);
 
                 var vMailMessage = new MapiMailMessage(vReport.Name);
-                const string vReceipientName = " ";
-                vMailMessage.Recipients.Add(vReceipientName);
+                const string vRecipientName = " ";
+                vMailMessage.Recipients.Add(vRecipientName);
                 vMailMessage.Files.Add(vTempfilePath);
                 vMailMessage.ShowDialog();
             }
@@ -2798,16 +2798,16 @@ namespace SelteFen.UserControls
 
                 vMailMessage.Subject = vDokument.Betreff;
 
-                string vReceipientName = " ";
-                Kunde? vkunde = AppData.KundeListFilterd.FirstOrDefault(x => x.ID == vDokument.KundeID);
-                if (vkunde is not null && vkunde.Email is not null)
+                string vRecipientName = " ";
+                Kunde? vKunde = AppData.KundeListFilterd.FirstOrDefault(x => x.ID == vDokument.KundeID);
+                if (vKunde is not null && vKunde.Email is not null)
                 {
-                    vReceipientName = vkunde.Email;
+                    vRecipientName = vKunde.Email;
                 }
 
-                if (string.IsNullOrEmpty(vReceipientName))
+                if (string.IsNullOrEmpty(vRecipientName))
                 {
-                    vReceipientName = " ";
+                    vRecipientName = " ";
                 }
 
                 if (AppSettings.MailPersoenlicheAnrede)
@@ -2816,7 +2816,7 @@ namespace SelteFen.UserControls
                     vMailMessage.Body += e.Text;
                 }
 
-                vMailMessage.Recipients.Add(vReceipientName);
+                vMailMessage.Recipients.Add(vRecipientName);
                 vMailMessage.Files.Add(vTempfilePath);
                 vMailMessage.ShowDialog();
             }

@@ -1660,7 +1660,7 @@ namespace SelteFen.UserControls
         /// Afterwards the template list is read again, keeping the previous selection, and the
         /// preview is rebuilt from the edited template.
         /// </summary>
-        private async void EditListenVorlageClick(object pPsender, RoutedEventArgs pPe)
+        private async void EditListenVorlageClick(object pSender, RoutedEventArgs pPe)
         {
             string vReportName = string.Empty;
             try

@@ -375,14 +375,14 @@ namespace SelteFen.UserControls
                     // with CalcAll again before its values are copied into the row.
                     vDokument.Calc(false);
 
-                    List<Buchung> vBucungen = null;
+                    List<Buchung> vBuchungen = null;
                     // Documents without bookings get an empty list, so GenerateReportDokument
                     // never receives null.
-                    vBuchungDict?.TryGetValue(vDokument.ID, out vBucungen);
+                    vBuchungDict?.TryGetValue(vDokument.ID, out vBuchungen);
 
-                    if(vBucungen == null)
-                        vBucungen = new List<Buchung>();
-                    ReportDokument vRd = vDokument.GenerateReportDokument(true, false, vBucungen);
+                    if(vBuchungen == null)
+                        vBuchungen = new List<Buchung>();
+                    ReportDokument vRd = vDokument.GenerateReportDokument(true, false, vBuchungen);
                     var vKunde = AppData.KundeList.GetById(vDokument.KundeID);
 
                     DokumentReportDataSourceItem vItem = new DokumentReportDataSourceItem(vRd, vKunde, vBuchungDict);

@@ -120,13 +120,13 @@ namespace SelteFen.UserControls
         /// Must run before the screen is used, and the order of steps matters: the preview needs
         /// _currentDokumentTyp, the pickers read AppData.DokTextList, and the checkbox handlers are
         /// attached only after the settings reload. Each call with
-        /// pSubscribeTopanelsDocumentGroupSelectedItemChanged true adds one more
+        /// pSubscribeToPanelsDocumentGroupSelectedItemChanged true adds one more
         /// SelectedItemChanged handler. The home-tab branch of
         /// PanelsDocumentGroupSelectedItemChanged detaches that handler and the three edition
         /// checkbox handlers again.
         /// </summary>
         public async Task Init(
-            ShowEventsArgs pShowEventsArgs = null, bool pSubscribeTopanelsDocumentGroupSelectedItemChanged = false
+            ShowEventsArgs pShowEventsArgs = null, bool pSubscribeToPanelsDocumentGroupSelectedItemChanged = false
             ,bool pNeedNavigation = false)
         {
             Common.Dbg("SettingsUserControl Init Start");
@@ -143,7 +143,7 @@ namespace SelteFen.UserControls
             SetFonts();
             InitDbVersionText();
 
-            if(pSubscribeTopanelsDocumentGroupSelectedItemChanged)
+            if(pSubscribeToPanelsDocumentGroupSelectedItemChanged)
                 panelsDocumentGroup.SelectedItemChanged += PanelsDocumentGroupSelectedItemChanged;
 
             // Tab selection happens only when navigation is requested. A SettingsFreieFelder

@@ -963,17 +963,17 @@ namespace SelteFen.UserControls
                 // the early return below.
                 Mouse.OverrideCursor = Cursors.Wait;
 
-                string vOrginal = vOpenFileDialog.FileName;
+                string vOriginal = vOpenFileDialog.FileName;
                 // The target keeps the picked file's name but sits in the template folder.
-                string vNew = "".GetVorlagenPath(true) + Path.GetFileName(vOrginal);
+                string vNew = "".GetVorlagenPath(true) + Path.GetFileName(vOriginal);
 
                 // The text box stores the file name only, not the full path, so templates are
                 // always looked up inside the template folder.
-                pTextEdit.Text = Path.GetFileName(vOrginal);
+                pTextEdit.Text = Path.GetFileName(vOriginal);
 
                 // A file picked from the template folder itself yields identical source and target
                 // paths. File.Copy onto the same path throws, so the copy is skipped.
-                if (vOrginal == vNew)
+                if (vOriginal == vNew)
                 {
                     return;
                 }
@@ -981,7 +981,7 @@ namespace SelteFen.UserControls
                 // overwrite true replaces a same-named template already in the folder. Example:
                 // picking Rechnung.repx from another folder while Rechnung.repx exists in the
                 // template folder replaces the folder's copy.
-                File.Copy(vOrginal, vNew, true);
+                File.Copy(vOriginal, vNew, true);
             }
         }
 

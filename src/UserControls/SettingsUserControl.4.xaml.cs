@@ -118,14 +118,14 @@ namespace SelteFen.UserControls
             // Anything other than true (Cancel or closing the dialog) leaves the editor unchanged.
             if (pOpenFileDialog.ShowDialog() != true) return;
             var vFilepath = pOpenFileDialog.FileName;
-            var vVorlagesDir = Extensions.GetVorlagenPath("", true);
+            var vVorlagenDir = Extensions.GetVorlagenPath("", true);
             string vPathToSave;
             // Example: if GetVorlagenPath returns D:\Vorlagen\ and the user picks
             // D:\Vorlagen\Brief.repx, the editor gets Brief.repx; a file elsewhere keeps its full
             // path. StartsWith is case-sensitive here, so a prefix that differs only in letter
             // case keeps the absolute path.
-            if (vFilepath.StartsWith(vVorlagesDir))
-                vPathToSave = vFilepath.Replace(vVorlagesDir, "");
+            if (vFilepath.StartsWith(vVorlagenDir))
+                vPathToSave = vFilepath.Replace(vVorlagenDir, "");
             else
                 vPathToSave = vFilepath;
             // SetCurrentValue changes the value without replacing a binding on EditValue, so the

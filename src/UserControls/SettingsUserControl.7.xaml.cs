@@ -236,7 +236,7 @@ namespace SelteFen.UserControls
             DataBindTexte(null,CbAmazonSchlusstext,_currentDokumentTyp, DokumentTextTyp.Schlusstext, AppDataSettings.AppData.DokTextList, false, false);
         }
 
-        public static void DataBindTexte(int? pSelectedItemId,ComboBox pComboBoxEdit, DokumentTyp pDokumentTyp, DokumentTextTyp pTextTyp, IEnumerable<DokText> pSource, bool pSetSelecetedItem, bool pAddAlle, RichTextOrTextBoxEditorUc pRichTextEditorUc = null)
+        public static void DataBindTexte(int? pSelectedItemId,ComboBox pComboBoxEdit, DokumentTyp pDokumentTyp, DokumentTextTyp pTextTyp, IEnumerable<DokText> pSource, bool pSetSelectedItem, bool pAddAlle, RichTextOrTextBoxEditorUc pRichTextEditorUc = null)
         {
             // An existing IList is reused, and any other source is copied once so that the queries
             // below do not enumerate it again.
@@ -260,8 +260,8 @@ namespace SelteFen.UserControls
             // list.
             pComboBoxEdit.ItemsSource = vTextTypAll;
 
-            // When pSetSelecetedItem is false, the existing selection is left as it is.
-            if (!pSetSelecetedItem)
+            // When pSetSelectedItem is false, the existing selection is left as it is.
+            if (!pSetSelectedItem)
                 return;
 
             // (AmazonIn/Ab/Ci/Reg-Kasse) Mail aus den Dokumententexten holen und selektieren

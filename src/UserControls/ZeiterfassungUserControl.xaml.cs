@@ -727,7 +727,7 @@ namespace SelteFen.UserControls
                         string vWiederholung = AppDataSettings.Localization.AppSettings.Recurring;
                         // The Recurring column maps to Type 1 when its text parses as true,
                         // otherwise 0.
-                        if (vSpaltenIds.IndexOf(vWiederholung) != -1) vNeueZeiterfassung.Type = bool.TryParse(vRow.Cells[vSpaltenIds.IndexOf(vWiederholung)].Value?.ToString(), out bool vReccuring) && vReccuring ? 1 : 0;
+                        if (vSpaltenIds.IndexOf(vWiederholung) != -1) vNeueZeiterfassung.Type = bool.TryParse(vRow.Cells[vSpaltenIds.IndexOf(vWiederholung)].Value?.ToString(), out bool vRecurring) && vRecurring ? 1 : 0;
                         string vPause = "Pause";
                         // The pause value goes to Zahl5, which the grid's Stunden expression
                         // subtracts as minutes.

@@ -750,7 +750,7 @@ namespace SelteFen.SubControls
         /// Same pattern as the other type handlers: reset unless left Ctrl is held, add the type,
         /// remember its control, bold the link, recompute.
         /// </summary>
-        private void WareingClick(object sender, RoutedEventArgs e)
+        private void WareneingangClick(object sender, RoutedEventArgs e)
         {
             ResetDokumentTypeListAndFontsIfCtrlClicked();
 
@@ -767,7 +767,7 @@ namespace SelteFen.SubControls
         /// Same pattern for open orders: reset unless left Ctrl is held, add the type, remember its
         /// control, bold the link, recompute.
         /// </summary>
-        private void OffeneAutragClick(object sender, RoutedEventArgs e)
+        private void OffenerAuftragClick(object sender, RoutedEventArgs e)
         {
             ResetDokumentTypeListAndFontsIfCtrlClicked();
 

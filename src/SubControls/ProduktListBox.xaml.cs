@@ -47,19 +47,19 @@ namespace SelteFen.SubControls
 
         #region RoutedEvent
 
-        public delegate void OpenProduktventHandler(object sender, RoutedEventArgs e);
+        public delegate void OpenProduktEventHandler(object sender, RoutedEventArgs e);
 
 
         // Create a custom routed event by first registering a RoutedEventID
         // This event uses the bubbling routing strategy
-        public static readonly RoutedEvent OpenProduktvent = EventManager.RegisterRoutedEvent(
-            "OpenProduktventSolmeRel", RoutingStrategy.Bubble, typeof(OpenProduktventHandler), typeof(ProduktListBox));
+        public static readonly RoutedEvent OpenProduktEvent = EventManager.RegisterRoutedEvent(
+            "OpenProduktventSolmeRel", RoutingStrategy.Bubble, typeof(OpenProduktEventHandler), typeof(ProduktListBox));
 
         // Provide CLR accessors for the event
-        public event OpenProduktventHandler OpenProdukt
+        public event OpenProduktEventHandler OpenProdukt
         {
-            add => AddHandler(OpenProduktvent, value);
-            remove => RemoveHandler(OpenProduktvent, value);
+            add => AddHandler(OpenProduktEvent, value);
+            remove => RemoveHandler(OpenProduktEvent, value);
         }
 
         #endregion
@@ -76,7 +76,7 @@ namespace SelteFen.SubControls
             {
                 // The arguments carry only the event identity, so the item to open is not passed
                 // along with it.
-                RoutedEventArgs newEventArgs = new RoutedEventArgs(OpenProduktvent);
+                RoutedEventArgs newEventArgs = new RoutedEventArgs(OpenProduktEvent);
 
                 RaiseEvent(newEventArgs);
             }

@@ -487,7 +487,7 @@ namespace SelteFen.UserControls
             }
         }
 
-        private void PeformUstSingle(Buchung pItem, Dokument pDokument)
+        private void PerformUstSingle(Buchung pItem, Dokument pDokument)
         {
         }
 

@@ -564,7 +564,7 @@ namespace SelteFen.UserControls
             var vResult = AnlagenGrid.SelectedItems.Cast<Anlagenbuchhaltung>().ToList();
             if (vResult.Count == 0)
             {
-                var vCurrentItem = GetCurrentanlangenBuchItem();
+                var vCurrentItem = GetCurrentAnlagenBuchItem();
                 if (vCurrentItem != null)
                 {
                     return new List<Anlagenbuchhaltung> { vCurrentItem };

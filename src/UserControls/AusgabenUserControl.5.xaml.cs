@@ -3,7 +3,7 @@
  * month chart series, into print previews, and into new or copied bookings. Toolbar and panel
  * handlers set a wait cursor, call binding and refresh methods, and always send exceptions to
  * Common.HandleException and then Common.ShowExceptionMessageBox. RefreshKontenPanel reads the
- * current view _viewBuchungenList and narrows it with FilterdBuchungen according to cbKontoSelect
+ * current view _viewBuchungenList and narrows it with FilteredBuchungen according to cbKontoSelect
  * and the income and expense checkboxes. RefreshChartsPanel reads the unfiltered _buchungenList
  * instead. State shared across handlers includes _viewBuchungenList, _buchungenList,
  * _printableControlLink and the _isReverse flag.
@@ -64,18 +64,18 @@ namespace SelteFen.UserControls
 
             // _viewBuchungenList is a collection view, so enumerating it yields only the bookings
             // its current filter and sort let through.
-            var vFilterdBuchungen = _viewBuchungenList.Cast<Buchung>().ToList();
+            var vFilteredBuchungen = _viewBuchungenList.Cast<Buchung>().ToList();
 
             #region Filter result by selected konten. This All function -> if container is empty, use whole list
 
-            vFilterdBuchungen = FilterdBuchungen(vFilterdBuchungen);
+            vFilteredBuchungen = FilteredBuchungen(vFilteredBuchungen);
 
             #endregion
 
 
             // Rows are grouped by Konto and ordered by GetKontoNummer, with the account key itself
             // breaking ties between equal numbers.
-            var vGroups = GetSollHabenDataSource(vFilterdBuchungen, AppDataSettings.UserSettings.SaldoWithUst).GroupBy(pX => pX.Konto).OrderBy(pX => pX.Key.GetKontoNummer()).ThenBy(pX => pX.Key).ToList();
+            var vGroups = GetSollHabenDataSource(vFilteredBuchungen, AppDataSettings.UserSettings.SaldoWithUst).GroupBy(pX => pX.Konto).OrderBy(pX => pX.Key.GetKontoNummer()).ThenBy(pX => pX.Key).ToList();
 
 
             #region Filter end the new list by selected konten
@@ -83,7 +83,7 @@ namespace SelteFen.UserControls
             var vResultList = vGroups;
 
             // With a selection, groups whose account key is not selected are dropped. With no
-            // selection every group stays, which matches FilterdBuchungen returning the whole
+            // selection every group stays, which matches FilteredBuchungen returning the whole
             // list.
             if (cbKontoSelect.SelectedItems.Count > 0)
             {
@@ -144,11 +144,11 @@ namespace SelteFen.UserControls
         /// Returns the input list unchanged when no account is selected. Otherwise it keeps a
         /// booking if its counter-account side or its account side passes the rules below.
         /// </summary>
-        private List<Buchung> FilterdBuchungen(List<Buchung> vFilterdBuchungen)
+        private List<Buchung> FilteredBuchungen(List<Buchung> vFilteredBuchungen)
         {
             if (cbKontoSelect.SelectedItems.Count > 0)
             {
-                vFilterdBuchungen = vFilterdBuchungen.Where(delegate (Buchung pX)
+                vFilteredBuchungen = vFilteredBuchungen.Where(delegate (Buchung pX)
                 {
 
                     // Counter-account rule: GKonto must be selected, and either the income
@@ -187,7 +187,7 @@ namespace SelteFen.UserControls
                 }).ToList();
             }
 
-            return vFilterdBuchungen;
+            return vFilteredBuchungen;
         }
 
 

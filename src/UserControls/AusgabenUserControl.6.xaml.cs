@@ -334,9 +334,9 @@ public partial class AusgabenUserControl
             Mouse.OverrideCursor = Cursors.Wait;
 
             // Takes the bookings as the view currently presents them, then passes them through
-            // FilterdBuchungen.
+            // FilteredBuchungen.
             List<Buchung> vList = _viewBuchungenList.Cast<Buchung>().ToList();
-            vList = FilterdBuchungen(vList);
+            vList = FilteredBuchungen(vList);
 
             // The debit/credit data source is always built, using the user's SaldoWithUst setting,
             // but only templates whose name contains Sollhaben use it.

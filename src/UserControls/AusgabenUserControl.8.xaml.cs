@@ -347,7 +347,7 @@ namespace SelteFen.UserControls
             {
                 Mouse.OverrideCursor = Cursors.Wait;
 
-                var vOld = GetCurrentanlangenBuchItem();
+                var vOld = GetCurrentAnlagenBuchItem();
                 if (vOld == null)
                     return;
 

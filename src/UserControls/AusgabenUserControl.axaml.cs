@@ -162,7 +162,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
 
     /// <summary>
     /// Narrows the bookings view to the accounts chosen in cbKontoSelect, by the rules of
-    /// FilterdBuchungen; bookings on the open-receivables account stay only while
+    /// FilteredBuchungen; bookings on the open-receivables account stay only while
     /// chkOffeneForderungen is checked.
     /// </summary>
     private void DataBindKontoFilter()
@@ -170,7 +170,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         bool vMitOffenenForderungen = chkOffeneForderungen.IsChecked.GetValueOrDefault(false);
         _viewBuchungenList.Filter = pX => pX is Buchung vBuchung
                                           && (vMitOffenenForderungen || vBuchung.Konto != AppSettings.KontenplanOffeneForderung)
-                                          && FilterdBuchungen(new List<Buchung> { vBuchung }).Count > 0;
+                                          && FilteredBuchungen(new List<Buchung> { vBuchung }).Count > 0;
     }
 
     private Buchung GetCurrentItem()
@@ -179,7 +179,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         return _viewAusgabenList.CurrentItem as Buchung;
     }
 
-    private Anlagenbuchhaltung GetCurrentanlangenBuchItem()
+    private Anlagenbuchhaltung GetCurrentAnlagenBuchItem()
     {
         return _viewAnlagenList.CurrentItem as Anlagenbuchhaltung;
     }
@@ -358,7 +358,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         reportsVorschau?.InitReport(vReport);
 
         List<Buchung> vBuchungenFiltered = _viewBuchungenList.Cast<Buchung>().ToList();
-        vBuchungenFiltered = FilterdBuchungen(vBuchungenFiltered);
+        vBuchungenFiltered = FilteredBuchungen(vBuchungenFiltered);
         if (pFilterDatum)
         {
             DateTime? vDatumVon = cbDatumVon.EditValue as DateTime?;

@@ -896,7 +896,7 @@ namespace SelteFen.UserControls
             {
                 ShowLoadingPanel();
                 var vDokumenteList = _dokumenteList.ToList();
-                ExportERechung(vDokumenteList);
+                ExportERechnung(vDokumenteList);
             }
             catch (Exception vEx)
             {
@@ -918,7 +918,7 @@ namespace SelteFen.UserControls
             {
                 ShowLoadingPanel();
                 var vDokumenteList = GetSelectedItems();
-                ExportERechung(vDokumenteList);
+                ExportERechnung(vDokumenteList);
             }
             catch (Exception vEx)
             {
@@ -940,7 +940,7 @@ namespace SelteFen.UserControls
         /// the user may open the archive with Process.Start, which uses the program associated with
         /// .zip.
         /// </summary>
-        private void ExportERechung(List<Dokument>? pDokumenteList)
+        private void ExportERechnung(List<Dokument>? pDokumenteList)
         {
             try
             {

@@ -189,15 +189,15 @@ namespace SelteFen.UserControls
             // moved one day forward before the call, so an end day picked as midnight becomes
             // midnight of the next day and entries later on that end day still count; a null or
             // non-date end value is passed as null.
-            bool vFilterdResult = true;
+            bool vFilteredResult = true;
             var vZeiterfassung = pZeiterFassung as Zeiterfassung;
 
             if (vZeiterfassung != null)
             {
-                vFilterdResult = Helpers.SearchInZeiterfassung(_searchString, vZeiterfassung, cbDatumVon.EditValue as DateTime?, cbDatumBis.EditValue as DateTime? != null ? ((DateTime?)cbDatumBis.EditValue)?.AddDays(1) : null);
+                vFilteredResult = Helpers.SearchInZeiterfassung(_searchString, vZeiterfassung, cbDatumVon.EditValue as DateTime?, cbDatumBis.EditValue as DateTime? != null ? ((DateTime?)cbDatumBis.EditValue)?.AddDays(1) : null);
             }
 
-            return vFilterdResult;
+            return vFilteredResult;
         }
 
         private void PanelsDocumentGroupSelectedItemChanged(object pSender, SelectedItemChangedEventArgs pE)

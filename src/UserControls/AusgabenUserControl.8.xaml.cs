@@ -45,7 +45,7 @@ namespace SelteFen.UserControls
     public partial class AusgabenUserControl : UserControl
     {
 
-        #region RecyceBin
+        #region RecycleBin
         /// <summary>
         /// Swaps the bookings toolbar for the recycle-bin panel and sets the home panel caption to
         /// the go-back text. It then reloads the bookings and reapplies the current search text
@@ -167,7 +167,7 @@ namespace SelteFen.UserControls
                 Common.ShowExceptionMessageBox(e);
             }
         }
-        #endregion RecyceBin
+        #endregion RecycleBin
 
 
         /// <summary>
@@ -368,7 +368,7 @@ namespace SelteFen.UserControls
             }
         }
 
-        #region RecyceBin
+        #region RecycleBin
         /// <summary>
         /// Works like BtnRecycleBinClick for assets: it swaps the default toolbar for the
         /// recycle-bin panel and rebinds the asset grid. There is no search text to reapply here.
@@ -520,7 +520,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = null;
             }
         }
-        #endregion RecyceBin
+        #endregion RecycleBin
 
         /// <summary>
         /// Builds a new asset object and leaves pOldItem unchanged. ID, Datum, LastDateChanged,

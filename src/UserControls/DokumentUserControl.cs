@@ -484,7 +484,7 @@ namespace SelteFen.UserControls
             NotifyPositionChanged();
             Common.Dbg("NotifyPositionChanged");
 
-            #region suche feilder
+            #region suche felder
 
             ResetSelectedDates();
 

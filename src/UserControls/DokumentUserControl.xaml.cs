@@ -90,7 +90,7 @@ namespace SelteFen.UserControls
         private static PrintableControlLink _printableControlLink;
         private PrinterSettings _prnSettings;
         #endregion
-        #region Ziparchieve
+        #region Ziparchive
         /// <summary>
         /// Starts false, so selection capture is on until something sets this.
         /// </summary>

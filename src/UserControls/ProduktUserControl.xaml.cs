@@ -1436,7 +1436,7 @@ namespace SelteFen.UserControls
 
         #endregion
 
-        #region Navigatation
+        #region Navigation
 
         #region BtnBackToSenderClick
 

@@ -762,7 +762,7 @@ namespace SelteFen.UserControls
             // Period rows. From is inclusive, and one day is added to To so that documents later
             // on the To day are included: To at the start of a day keeps everything before
             // midnight of the next day. Either bound may be empty.
-            List<Dokument> vDokuMenny = vRechnungsDokumente_all.Where(pX =>
+            List<Dokument> vDokumenteImZeitraum = vRechnungsDokumente_all.Where(pX =>
                             (vDatumVon == null || vDatumVon <= pX.Datum)
                         && (vDatumBis == null || vDatumBis.Value.AddDays(1) > pX.Datum))
                         .OrderBy(pX => pX.Datum).ToList();
@@ -771,7 +771,7 @@ namespace SelteFen.UserControls
             // other template gets an empty data source that carries only the Kassenstand.
             if (vType.StartsWith("Kasse"))
             {
-                foreach (Dokument vItem in vDokuMenny)
+                foreach (Dokument vItem in vDokumenteImZeitraum)
                 {
                     ReportDokument vDok = vItem.GenerateReportDokument(true);
                     vDataSource.Add(vDok);

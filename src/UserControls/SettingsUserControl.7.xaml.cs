@@ -179,7 +179,7 @@ namespace SelteFen.UserControls
                 // Awaiting Save(true) first makes the register load only after the settings are
                 // stored, and if Save throws, no navigation happens.
                 await Save(true);
-                var dsender = new ShowEventsArgs
+                var vShowEventsArgs = new ShowEventsArgs
                               {
                                               ControlType   = ControlType.KassaControl,
                                               RoutedEvent   = LoadControl,
@@ -188,7 +188,7 @@ namespace SelteFen.UserControls
                                       };
                 // The routed LoadControl event names the register as the target and this settings
                 // control as the caller.
-                RaiseEvent(dsender);
+                RaiseEvent(vShowEventsArgs);
             }
             catch (Exception vEx)
             {

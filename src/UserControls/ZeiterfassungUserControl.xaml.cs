@@ -693,9 +693,9 @@ namespace SelteFen.UserControls
                 // Header positions come from the order of the non-blank header cells, so the index
                 // used for a data row matches the sheet column only when no blank header cell
                 // comes before it.
-                foreach (var vSing in ws.Rows[0].AllocatedCells)
+                foreach (var vHeaderCell in ws.Rows[0].AllocatedCells)
                 {
-                    var vCell = vSing.Value.ToNullString();
+                    var vCell = vHeaderCell.Value.ToNullString();
                     if (!string.IsNullOrWhiteSpace(vCell))
                     {
                         vSpaltenIds.Add(vCell);

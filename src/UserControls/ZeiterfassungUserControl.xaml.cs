@@ -649,7 +649,7 @@ namespace SelteFen.UserControls
         {
             try
             {
-                var vReport = new XtraSchedulerReport1();
+                var vReport = new ZeiterfassungSchedulerReport();
                 // The print range runs from the start of the first visible interval to the end of
                 // the last; if there are no visible intervals, First throws and the error is shown
                 // by the catch block.

@@ -7,7 +7,7 @@ using DevExpress.XtraReports.UI;
 
 namespace SelteFen
 {
-    public class XtraSchedulerReport1 : XtraReport
+    public class ZeiterfassungSchedulerReport : XtraReport
     {
     }
 }

@@ -53,7 +53,7 @@ namespace SelteFen.UserControls
         /// cbReportName.
         /// </summary>
         private string CurrentReportFullName => AppSettings.FilterAusgaben + CurrentReportName + ".repx";
-        private string CurrentReportName => ((LookUpEditBase)cbReportName).SelectedItem.ToNullString();
+        private string CurrentReportName => cbReportName.SelectedItem.ToNullString();
 
         /// <summary>
         /// These lists are refilled through Load rather than reassigned, so the collection views

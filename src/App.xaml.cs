@@ -311,8 +311,6 @@ namespace SelteFen {
     }
 
     private static string SetStartLanguageByOs() {
-      var ci = System.Globalization.CultureInfo.CurrentUICulture;
-
       return UserSettings.CurrentLanguage;
     }
 

@@ -157,7 +157,6 @@ namespace SelteFen.SubControls
             // Makes repeated calls do nothing, so only the first call takes effect.
             if(_isInit) return;
             _isInit = true;
-            var test = _sendMailEventHandlerIsAdded;
         }
 
         /// <summary>

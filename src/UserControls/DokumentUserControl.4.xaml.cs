@@ -161,12 +161,11 @@ namespace SelteFen.UserControls
             {
                 vNewPositionAfterCopy = vNewPositionsListe.OrderBy(pX => pX.Index).LastOrDefault();
             }
-            Position? vNewPosition = vNewPositionAfterCopy;
 
-            // The edit fields are cleared before the refresh, which then selects vNewPosition,
-            // possibly null.
+            // The edit fields are cleared before the refresh, which then selects
+            // vNewPositionAfterCopy, possibly null.
             ClearPositionControls();
-            await RefreshPositionAndDokument(vCurrentItem, vNewPosition, vProduktIds);
+            await RefreshPositionAndDokument(vCurrentItem, vNewPositionAfterCopy, vProduktIds);
 
             Common.Dbg("BtnPositionDeleteClick End");
         }

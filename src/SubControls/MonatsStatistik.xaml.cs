@@ -191,7 +191,7 @@ namespace SelteFen.SubControls
                     // Only documents that pass these two fixed conditions (on Status and Typ) add
                     // a year to the year strip. The type and status filters chosen by the user do
                     // not affect this list.
-                    vJahre = vDaten.Where(vX => vX.Status != 200 && vX.Typ != 11)
+                    vJahre = vDaten.Where(vX => vX.Status != (int)DokumentStatus.Deleted && vX.Typ != 11)
                                    .GroupBy(vX => vX.Datum.ToNullYear())
                                    .Select(vG => vG.Key)
                                    .ToList();

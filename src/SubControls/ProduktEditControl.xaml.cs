@@ -582,7 +582,7 @@ namespace SelteFen.SubControls
           // Filtering and searching run on a worker thread over the AppData customer cache,
           // keeping only suppliers and excluding status 200.
           IEnumerable<Kunde> vKundenAll = AppData.KundeList
-              .Where(pX => pX.IstLieferant && pX.Status != 200);
+              .Where(pX => pX.IstLieferant && pX.Status != (int)DokumentStatus.Deleted);
           vKunden = Helpers.SearchInKunde(pSearch, vKundenAll, AppSettings.SortKundenAbsteigend, false, true).ToList();
         });
 

@@ -406,7 +406,7 @@ namespace SelteFen.UserControls
                     // Bookings with Status 200 are dropped. A booking without Leistungsdatum
                     // passes both date bounds, and an empty bound imposes no limit.
                     vResultEa = vResultEa.Where(vBuchung =>
-                            vBuchung.Status != 200 &&
+                            vBuchung.Status != (int)BaseObservableList.StatusEnum.Deleted &&
                             (vDatumVon == null || vBuchung.Leistungsdatum == null || vDatumVon <= vBuchung.Leistungsdatum) &&
                             (vDatumBis == null || vBuchung.Leistungsdatum == null || vDatumBis > vBuchung.Leistungsdatum))
                         .ToList();

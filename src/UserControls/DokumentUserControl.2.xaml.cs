@@ -701,7 +701,7 @@ namespace SelteFen.UserControls
                 {
                     foreach (var dok in changedTypItems)
                     {
-                        if (dok.Status == 200)
+                        if (dok.Status == (int)DokumentStatus.Deleted)
                         {
                             deleteDoks.Add(dok);
                         }

@@ -471,7 +471,7 @@ namespace SelteFen.UserControls
                 // Rechnung and dAB aus der Liste der Dokumente holen)
                 IEnumerable<DAL.Dokument> vDoks = from DAL.Dokument vElement in AppDataSettings.AppData.DokumentList
                             where !string.IsNullOrWhiteSpace(vElement.Name) && pItem.Referenz.Contains(vElement.Name)
-                                  && vElement.Status != 200
+                                  && vElement.Status != (int)DokumentStatus.Deleted
                             select vElement;
 
                 foreach (var vReferenz in vDoks)

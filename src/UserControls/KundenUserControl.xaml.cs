@@ -1003,7 +1003,7 @@ namespace SelteFen.UserControls
             {
                 foreach (Kunde vItem in changedItems)
                 {
-                    if (vItem.Status == 200)
+                    if (vItem.Status == (int)DokumentStatus.Deleted)
                     {
                         vToDeleteFromList.Add(vItem);
                     }
@@ -2589,7 +2589,7 @@ namespace SelteFen.UserControls
                 foreach (Dokument vDokument in vDokumentenAll)
                 {
                     List<Position> vPositionen = AppData.PositionDict.GetPositionsToDocument(vDokument.ID)
-                        .Where(x => x.Status != 200).ToList();
+                        .Where(x => x.Status != (int)DokumentStatus.Deleted).ToList();
 
                     foreach (Position vPosition in vPositionen)
                     {
@@ -2623,7 +2623,7 @@ namespace SelteFen.UserControls
                 foreach (Dokument vDokument in vDokumentenAll)
                 {
                     List<Position> vPositionList = AppData.PositionDict.GetPositionsToDocument(vDokument.ID)
-                        .Where(x => x.Status != 200).ToList();
+                        .Where(x => x.Status != (int)DokumentStatus.Deleted).ToList();
 
                     if (vPositionList.Count > 0)
                     {

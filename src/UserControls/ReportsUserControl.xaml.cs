@@ -364,7 +364,7 @@ namespace SelteFen.UserControls
             HashSet<DokumentTyp> vSelectedTypes = pSelectedTypes.Select(x => x.Typ).ToHashSet();
             // The end date is moved one day on so the whole end day counts: an end of 31 March
             // admits everything before 1 April 00:00. Documents with Status 200 are left out.
-            List<Dokument> vDokumente = AppData.DokumentList.Where(pX => vSelectedTypes.Contains((DokumentTyp)pX.Typ) && pX.Status != 200 && (pDatumVon == null || pDatumVon <= pX.Datum) && (pDatumBis == null || pDatumBis.Value.AddDays(1) > pX.Datum)).ToList();
+            List<Dokument> vDokumente = AppData.DokumentList.Where(pX => vSelectedTypes.Contains((DokumentTyp)pX.Typ) && pX.Status != (int)DokumentStatus.Deleted && (pDatumVon == null || pDatumVon <= pX.Datum) && (pDatumBis == null || pDatumBis.Value.AddDays(1) > pX.Datum)).ToList();
             if (vReportName.StartsWith("Dokument"))
             {
                 DokumentDataSource vDokumentDataSource = new DokumentDataSource();
@@ -401,7 +401,7 @@ namespace SelteFen.UserControls
                 {
                     // This branch does not use the list filtered above: it checks each line item's
                     // own document for Status 200, type and date range.
-                    var vPositions = AppData.PositionDict.GetAll().Where(pX => pX.ProduktID == vProdukt.ID && pX.GetDokument().Status != 200);
+                    var vPositions = AppData.PositionDict.GetAll().Where(pX => pX.ProduktID == vProdukt.ID && pX.GetDokument().Status != (int)DokumentStatus.Deleted);
                     foreach (Position vPos in vPositions)
                     {
                         // The running number is Count + 1 at creation, and skipped items are never

@@ -516,7 +516,7 @@ namespace SelteFen.UserControls
                         }
                         else
                         {
-                            vProdukt = AppData.ProduktList.FirstOrDefault(pX => pX.Status != 200 && pX.Name == vPosition.Name);
+                            vProdukt = AppData.ProduktList.FirstOrDefault(pX => pX.Status != (int)DokumentStatus.Deleted && pX.Name == vPosition.Name);
                         }
 
                         if (vProdukt != null)

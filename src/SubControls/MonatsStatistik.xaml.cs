@@ -191,7 +191,7 @@ namespace SelteFen.SubControls
                     // Only documents that pass these two fixed conditions (on Status and Typ) add
                     // a year to the year strip. The type and status filters chosen by the user do
                     // not affect this list.
-                    vJahre = vDaten.Where(vX => vX.Status != (int)DokumentStatus.Deleted && vX.Typ != 11)
+                    vJahre = vDaten.Where(vX => vX.Status != (int)DokumentStatus.Deleted && vX.Typ != (int)DokumentTyp.Brief)
                                    .GroupBy(vX => vX.Datum.ToNullYear())
                                    .Select(vG => vG.Key)
                                    .ToList();
@@ -281,9 +281,9 @@ namespace SelteFen.SubControls
                              .Where(vX => vIdList.Contains(vX.Typ.Value)
                                           && 
                                           ((statusesIntList == null &&
-                                            (vX.Status == 14 ||
-                                             vX.Status == 11 ||
-                                             vX.Status == 12 ||
+                                            (vX.Status == (int)DokumentStatus.GesperrtBezahlt ||
+                                             vX.Status == (int)DokumentStatus.GesperrtOffen ||
+                                             vX.Status == (int)DokumentStatus.GesperrtFällig ||
                                              vX.Status == (int)DokumentStatus.Bezahlt ||
                                              vX.Status == (int)DokumentStatus.Offen ||
                                              vX.Status == (int)DokumentStatus.Fällig))

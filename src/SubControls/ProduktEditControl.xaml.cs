@@ -1050,7 +1050,7 @@ namespace SelteFen.SubControls
               DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
 
           // Each document gets status 1 and the current time.
-          vInvoice.Status = 1;
+          vInvoice.Status = (int)DokumentStatus.Offen;
           vInvoice.Datum = DateTime.Now;
 
           Produkt vCurrentProdukt = GetCurrentItem();
@@ -1114,7 +1114,7 @@ namespace SelteFen.SubControls
             vFirstInvoice =
               DokumentDal.CreatePhysical(DokumentTyp.Lieferschein);
 
-          vInvoice.Status = 1;
+          vInvoice.Status = (int)DokumentStatus.Offen;
           vInvoice.Datum = DateTime.Now;
 
           Produkt vCurrentProdukt = GetCurrentItem();

@@ -464,7 +464,7 @@ namespace SelteFen.UserControls
         /// </summary>
         private async Task<string> PerformMahnungen(string pText, DAL.Dokument pItem, MapiMailMessage pMessage)
         {
-            if (pItem.Typ == 8 || pItem.Typ == 9 || pItem.Typ == 10)
+            if (pItem.Typ == (int)DokumentTyp.Zahlungserinnerung || pItem.Typ == (int)DokumentTyp.ErsteMahnung || pItem.Typ == (int)DokumentTyp.LetzteMahnung)
             {
                 // Mahnung
                 // wenn Mahnung, dann die ursprüngliche Rechnung/AB anhängen!

@@ -407,13 +407,13 @@ namespace SelteFen.SubControls
 
             // Status defaults to 1, which both rbOffen and an unchecked group produce; rbYellow
             // stores 101 and rbRed stores 100.
-            vKunde.Status = 1;
+            vKunde.Status = (int)Konfig.DokumentStatus.Offen;
 
             if (rbYellow.IsChecked == true)
-                vKunde.Status = 101;
+                vKunde.Status = (int)Konfig.DokumentStatus.Yellow;
 
             else if (rbRed.IsChecked == true)
-                vKunde.Status = 100;
+                vKunde.Status = (int)Konfig.DokumentStatus.Red;
 
             vKunde.Firma = tbFirma.Text;
             vKunde.Abteilung = tbAbteilung.Text;

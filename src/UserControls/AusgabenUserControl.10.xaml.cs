@@ -127,12 +127,12 @@ namespace SelteFen.UserControls
                     // amounts stay null.
                     if (pFlipBetrag)
                     {
-                        if ((newBuchung.Typ == 3) ||
-                            (newBuchung.Typ == 6) ||
-                            (newBuchung.Typ == 16) ||
-                            (newBuchung.Typ == 12) ||
-                            (newBuchung.Typ == 1) ||
-                            (newBuchung.Typ == 2)
+                        if ((newBuchung.Typ == (int)BuchungTyp.Ausgabe) ||
+                            (newBuchung.Typ == (int)BuchungTyp.AusgabeNeu) ||
+                            (newBuchung.Typ == (int)BuchungTyp.AusgabeRegKasse) ||
+                            (newBuchung.Typ == (int)BuchungTyp.ZahlungGutschrift) ||
+                            (newBuchung.Typ == (int)BuchungTyp.Skonto) ||
+                            (newBuchung.Typ == (int)BuchungTyp.Gebühr)
                            )
                         {
                             int nFlipMultiplier = -1;
@@ -223,15 +223,15 @@ namespace SelteFen.UserControls
                      (!pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Nothing)) ||
                      (pIsShowJustDeleted && (pX.Status == (int)BaseObservableList.StatusEnum.Deleted))
                      ) &&
-                     ((pX.Typ == 3) ||
-                      (pX.Typ == 6) ||
-                      (pX.Typ == 4) ||
-                      (pX.Typ == 7) ||
-                      (pX.Typ == 8) ||
-                      (pX.Typ == 9) ||
-                      (pX.Typ == 11) ||
-                      (pX.Typ == 19) ||
-                      (pX.Typ == 18)) && (
+                     ((pX.Typ == (int)BuchungTyp.Ausgabe) ||
+                      (pX.Typ == (int)BuchungTyp.AusgabeNeu) ||
+                      (pX.Typ == (int)BuchungTyp.Buchung) ||
+                      (pX.Typ == (int)BuchungTyp.Einlage) ||
+                      (pX.Typ == (int)BuchungTyp.Entnahme) ||
+                      (pX.Typ == (int)BuchungTyp.Eröffnung) ||
+                      (pX.Typ == (int)BuchungTyp.SonstigeEinnahme) ||
+                      (pX.Typ == (int)BuchungTyp.ErechnungEinnahme) ||
+                      (pX.Typ == (int)BuchungTyp.ErechnungAusgabe)) && (
                          ((vDatumVon == null) || (pX.Datum >= vDatumVon)) &&
                          ((vDatumBis == null) || (pX.Datum < vDatumBis)))).ToList();
 

@@ -197,7 +197,7 @@ namespace SelteFen.UserControls
                     if (CheckKontoNummer(vBuchung.Konto, vKontenList, vHashsetKontenList))
                     {
                         vBuchung.Gewinn = vBuchung.Netto;
-                        vBuchung.Typ = 6;
+                        vBuchung.Typ = (int)BuchungTyp.AusgabeNeu;
                         vBuchung.UstCode = "Ausgabe";
                         if (vBuchung.Gewinn > 0) vBuchung.Gewinn *= vMultiplicator;
                         if (vBuchung.Netto < 0) vBuchung.Netto *= vMultiplicator;
@@ -210,7 +210,7 @@ namespace SelteFen.UserControls
                         // Gewinn keeps the sign of Netto here, and CheckUstCode gets the counter
                         // account.
                         vBuchung.Gewinn = vBuchung.Netto;
-                        vBuchung.Typ = 5;
+                        vBuchung.Typ = (int)BuchungTyp.Einnahme;
                         vBuchung.UstCode = "Erlös Inland";
                         CheckUstCode(vBuchung, vBuchung.GKonto);
                     }
@@ -218,7 +218,7 @@ namespace SelteFen.UserControls
                     {
                         // Entries matching neither set keep whatever Gewinn they already carried;
                         // only Typ and UstCode are set.
-                        vBuchung.Typ = 4;
+                        vBuchung.Typ = (int)BuchungTyp.Buchung;
                         vBuchung.UstCode = "Sonstige";
                     }
                 }

@@ -173,13 +173,13 @@ namespace SelteFen.UserControls
 
                 // Seeded with the names in original case as well as the lowercased forms and
                 // numbers added below.
-                var vHashszthKontenList = new HashSet<string>(vErtragslisteList);
+                var vHashsetErtragslisteList = new HashSet<string>(vErtragslisteList);
                 foreach (var vKonto in vErtragslisteList)
                 {
                     if (vKonto != null)
                     {
-                        vHashszthKontenList.Add(vKonto.ToLower());
-                        if (vKonto.EndsWith(")")) vHashszthKontenList.Add(Helpers.GetKontoNummer(vKonto));
+                        vHashsetErtragslisteList.Add(vKonto.ToLower());
+                        if (vKonto.EndsWith(")")) vHashsetErtragslisteList.Add(Helpers.GetKontoNummer(vKonto));
                     }
                 }
 
@@ -203,7 +203,7 @@ namespace SelteFen.UserControls
                         if (vBuchung.Netto < 0) vBuchung.Netto *= vMultiplicator;
                         if (vBuchung.UstBetrag < 0) vBuchung.UstBetrag *= vMultiplicator;
                     }
-                    else if (CheckKontoNummer(vBuchung.GKonto, vErtragslisteList, vHashszthKontenList) ||
+                    else if (CheckKontoNummer(vBuchung.GKonto, vErtragslisteList, vHashsetErtragslisteList) ||
                              CheckKontoNummer(vBuchung.GKonto, vKontenList, vHashsetKontenList))
                     {
                         // Reached when GKonto is in the revenue set, or also in the expense set.

@@ -369,7 +369,7 @@ namespace SelteFen.UserControls
             _anlagenbuchhaltungList.Load(vAnlagenList);
 
             // Re-applies the search text to the freshly loaded list.
-            SearchAnlagenBuchaltungInContext(tbSucheAnlagen.Text, IsRecycleBinActive);
+            SearchAnlagenbuchhaltungInContext(tbSucheAnlagen.Text, IsRecycleBinActive);
 
             // Restores the caller's selection, for example after a save.
             if (pSelectedItem != null)
@@ -393,7 +393,7 @@ namespace SelteFen.UserControls
         /// <param name="pDatumBis"></param>
         /// <param name="pIsShowJustDeleted"></param>
         /// <returns></returns>
-        private async Task<IEnumerable<Anlagenbuchhaltung>> GetAnlagenBuchaultungFilterByDateAndRecycleBin(DateTime? pDatumVon, DateTime? pDatumBis, bool pIsShowJustDeleted = false)
+        private async Task<IEnumerable<Anlagenbuchhaltung>> GetAnlagenbuchhaltungFilterByDateAndRecycleBin(DateTime? pDatumVon, DateTime? pDatumBis, bool pIsShowJustDeleted = false)
         {
             // Only inventory assets are read. The filters below compose a lazy XPO query, which
             // runs against the session at the ToList call.

@@ -429,7 +429,7 @@ namespace SelteFen.UserControls
         /// Searches fixed assets by text and recycle-bin flag and reloads the list with the highest
         /// Nummer first.
         /// </summary>
-        private void SearchAnlagenBuchaltungInContext(string pSearch, bool pShowRecycleBin = false)
+        private void SearchAnlagenbuchhaltungInContext(string pSearch, bool pShowRecycleBin = false)
         {
             try
             {

@@ -694,7 +694,7 @@ namespace SelteFen.UserControls
             }
         }
 
-        private async void BtnUmbennenClick(object pSender, RoutedEventArgs pE)
+        private async void BtnUmbenennenClick(object pSender, RoutedEventArgs pE)
         {
             try
             {

@@ -466,7 +466,7 @@ namespace SelteFen.UserControls
             {
                 var selectedItems = GetSelectedAnlangenBuchItems()?.ToArray();
 
-                await DeletePhysicallyAnlagenBuchaltungAsync(selectedItems);
+                await DeletePhysicallyAnlagenbuchhaltungAsync(selectedItems);
 
                 await DataBindAnlagenBuchaultung(null);
             }
@@ -482,7 +482,7 @@ namespace SelteFen.UserControls
         /// DeletePhysicalAsync and rebinds. Unlike the restore path, errors are also shown to the
         /// user here, and the calling handler rebinds once more afterwards.
         /// </summary>
-        private async Task DeletePhysicallyAnlagenBuchaltungAsync(Anlagenbuchhaltung[] pTodeleteItems)
+        private async Task DeletePhysicallyAnlagenbuchhaltungAsync(Anlagenbuchhaltung[] pTodeleteItems)
         {
             try
             {

@@ -944,7 +944,7 @@ namespace SelteFen.UserControls
 		internal BarButtonItem BtnExportMesonic;
 		internal BarButtonItem BtnExportOss;
 		internal BarButtonItem BtnExportErklarung;
-		internal Button BtnUmbennen;
+		internal Button BtnUmbenennen;
 		internal Button btnUploadDatevExtf;
 		internal Button BtnSwitch;
 		internal GridControl mainDataGridEinnahmeAusgaben;
@@ -1217,12 +1217,12 @@ namespace SelteFen.UserControls
 					BtnExportMesonic, BtnExportOss, BtnExportErklarung)
 			};
 
-			BtnUmbennen = CreateButton(BtnUmbennenClick);
+			BtnUmbenennen = CreateButton(BtnUmbenennenClick);
 			btnUploadDatevExtf = CreateButton(BtnUploadDatevExtfClick);
 			BtnSwitch = CreateButton(BtnSwitchClick);
 
 			var toolRow = CreateRow(CreateRow(rbDatum2, rbLeistungdatum2), CreateRow(chkSoll, chkIst), cbRkSelector, rkChecks, miImportCsv, ddImport,
-				BtnUmbennen, btnUploadDatevExtf, BtnSwitch);
+				BtnUmbenennen, btnUploadDatevExtf, BtnSwitch);
 
 			mainDataGridTableViewEa = new TableView();
 			// A double-click on this view opens the clicked row as a new booking through

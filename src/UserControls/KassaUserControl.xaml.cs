@@ -103,7 +103,7 @@ namespace SelteFen.UserControls
         /// Holds the positions of the current receipt only. DataBindPositionenListe reloads it
         /// whenever the current receipt changes.
         /// </summary>
-        private System.Windows.Data.ListCollectionView _positonenView;
+        private System.Windows.Data.ListCollectionView _positionenView;
         private SolmeRelList<Position> _positionenSolmeRelList = new SolmeRelList<Position>();
 
         /// <summary>
@@ -141,11 +141,11 @@ namespace SelteFen.UserControls
             produkteListBox.DataContext = _produktView;
             produkteListBox2.DataContext = _produktView;
 
-            _positonenView = new System.Windows.Data.ListCollectionView(_positionenSolmeRelList);
+            _positionenView = new System.Windows.Data.ListCollectionView(_positionenSolmeRelList);
             // The position list uses ItemsSource directly. With IsSynchronizedWithCurrentItem set
-            // in XAML, its selection drives _positonenView.CurrentItem, which
+            // in XAML, its selection drives _positionenView.CurrentItem, which
             // PositonenListBoxSelectionChanged reads.
-            positonenListBox.ItemsSource = _positonenView;
+            positonenListBox.ItemsSource = _positionenView;
 
             kundenListBox.DataContext = _kundenView;
 
@@ -205,7 +205,7 @@ namespace SelteFen.UserControls
                         else
                         {
                             // Fills the position fields from the product first, because
-                            // MapPostionFromControls below reads name, price, description and tax
+                            // MapPositionFromControls below reads name, price, description and tax
                             // rate back out of those controls.
                             MapProduktToControls(vRes);
 
@@ -215,7 +215,7 @@ namespace SelteFen.UserControls
                             // positions and none selected, vNewPos is 3 and the index is 4. With
                             // the first one selected, vNewPos is 1 and the index is 2.
                             int vOldPos = positonenListBox.SelectedIndex;
-                            // Detached so rebinding does not run MapPostionToControls on
+                            // Detached so rebinding does not run MapPositionToControls on
                             // intermediate selections. It is re-attached after DataBindAll below.
                             positonenListBox.SelectionChanged -= PositonenListBoxSelectionChanged;
                             if (vOldPos == -1)
@@ -224,7 +224,7 @@ namespace SelteFen.UserControls
                                 vNewPos = vOldPos + 1;
 
                             Position vDefaultPosition = PositionDal.CreateDefault(vCurrentItem, vNewPos + 1);
-                            MapPostionFromControls(vDefaultPosition, vRes);
+                            MapPositionFromControls(vDefaultPosition, vRes);
                             vNewPosition = await PositionDal.CreateAsync(vCurrentItem, vDefaultPosition.Index, vDefaultPosition.Ustprozent, vDefaultPosition, true);
                         }
 
@@ -514,7 +514,7 @@ namespace SelteFen.UserControls
         /// Ustprozent), so Ustprozent is a fraction. At a rate of 0.2, a gross price of 12 gives a
         /// net price of 10, and a net price of 10 gives 12. Always returns true.
         /// </summary>
-        private bool MapPostionFromControls(Position pPosition, Produkt pProdukt)
+        private bool MapPositionFromControls(Position pPosition, Produkt pProdukt)
         {
             decimal vPlus1 = 1;
             pPosition.Name = tbPositionName.Text;
@@ -562,7 +562,7 @@ namespace SelteFen.UserControls
         /// missing from UstListe makes FindIndex return -1, which leaves the tax combo without a
         /// selection.
         /// </summary>
-        private void MapPostionToControls(Position pPosition)
+        private void MapPositionToControls(Position pPosition)
         {
             if (pPosition == null)
             {
@@ -892,7 +892,7 @@ namespace SelteFen.UserControls
                     return;
                 }
 
-                // Ignores changes made by code, such as MapPostionToControls setting
+                // Ignores changes made by code, such as MapPositionToControls setting
                 // SelectedIndex, which would otherwise re-enter this handler.
                 if (!cbUst.IsKeyboardFocusWithin)
                 {
@@ -902,12 +902,12 @@ namespace SelteFen.UserControls
 
                 Position vPosition = new Position();
 
-                if (!MapPostionFromControls(vPosition, vProdukt))
+                if (!MapPositionFromControls(vPosition, vProdukt))
                 {
                     return;
                 }
 
-                MapPostionToControls(vPosition);
+                MapPositionToControls(vPosition);
             }
             catch (Exception pExc)
             {
@@ -959,7 +959,7 @@ namespace SelteFen.UserControls
         /// </summary>
         private void ViewOnCurrentChanged(object pSender, EventArgs pEventArgs)
         {
-            _positonenView.MoveCurrentTo(null);
+            _positionenView.MoveCurrentTo(null);
             produkteListBox.UnselectAll();
             ResetPositionFields();
             Dokument vDok = GetCurrentDokument();
@@ -2421,7 +2421,7 @@ namespace SelteFen.UserControls
                     return;
                 }
 
-                // Changes made by code, such as MapPostionToControls setting EditValue, are
+                // Changes made by code, such as MapPositionToControls setting EditValue, are
                 // ignored here to avoid re-entering this handler.
                 if (!tbMenge.IsKeyboardFocusWithin)
                 {
@@ -2431,11 +2431,11 @@ namespace SelteFen.UserControls
 
                 Position vPosition = new Position();
 
-                if (!MapPostionFromControls(vPosition, vProdukt))
+                if (!MapPositionFromControls(vPosition, vProdukt))
                 {
                     return;
                 }
-                MapPostionToControls(vPosition);
+                MapPositionToControls(vPosition);
             }
             catch (Exception pExc)
             {
@@ -2449,7 +2449,7 @@ namespace SelteFen.UserControls
         }
 
         /// <summary>
-        /// Works like the other field handlers, but after MapPostionFromControls it recomputes both
+        /// Works like the other field handlers, but after MapPositionFromControls it recomputes both
         /// prices from EditValue instead of DisplayText, with the same (1 + rate) formula, before
         /// showing the result.
         /// </summary>
@@ -2473,7 +2473,7 @@ namespace SelteFen.UserControls
 
                 Position vPosition = new Position();
 
-                if (!MapPostionFromControls(vPosition, vProdukt))
+                if (!MapPositionFromControls(vPosition, vProdukt))
                 {
                     return;
                 }
@@ -2493,7 +2493,7 @@ namespace SelteFen.UserControls
 
                 vPosition.RenewPreise();
 
-                MapPostionToControls(vPosition);
+                MapPositionToControls(vPosition);
             }
             catch (Exception pExc)
             {
@@ -2528,11 +2528,11 @@ namespace SelteFen.UserControls
 
                 Position vPosition = new Position();
 
-                if (!MapPostionFromControls(vPosition, vProdukt))
+                if (!MapPositionFromControls(vPosition, vProdukt))
                 {
                     return;
                 }
-                MapPostionToControls(vPosition);
+                MapPositionToControls(vPosition);
             }
             catch (Exception pExc)
             {
@@ -2578,9 +2578,9 @@ namespace SelteFen.UserControls
 
             Position vPosition = new Position();
 
-            if (MapPostionFromControls(vPosition, vProdukt))
+            if (MapPositionFromControls(vPosition, vProdukt))
             {
-                MapPostionToControls(vPosition);
+                MapPositionToControls(vPosition);
             }
             else
             {
@@ -2803,7 +2803,7 @@ namespace SelteFen.UserControls
                 else vNewPos = vOldPos + 1;
 
                 Position vNewPosition = PositionDal.CreateDefault(vCurrentItem, vNewPos + 1);
-                MapPostionFromControls(vNewPosition, vProdukt);
+                MapPositionFromControls(vNewPosition, vProdukt);
                 // Stock changes only when a product is current and its Lager flag is set; a
                 // position typed by hand never changes stock.
                 bool vChangeLager = vProdukt != null && vProdukt.Lager.GetValueOrDefault();
@@ -3033,7 +3033,7 @@ namespace SelteFen.UserControls
                 Produkt vProdukt = _produktView.CurrentItem as Produkt;
 
                 positonenListBox.SelectionChanged -= PositonenListBoxSelectionChanged;
-                if (MapPostionFromControls(vPosition, vProdukt))
+                if (MapPositionFromControls(vPosition, vProdukt))
                 {
                     await PositionDal.UpdateAsync(vPosition, DokumentTyp.Registrierkasse, true);
                     await AppData.RefreshAsync(AppData.CacheToRefresh.Position, AppData.CacheToRefresh.Produkt);
@@ -3073,7 +3073,7 @@ namespace SelteFen.UserControls
             try
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                MapPostionToControls(_positonenView.CurrentItem as Position);
+                MapPositionToControls(_positionenView.CurrentItem as Position);
             }
             catch (Exception pExc)
             {

@@ -1137,7 +1137,7 @@ namespace SelteFen.UserControls
                 }
 
                 Mouse.OverrideCursor = Cursors.Wait;
-                await RefreshDocmentPreview();
+                await RefreshDocumentPreview();
             }
             catch (Exception vEx)
             {
@@ -1834,12 +1834,12 @@ namespace SelteFen.UserControls
                         }
                         else
                         {
-                            await RefreshDocmentPreview();
+                            await RefreshDocumentPreview();
                         }
                     }
                     else
                     {
-                        await RefreshDocmentPreview();
+                        await RefreshDocumentPreview();
                     }
                 }
 
@@ -2196,7 +2196,7 @@ namespace SelteFen.UserControls
         /// Shows the selected document's report in the details preview, or clears the preview when
         /// no document is selected.
         /// </summary>
-        private async Task RefreshDocmentPreview()
+        private async Task RefreshDocumentPreview()
         {
             if (DokumentListBox.SelectedItem is not Dokument vDokument)
             {

@@ -658,7 +658,7 @@ namespace SelteFen.UserControls
             }
         }
 
-        private void BtnDeleteEXTFTransacationLogClick(object sender, RoutedEventArgs e)
+        private void BtnDeleteEXTFTransactionLogClick(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -687,7 +687,7 @@ namespace SelteFen.UserControls
             }
         }
         
-        private void BtnShowEXTFTransacationLogClick(object sender, RoutedEventArgs e)
+        private void BtnShowEXTFTransactionLogClick(object sender, RoutedEventArgs e)
         {
             try
             {

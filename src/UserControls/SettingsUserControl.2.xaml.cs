@@ -441,7 +441,7 @@ namespace SelteFen.UserControls
                         // Entering the dunning tab rebuilds its preview. If no dunning level is
                         // checked, Zahlungserinnerung is selected and its click handler is called
                         // directly, because setting IsChecked in code raises no Click event.
-                        await RefeshReportWithTextsMahnung();
+                        await RefreshReportWithTextsMahnung();
 
                         if (!rbErsteMahnung.IsChecked.GetValueOrDefault(false) &&
                             !rbLetzteMahnung.IsChecked.GetValueOrDefault(false) &&
@@ -853,7 +853,7 @@ namespace SelteFen.UserControls
         /// Dunning counterpart that stores its result in _currentReportMahnung. It drives the same
         /// Vorschau control, so it replaces whatever preview is on screen.
         /// </summary>
-        private async Task RefeshReportWithTextsMahnung()
+        private async Task RefreshReportWithTextsMahnung()
         {
             _currentReportMahnung = await RefreshReport(_currentDokumentTypMahnung,
                 MahnungKopftextUc.rtfTextControl.Text,

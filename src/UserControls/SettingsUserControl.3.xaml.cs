@@ -5,7 +5,7 @@
  * caches and rebind the block's combo box. The handler then refreshes the report preview or
  * rebuilds the e-mail preview. Document blocks work on _currentDokumentTyp with
  * RefreshReportWithTexts, and dunning blocks on _currentDokumentTypMahnung with
- * RefeshReportWithTextsMahnung. Template handlers set _currentDokumentTyp, open or import the
+ * RefreshReportWithTextsMahnung. Template handlers set _currentDokumentTyp, open or import the
  * template, save, reinitialise the editors, reselect the document type without raising its
  * selection handler, and refresh the preview last.
  */
@@ -324,7 +324,7 @@ namespace SelteFen.UserControls
         /// <summary>
         /// Dunning-letter blocks follow the same New, Delete and Standard flow as the document
         /// blocks. They create texts for _currentDokumentTypMahnung and refresh the dunning preview
-        /// with RefeshReportWithTextsMahnung.
+        /// with RefreshReportWithTextsMahnung.
         /// </summary>
         private async void MahnungKopftextNewClick(object pSender, RoutedEventArgs pE)
         {
@@ -338,7 +338,7 @@ namespace SelteFen.UserControls
                     SettingsUserControlResource.NeuerKopftext,
                     SettingsUserControlResource.KopftextKopftextKopftext);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -359,7 +359,7 @@ namespace SelteFen.UserControls
                 await DeleteText(MahnungKopftextUc.cbList, _currentDokumentTypMahnung, DokumentTextTyp.Kopftext,
                     MahnungKopftextUc.tbName, MahnungKopftextUc);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -400,7 +400,7 @@ namespace SelteFen.UserControls
 
                 if (pRefreshReport)
                 {
-                    await RefeshReportWithTextsMahnung();
+                    await RefreshReportWithTextsMahnung();
                 }
             }
             catch (Exception ex)
@@ -431,7 +431,7 @@ namespace SelteFen.UserControls
                     SettingsUserControlResource.NeuerHaupttext,
                     SettingsUserControlResource.HaupttextHaupttextHaupttext);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -454,7 +454,7 @@ namespace SelteFen.UserControls
                 await DeleteText(MahnungHaupttextUc.cbList, _currentDokumentTypMahnung, DokumentTextTyp.Haupttext,
                     MahnungHaupttextUc.tbName, MahnungHaupttextUc);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -493,7 +493,7 @@ namespace SelteFen.UserControls
 
                 if (pRefreshReport)
                 {
-                    await RefeshReportWithTextsMahnung();
+                    await RefreshReportWithTextsMahnung();
                 }
             }
             catch (Exception ex)
@@ -523,7 +523,7 @@ namespace SelteFen.UserControls
                     SettingsUserControlResource.NeuerExtratext,
                     SettingsUserControlResource.ExtratextExtratextExtratext);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -544,7 +544,7 @@ namespace SelteFen.UserControls
                 await DeleteText(MahnungExtratextUc.cbList, _currentDokumentTypMahnung, DokumentTextTyp.Extratext,
                     MahnungExtratextUc.tbName, MahnungExtratextUc);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -583,7 +583,7 @@ namespace SelteFen.UserControls
 
                 if (pRefreshReport)
                 {
-                    await RefeshReportWithTextsMahnung();
+                    await RefreshReportWithTextsMahnung();
                 }
             }
             catch (Exception ex)
@@ -613,7 +613,7 @@ namespace SelteFen.UserControls
                     SettingsUserControlResource.NeuerSchlusstext,
                     SettingsUserControlResource.SchlusstextSchlusstextSchlusstext);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -634,7 +634,7 @@ namespace SelteFen.UserControls
                 await DeleteText(MahnungSchlusstexUc.cbList, _currentDokumentTypMahnung, DokumentTextTyp.Schlusstext,
                     MahnungSchlusstexUc.tbName, MahnungSchlusstexUc);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -672,7 +672,7 @@ namespace SelteFen.UserControls
 
                 if (pRefreshReport)
                 {
-                    await RefeshReportWithTextsMahnung();
+                    await RefreshReportWithTextsMahnung();
                 }
             }
             catch (Exception ex)
@@ -704,7 +704,7 @@ namespace SelteFen.UserControls
                 // refresh the dunning report. The document e-mail handlers only rebuild Vorschau.
                 Vorschau.Init(_currentDokumentTypMahnung);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -729,7 +729,7 @@ namespace SelteFen.UserControls
                 // selected.
                 Vorschau.Init(_currentDokumentTypMahnung);
 
-                await RefeshReportWithTextsMahnung();
+                await RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -771,7 +771,7 @@ namespace SelteFen.UserControls
 
                 if (pRefreshReport)
                 {
-                    await RefeshReportWithTextsMahnung();
+                    await RefreshReportWithTextsMahnung();
                 }
             }
             catch (Exception ex)

@@ -985,7 +985,7 @@ namespace SelteFen.UserControls
                 var tDokument = TestDataGenerator.GetDokument(_currentDokumentTypMahnung).GenerateReportDokument();
                 var tDataSource = new ReportDokumentDataSource() { tDokument };
                 ReportHelper.LoadReportDesigner(_currentDokumentTypMahnung, tDataSource);
-                await this.RefeshReportWithTextsMahnung();
+                await this.RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -1010,7 +1010,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 OpenVorlagePfad(tbMahnungVorlagenPfad);
                 await this.Save();
-                await this.RefeshReportWithTextsMahnung();
+                await this.RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {
@@ -1032,7 +1032,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 ImportVorlage(tbMahnungVorlagenPfad);
                 await this.Save();
-                await this.RefeshReportWithTextsMahnung();
+                await this.RefreshReportWithTextsMahnung();
             }
             catch (Exception ex)
             {

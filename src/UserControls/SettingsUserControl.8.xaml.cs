@@ -482,7 +482,7 @@ namespace SelteFen.UserControls
                 // gets the document preview.
                 if (Equals(panelsDocumentGroup.SelectedItem, dpMahnungen))
                 {
-                    await RefeshReportWithTextsMahnung();
+                    await RefreshReportWithTextsMahnung();
                 }
                 else
                 {

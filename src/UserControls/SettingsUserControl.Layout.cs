@@ -1128,8 +1128,8 @@ namespace SelteFen.UserControls
             Add(MarkDirtyOnEdit(new TextEdit()));
             Add(MarkDirtyOnEdit(new TextEdit()));
             Add(CreateRow(
-                CreateButton(BtnShowEXTFTransacationLogClick),
-                CreateButton(BtnDeleteEXTFTransacationLogClick)));
+                CreateButton(BtnShowEXTFTransactionLogClick),
+                CreateButton(BtnDeleteEXTFTransactionLogClick)));
 
             #endregion
 

@@ -56,10 +56,10 @@ namespace SelteFen.SubControls
 
         private void SelectedIndexChanged(object pSender, RoutedEventArgs pRoutedEventArgs)
         {
-            this.HandelSelectedIndexChanged();
+            this.HandleSelectedIndexChanged();
         }
 
-        private void HandelSelectedIndexChanged()
+        private void HandleSelectedIndexChanged()
         {
             try
             {

@@ -559,7 +559,7 @@ namespace SelteFen.UserControls
         /// <summary>
         /// Same fallback as GetSelectedItems, applied to the fixed-asset grid.
         /// </summary>
-        private List<Anlagenbuchhaltung> GetSelectedAnlangenBuchItems()
+        private List<Anlagenbuchhaltung> GetSelectedAnlagenBuchItems()
         {
             var vResult = AnlagenGrid.SelectedItems.Cast<Anlagenbuchhaltung>().ToList();
             if (vResult.Count == 0)

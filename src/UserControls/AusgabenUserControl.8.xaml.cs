@@ -292,7 +292,7 @@ namespace SelteFen.UserControls
         {
             try
             {
-                var vSelectedItems = GetSelectedAnlangenBuchItems().ToArray();
+                var vSelectedItems = GetSelectedAnlagenBuchItems().ToArray();
                 if (vSelectedItems.Length == 0)
                     return;
 
@@ -416,7 +416,7 @@ namespace SelteFen.UserControls
             {
                 // A missing selection becomes null and RestoreAnlagenBuchAsync returns at once.
                 // The grid is rebound in every case.
-                var selectedItems = GetSelectedAnlangenBuchItems()?.ToArray();
+                var selectedItems = GetSelectedAnlagenBuchItems()?.ToArray();
 
                 await RestoreAnlagenBuchAsync(selectedItems);
 
@@ -464,7 +464,7 @@ namespace SelteFen.UserControls
         {
             try
             {
-                var selectedItems = GetSelectedAnlangenBuchItems()?.ToArray();
+                var selectedItems = GetSelectedAnlagenBuchItems()?.ToArray();
 
                 await DeletePhysicallyAnlagenbuchhaltungAsync(selectedItems);
 

@@ -116,7 +116,7 @@ namespace SelteFen.UserControls
                 // visits leave the grid columns as they are.
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                 }
             }
 
@@ -155,7 +155,7 @@ namespace SelteFen.UserControls
                 lgRabatte.Visibility = Visibility.Collapsed;
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                 }
             }
 
@@ -170,7 +170,7 @@ namespace SelteFen.UserControls
                 lgZahlungen.Visibility = Visibility.Visible;
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                 }
             }
 
@@ -215,7 +215,7 @@ namespace SelteFen.UserControls
                 btnProvision.Visibility = Visibility.Visible;
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                 }
             }
             else
@@ -234,7 +234,7 @@ namespace SelteFen.UserControls
                 tbKundeListBoxLabel.Text = DokumentUserControlResource.SupplierSearch;
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                 }
             }
 
@@ -245,7 +245,7 @@ namespace SelteFen.UserControls
                 btnProvision.Visibility = Visibility.Visible;
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                 }
             }
 
@@ -292,7 +292,7 @@ namespace SelteFen.UserControls
                 // calls keep whatever column state exists.
                 if (ControlsIsInitialized.Contains(pControlName) == false)
                 {
-                    HideOffenerBertrag();
+                    HideOffenerBetrag();
                     colUst.Visible = false;
                     colBetrag.Visible = false;
                     colLeistungsdatum.Visible = false;
@@ -431,7 +431,7 @@ namespace SelteFen.UserControls
         /// Besides the two columns ShowOffenerBetrag controls, this also hides colOffeneSumme;
         /// ShowOffenerBetrag leaves that column as it is.
         /// </summary>
-        private void HideOffenerBertrag()
+        private void HideOffenerBetrag()
         {
             colOffenerBetrag.Visible = false;
             colOffeneSumme.Visible = false;

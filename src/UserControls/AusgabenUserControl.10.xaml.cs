@@ -368,74 +368,74 @@ namespace SelteFen.UserControls
             vDatumBis = vDatumBis?.AddDays(1);
 
 
-            foreach (var lAnlagebuchhaltung in AppData.AnlagenBuchaltungList)
+            foreach (var lAnlagenbuchhaltung in AppData.AnlagenBuchaltungList)
             {
-                if (lAnlagebuchhaltung.Status != (int)BaseObservableList.StatusEnum.Nothing)
+                if (lAnlagenbuchhaltung.Status != (int)BaseObservableList.StatusEnum.Nothing)
                     continue;
 
-                if (lAnlagebuchhaltung.Inbetriebnahme == null)
+                if (lAnlagenbuchhaltung.Inbetriebnahme == null)
                     continue;
-                if (lAnlagebuchhaltung.Inbetriebnahme >= vDatumBis)
+                if (lAnlagenbuchhaltung.Inbetriebnahme >= vDatumBis)
                     continue;
 
                 var vSollHabenViewItem = new SollHabenViewItem();
 
                 // Anschaffungswert is only filled for assets commissioned in the year before the
                 // end date's year; other rows leave it unset.
-                if (lAnlagebuchhaltung.Inbetriebnahme.Value.Year == vDatumBis.Value.Year - 1)
-                    vSollHabenViewItem.Anschaffungswert = lAnlagebuchhaltung.Anschaffungswert;
+                if (lAnlagenbuchhaltung.Inbetriebnahme.Value.Year == vDatumBis.Value.Year - 1)
+                    vSollHabenViewItem.Anschaffungswert = lAnlagenbuchhaltung.Anschaffungswert;
 
                 // AfaBisher is Afa times the number of years between Inbetriebnahme and the end
                 // year, and AfaAktuell is one year's Afa; both are rounded to two places. Example:
                 // Afa 250.00 for an asset three years older than the end year gives AfaBisher
                 // 750.00 and AfaAktuell 250.00.
-                var vAfaBDiff = vDatumBis.Value.Year - lAnlagebuchhaltung.Inbetriebnahme.Value.Year;
+                var vAfaBDiff = vDatumBis.Value.Year - lAnlagenbuchhaltung.Inbetriebnahme.Value.Year;
 
                 decimal? vAfaAkt = 0;
 
-                var vAfaAlt = lAnlagebuchhaltung.JahresAfA * vAfaBDiff;
+                var vAfaAlt = lAnlagenbuchhaltung.JahresAfA * vAfaBDiff;
 
-                vAfaAkt = lAnlagebuchhaltung.JahresAfA;
+                vAfaAkt = lAnlagenbuchhaltung.JahresAfA;
                 vSollHabenViewItem.AfaAktuell = vAfaAkt.RoundTo2Decimal();
 
                 if (vAfaAlt != null)
                     vSollHabenViewItem.AfaBisher = vAfaAlt.RoundTo2Decimal();
 
-                vSollHabenViewItem.AnlageId = lAnlagebuchhaltung.ID;
+                vSollHabenViewItem.AnlageId = lAnlagenbuchhaltung.ID;
 
                 // Text starts as "-". A positive KontoNr replaces it with the number and a space,
                 // and a non-blank Bezeichnung is appended to whatever is there.
                 vSollHabenViewItem.Text = "-";
 
-                if (lAnlagebuchhaltung.KontoNr > 0)
+                if (lAnlagenbuchhaltung.KontoNr > 0)
                 {
-                    vSollHabenViewItem.Text = lAnlagebuchhaltung.KontoNr + " ";
+                    vSollHabenViewItem.Text = lAnlagenbuchhaltung.KontoNr + " ";
                 }
 
-                if (!string.IsNullOrWhiteSpace(lAnlagebuchhaltung.Name))
+                if (!string.IsNullOrWhiteSpace(lAnlagenbuchhaltung.Name))
                 {
-                    vSollHabenViewItem.Text += lAnlagebuchhaltung.Name;
+                    vSollHabenViewItem.Text += lAnlagenbuchhaltung.Name;
                 }
 
                 // Konto always joins KontoNr and Bezeichnung with a space, even when the number is
                 // zero or the name is empty.
-                vSollHabenViewItem.Konto = lAnlagebuchhaltung.KontoNr + " " + lAnlagebuchhaltung.Name;
+                vSollHabenViewItem.Konto = lAnlagenbuchhaltung.KontoNr + " " + lAnlagenbuchhaltung.Name;
 
-                vSollHabenViewItem.GkontoAfa = lAnlagebuchhaltung.PAfA;
-                vSollHabenViewItem.Buchungsdatum = lAnlagebuchhaltung.Inbetriebnahme;
+                vSollHabenViewItem.GkontoAfa = lAnlagenbuchhaltung.PAfA;
+                vSollHabenViewItem.Buchungsdatum = lAnlagenbuchhaltung.Inbetriebnahme;
 
                 // The remaining book value is only computed when the end year is the current year.
                 // In that case an asset without NutzungsdauerJahr leaves through continue and gets
                 // no row at all.
                 if (vDatumBis.Value.Year == DateTime.Now.Year)
                 {
-                    var diff = vDatumBis.Value.Year - lAnlagebuchhaltung.Inbetriebnahme.Value.Year;
+                    var diff = vDatumBis.Value.Year - lAnlagenbuchhaltung.Inbetriebnahme.Value.Year;
 
                     decimal? wert = 0;
 
                     decimal div;
-                    if (lAnlagebuchhaltung.NutzungsdauerJahr != null)
-                        div = (decimal)lAnlagebuchhaltung.NutzungsdauerJahr;
+                    if (lAnlagenbuchhaltung.NutzungsdauerJahr != null)
+                        div = (decimal)lAnlagenbuchhaltung.NutzungsdauerJahr;
                     else continue;
 
                     // In the year of commissioning, the remaining value is Anschaffungswert minus
@@ -443,8 +443,8 @@ namespace SelteFen.UserControls
                     // 800.00.
                     if (diff == 0)
                     {
-                        var d = (lAnlagebuchhaltung.Anschaffungswert / div);
-                        var rest = lAnlagebuchhaltung.Anschaffungswert - d;
+                        var d = (lAnlagenbuchhaltung.Anschaffungswert / div);
+                        var rest = lAnlagenbuchhaltung.Anschaffungswert - d;
                         vSollHabenViewItem.AbschreibungRestBuchwert = rest;
 
                     }
@@ -452,8 +452,8 @@ namespace SelteFen.UserControls
                     {
                         for (int i = 0; i < diff; i++)
                         {
-                            var d = (lAnlagebuchhaltung.Anschaffungswert / div);
-                            wert = lAnlagebuchhaltung.Anschaffungswert - d * (i + 2);
+                            var d = (lAnlagenbuchhaltung.Anschaffungswert / div);
+                            wert = lAnlagenbuchhaltung.Anschaffungswert - d * (i + 2);
                         }
                         vSollHabenViewItem.AbschreibungRestBuchwert = wert;
                     }
@@ -465,10 +465,10 @@ namespace SelteFen.UserControls
 
                 //- GROUPING ATTRIBUTES ------------------------------------------------------------------------
 
-                vSollHabenViewItem.Gruppe = lAnlagebuchhaltung.UnterkontoAfa ?? "";
+                vSollHabenViewItem.Gruppe = lAnlagenbuchhaltung.UnterkontoAfa ?? "";
                 // Asset rows are grouped by UnterkontoAfa and subgrouped by the asset's Konto,
                 // with null turned into an empty string.
-                vSollHabenViewItem.Subgruppe = lAnlagebuchhaltung.Konto ?? "";
+                vSollHabenViewItem.Subgruppe = lAnlagenbuchhaltung.Konto ?? "";
 
                 vSollHabenViews.Add(vSollHabenViewItem);
             }

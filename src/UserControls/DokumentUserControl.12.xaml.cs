@@ -292,18 +292,18 @@ public partial class DokumentUserControl : UserControl, INotifyPropertyChanged
         {
             // Without a host window there is no owner for the dialog, so nothing happens.
             if (Window.GetWindow(this) is not { } vWindow) return;
-            SchlussrechnungWindow vSchlusBrechnungWindow = new() { Owner = vWindow };
+            SchlussrechnungWindow vSchlussrechnungWindow = new() { Owner = vWindow };
 
             List<Dokument> vDokList = GetSelectedItems(false);
 
-            vSchlusBrechnungWindow.InsertDokumentsForSchlussrechnung(vDokList);
-            bool? vResult = vSchlusBrechnungWindow.ShowDialog();
+            vSchlussrechnungWindow.InsertDokumentsForSchlussrechnung(vDokList);
+            bool? vResult = vSchlussrechnungWindow.ShowDialog();
             Keyboard.Focus(tbSearch);
             mainDataGrid.UnselectAll();
             if (vResult == true)
             {
                 ShowLoadingPanel();
-                await DataBindAsync(false, vSchlusBrechnungWindow.NewDokId, false, false,
+                await DataBindAsync(false, vSchlussrechnungWindow.NewDokId, false, false,
                     AppData.CacheToRefresh.Einstellung, AppData.CacheToRefresh.Position);
                 SetPanel(2, 1);
                 Keyboard.Focus(tbProduktSearch);

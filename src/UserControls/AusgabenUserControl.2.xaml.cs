@@ -4,7 +4,7 @@
  * worker task from bookings, open invoices, till receipts and planned AfA bookings, and sorts them. It
  * classifies each entry by matching Konto or GKonto against expense and revenue account sets
  * through CheckKontoNummer, then loads the search-filtered result into _buchungenComputedList. The
- * asset list is filled by DataBindAnlagenBuchaultung from the asset cache. DataBindComboBoxes and the
+ * asset list is filled by DataBindAnlagenbuchhaltung from the asset cache. DataBindComboBoxes and the
  * Ust show and hide helpers switch the account pickers and amount fields to suit the chosen
  * booking type text.
  */
@@ -351,7 +351,7 @@ namespace SelteFen.UserControls
         /// Anlagenbuchaltung
         /// </summary>
         /// <returns></returns>
-        async Task DataBindAnlagenBuchaultung(Anlagenbuchhaltung pSelectedItem = null)
+        async Task DataBindAnlagenbuchhaltung(Anlagenbuchhaltung pSelectedItem = null)
         {
             // The loading panel stays on until the end of the method; the current item is cleared
             // first so that the check below sees null unless a selection is restored.

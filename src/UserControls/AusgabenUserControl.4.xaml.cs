@@ -722,7 +722,7 @@ namespace SelteFen.UserControls
             // Fixed assets are reloaded without an item to reselect.
             if (panelsDocumentGroup.SelectedItem.Equals(anlagenPanel))
             {
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
 
             // Runs after every branch and restores the remembered booking, which may be null, then

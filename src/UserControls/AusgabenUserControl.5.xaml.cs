@@ -382,7 +382,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 cbDatumAnlagenFilter.ComputeDateValues(cbDatumVonAnlagen, cbDatumBisAnlagen, DatumVonBis_EditValueChanged);
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception vEx)
             {

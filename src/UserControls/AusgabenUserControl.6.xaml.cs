@@ -252,7 +252,7 @@ public partial class AusgabenUserControl
             // other selected panel falls through to the expense grid.
             if (panelsDocumentGroup.SelectedItem.Equals(anlagenPanel))
             {
-                await DataBindAnlagenBuchaultung();
+                await DataBindAnlagenbuchhaltung();
             }
             else if (panelsDocumentGroup.SelectedItem.Equals(einnahmenPanel))
             {

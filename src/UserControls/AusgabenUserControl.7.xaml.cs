@@ -280,7 +280,7 @@ namespace SelteFen.UserControls
 
                 // Rebinds the asset list with null as its argument, then selects the remembered
                 // asset again.
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
 
                 SetCurrentAnlagenItem(vOlditem);
             }

@@ -4,7 +4,7 @@
  * or permanently deleting selected entries, creating, saving and deleting assets, and exporting or
  * uploading data. Nearly every handler follows the same path: show a wait cursor, call the
  * matching Dal method, then rebind the affected grid through DataBind or
- * DataBindAnlagenBuchaultung, and for bookings reapply the search text. Asset edits go from the
+ * DataBindAnlagenbuchhaltung, and for bookings reapply the search text. Asset edits go from the
  * form editors through MapAnlagenBuch into a fresh Anlagenbuchhaltung that is handed to the Dal.
  * Each async void handler catches its own exceptions and passes them to Common.HandleException,
  * because an exception leaving an async void method would surface on the dispatcher instead of
@@ -236,7 +236,7 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Creates a new asset record through CreatePhysical, refreshes the cached asset data and
-        /// passes the new record to DataBindAnlagenBuchaultung. Unlike the add button, this writes
+        /// passes the new record to DataBindAnlagenbuchhaltung. Unlike the add button, this writes
         /// no form values into the record.
         /// </summary>
         private async void BtnNewAnlagenBuchClick(object sender, RoutedEventArgs e)
@@ -247,7 +247,7 @@ namespace SelteFen.UserControls
             {
                 var vNewItem = AnlangenBuchaltungDal.CreatePhysical();
                 await AppData.RefreshAsync(AppData.CacheToRefresh.AnlagenBuchaltung);
-                await DataBindAnlagenBuchaultung(vNewItem);
+                await DataBindAnlagenbuchhaltung(vNewItem);
             }
             catch (Exception ex)
             {
@@ -275,7 +275,7 @@ namespace SelteFen.UserControls
 
                 await AnlangenBuchaltungDal.UpdateAsync(vItem);
 
-                await DataBindAnlagenBuchaultung(vItem);
+                await DataBindAnlagenbuchhaltung(vItem);
             }
             catch (Exception ex)
             {
@@ -318,7 +318,7 @@ namespace SelteFen.UserControls
 
                 // Rebinds with null and then clears the selection, so no removed rows stay
                 // selected.
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
                 AnlagenGrid.UnselectAll();
             }
             catch (Exception ex)
@@ -355,7 +355,7 @@ namespace SelteFen.UserControls
 
                 await AnlangenBuchaltungDal.UpdateAsync(vItem);
 
-                await DataBindAnlagenBuchaultung(vItem);
+                await DataBindAnlagenbuchhaltung(vItem);
             }
             catch (Exception ex)
             {
@@ -381,7 +381,7 @@ namespace SelteFen.UserControls
                 BtnDefaultPanel2.Visibility = Visibility.Collapsed;
                 RecyclePanelAnlagen.Visibility = Visibility.Visible;
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -401,7 +401,7 @@ namespace SelteFen.UserControls
                 BtnDefaultPanel2.Visibility = Visibility.Visible;
                 RecyclePanelAnlagen.Visibility = Visibility.Collapsed;
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -420,7 +420,7 @@ namespace SelteFen.UserControls
 
                 await RestoreAnlagenBuchAsync(selectedItems);
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -468,7 +468,7 @@ namespace SelteFen.UserControls
 
                 await DeletePhysicallyAnlagenbuchhaltungAsync(selectedItems);
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -507,7 +507,7 @@ namespace SelteFen.UserControls
 
                 await AnlangenBuchaltungDal.DeletePhysicalAsync(pTodeleteItems);
 
-                await DataBindAnlagenBuchaultung(old);
+                await DataBindAnlagenbuchhaltung(old);
                 AnlagenGrid.UnselectAll();
             }
             catch (Exception e)
@@ -650,7 +650,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 if (panelsDocumentGroup.SelectedItem.Equals(anlagenPanel))
                 {
-                    await DataBindAnlagenBuchaultung(null);
+                    await DataBindAnlagenbuchhaltung(null);
                 }
                 else if (panelsDocumentGroup.SelectedItem.Equals(einnahmenPanel))
                 {

@@ -582,7 +582,7 @@ namespace SelteFen.SubControls
           // Filtering and searching run on a worker thread over the AppData customer cache,
           // keeping only suppliers and excluding status 200.
           IEnumerable<Kunde> vKundenAll = AppData.KundeList
-              .Where(pX => pX.IstLieferant && pX.Status != 200);
+              .Where(pX => pX.IstLieferant && pX.Status != (int)DokumentStatus.Deleted);
           vKunden = Helpers.SearchInKunde(pSearch, vKundenAll, AppSettings.SortKundenAbsteigend, false, true).ToList();
         });
 
@@ -1050,7 +1050,7 @@ namespace SelteFen.SubControls
               DokumentDal.CreatePhysical(DokumentTyp.Rechnung);
 
           // Each document gets status 1 and the current time.
-          vInvoice.Status = 1;
+          vInvoice.Status = (int)DokumentStatus.Offen;
           vInvoice.Datum = DateTime.Now;
 
           Produkt vCurrentProdukt = GetCurrentItem();
@@ -1114,7 +1114,7 @@ namespace SelteFen.SubControls
             vFirstInvoice =
               DokumentDal.CreatePhysical(DokumentTyp.Lieferschein);
 
-          vInvoice.Status = 1;
+          vInvoice.Status = (int)DokumentStatus.Offen;
           vInvoice.Datum = DateTime.Now;
 
           Produkt vCurrentProdukt = GetCurrentItem();

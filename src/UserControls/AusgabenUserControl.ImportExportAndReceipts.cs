@@ -280,7 +280,7 @@ namespace SelteFen.UserControls
 
                 // Rebinds the asset list with null as its argument, then selects the remembered
                 // asset again.
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
 
                 SetCurrentAnlagenItem(vOlditem);
             }
@@ -694,7 +694,7 @@ namespace SelteFen.UserControls
             }
         }
 
-        private async void BtnUmbennenClick(object pSender, RoutedEventArgs pE)
+        private async void BtnUmbenennenClick(object pSender, RoutedEventArgs pE)
         {
             try
             {

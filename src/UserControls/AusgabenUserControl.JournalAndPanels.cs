@@ -406,7 +406,7 @@ namespace SelteFen.UserControls
                     // Bookings with Status 200 are dropped. A booking without Leistungsdatum
                     // passes both date bounds, and an empty bound imposes no limit.
                     vResultEa = vResultEa.Where(vBuchung =>
-                            vBuchung.Status != 200 &&
+                            vBuchung.Status != (int)BaseObservableList.StatusEnum.Deleted &&
                             (vDatumVon == null || vBuchung.Leistungsdatum == null || vDatumVon <= vBuchung.Leistungsdatum) &&
                             (vDatumBis == null || vBuchung.Leistungsdatum == null || vDatumBis > vBuchung.Leistungsdatum))
                         .ToList();
@@ -429,7 +429,7 @@ namespace SelteFen.UserControls
         /// Searches fixed assets by text and recycle-bin flag and reloads the list with the highest
         /// Nummer first.
         /// </summary>
-        private void SearchAnlagenBuchaltungInContext(string pSearch, bool pShowRecycleBin = false)
+        private void SearchAnlagenbuchhaltungInContext(string pSearch, bool pShowRecycleBin = false)
         {
             try
             {
@@ -559,12 +559,12 @@ namespace SelteFen.UserControls
         /// <summary>
         /// Same fallback as GetSelectedItems, applied to the fixed-asset grid.
         /// </summary>
-        private List<Anlagenbuchhaltung> GetSelectedAnlangenBuchItems()
+        private List<Anlagenbuchhaltung> GetSelectedAnlagenBuchItems()
         {
             var vResult = AnlagenGrid.SelectedItems.Cast<Anlagenbuchhaltung>().ToList();
             if (vResult.Count == 0)
             {
-                var vCurrentItem = GetCurrentanlangenBuchItem();
+                var vCurrentItem = GetCurrentAnlagenBuchItem();
                 if (vCurrentItem != null)
                 {
                     return new List<Anlagenbuchhaltung> { vCurrentItem };
@@ -722,7 +722,7 @@ namespace SelteFen.UserControls
             // Fixed assets are reloaded without an item to reselect.
             if (panelsDocumentGroup.SelectedItem.Equals(anlagenPanel))
             {
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
 
             // Runs after every branch and restores the remembered booking, which may be null, then

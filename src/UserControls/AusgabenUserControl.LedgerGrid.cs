@@ -4,7 +4,7 @@
  * worker task from bookings, open invoices, till receipts and planned AfA bookings, and sorts them. It
  * classifies each entry by matching Konto or GKonto against expense and revenue account sets
  * through CheckKontoNummer, then loads the search-filtered result into _buchungenComputedList. The
- * asset list is filled by DataBindAnlagenBuchaultung from the asset cache. DataBindComboBoxes and the
+ * asset list is filled by DataBindAnlagenbuchhaltung from the asset cache. DataBindComboBoxes and the
  * Ust show and hide helpers switch the account pickers and amount fields to suit the chosen
  * booking type text.
  */
@@ -173,13 +173,13 @@ namespace SelteFen.UserControls
 
                 // Seeded with the names in original case as well as the lowercased forms and
                 // numbers added below.
-                var vHashszthKontenList = new HashSet<string>(vErtragslisteList);
+                var vHashsetErtragslisteList = new HashSet<string>(vErtragslisteList);
                 foreach (var vKonto in vErtragslisteList)
                 {
                     if (vKonto != null)
                     {
-                        vHashszthKontenList.Add(vKonto.ToLower());
-                        if (vKonto.EndsWith(")")) vHashszthKontenList.Add(Helpers.GetKontoNummer(vKonto));
+                        vHashsetErtragslisteList.Add(vKonto.ToLower());
+                        if (vKonto.EndsWith(")")) vHashsetErtragslisteList.Add(Helpers.GetKontoNummer(vKonto));
                     }
                 }
 
@@ -197,20 +197,20 @@ namespace SelteFen.UserControls
                     if (CheckKontoNummer(vBuchung.Konto, vKontenList, vHashsetKontenList))
                     {
                         vBuchung.Gewinn = vBuchung.Netto;
-                        vBuchung.Typ = 6;
+                        vBuchung.Typ = (int)BuchungTyp.AusgabeNeu;
                         vBuchung.UstCode = "Ausgabe";
                         if (vBuchung.Gewinn > 0) vBuchung.Gewinn *= vMultiplicator;
                         if (vBuchung.Netto < 0) vBuchung.Netto *= vMultiplicator;
                         if (vBuchung.UstBetrag < 0) vBuchung.UstBetrag *= vMultiplicator;
                     }
-                    else if (CheckKontoNummer(vBuchung.GKonto, vErtragslisteList, vHashszthKontenList) ||
+                    else if (CheckKontoNummer(vBuchung.GKonto, vErtragslisteList, vHashsetErtragslisteList) ||
                              CheckKontoNummer(vBuchung.GKonto, vKontenList, vHashsetKontenList))
                     {
                         // Reached when GKonto is in the revenue set, or also in the expense set.
                         // Gewinn keeps the sign of Netto here, and CheckUstCode gets the counter
                         // account.
                         vBuchung.Gewinn = vBuchung.Netto;
-                        vBuchung.Typ = 5;
+                        vBuchung.Typ = (int)BuchungTyp.Einnahme;
                         vBuchung.UstCode = "Erlös Inland";
                         CheckUstCode(vBuchung, vBuchung.GKonto);
                     }
@@ -218,7 +218,7 @@ namespace SelteFen.UserControls
                     {
                         // Entries matching neither set keep whatever Gewinn they already carried;
                         // only Typ and UstCode are set.
-                        vBuchung.Typ = 4;
+                        vBuchung.Typ = (int)BuchungTyp.Buchung;
                         vBuchung.UstCode = "Sonstige";
                     }
                 }
@@ -351,7 +351,7 @@ namespace SelteFen.UserControls
         /// Anlagenbuchaltung
         /// </summary>
         /// <returns></returns>
-        async Task DataBindAnlagenBuchaultung(Anlagenbuchhaltung pSelectedItem = null)
+        async Task DataBindAnlagenbuchhaltung(Anlagenbuchhaltung pSelectedItem = null)
         {
             // The loading panel stays on until the end of the method; the current item is cleared
             // first so that the check below sees null unless a selection is restored.
@@ -369,7 +369,7 @@ namespace SelteFen.UserControls
             _anlagenbuchhaltungList.Load(vAnlagenList);
 
             // Re-applies the search text to the freshly loaded list.
-            SearchAnlagenBuchaltungInContext(tbSucheAnlagen.Text, IsRecycleBinActive);
+            SearchAnlagenbuchhaltungInContext(tbSucheAnlagen.Text, IsRecycleBinActive);
 
             // Restores the caller's selection, for example after a save.
             if (pSelectedItem != null)
@@ -393,7 +393,7 @@ namespace SelteFen.UserControls
         /// <param name="pDatumBis"></param>
         /// <param name="pIsShowJustDeleted"></param>
         /// <returns></returns>
-        private async Task<IEnumerable<Anlagenbuchhaltung>> GetAnlagenBuchaultungFilterByDateAndRecycleBin(DateTime? pDatumVon, DateTime? pDatumBis, bool pIsShowJustDeleted = false)
+        private async Task<IEnumerable<Anlagenbuchhaltung>> GetAnlagenbuchhaltungFilterByDateAndRecycleBin(DateTime? pDatumVon, DateTime? pDatumBis, bool pIsShowJustDeleted = false)
         {
             // Only inventory assets are read. The filters below compose a lazy XPO query, which
             // runs against the session at the ToList call.

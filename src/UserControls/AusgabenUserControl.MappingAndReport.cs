@@ -162,7 +162,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
 
     /// <summary>
     /// Narrows the bookings view to the accounts chosen in cbKontoSelect, by the rules of
-    /// FilterdBuchungen; bookings on the open-receivables account stay only while
+    /// FilteredBuchungen; bookings on the open-receivables account stay only while
     /// chkOffeneForderungen is checked.
     /// </summary>
     private void DataBindKontoFilter()
@@ -170,7 +170,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         bool vMitOffenenForderungen = chkOffeneForderungen.IsChecked.GetValueOrDefault(false);
         _viewBuchungenList.Filter = pX => pX is Buchung vBuchung
                                           && (vMitOffenenForderungen || vBuchung.Konto != AppSettings.KontenplanOffeneForderung)
-                                          && FilterdBuchungen(new List<Buchung> { vBuchung }).Count > 0;
+                                          && FilteredBuchungen(new List<Buchung> { vBuchung }).Count > 0;
     }
 
     private Buchung GetCurrentItem()
@@ -179,7 +179,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         return _viewAusgabenList.CurrentItem as Buchung;
     }
 
-    private Anlagenbuchhaltung GetCurrentanlangenBuchItem()
+    private Anlagenbuchhaltung GetCurrentAnlagenBuchItem()
     {
         return _viewAnlagenList.CurrentItem as Anlagenbuchhaltung;
     }
@@ -343,11 +343,11 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
     {
         var vOlditem = cbReportName.SelectedItem;
         var vData = AppSettings.FilterAusgaben;
-        var vRechungsvorlagenList = ReportHelper.GetDokumentReports(vData, true);
-        cbReportName.ItemsSource = vRechungsvorlagenList;
+        var vRechnungsvorlagenList = ReportHelper.GetDokumentReports(vData, true);
+        cbReportName.ItemsSource = vRechnungsvorlagenList;
         // The previous choice is found again by its string form after the list is reloaded. If it
         // is gone, FirstOrDefault gives null and nothing stays selected.
-        cbReportName.SelectedItem = vOlditem != null ? vRechungsvorlagenList.FirstOrDefault(pX => pX.ToNullString() == vOlditem.ToNullString()) : vRechungsvorlagenList.FirstOrDefault();
+        cbReportName.SelectedItem = vOlditem != null ? vRechnungsvorlagenList.FirstOrDefault(pX => pX.ToNullString() == vOlditem.ToNullString()) : vRechnungsvorlagenList.FirstOrDefault();
     }
 
     private DevExpress.XtraReports.UI.XtraReport GetReport(string pReportName, bool pFilterDatum = false)
@@ -358,7 +358,7 @@ public partial class AusgabenUserControl : System.Windows.Controls.UserControl
         reportsVorschau?.InitReport(vReport);
 
         List<Buchung> vBuchungenFiltered = _viewBuchungenList.Cast<Buchung>().ToList();
-        vBuchungenFiltered = FilterdBuchungen(vBuchungenFiltered);
+        vBuchungenFiltered = FilteredBuchungen(vBuchungenFiltered);
         if (pFilterDatum)
         {
             DateTime? vDatumVon = cbDatumVon.EditValue as DateTime?;

@@ -4,7 +4,7 @@
  * or permanently deleting selected entries, creating, saving and deleting assets, and exporting or
  * uploading data. Nearly every handler follows the same path: show a wait cursor, call the
  * matching Dal method, then rebind the affected grid through DataBind or
- * DataBindAnlagenBuchaultung, and for bookings reapply the search text. Asset edits go from the
+ * DataBindAnlagenbuchhaltung, and for bookings reapply the search text. Asset edits go from the
  * form editors through MapAnlagenBuch into a fresh Anlagenbuchhaltung that is handed to the Dal.
  * Each async void handler catches its own exceptions and passes them to Common.HandleException,
  * because an exception leaving an async void method would surface on the dispatcher instead of
@@ -45,7 +45,7 @@ namespace SelteFen.UserControls
     public partial class AusgabenUserControl : UserControl
     {
 
-        #region RecyceBin
+        #region RecycleBin
         /// <summary>
         /// Swaps the bookings toolbar for the recycle-bin panel and sets the home panel caption to
         /// the go-back text. It then reloads the bookings and reapplies the current search text
@@ -167,7 +167,7 @@ namespace SelteFen.UserControls
                 Common.ShowExceptionMessageBox(e);
             }
         }
-        #endregion RecyceBin
+        #endregion RecycleBin
 
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace SelteFen.UserControls
 
         /// <summary>
         /// Creates a new asset record through CreatePhysical, refreshes the cached asset data and
-        /// passes the new record to DataBindAnlagenBuchaultung. Unlike the add button, this writes
+        /// passes the new record to DataBindAnlagenbuchhaltung. Unlike the add button, this writes
         /// no form values into the record.
         /// </summary>
         private async void BtnNewAnlagenBuchClick(object sender, RoutedEventArgs e)
@@ -247,7 +247,7 @@ namespace SelteFen.UserControls
             {
                 var vNewItem = AnlangenBuchaltungDal.CreatePhysical();
                 await AppData.RefreshAsync(AppData.CacheToRefresh.AnlagenBuchaltung);
-                await DataBindAnlagenBuchaultung(vNewItem);
+                await DataBindAnlagenbuchhaltung(vNewItem);
             }
             catch (Exception ex)
             {
@@ -275,7 +275,7 @@ namespace SelteFen.UserControls
 
                 await AnlangenBuchaltungDal.UpdateAsync(vItem);
 
-                await DataBindAnlagenBuchaultung(vItem);
+                await DataBindAnlagenbuchhaltung(vItem);
             }
             catch (Exception ex)
             {
@@ -292,7 +292,7 @@ namespace SelteFen.UserControls
         {
             try
             {
-                var vSelectedItems = GetSelectedAnlangenBuchItems().ToArray();
+                var vSelectedItems = GetSelectedAnlagenBuchItems().ToArray();
                 if (vSelectedItems.Length == 0)
                     return;
 
@@ -318,7 +318,7 @@ namespace SelteFen.UserControls
 
                 // Rebinds with null and then clears the selection, so no removed rows stay
                 // selected.
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
                 AnlagenGrid.UnselectAll();
             }
             catch (Exception ex)
@@ -347,7 +347,7 @@ namespace SelteFen.UserControls
             {
                 Mouse.OverrideCursor = Cursors.Wait;
 
-                var vOld = GetCurrentanlangenBuchItem();
+                var vOld = GetCurrentAnlagenBuchItem();
                 if (vOld == null)
                     return;
 
@@ -355,7 +355,7 @@ namespace SelteFen.UserControls
 
                 await AnlangenBuchaltungDal.UpdateAsync(vItem);
 
-                await DataBindAnlagenBuchaultung(vItem);
+                await DataBindAnlagenbuchhaltung(vItem);
             }
             catch (Exception ex)
             {
@@ -368,7 +368,7 @@ namespace SelteFen.UserControls
             }
         }
 
-        #region RecyceBin
+        #region RecycleBin
         /// <summary>
         /// Works like BtnRecycleBinClick for assets: it swaps the default toolbar for the
         /// recycle-bin panel and rebinds the asset grid. There is no search text to reapply here.
@@ -381,7 +381,7 @@ namespace SelteFen.UserControls
                 BtnDefaultPanel2.Visibility = Visibility.Collapsed;
                 RecyclePanelAnlagen.Visibility = Visibility.Visible;
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -401,7 +401,7 @@ namespace SelteFen.UserControls
                 BtnDefaultPanel2.Visibility = Visibility.Visible;
                 RecyclePanelAnlagen.Visibility = Visibility.Collapsed;
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -416,11 +416,11 @@ namespace SelteFen.UserControls
             {
                 // A missing selection becomes null and RestoreAnlagenBuchAsync returns at once.
                 // The grid is rebound in every case.
-                var selectedItems = GetSelectedAnlangenBuchItems()?.ToArray();
+                var selectedItems = GetSelectedAnlagenBuchItems()?.ToArray();
 
                 await RestoreAnlagenBuchAsync(selectedItems);
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -464,11 +464,11 @@ namespace SelteFen.UserControls
         {
             try
             {
-                var selectedItems = GetSelectedAnlangenBuchItems()?.ToArray();
+                var selectedItems = GetSelectedAnlagenBuchItems()?.ToArray();
 
-                await DeletePhysicallyAnlagenBuchaltungAsync(selectedItems);
+                await DeletePhysicallyAnlagenbuchhaltungAsync(selectedItems);
 
-                await DataBindAnlagenBuchaultung(null);
+                await DataBindAnlagenbuchhaltung(null);
             }
             catch (Exception e)
             {
@@ -482,7 +482,7 @@ namespace SelteFen.UserControls
         /// DeletePhysicalAsync and rebinds. Unlike the restore path, errors are also shown to the
         /// user here, and the calling handler rebinds once more afterwards.
         /// </summary>
-        private async Task DeletePhysicallyAnlagenBuchaltungAsync(Anlagenbuchhaltung[] pTodeleteItems)
+        private async Task DeletePhysicallyAnlagenbuchhaltungAsync(Anlagenbuchhaltung[] pTodeleteItems)
         {
             try
             {
@@ -507,7 +507,7 @@ namespace SelteFen.UserControls
 
                 await AnlangenBuchaltungDal.DeletePhysicalAsync(pTodeleteItems);
 
-                await DataBindAnlagenBuchaultung(old);
+                await DataBindAnlagenbuchhaltung(old);
                 AnlagenGrid.UnselectAll();
             }
             catch (Exception e)
@@ -520,7 +520,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = null;
             }
         }
-        #endregion RecyceBin
+        #endregion RecycleBin
 
         /// <summary>
         /// Builds a new asset object and leaves pOldItem unchanged. ID, Datum, LastDateChanged,
@@ -650,7 +650,7 @@ namespace SelteFen.UserControls
                 Mouse.OverrideCursor = Cursors.Wait;
                 if (panelsDocumentGroup.SelectedItem.Equals(anlagenPanel))
                 {
-                    await DataBindAnlagenBuchaultung(null);
+                    await DataBindAnlagenbuchhaltung(null);
                 }
                 else if (panelsDocumentGroup.SelectedItem.Equals(einnahmenPanel))
                 {

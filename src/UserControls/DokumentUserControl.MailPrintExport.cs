@@ -464,14 +464,14 @@ namespace SelteFen.UserControls
         /// </summary>
         private async Task<string> PerformMahnungen(string pText, DAL.Dokument pItem, MapiMailMessage pMessage)
         {
-            if (pItem.Typ == 8 || pItem.Typ == 9 || pItem.Typ == 10)
+            if (pItem.Typ == (int)DokumentTyp.Zahlungserinnerung || pItem.Typ == (int)DokumentTyp.ErsteMahnung || pItem.Typ == (int)DokumentTyp.LetzteMahnung)
             {
                 // Mahnung
                 // wenn Mahnung, dann die ursprüngliche Rechnung/AB anhängen!
                 // Rechnung and dAB aus der Liste der Dokumente holen)
                 IEnumerable<DAL.Dokument> vDoks = from DAL.Dokument vElement in AppDataSettings.AppData.DokumentList
                             where !string.IsNullOrWhiteSpace(vElement.Name) && pItem.Referenz.Contains(vElement.Name)
-                                  && vElement.Status != 200
+                                  && vElement.Status != (int)DokumentStatus.Deleted
                             select vElement;
 
                 foreach (var vReferenz in vDoks)

@@ -1003,7 +1003,7 @@ namespace SelteFen.UserControls
             {
                 foreach (Kunde vItem in changedItems)
                 {
-                    if (vItem.Status == 200)
+                    if (vItem.Status == (int)DokumentStatus.Deleted)
                     {
                         vToDeleteFromList.Add(vItem);
                     }
@@ -1137,7 +1137,7 @@ namespace SelteFen.UserControls
                 }
 
                 Mouse.OverrideCursor = Cursors.Wait;
-                await RefreshDocmentPreview();
+                await RefreshDocumentPreview();
             }
             catch (Exception vEx)
             {
@@ -1190,8 +1190,8 @@ namespace SelteFen.UserControls
                 vReport.ExportToPdf(vTempfilePath);
 
                 var vMailMessage = new MapiMailMessage(vReport.Name);
-                const string vReceipientName = " ";
-                vMailMessage.Recipients.Add(vReceipientName);
+                const string vRecipientName = " ";
+                vMailMessage.Recipients.Add(vRecipientName);
                 vMailMessage.Files.Add(vTempfilePath);
                 vMailMessage.ShowDialog();
             }
@@ -1834,12 +1834,12 @@ namespace SelteFen.UserControls
                         }
                         else
                         {
-                            await RefreshDocmentPreview();
+                            await RefreshDocumentPreview();
                         }
                     }
                     else
                     {
-                        await RefreshDocmentPreview();
+                        await RefreshDocumentPreview();
                     }
                 }
 
@@ -2196,7 +2196,7 @@ namespace SelteFen.UserControls
         /// Shows the selected document's report in the details preview, or clears the preview when
         /// no document is selected.
         /// </summary>
-        private async Task RefreshDocmentPreview()
+        private async Task RefreshDocumentPreview()
         {
             if (DokumentListBox.SelectedItem is not Dokument vDokument)
             {
@@ -2589,7 +2589,7 @@ namespace SelteFen.UserControls
                 foreach (Dokument vDokument in vDokumentenAll)
                 {
                     List<Position> vPositionen = AppData.PositionDict.GetPositionsToDocument(vDokument.ID)
-                        .Where(x => x.Status != 200).ToList();
+                        .Where(x => x.Status != (int)DokumentStatus.Deleted).ToList();
 
                     foreach (Position vPosition in vPositionen)
                     {
@@ -2623,7 +2623,7 @@ namespace SelteFen.UserControls
                 foreach (Dokument vDokument in vDokumentenAll)
                 {
                     List<Position> vPositionList = AppData.PositionDict.GetPositionsToDocument(vDokument.ID)
-                        .Where(x => x.Status != 200).ToList();
+                        .Where(x => x.Status != (int)DokumentStatus.Deleted).ToList();
 
                     if (vPositionList.Count > 0)
                     {
@@ -2798,16 +2798,16 @@ namespace SelteFen.UserControls
 
                 vMailMessage.Subject = vDokument.Betreff;
 
-                string vReceipientName = " ";
-                Kunde? vkunde = AppData.KundeListFilterd.FirstOrDefault(x => x.ID == vDokument.KundeID);
-                if (vkunde is not null && vkunde.Email is not null)
+                string vRecipientName = " ";
+                Kunde? vKunde = AppData.KundeListFilterd.FirstOrDefault(x => x.ID == vDokument.KundeID);
+                if (vKunde is not null && vKunde.Email is not null)
                 {
-                    vReceipientName = vkunde.Email;
+                    vRecipientName = vKunde.Email;
                 }
 
-                if (string.IsNullOrEmpty(vReceipientName))
+                if (string.IsNullOrEmpty(vRecipientName))
                 {
-                    vReceipientName = " ";
+                    vRecipientName = " ";
                 }
 
                 if (AppSettings.MailPersoenlicheAnrede)
@@ -2816,7 +2816,7 @@ namespace SelteFen.UserControls
                     vMailMessage.Body += e.Text;
                 }
 
-                vMailMessage.Recipients.Add(vReceipientName);
+                vMailMessage.Recipients.Add(vRecipientName);
                 vMailMessage.Files.Add(vTempfilePath);
                 vMailMessage.ShowDialog();
             }

@@ -189,15 +189,15 @@ namespace SelteFen.UserControls
             // moved one day forward before the call, so an end day picked as midnight becomes
             // midnight of the next day and entries later on that end day still count; a null or
             // non-date end value is passed as null.
-            bool vFilterdResult = true;
+            bool vFilteredResult = true;
             var vZeiterfassung = pZeiterFassung as Zeiterfassung;
 
             if (vZeiterfassung != null)
             {
-                vFilterdResult = Helpers.SearchInZeiterfassung(_searchString, vZeiterfassung, cbDatumVon.EditValue as DateTime?, cbDatumBis.EditValue as DateTime? != null ? ((DateTime?)cbDatumBis.EditValue)?.AddDays(1) : null);
+                vFilteredResult = Helpers.SearchInZeiterfassung(_searchString, vZeiterfassung, cbDatumVon.EditValue as DateTime?, cbDatumBis.EditValue as DateTime? != null ? ((DateTime?)cbDatumBis.EditValue)?.AddDays(1) : null);
             }
 
-            return vFilterdResult;
+            return vFilteredResult;
         }
 
         private void PanelsDocumentGroupSelectedItemChanged(object pSender, SelectedItemChangedEventArgs pE)
@@ -649,7 +649,7 @@ namespace SelteFen.UserControls
         {
             try
             {
-                var vReport = new XtraSchedulerReport1();
+                var vReport = new ZeiterfassungSchedulerReport();
                 // The print range runs from the start of the first visible interval to the end of
                 // the last; if there are no visible intervals, First throws and the error is shown
                 // by the catch block.
@@ -693,9 +693,9 @@ namespace SelteFen.UserControls
                 // Header positions come from the order of the non-blank header cells, so the index
                 // used for a data row matches the sheet column only when no blank header cell
                 // comes before it.
-                foreach (var vSing in ws.Rows[0].AllocatedCells)
+                foreach (var vHeaderCell in ws.Rows[0].AllocatedCells)
                 {
-                    var vCell = vSing.Value.ToNullString();
+                    var vCell = vHeaderCell.Value.ToNullString();
                     if (!string.IsNullOrWhiteSpace(vCell))
                     {
                         vSpaltenIds.Add(vCell);
@@ -727,7 +727,7 @@ namespace SelteFen.UserControls
                         string vWiederholung = AppDataSettings.Localization.AppSettings.Recurring;
                         // The Recurring column maps to Type 1 when its text parses as true,
                         // otherwise 0.
-                        if (vSpaltenIds.IndexOf(vWiederholung) != -1) vNeueZeiterfassung.Type = bool.TryParse(vRow.Cells[vSpaltenIds.IndexOf(vWiederholung)].Value?.ToString(), out bool vReccuring) && vReccuring ? 1 : 0;
+                        if (vSpaltenIds.IndexOf(vWiederholung) != -1) vNeueZeiterfassung.Type = bool.TryParse(vRow.Cells[vSpaltenIds.IndexOf(vWiederholung)].Value?.ToString(), out bool vRecurring) && vRecurring ? 1 : 0;
                         string vPause = "Pause";
                         // The pause value goes to Zahl5, which the grid's Stunden expression
                         // subtracts as minutes.

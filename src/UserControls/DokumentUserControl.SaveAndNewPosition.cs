@@ -221,12 +221,11 @@ namespace SelteFen.UserControls
                 vCurrentDok.ZuAbSchlagText1 = AppSettings.KundenRabattText;
             }
             // The payment terms are copied only if at least one of the two customer fields has
-            // text. Zahlungsziel takes precedence. The ?? operator falls back only when
-            // Zahlungsziel is null, so an empty but non-null Zahlungsziel is still the value
-            // copied.
+            // text. Zahlungsziel takes precedence when it has text; an empty or blank
+            // Zahlungsziel falls back to Zahlungsbedingungen.
             if(vCurrentDok!=null && (!string.IsNullOrWhiteSpace(vCurrentKunde?.Zahlungsziel)|| !string.IsNullOrWhiteSpace(vCurrentKunde?.Zahlungsbedingungen)))
             {
-                vCurrentDok.ZfZahlungsbedingungen = vCurrentKunde?.Zahlungsziel??vCurrentKunde?.Zahlungsbedingungen;
+                vCurrentDok.ZfZahlungsbedingungen = !string.IsNullOrWhiteSpace(vCurrentKunde?.Zahlungsziel) ? vCurrentKunde?.Zahlungsziel : vCurrentKunde?.Zahlungsbedingungen;
             }
             if (vCurrentDok != null) vCurrentDok.KundeID = vCurrentKunde?.ID;
             await DoSaveAndReload(false);

@@ -469,8 +469,10 @@ namespace SelteFen.UserControls
                 // Mahnung
                 // wenn Mahnung, dann die ursprüngliche Rechnung/AB anhängen!
                 // Rechnung and dAB aus der Liste der Dokumente holen)
+                // The reference is the comma-separated list of names written by the reminder run
+                // (e.g. ); only whole names match, so R-1 does not also pick R-10.
                 IEnumerable<DAL.Dokument> vDoks = from DAL.Dokument vElement in AppDataSettings.AppData.DokumentList
-                            where !string.IsNullOrWhiteSpace(vElement.Name) && pItem.Referenz.Contains(vElement.Name)
+                            where !string.IsNullOrWhiteSpace(vElement.Name) && pItem.Referenz.Split(',').Any(pX => pX.Trim() == vElement.Name)
                                   && vElement.Status != (int)DokumentStatus.Deleted
                             select vElement;
 

@@ -287,7 +287,7 @@ namespace SelteFen.SubControls
 
             string vFileName = pDeletedAnhangItem.Name;
             if (vAnhang.Contains(vFileName))
-                vAnhang = vAnhang.Replace(vFileName + (pDeletedAnhangItem.AttachToEmail ? "#" : "") + ";", "");
+                vAnhang = String.Join(";", vAnhang.Split(';').Where(pX => pX != vFileName + (pDeletedAnhangItem.AttachToEmail ? "#" : "")));
 
             return vAnhang;
         }

@@ -195,13 +195,13 @@ namespace SelteFen.SubControls
 
         /// <summary>
         /// Returns true if the entry was removed from the local string and false if removal went to
-        /// the database. Local status is decided by whether the name occurs in the Anhang string.
+        /// the database. Local status is decided by whether the name is an entry of the Anhang string.
         /// </summary>
         public static bool RemoveAttachment(Dokument pCurrentDok, Anhang pAnhang, bool pIsERechnung = false)
         {
             bool vIsLocal = true;
             string anhang = pCurrentDok.Anhang;
-            if (!String.IsNullOrWhiteSpace(anhang) && anhang.Contains(pAnhang.Name))
+            if (!String.IsNullOrWhiteSpace(anhang) && GetAttachmentsAnhangProperty(anhang).Any(pX => pX.Name == pAnhang.Name))
             {
                 pCurrentDok.Anhang = RemoveAttachmentAnhangProperty(anhang, pAnhang);
             }
@@ -246,7 +246,7 @@ namespace SelteFen.SubControls
         {
             bool vIsLocal = true;
             string anhang = pProdukt.Anhang;
-            if (!String.IsNullOrWhiteSpace(anhang) && anhang.Contains(pAnhang.Name))
+            if (!String.IsNullOrWhiteSpace(anhang) && GetAttachmentsAnhangProperty(anhang).Any(pX => pX.Name == pAnhang.Name))
             {
                 pProdukt.Anhang = RemoveAttachmentAnhangProperty(anhang, pAnhang);
             }
@@ -264,7 +264,7 @@ namespace SelteFen.SubControls
         {
             bool vIsLocal = true;
             string anhang = pKunde.Anhang;
-            if (!String.IsNullOrWhiteSpace(anhang) && anhang.Contains(pAnhang.Name))
+            if (!String.IsNullOrWhiteSpace(anhang) && GetAttachmentsAnhangProperty(anhang).Any(pX => pX.Name == pAnhang.Name))
             {
                 pKunde.Anhang = RemoveAttachmentAnhangProperty(anhang, pAnhang);
             }

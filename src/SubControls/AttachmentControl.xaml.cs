@@ -185,9 +185,10 @@ namespace SelteFen.SubControls
 
         public static string AddAttachmentAnhangProperty(string pAnhangString, Anhang pNewAnhang)
         {
-            // The duplicate test is a substring check, so any entry that contains the name counts
-            // as present. A null string concatenates to just the new entry, e.g. "a.pdf#;".
-            if (pAnhangString == null || !pAnhangString.Contains(pNewAnhang.Name))
+            // The duplicate test compares whole entries, so only an entry of the same name, with or
+            // without '#', counts as present. A null string concatenates to just the new entry, e.g.
+            // "a.pdf#;".
+            if (pAnhangString == null || !GetAttachmentsAnhangProperty(pAnhangString).Any(pX => pX.Name == pNewAnhang.Name))
                 pAnhangString += pNewAnhang.Name + (pNewAnhang.AttachToEmail ? "#" : "") + ";";
 
             return pAnhangString;

@@ -185,9 +185,10 @@ namespace SelteFen.SubControls
 
         public static string AddAttachmentAnhangProperty(string pAnhangString, Anhang pNewAnhang)
         {
-            // The duplicate test is a substring check, so any entry that contains the name counts
-            // as present. A null string concatenates to just the new entry, e.g. "a.pdf#;".
-            if (pAnhangString == null || !pAnhangString.Contains(pNewAnhang.Name))
+            // The duplicate test compares whole entries, so only an entry of the same name, with or
+            // without '#', counts as present. A null string concatenates to just the new entry, e.g.
+            // "a.pdf#;".
+            if (pAnhangString == null || !GetAttachmentsAnhangProperty(pAnhangString).Any(pX => pX.Name == pNewAnhang.Name))
                 pAnhangString += pNewAnhang.Name + (pNewAnhang.AttachToEmail ? "#" : "") + ";";
 
             return pAnhangString;
@@ -195,13 +196,13 @@ namespace SelteFen.SubControls
 
         /// <summary>
         /// Returns true if the entry was removed from the local string and false if removal went to
-        /// the database. Local status is decided by whether the name occurs in the Anhang string.
+        /// the database. Local status is decided by whether the name is an entry of the Anhang string.
         /// </summary>
         public static bool RemoveAttachment(Dokument pCurrentDok, Anhang pAnhang, bool pIsERechnung = false)
         {
             bool vIsLocal = true;
             string anhang = pCurrentDok.Anhang;
-            if (!String.IsNullOrWhiteSpace(anhang) && anhang.Contains(pAnhang.Name))
+            if (!String.IsNullOrWhiteSpace(anhang) && GetAttachmentsAnhangProperty(anhang).Any(pX => pX.Name == pAnhang.Name))
             {
                 pCurrentDok.Anhang = RemoveAttachmentAnhangProperty(anhang, pAnhang);
             }
@@ -246,7 +247,7 @@ namespace SelteFen.SubControls
         {
             bool vIsLocal = true;
             string anhang = pProdukt.Anhang;
-            if (!String.IsNullOrWhiteSpace(anhang) && anhang.Contains(pAnhang.Name))
+            if (!String.IsNullOrWhiteSpace(anhang) && GetAttachmentsAnhangProperty(anhang).Any(pX => pX.Name == pAnhang.Name))
             {
                 pProdukt.Anhang = RemoveAttachmentAnhangProperty(anhang, pAnhang);
             }
@@ -264,7 +265,7 @@ namespace SelteFen.SubControls
         {
             bool vIsLocal = true;
             string anhang = pKunde.Anhang;
-            if (!String.IsNullOrWhiteSpace(anhang) && anhang.Contains(pAnhang.Name))
+            if (!String.IsNullOrWhiteSpace(anhang) && GetAttachmentsAnhangProperty(anhang).Any(pX => pX.Name == pAnhang.Name))
             {
                 pKunde.Anhang = RemoveAttachmentAnhangProperty(anhang, pAnhang);
             }
@@ -287,7 +288,7 @@ namespace SelteFen.SubControls
 
             string vFileName = pDeletedAnhangItem.Name;
             if (vAnhang.Contains(vFileName))
-                vAnhang = vAnhang.Replace(vFileName + (pDeletedAnhangItem.AttachToEmail ? "#" : "") + ";", "");
+                vAnhang = String.Join(";", vAnhang.Split(';').Where(pX => pX != vFileName + (pDeletedAnhangItem.AttachToEmail ? "#" : "")));
 
             return vAnhang;
         }

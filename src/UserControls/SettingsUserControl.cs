@@ -378,6 +378,16 @@ namespace SelteFen.UserControls
             // so the report shows calculated amounts.
             vDokument.Calc(false);
             vDokument.CalcUStItemList(false);
+            if (pDokumentTyp == Konfig.DokumentTyp.Registrierkasse
+                && !string.IsNullOrWhiteSpace(RKHelper.DEPLastLine))
+            {
+                vDokument.Feld4 =
+                    RKWrapper.DecodeDEPLineForQR(RKHelper.DEPLastLine,
+                        RKHelper.RegKassenAes);
+                vDokument.Feld2 =
+                    RKWrapper.DecodeDEPLineForOCR(RKHelper.DEPLastLine,
+                        RKHelper.RegKassenAes);
+            }
             XtraReport vNewReport = ReportHelper.ReadReport(vDokument.DokumentTyp, true);
             vNewReport.DataSource = new ReportDokumentDataSource
                 { vDokument.GenerateReportDokument(true, true, null, true) };
@@ -394,15 +404,6 @@ namespace SelteFen.UserControls
                 Vorschau.RefreshEmail(vDokument.DokumentTyp);
             }
 
-            if (pDokumentTyp == Konfig.DokumentTyp.Registrierkasse)
-            {
-                vDokument.Feld4 =
-                    RKWrapper.DecodeDEPLineForQR(RKHelper.DEPLastLine,
-                        RKHelper.RegKassenAes);
-                vDokument.Feld2 =
-                    RKWrapper.DecodeDEPLineForOCR(RKHelper.DEPLastLine,
-                        RKHelper.RegKassenAes);
-            }
             Common.Dbg("RefreshReport End");
             return vNewReport;
         }

@@ -300,9 +300,10 @@ namespace SelteFen.UserControls
         }
 
         /// <summary>
-        /// Saves first and then exports according to the same type combo box as the import; because
-        /// Save runs before the branches, the current field values are stored before any export
-        /// step reads them.
+        /// Saves first and then exports the whole chart of accounts to a zip for each type of the
+        /// import combo box (there is no single-file export; the zip holds the single files too);
+        /// because Save runs before the branches, the current field values are stored before the
+        /// export reads them.
         /// </summary>
         private async void BtnExportKontenplanClick(object pSender, RoutedEventArgs pE)
         {
@@ -319,17 +320,17 @@ namespace SelteFen.UserControls
 
                 if (cbImportKontenplanTyp.SelectedIndex == 1)
                 {
-                    FillTextEditWithValuesFromSingleFile(tbKontenplaZahlungsmittel);
+                    ExportGesamtKontenplanToZip();
                 }
 
                 if (cbImportKontenplanTyp.SelectedIndex == 2)
                 {
-                    FillTextEditWithValuesFromSingleFile(tbKontenplanBuchungen);
+                    ExportGesamtKontenplanToZip();
                 }
 
                 if (cbImportKontenplanTyp.SelectedIndex == 3)
                 {
-                    FillTextEditWithValuesFromSingleFile(tbKontenplanAusgaben);
+                    ExportGesamtKontenplanToZip();
                 }
             }
             catch (Exception vE)

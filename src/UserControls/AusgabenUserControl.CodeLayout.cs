@@ -573,8 +573,7 @@ namespace SelteFen.UserControls
                     // E for anything else.
                     items.Add(@"""" + (einnahmeAusgabe.Typ == 0 ? "A" : "E") + @"""");
                     // Dates and the N2 and #,##0.00 amounts follow the current culture. Under a
-                    // comma-decimal culture a zero amount reads "0,00", which UseStreamReader1
-                    // then filters out.
+                    // comma-decimal culture a zero amount reads "0,00".
                     items.Add(@"""" + einnahmeAusgabe.Datum.ToString(CultureInfo.CurrentCulture) + @"""");
                     items.Add(@"""" + einnahmeAusgabe.Konto + @"""");
                     items.Add(@"""" + einnahmeAusgabe.GKonto + @"""");
@@ -616,10 +615,8 @@ namespace SelteFen.UserControls
         }
 
         /// <summary>
-        /// Rewrites the CSV in place, keeping only lines that contain none of the listed patterns.
-        /// The unquoted header passes. A data row is dropped when it consists only of empty fields,
-        /// or has an empty quoted field followed by another field. It is also dropped for a quoted
-        /// blank, a field reading "0,00", or an empty unquoted field after a quoted one.
+        /// Rewrites the CSV in place, dropping only a line of sixteen empty quoted fields. The
+        /// header and every booking row pass, including rows with empty fields or zero amounts.
         /// </summary>
         private static void UseStreamReader1(string filepath)
         {
@@ -635,19 +632,6 @@ namespace SelteFen.UserControls
                         try
                         {
                             if (string.Equals(line, "\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\";\"\"", StringComparison.CurrentCultureIgnoreCase) == true) continue;
-                            // Example: a row with an empty Uid contains "";" before the next field
-                            // and is removed. The empty Zusatz at the very end matches nothing,
-                            // because no separator follows it.
-                            if (line.Contains("\"\";\"\"")) continue;
-                            if (line.Contains("\"; \"\"")) continue;
-                            if (line.Contains("\"; \" \"")) continue;
-                            if (line.Contains("\"\";\"\"")) continue;
-                            if (line.Contains("\"\";\"")) continue;
-                            if (line.Contains("\" \";")) continue;
-                            // A zero amount in any column removes the whole row, for example a
-                            // Netto written as "0,00".
-                            if (line.Contains("\"0,00\"")) continue;
-                            if (line.Contains("\";;")) continue;
                             sorted.Add(line);
                         }
                         catch(Exception ex)

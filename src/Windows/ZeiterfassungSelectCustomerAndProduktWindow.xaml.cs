@@ -199,7 +199,6 @@ namespace SelteFen.Windows {
                     lInvoicePositionModel.Ustprozent = AppDataSettings.AppSettings.StandardUst;
                 }
 
-                lInvoicePositionModel.RenewPreise();
                 lInvoicePositionModel.DokumentID = lNewInvoiceDocumentModel.ID;
                 decimal lMenge = 0;
                 // Null hours count as zero. For entries of 1.5 and 2.25 hours, the single position
@@ -210,6 +209,7 @@ namespace SelteFen.Windows {
 
                 lInvoicePositionModel.Menge = lMenge;
                 lInvoicePositionModel.Einheit = AppDataSettings.Localization.AppSettings.Stunde;
+                lInvoicePositionModel.RenewPreise();
 
                 // Subjects and descriptions are de-duplicated and joined with semicolons. The time
                 // range runs from the earliest Von to the latest Bis across all entries.

@@ -528,6 +528,10 @@ namespace SelteFen.UserControls
                 Common.HandleException(ex);
                 Common.ShowExceptionMessageBox(ex);
             }
+            finally
+            {
+                Mouse.OverrideCursor = null;
+            }
         }
 
         private void TbDatumSearchEditValueChanged(object pSender, EditValueChangedEventArgs pE)

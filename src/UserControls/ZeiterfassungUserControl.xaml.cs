@@ -127,7 +127,7 @@ namespace SelteFen.UserControls
         /// for copies.
         /// </summary>
         bool _isDelete;
-        Zeiterfassung _toDeleteItem;
+        List<Zeiterfassung> _toDeleteItem;
         bool _copyHappened;
 
         /// <summary>
@@ -1074,9 +1074,9 @@ namespace SelteFen.UserControls
             {
                 #region Eintrag wird gelöscht
 
-                // Deletes the appointment recorded in AppointmentRemoving, reloads, and then
-                // clears the flag and the stored item.
-                ZeiterfassungDal.DeletePhysically(new List<Zeiterfassung>() { _toDeleteItem });
+                // Deletes the appointments recorded in AppointmentRemoving, reloads, and then
+                // clears the flag and the stored items.
+                ZeiterfassungDal.DeletePhysically(_toDeleteItem);
                 await DataBindAsync();
                 _isDelete = false;
                 _toDeleteItem = null;
@@ -1131,14 +1131,8 @@ namespace SelteFen.UserControls
         private void SchedulerControl1_OnAppointmentRemoving(object pSender, AppointmentRemovingEventArgs pE)
         {
             _isDelete = true;
-            // Only the first appointment being removed is recorded for deletion, and _isDelete is
-            // set before the lookup.
-            var vZeiterfassung = pE.Appointments.FirstOrDefault()?.SourceObject as Zeiterfassung;
-
-            if (vZeiterfassung != null)
-            {
-                _toDeleteItem = vZeiterfassung;
-            }
+            // Every appointment being removed is recorded for deletion.
+            _toDeleteItem = pE.Appointments.Select(pX => pX.SourceObject).OfType<Zeiterfassung>().ToList();
         }
         #endregion
     }

@@ -45,7 +45,7 @@ namespace SelteFen.DAL
         }
 
         /// <summary>
-        /// Inserts or updates the entry by its ID. A failure is only logged.
+        /// Inserts or updates the entry by its ID. A failure is logged and passed on to the caller.
         /// </summary>
         public static void Update(Zeiterfassung pZeiterfassung)
         {
@@ -61,6 +61,7 @@ namespace SelteFen.DAL
             catch (Exception ex)
             {
                 Common.LogException(ex);
+                throw;
             }
         }
 

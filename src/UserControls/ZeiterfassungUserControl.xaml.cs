@@ -980,7 +980,8 @@ namespace SelteFen.UserControls
                     await ZeiterfassungDal.UpdateAsync(vZeiterfassung);
                 }
 
-                // Errors are only logged, and the cursor is reset in the finally block.
+                // A failed write is shown and leaves _isDirty set; the cursor is reset in the
+                // finally block.
                 _isDirty = false;
 
                 await DataBindAsync();
@@ -995,6 +996,7 @@ namespace SelteFen.UserControls
             catch (Exception ex)
             {
                 Common.HandleException(ex);
+                Common.ShowExceptionMessageBox(ex);
             }
             finally
             {
@@ -1047,77 +1049,93 @@ namespace SelteFen.UserControls
 
         private async void SchedulerControl1_OnAppointmentsUpdated(object pSender, EventArgs pE)
         {
-            // Handles at most one kind of change per event, checked in order: a new appointment,
-            // then a removal, then a copy.
-            if (_newItemId != null)
+            try
             {
-                #region Neuer Eintrag wurde angelegt NewItem
-
-                var vNeuerZeiterfassung = AppData.ZeiterFassungList.FirstOrDefault(pX => pX.ID == _newItemId);
-
-                if (vNeuerZeiterfassung != null)
+                // Handles at most one kind of change per event, checked in order: a new appointment,
+                // then a removal, then a copy.
+                if (_newItemId != null)
                 {
-                    // The new entry is stored through Update; the ID is cleared in both branches
-                    // so a later update is not treated as new.
-                    ZeiterfassungDal.Update(vNeuerZeiterfassung);
-                    _newItemId = null;
+                    #region Neuer Eintrag wurde angelegt NewItem
+
+                    var vNeuerZeiterfassung = AppData.ZeiterFassungList.FirstOrDefault(pX => pX.ID == _newItemId);
+
+                    if (vNeuerZeiterfassung != null)
+                    {
+                        // The new entry is stored through Update; the ID is cleared in both branches
+                        // so a later update is not treated as new.
+                        ZeiterfassungDal.Update(vNeuerZeiterfassung);
+                        _newItemId = null;
+                        await DataBindAsync();
+                    }
+                    else
+                    {
+                        _newItemId = null;
+                    }
+
+                    #endregion
+                }
+                else if (_isDelete)
+                {
+                    #region Eintrag wird gelöscht
+
+                    // Deletes the appointments recorded in AppointmentRemoving, reloads, and then
+                    // clears the flag and the stored items.
+                    ZeiterfassungDal.DeletePhysically(_toDeleteItem);
                     await DataBindAsync();
-                }
-                else
-                {
-                    _newItemId = null;
-                }
+                    _isDelete = false;
+                    _toDeleteItem = null;
 
+                    #endregion
+                }
+                #region Kopiert wird
+
+                else if (_copyHappened)
+                {
+                    // A copied appointment is found by ID 0 and stored through Create; the flag is
+                    // cleared whether or not one was found.
+                    var vNeuerZeiterfassung = AppData.ZeiterFassungList.FirstOrDefault(pX => pX.ID == 0);
+
+                    if (vNeuerZeiterfassung != null)
+                    {
+                        ZeiterfassungDal.Create(vNeuerZeiterfassung);
+                        _copyHappened = false;
+                        await DataBindAsync();
+                    }
+                    else
+                    {
+                        _copyHappened = false;
+                    }
+                }
                 #endregion
             }
-            else if (_isDelete)
+            catch (Exception ex)
             {
-                #region Eintrag wird gelöscht
-
-                // Deletes the appointments recorded in AppointmentRemoving, reloads, and then
-                // clears the flag and the stored items.
-                ZeiterfassungDal.DeletePhysically(_toDeleteItem);
-                await DataBindAsync();
-                _isDelete = false;
-                _toDeleteItem = null;
-
-                #endregion
+                Common.HandleException(ex);
+                Common.ShowExceptionMessageBox(ex);
             }
-            #region Kopiert wird
-
-            else if (_copyHappened)
-            {
-                // A copied appointment is found by ID 0 and stored through Create; the flag is
-                // cleared whether or not one was found.
-                var vNeuerZeiterfassung = AppData.ZeiterFassungList.FirstOrDefault(pX => pX.ID == 0);
-
-                if (vNeuerZeiterfassung != null)
-                {
-                    ZeiterfassungDal.Create(vNeuerZeiterfassung);
-                    _copyHappened = false;
-                    await DataBindAsync();
-                }
-                else
-                {
-                    _copyHappened = false;
-                }
-            }
-            #endregion
         }
 
         private async void SchedulerControl1_OnItemPropertyChanged(object pSender, ItemPropertyChangedEventArgs pE)
         {
-            // Every appointment property change except ResourceIds is written through immediately,
-            // and the cache is reloaded after each one.
-            if (pE.ItemType == ItemType.AppointmentItem && pE.PropertyName != nameof(Zeiterfassung.ResourceIds))
+            try
             {
-                var vZeiterfassung = pE.Item.SourceObject as Zeiterfassung;
-
-                if (vZeiterfassung != null)
+                // Every appointment property change except ResourceIds is written through immediately,
+                // and the cache is reloaded after each one.
+                if (pE.ItemType == ItemType.AppointmentItem && pE.PropertyName != nameof(Zeiterfassung.ResourceIds))
                 {
-                    ZeiterfassungDal.Update(vZeiterfassung);
-                    await DataBindAsync();
+                    var vZeiterfassung = pE.Item.SourceObject as Zeiterfassung;
+
+                    if (vZeiterfassung != null)
+                    {
+                        ZeiterfassungDal.Update(vZeiterfassung);
+                        await DataBindAsync();
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                Common.HandleException(ex);
+                Common.ShowExceptionMessageBox(ex);
             }
         }
 

@@ -62,5 +62,19 @@ namespace SelteFen.Tests.Dal
             using (var vCtx = new DbDal("DbDal"))
                 Assert.False(vCtx.Zeiterfassungen.Any(pX => pX.ID == vEintrag.ID));
         }
+
+        [Fact]
+        public void Zeiterfassung_UpdateThatFailsToWrite_IsPassedOnToTheCaller()
+        {
+            TestDatabase.EnsureCreated();
+            var vEintrag = ZeiterfassungDal.Create(ZeiterfassungDal.CreateDefault());
+            // Still linked to an invoice position that no longer exists, the write is refused.
+            vEintrag.PositionID = int.MaxValue;
+            vEintrag.Betreff = "Fernwartung";
+
+            Assert.ThrowsAny<Exception>(() => ZeiterfassungDal.Update(vEintrag));
+            using (var vCtx = new DbDal("DbDal"))
+                Assert.Null(vCtx.Zeiterfassungen.Single(pX => pX.ID == vEintrag.ID).Betreff);
+        }
     }
 }

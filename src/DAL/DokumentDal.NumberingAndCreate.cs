@@ -196,8 +196,8 @@ namespace SelteFen.DAL
                 var vEinstellung = ctx.Einstellungen.Where(x => x.Name == vDokNummerName).OrderByDescending(y => y.LastDateChanged).FirstOrDefault();
                 if (vEinstellung != null)
                 {
-                    // A value that int.Parse rejects throws, is logged below, and leaves the
-                    // result at 1.
+                    // A value that int.Parse rejects throws and is logged below; a pure read
+                    // then gets 1, an increasing call passes the error on.
                     vReturn = int.Parse(vEinstellung.Value);
                     if (pIncreaseInDb)
                     {
@@ -224,9 +224,10 @@ namespace SelteFen.DAL
             }
             catch (Exception e)
             {
-                // Errors are logged and swallowed, so callers always get a number, falling back to
-                // 1.
+                // Errors are logged; a call that hands out a number passes them on, so no number
+                // is handed out twice, while a pure read falls back to 1.
                 Common.LogException(e);
+                if (pIncreaseInDb) throw;
             }
             finally
             {
@@ -235,8 +236,8 @@ namespace SelteFen.DAL
             }
 
             if (pIncreaseInDb) {
-                // The settings are re-read after every increasing call, even one whose save
-                // failed, so the in-memory copy follows the stored counter.
+                // The settings are re-read after every increasing call that succeeded, so the
+                // in-memory copy follows the stored counter.
                 AppData.ReadChangedEinstellung(saveAsXml:false);
             }
 
@@ -481,8 +482,8 @@ namespace SelteFen.DAL
         /// <summary>
         /// Gives the passed document a fresh, advanced number from its type's counter before
         /// inserting it, then records an "Erstellt" history entry. The counter call gets no
-        /// context, so it opens its own rather than using pCtx. The same instance is returned even
-        /// when saving failed, with the failure only logged.
+        /// context, so it opens its own rather than using pCtx. A failure is logged and passed on
+        /// to the caller.
         /// </summary>
         public static async Task<Dokument> CreateFromAsync(Dokument  pDokument, DbDal pCtx = null )
         {
@@ -503,6 +504,7 @@ namespace SelteFen.DAL
             catch (Exception e)
             {
                 Common.LogException(e);
+                throw;
             }
             finally
             {

@@ -1277,7 +1277,8 @@ namespace SelteFen.DAL
         /// Reads the newest Einstellung named Produktnummer, returns its value as the number to
         /// use, and optionally stores value + 1; for example, a stored "42" returns 42 and stores
         /// "43". When no row exists it returns 1 and creates the row with "2". A non-numeric value
-        /// fails in int.Parse, is logged, and gives 1.
+        /// fails in int.Parse and is logged; a pure read then gives 1, an increasing call passes
+        /// the error on.
         /// </summary>
         public static int GetLatestProdNumberAndIncreaseInDb(bool pIncreaseInDb = true, DbDal pCtx = null)
         {
@@ -1313,6 +1314,7 @@ namespace SelteFen.DAL
             catch (Exception vEx)
             {
                 Common.LogException(vEx);
+                if (pIncreaseInDb) throw;
             }
             finally
             {

@@ -54,5 +54,65 @@ namespace SelteFen.Tests.Dal
             Assert.Single(ProduktDal.GetAll(10, pX => pX.Artikelnummer == "A-" + vTag));
             Assert.Equal(1, ProduktDal.GetCount(pX => pX.Artikelnummer == "A-" + vTag));
         }
+
+        /// <summary>
+        /// Sets the newest counter row of that name to pWert for pAktion, then puts the old value
+        /// back.
+        /// </summary>
+        private static void MitZaehler(string pName, string pWert, Action pAktion)
+        {
+            int vId;
+            string vAlt;
+            using (var vCtx = new DbDal("DbDal"))
+            {
+                var vZaehler = vCtx.Einstellungen.Where(pX => pX.Name == pName).OrderByDescending(pX => pX.LastDateChanged).FirstOrDefault()
+                               ?? vCtx.Einstellungen.Add(new Einstellung { Name = pName });
+                vAlt = vZaehler.Value;
+                vZaehler.Value = pWert;
+                vZaehler.LastDateChanged = DateTime.Now;
+                vCtx.SaveChanges();
+                vId = vZaehler.ID;
+            }
+            try
+            {
+                pAktion();
+            }
+            finally
+            {
+                using (var vCtx = new DbDal("DbDal"))
+                {
+                    var vZaehler = vCtx.Einstellungen.Single(pX => pX.ID == vId);
+                    if (vAlt == null)
+                        vCtx.Einstellungen.Remove(vZaehler);
+                    else
+                    {
+                        vZaehler.Value = vAlt;
+                        vZaehler.LastDateChanged = DateTime.Now;
+                    }
+                    vCtx.SaveChanges();
+                }
+                AppData.LoadAllDataAndNotify();
+            }
+        }
+
+        [Fact]
+        public void Zaehler_NotANumber_NoDocumentOrProductIsCreatedWithNumberOne()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+
+            MitZaehler("Rechnung10nummer", "R-17", () =>
+            {
+                Assert.Throws<FormatException>(() => DokumentDal.GetLatestDokNumberForDokTypeAndIncreaseInDb(DokumentTyp.Rechnung10));
+                Assert.Null(DokumentDal.CreatePhysical(DokumentTyp.Rechnung10));
+                // The subject preview of a new document still shows a number.
+                Assert.Equal(1, DokumentDal.GetLatestDokNumberForDokTypeAndIncreaseInDb(DokumentTyp.Rechnung10, false));
+            });
+            MitZaehler("Produktnummer", "P-17", () =>
+            {
+                Assert.Throws<FormatException>(() => ProduktDal.GetLatestProdNumberAndIncreaseInDb());
+                Assert.Null(ProduktDal.CreatePhysical());
+            });
+        }
     }
 }

@@ -909,6 +909,7 @@ namespace SelteFen.DAL
             // The mapping named Nummer tells which source column holds the product number; its
             // Field is the column assigned to it, used to index each row.
             var vNummerMappingItem = pMappingList.FirstOrDefault(pX => pX.Name == "Nummer" && !string.IsNullOrEmpty(pX.Field));
+            var vPreisMappingItem = pMappingList.FirstOrDefault(pX => pX.Name == "Nettopreis" && !string.IsNullOrEmpty(pX.Field));
 
             HashSet<int?> vNummers = new HashSet<int?>();
 
@@ -1022,8 +1023,9 @@ namespace SelteFen.DAL
 
                     vExistingProdukt.Nummer = vSave;
 
-                    if (AppSettings.PreiseSindBrutto)
+                    if (AppSettings.PreiseSindBrutto && vPreisMappingItem != null && !string.IsNullOrWhiteSpace(vRow[vPreisMappingItem.Field].ToNullString()))
                     {
+                        // Only a price taken from this row is gross; a stored net price is kept.
                         // Gross prices become net by dividing by 1 + Ust, so Ust must be a
                         // fraction: 119 with Ust 0.19 gives 100. A null Ust makes the divisor
                         // null, and ?? falls back to 1.

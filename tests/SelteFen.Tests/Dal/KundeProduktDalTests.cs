@@ -1,7 +1,11 @@
 using System;
+using System.ComponentModel;
+using System.Data;
 using System.Linq;
 using SelteFen.AppDataSettings;
 using SelteFen.DAL;
+using SelteFen.Import.Restext;
+using SelteFen.Konfig;
 using Xunit;
 
 namespace SelteFen.Tests.Dal
@@ -113,6 +117,57 @@ namespace SelteFen.Tests.Dal
                 Assert.Throws<FormatException>(() => ProduktDal.GetLatestProdNumberAndIncreaseInDb());
                 Assert.Null(ProduktDal.CreatePhysical());
             });
+        }
+
+        [Fact]
+        public void ProdukteImport_GrossPrices_OnlyAPriceFromTheFileIsMadeNet()
+        {
+            TestDatabase.EnsureCreated();
+            AppData.LoadAllDataAndNotify();
+            var vA = ProduktDal.CreatePhysical();
+            var vB = ProduktDal.CreatePhysical();
+            foreach (var vProdukt in new[] { vA, vB })
+            {
+                vProdukt.Nettopreis = 50m;
+                vProdukt.Ust = 0.2m;
+                ProduktDal.Update(vProdukt);
+            }
+
+            void Import(params string[][] pZeilen)
+            {
+                var vTable = new DataTable();
+                foreach (var vSpalte in pZeilen[0])
+                    vTable.Columns.Add(vSpalte);
+                foreach (var vZeile in pZeilen.Skip(1))
+                    vTable.Rows.Add(vZeile.Cast<object>().ToArray());
+                var vMapping = ImportHelper.GetProperties(typeof(Produkt), ProdukteResource.ResourceManager);
+                foreach (var vItem in vMapping.Where(pX => vTable.Columns.Contains(pX.Name)))
+                    vItem.Field = vItem.Name;
+                var vWorker = new BackgroundWorker { WorkerReportsProgress = true, WorkerSupportsCancellation = true };
+                var vBrutto = AppSettings.PreiseSindBrutto;
+                AppSettings.PreiseSindBrutto = true;
+                AppSettings.Save();
+                try
+                {
+                    ProduktDal.CreateAndUpdateProdukts(new DoWorkEventArgs(null), vTable, vWorker, true, vMapping, false, false);
+                }
+                finally
+                {
+                    AppSettings.PreiseSindBrutto = vBrutto;
+                    AppSettings.Save();
+                }
+            }
+            decimal? Preis(Produkt pProdukt) { using (var vCtx = new DbDal("DbDal")) return vCtx.Produkte.Single(pX => pX.ID == pProdukt.ID).Nettopreis; }
+
+            // A file without a price column only renames; each import keeps the net price.
+            Import(new[] { "Nummer", "Name" }, new[] { vA.Nummer.ToString(), "Umbenannt" });
+            Import(new[] { "Nummer", "Name" }, new[] { vA.Nummer.ToString(), "Umbenannt" });
+            Assert.Equal(50m, Preis(vA));
+
+            // With a price column, a gross 120 is stored as 100 net; an empty cell keeps the price.
+            Import(new[] { "Nummer", "Name", "Nettopreis" }, new[] { vA.Nummer.ToString(), "A", "120" }, new[] { vB.Nummer.ToString(), "B", "" });
+            Assert.Equal(100m, Preis(vA));
+            Assert.Equal(50m, Preis(vB));
         }
     }
 }

@@ -1074,8 +1074,8 @@ namespace SelteFen.DAL
         /// Reads the newest Kundennummer setting row and returns its value as the number to use;
         /// with pIncreaseInDb the stored value is advanced by one and saved. Example: a stored 57
         /// returns 57 and stores 58. Without a row it returns 1 and, when increasing, creates the
-        /// row with 2. On an error it logs and returns 1, or the parsed value if the failure came
-        /// after parsing.
+        /// row with 2. On an error it logs; a pure read then returns 1, or the parsed value if the
+        /// failure came after parsing, and an increasing call passes the error on.
         /// </summary>
         public static int GetLatestKundeNumberAndIncreaseInDb(bool pIncreaseInDb = true, DbDal pCtx = null)
         {
@@ -1107,6 +1107,7 @@ namespace SelteFen.DAL
             catch (Exception e)
             {
                 Common.LogException(e);
+                if (pIncreaseInDb) throw;
             }
             finally
             {

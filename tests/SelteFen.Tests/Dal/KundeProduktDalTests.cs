@@ -100,7 +100,7 @@ namespace SelteFen.Tests.Dal
         }
 
         [Fact]
-        public void Zaehler_NotANumber_NoDocumentOrProductIsCreatedWithNumberOne()
+        public void Zaehler_NotANumber_NoDocumentProductOrCustomerIsCreatedWithNumberOne()
         {
             TestDatabase.EnsureCreated();
             AppData.LoadAllDataAndNotify();
@@ -117,6 +117,7 @@ namespace SelteFen.Tests.Dal
                 Assert.Throws<FormatException>(() => ProduktDal.GetLatestProdNumberAndIncreaseInDb());
                 Assert.Null(ProduktDal.CreatePhysical());
             });
+            MitZaehler("Kundennummer", "K-17", () => Assert.Null(KundeDal.CreatePhysical()));
         }
 
         [Fact]

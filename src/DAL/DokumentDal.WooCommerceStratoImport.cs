@@ -547,8 +547,12 @@ namespace SelteFen.DAL
                     // The item Id is placed in the description and is also the key for the product
                     // lookup.
                     vRechnungPosition.Beschreibung = vOrderItem.Id;
-                    vRechnungPosition.Rabattprozent =
-                        vOrderItem.Discount.ToDecimalInvariantCulture() / vRechnungPosition.Brutto;
+                    // A unit price of 0 keeps Rabattprozent null instead of dividing by zero.
+                    if (vRechnungPosition.Brutto != 0)
+                    {
+                        vRechnungPosition.Rabattprozent =
+                            vOrderItem.Discount.ToDecimalInvariantCulture() / vRechnungPosition.Brutto;
+                    }
                     vRechnungPosition.Einheit = vOrderItem.OrderUnit;
                     // Every item position gets a category naming the order, for example
                     // "Bestellung: 1001" for Referenz 1001.

@@ -242,5 +242,39 @@ namespace SelteFen.Tests.ApiData
                 File.Delete(vFile);
             }
         }
+
+        [Fact]
+        public void StratoXmlOrder_WithAFreeItem_IsImportedWithAllPositions()
+        {
+            var vTag = NewTag();
+            var vFile = Path.Combine(Path.GetTempPath(), "strato-" + vTag + ".xml");
+            File.WriteAllText(vFile, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Orders>
+  <Order>
+    <OrderNumber>F" + vTag + @"</OrderNumber>
+    <Currency>EUR</Currency>
+    <LineItems>
+      <LineItem><Id>TEE-" + vTag + @"</Id><Name>Tee</Name><Quantity>1</Quantity><UnitPrice>11.90</UnitPrice><Discount>0</Discount><TaxRate>0.19</TaxRate></LineItem>
+      <LineItem><Id>PROBE-" + vTag + @"</Id><Name>Probe</Name><Quantity>1</Quantity><UnitPrice>0.00</UnitPrice><Discount>0</Discount><TaxRate>0.19</TaxRate></LineItem>
+      <LineItemShipping><Id>V1</Id><TotalPrice>5.90</TotalPrice><Name>DHL</Name><TaxRate>0.19</TaxRate></LineItemShipping>
+    </LineItems>
+  </Order>
+</Orders>");
+            try
+            {
+                var vOrders = StratoDAL.ReadXML(new[] { vFile }, null);
+
+                DokumentDal.ImportOrdersFromStrato(Assert.Single(vOrders), false, new Dictionary<string, Kunde>(), new Dictionary<string, Produkt>(), false, false, DokumentTyp.Rechnung);
+
+                var (vDokument, vPositionen, _) = Load(pX => pX.Referenz == "F" + vTag);
+                Assert.Equal(new[] { "Tee", "Probe", "V1-DHL" }, vPositionen.Select(pX => pX.Name));
+                Assert.Equal(new decimal?[] { 11.90m, 0m, 5.90m }, vPositionen.Select(pX => pX.Brutto));
+                Assert.Equal(17.80m, vDokument.Brutto);
+            }
+            finally
+            {
+                File.Delete(vFile);
+            }
+        }
     }
 }

@@ -118,7 +118,7 @@ namespace SelteFen.DAL
                     {
                         foreach (var vOrderItemTax in vOrderItem.taxes)
                         {
-                            MakePosition(pExistingProducts, vDokument, vI, vOrderItem, vOrderItemTax);
+                            MakePosition(pExistingProducts, vDokument, vI, vOrderItem, pDokumentTyp, vOrderItemTax);
                         }
                     }
                     else
@@ -127,7 +127,8 @@ namespace SelteFen.DAL
                             pExistingProducts,
                             vDokument,
                             vI,
-                            vOrderItem);
+                            vOrderItem,
+                            pDokumentTyp);
                     }
                 }
             }
@@ -322,7 +323,7 @@ namespace SelteFen.DAL
         /// one, the item's total_tax is used.
         /// </summary>
         private static void MakePosition(Dictionary<string, Produkt> pExistingProducts,
-            Dokument vRechnung, int vI, OrderLineItem vOrderItem, TaxItem vOrderItemTax = null)
+            Dokument vRechnung, int vI, OrderLineItem vOrderItem, DokumentTyp pDokumentTyp, TaxItem vOrderItemTax = null)
         {
             var vRechnungPosition = PositionDal.CreateDefault(vRechnung, vI + 1);
             vRechnungPosition.Name = vOrderItem.name.ToNullString();
@@ -422,7 +423,7 @@ namespace SelteFen.DAL
             // Prices are renewed only after every field is set, then the position is saved with
             // stock handling and added to the document.
             vRechnungPosition.RenewPreise();
-            PositionDal.UpdateWithLager(vRechnungPosition, DokumentTyp.Rechnung);
+            PositionDal.UpdateWithLager(vRechnungPosition, pDokumentTyp);
             vRechnung.Position.Add(vRechnungPosition);
         }
 

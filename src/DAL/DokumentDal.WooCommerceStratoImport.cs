@@ -447,7 +447,6 @@ namespace SelteFen.DAL
             // The document country is derived from the order's Language value through the ISO2
             // helper.
             vDokument.AdrLand = IsoCodeHelper.GetGermanCountryFromISO2(pOrder.Language);
-            vDokument.Uid = pOrder.OrderDocuments?.Invoices?.Invoice?.InvoiceNumber;
             // The billing address is preferred, and the shipping address is the fallback for each
             // value taken here and for the e-mail below.
             vDokument.Anrede = pOrder.Addresses?.BillingAddress?.Salutation ?? pOrder.Addresses?.ShippingAddress?.Salutation;

@@ -276,5 +276,37 @@ namespace SelteFen.Tests.ApiData
                 File.Delete(vFile);
             }
         }
+
+        [Fact]
+        public void StratoXmlOrder_WithAnInvoice_GivesTheDocumentNoBuyerVatId()
+        {
+            var vTag = NewTag();
+            var vFile = Path.Combine(Path.GetTempPath(), "strato-" + vTag + ".xml");
+            File.WriteAllText(vFile, @"<?xml version=""1.0"" encoding=""utf-8""?>
+<Orders>
+  <Order>
+    <OrderNumber>U" + vTag + @"</OrderNumber>
+    <Currency>EUR</Currency>
+    <LineItems>
+      <LineItem><Id>TEE-" + vTag + @"</Id><Name>Tee</Name><Quantity>1</Quantity><UnitPrice>11.90</UnitPrice><Discount>0</Discount><TaxRate>0.19</TaxRate></LineItem>
+    </LineItems>
+    <OrderDocuments><Invoices><Invoice><InvoiceNumber>R-56</InvoiceNumber></Invoice></Invoices></OrderDocuments>
+  </Order>
+</Orders>");
+            try
+            {
+                var vOrders = StratoDAL.ReadXML(new[] { vFile }, null);
+
+                DokumentDal.ImportOrdersFromStrato(Assert.Single(vOrders), false, new Dictionary<string, Kunde>(), new Dictionary<string, Produkt>(), false, false, DokumentTyp.Rechnung);
+
+                var (vDokument, _, _) = Load(pX => pX.Referenz == "U" + vTag);
+                // The export carries no VAT id; the shop's invoice number is none.
+                Assert.Null(vDokument.Uid);
+            }
+            finally
+            {
+                File.Delete(vFile);
+            }
+        }
     }
 }

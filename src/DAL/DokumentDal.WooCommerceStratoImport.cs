@@ -118,7 +118,7 @@ namespace SelteFen.DAL
                     {
                         foreach (var vOrderItemTax in vOrderItem.taxes)
                         {
-                            MakePosition(pExistingProducts, vDokument, vI, vOrderItem, vOrderItemTax);
+                            MakePosition(pExistingProducts, vDokument, vI, vOrderItem, pDokumentTyp, vOrderItemTax);
                         }
                     }
                     else
@@ -127,7 +127,8 @@ namespace SelteFen.DAL
                             pExistingProducts,
                             vDokument,
                             vI,
-                            vOrderItem);
+                            vOrderItem,
+                            pDokumentTyp);
                     }
                 }
             }
@@ -322,7 +323,7 @@ namespace SelteFen.DAL
         /// one, the item's total_tax is used.
         /// </summary>
         private static void MakePosition(Dictionary<string, Produkt> pExistingProducts,
-            Dokument vRechnung, int vI, OrderLineItem vOrderItem, TaxItem vOrderItemTax = null)
+            Dokument vRechnung, int vI, OrderLineItem vOrderItem, DokumentTyp pDokumentTyp, TaxItem vOrderItemTax = null)
         {
             var vRechnungPosition = PositionDal.CreateDefault(vRechnung, vI + 1);
             vRechnungPosition.Name = vOrderItem.name.ToNullString();
@@ -422,7 +423,7 @@ namespace SelteFen.DAL
             // Prices are renewed only after every field is set, then the position is saved with
             // stock handling and added to the document.
             vRechnungPosition.RenewPreise();
-            PositionDal.UpdateWithLager(vRechnungPosition, DokumentTyp.Rechnung);
+            PositionDal.UpdateWithLager(vRechnungPosition, pDokumentTyp);
             vRechnung.Position.Add(vRechnungPosition);
         }
 
@@ -446,7 +447,6 @@ namespace SelteFen.DAL
             // The document country is derived from the order's Language value through the ISO2
             // helper.
             vDokument.AdrLand = IsoCodeHelper.GetGermanCountryFromISO2(pOrder.Language);
-            vDokument.Uid = pOrder.OrderDocuments?.Invoices?.Invoice?.InvoiceNumber;
             // The billing address is preferred, and the shipping address is the fallback for each
             // value taken here and for the e-mail below.
             vDokument.Anrede = pOrder.Addresses?.BillingAddress?.Salutation ?? pOrder.Addresses?.ShippingAddress?.Salutation;
@@ -547,8 +547,12 @@ namespace SelteFen.DAL
                     // The item Id is placed in the description and is also the key for the product
                     // lookup.
                     vRechnungPosition.Beschreibung = vOrderItem.Id;
-                    vRechnungPosition.Rabattprozent =
-                        vOrderItem.Discount.ToDecimalInvariantCulture() / vRechnungPosition.Brutto;
+                    // A unit price of 0 keeps Rabattprozent null instead of dividing by zero.
+                    if (vRechnungPosition.Brutto != 0)
+                    {
+                        vRechnungPosition.Rabattprozent =
+                            vOrderItem.Discount.ToDecimalInvariantCulture() / vRechnungPosition.Brutto;
+                    }
                     vRechnungPosition.Einheit = vOrderItem.OrderUnit;
                     // Every item position gets a category naming the order, for example
                     // "Bestellung: 1001" for Referenz 1001.

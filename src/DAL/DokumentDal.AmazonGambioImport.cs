@@ -269,9 +269,9 @@ namespace SelteFen.DAL
                     vPosition.ProduktID = vProdukt.ID;
 
                     // Each Amazon position is saved on its own with UpdateWithLager for the
-                    // invoice type, unlike the Gambio positions, which are added to the document's
+                    // requested type, unlike the Gambio positions, which are added to the document's
                     // collection.
-                    PositionDal.UpdateWithLager(vPosition, DokumentTyp.Rechnung);
+                    PositionDal.UpdateWithLager(vPosition, pDokumentTyp);
                 }
 
                 // Shipping is read only from the first item's ShippingPrice, so an order yields at
@@ -288,7 +288,7 @@ namespace SelteFen.DAL
                         vPosShipping.IstPreisBrutto = true;
                         vPosShipping.RenewPreise();
                         vPosShipping.DokumentID = vRechnung.ID;
-                        PositionDal.UpdateWithLager(vPosShipping, DokumentTyp.Rechnung); 
+                        PositionDal.UpdateWithLager(vPosShipping, pDokumentTyp); 
                     }
 
                 }

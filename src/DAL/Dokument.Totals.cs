@@ -54,8 +54,8 @@ namespace SelteFen.DAL
             {
                 #region StartOfDocument
                 ///if document contain Positions then set te first index values
-                var vTempFirstTimeKat = vTempListForFirstTimeGroupIndex[0].Kategorie;
-                var vTempFirstTimeSubKat = vTempListForFirstTimeGroupIndex[0].Subkategorie;
+                var vTempFirstTimeKat = vTempListForFirstTimeGroupIndex[0].Kategorie.ToNullString();
+                var vTempFirstTimeSubKat = vTempListForFirstTimeGroupIndex[0].Subkategorie.ToNullString();
                 // The net sum is taken once, before any sign is flipped. If the negated values are
                 // still in place on a later Calc, the sum is no longer above zero and the
                 // positions are not flipped back.
@@ -89,10 +89,9 @@ namespace SelteFen.DAL
                     // the group sums further down read the positions only after this loop has
                     // finished.
                     vItem.RenewPreise();
-                    // The categories are normalised with ToNullString here. The comparison
-                    // variables start from the raw first values, but every branch forces its
-                    // counters to 1 for i == 0, so the first position's number does not depend on
-                    // that comparison.
+                    // The categories are normalised with ToNullString here, as are the first
+                    // values the comparison variables start from, so the first position compares
+                    // equal with itself and a null Kategorie counts as empty.
                     var vSubKategorie = vItem.Kategorie.ToNullString();
                     var vSubSubKategorie = vItem.Subkategorie.ToNullString();
 

@@ -185,5 +185,31 @@ namespace SelteFen.Tests.Documents
                 Thread.CurrentThread.CurrentCulture = vKultur;
             }
         }
+
+        /// <summary>
+        /// A net document (IstBrutto false) built from plain objects, as the screen holds it
+        /// before a save; each line has its own ID so the position set keeps them all.
+        /// </summary>
+        private static Dokument NettoBeleg(params (string Kategorie, string Subkategorie, decimal Netto)[] pPositionen)
+        {
+            var vDok = new Dokument { Typ = (int)DokumentTyp.Rechnung, IstBrutto = false };
+            var vIndex = 1;
+            foreach (var (vKategorie, vSubkategorie, vNetto) in pPositionen)
+            {
+                vDok.Position.Add(new Position { ID = vIndex, Index = vIndex++, Kategorie = vKategorie, Subkategorie = vSubkategorie,
+                                                 Menge = 1m, Netto = vNetto, Ustprozent = 0.19m, IstPreisBrutto = false });
+            }
+            return vDok;
+        }
+
+        [Fact]
+        public void Calc_FirstPositionWithSubkategorieOnly_IsNumberedFromOne()
+        {
+            var vDok = NettoBeleg((null, "Montage", 10m), (null, "Montage", 20m));
+
+            vDok.Calc();
+
+            Assert.Equal(new[] { "1.1.1", "1.1.2" }, vDok.Position.OrderBy(pX => pX.Index).Select(pX => pX.PositionIndex));
+        }
     }
 }

@@ -34,6 +34,8 @@ namespace SelteFen.DAL
             Brutto = 0;
             Ust = 0;
             Rabatt = 0;
+            RabattProzent = null;
+            RabattProzent2 = null;
 
             var vCounter = 0;
             var vCounterLevelOne = 0;

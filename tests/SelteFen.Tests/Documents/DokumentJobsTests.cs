@@ -211,5 +211,23 @@ namespace SelteFen.Tests.Documents
 
             Assert.Equal(new[] { "1.1.1", "1.1.2" }, vDok.Position.OrderBy(pX => pX.Index).Select(pX => pX.PositionIndex));
         }
+
+        [Fact]
+        public void Calc_AfterFixedDiscountsAreCleared_GivesTheUndiscountedTotals()
+        {
+            var vDok = NettoBeleg((null, null, 100m));
+            vDok.ZuAbSchlagBetrag2 = -10m;
+            vDok.ZuAbSchlagBetrag4 = -5m;
+            vDok.Calc();
+
+            // the discount dialog clears both amounts, then the document is calculated again
+            vDok.ZuAbSchlagBetrag2 = null;
+            vDok.ZuAbSchlagBetrag4 = null;
+            vDok.Calc();
+
+            Assert.Equal(100m, vDok.Netto);
+            Assert.Equal(19m, vDok.Ust);
+            Assert.Equal(119m, vDok.Brutto);
+        }
     }
 }

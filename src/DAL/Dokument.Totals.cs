@@ -377,9 +377,12 @@ namespace SelteFen.DAL
                 RabattProzentBetrag2Ust = (ArtikelUst + (RabattProzentBetragUst ?? 0) + (RabattFixBetragUst ?? 0)) * ZuAbSchlagBetrag3;
                 RabattProzentBetrag2Brutto = RabattProzentBetrag2Netto + RabattProzentBetrag2Ust;
 
+                // A gross second fixed amount (IstBrutto null) is related to the gross total, a
+                // net one to the net total, as the first fixed amount is.
                 if (ZuAbSchlagBetrag4 != null)
-                    RabattProzent2 = Konfig.Helpers.Divide(ZuAbSchlagBetrag4,
-                                                           ArtikelNetto + (RabattProzentBetragNetto ?? 0) + (RabattProzentBetrag2Netto ?? 0) + (RabattFixBetragNetto ?? 0), vRgl);
+                    RabattProzent2 = Konfig.Helpers.Divide(ZuAbSchlagBetrag4, IstBrutto == null
+                                                               ? ArtikelBrutto + (RabattProzentBetragBrutto ?? 0) + (RabattProzentBetrag2Brutto ?? 0) + (RabattFixBetragBrutto ?? 0)
+                                                               : ArtikelNetto + (RabattProzentBetragNetto ?? 0) + (RabattProzentBetrag2Netto ?? 0) + (RabattFixBetragNetto ?? 0), vRgl);
 
                 // The second fixed amount follows the same IstBrutto rule as the first one.
                 if (IstBrutto == null)

@@ -229,5 +229,28 @@ namespace SelteFen.Tests.Documents
             Assert.Equal(19m, vDok.Ust);
             Assert.Equal(119m, vDok.Brutto);
         }
+
+        [Fact]
+        public void Calc_NetPricesWithoutIstBrutto_SplitsTheSecondFixedAmountAsGross()
+        {
+            var vPreiseSindBrutto = AppSettings.PreiseSindBrutto;
+            AppSettings.PreiseSindBrutto = false;
+            try
+            {
+                // a shop coupon is imported as a gross second fixed amount, with IstBrutto unset
+                var vDok = NettoBeleg((null, null, 100m));
+                vDok.IstBrutto = null;
+                vDok.ZuAbSchlagBetrag4 = -11.90m;
+                vDok.Calc();
+
+                Assert.Equal(90m, vDok.Netto);
+                Assert.Equal(17.10m, vDok.Ust);
+                Assert.Equal(107.10m, vDok.Brutto);
+            }
+            finally
+            {
+                AppSettings.PreiseSindBrutto = vPreiseSindBrutto;
+            }
+        }
     }
 }

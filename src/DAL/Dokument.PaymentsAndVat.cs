@@ -406,13 +406,14 @@ namespace SelteFen.DAL
             }
 
             // Surcharge 2 is an absolute amount. It is turned into a fraction of the current total
-            // (the net total, or net plus VAT in gross mode) and spread over all rates. For
+            // (the net total, or net plus VAT in gross mode and for the gross amount that an unset
+            // IstBrutto means, as in Calc) and spread over all rates. For
             // example, -10 on a total of 200 gives -0.05, and a rate with net 120 then records -6.
             if (ZuAbSchlagBetrag2 != null)
             {
                 var vNetto = vRet.Sum(pY => pY.NettoOriginal);
 
-                if (vUseBruttoPreise)
+                if (vUseBruttoPreise || IstBrutto == null)
                 {
                     vNetto = vRet.Sum(pY => pY.NettoOriginal + pY.UstBetragOriginal);
                 }
@@ -464,7 +465,7 @@ namespace SelteFen.DAL
             {
                 var vNetto = vRet.Sum(pY => pY.NettoOriginal);
 
-                if (vUseBruttoPreise)
+                if (vUseBruttoPreise || IstBrutto == null)
                 {
                     vNetto = vRet.Sum(pY => pY.NettoOriginal + pY.UstBetragOriginal);
                 }

@@ -252,5 +252,33 @@ namespace SelteFen.Tests.Documents
                 AppSettings.PreiseSindBrutto = vPreiseSindBrutto;
             }
         }
+
+        [Fact]
+        public void CalcUStItemList_NetPricesWithoutIstBrutto_SplitsTheFixedAmountsAsGross()
+        {
+            var vPreiseSindBrutto = AppSettings.PreiseSindBrutto;
+            AppSettings.PreiseSindBrutto = false;
+            try
+            {
+                // a shop voucher and coupon are imported as gross fixed amounts, with IstBrutto unset
+                var vDok = NettoBeleg((null, null, 100m));
+                vDok.IstBrutto = null;
+                vDok.ZuAbSchlagBetrag2 = -11.90m;
+                vDok.ZuAbSchlagBetrag4 = -10.71m;
+                vDok.Calc();
+                vDok.CalcUStItemList(true);
+
+                // the VAT rate's net parts of the two amounts add up with the document's net total
+                var vItem = Assert.Single(vDok.UStItemList);
+                Assert.Equal(-10m, vItem.ZuAbSchlagBetrag2);
+                Assert.Equal(-9m, vItem.ZuAbSchlagBetrag4);
+                Assert.Equal(81m, vItem.NettoOriginal);
+                Assert.Equal(81m, vDok.Netto);
+            }
+            finally
+            {
+                AppSettings.PreiseSindBrutto = vPreiseSindBrutto;
+            }
+        }
     }
 }

@@ -34,6 +34,8 @@ namespace SelteFen.DAL
             Brutto = 0;
             Ust = 0;
             Rabatt = 0;
+            RabattProzent = null;
+            RabattProzent2 = null;
 
             var vCounter = 0;
             var vCounterLevelOne = 0;
@@ -54,8 +56,8 @@ namespace SelteFen.DAL
             {
                 #region StartOfDocument
                 ///if document contain Positions then set te first index values
-                var vTempFirstTimeKat = vTempListForFirstTimeGroupIndex[0].Kategorie;
-                var vTempFirstTimeSubKat = vTempListForFirstTimeGroupIndex[0].Subkategorie;
+                var vTempFirstTimeKat = vTempListForFirstTimeGroupIndex[0].Kategorie.ToNullString();
+                var vTempFirstTimeSubKat = vTempListForFirstTimeGroupIndex[0].Subkategorie.ToNullString();
                 // The net sum is taken once, before any sign is flipped. If the negated values are
                 // still in place on a later Calc, the sum is no longer above zero and the
                 // positions are not flipped back.
@@ -89,10 +91,9 @@ namespace SelteFen.DAL
                     // the group sums further down read the positions only after this loop has
                     // finished.
                     vItem.RenewPreise();
-                    // The categories are normalised with ToNullString here. The comparison
-                    // variables start from the raw first values, but every branch forces its
-                    // counters to 1 for i == 0, so the first position's number does not depend on
-                    // that comparison.
+                    // The categories are normalised with ToNullString here, as are the first
+                    // values the comparison variables start from, so the first position compares
+                    // equal with itself and a null Kategorie counts as empty.
                     var vSubKategorie = vItem.Kategorie.ToNullString();
                     var vSubSubKategorie = vItem.Subkategorie.ToNullString();
 
@@ -376,9 +377,12 @@ namespace SelteFen.DAL
                 RabattProzentBetrag2Ust = (ArtikelUst + (RabattProzentBetragUst ?? 0) + (RabattFixBetragUst ?? 0)) * ZuAbSchlagBetrag3;
                 RabattProzentBetrag2Brutto = RabattProzentBetrag2Netto + RabattProzentBetrag2Ust;
 
+                // A gross second fixed amount (IstBrutto null) is related to the gross total, a
+                // net one to the net total, as the first fixed amount is.
                 if (ZuAbSchlagBetrag4 != null)
-                    RabattProzent2 = Konfig.Helpers.Divide(ZuAbSchlagBetrag4,
-                                                           ArtikelNetto + (RabattProzentBetragNetto ?? 0) + (RabattProzentBetrag2Netto ?? 0) + (RabattFixBetragNetto ?? 0), vRgl);
+                    RabattProzent2 = Konfig.Helpers.Divide(ZuAbSchlagBetrag4, IstBrutto == null
+                                                               ? ArtikelBrutto + (RabattProzentBetragBrutto ?? 0) + (RabattProzentBetrag2Brutto ?? 0) + (RabattFixBetragBrutto ?? 0)
+                                                               : ArtikelNetto + (RabattProzentBetragNetto ?? 0) + (RabattProzentBetrag2Netto ?? 0) + (RabattFixBetragNetto ?? 0), vRgl);
 
                 // The second fixed amount follows the same IstBrutto rule as the first one.
                 if (IstBrutto == null)

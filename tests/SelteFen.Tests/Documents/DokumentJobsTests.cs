@@ -185,5 +185,100 @@ namespace SelteFen.Tests.Documents
                 Thread.CurrentThread.CurrentCulture = vKultur;
             }
         }
+
+        /// <summary>
+        /// A net document (IstBrutto false) built from plain objects, as the screen holds it
+        /// before a save; each line has its own ID so the position set keeps them all.
+        /// </summary>
+        private static Dokument NettoBeleg(params (string Kategorie, string Subkategorie, decimal Netto)[] pPositionen)
+        {
+            var vDok = new Dokument { Typ = (int)DokumentTyp.Rechnung, IstBrutto = false };
+            var vIndex = 1;
+            foreach (var (vKategorie, vSubkategorie, vNetto) in pPositionen)
+            {
+                vDok.Position.Add(new Position { ID = vIndex, Index = vIndex++, Kategorie = vKategorie, Subkategorie = vSubkategorie,
+                                                 Menge = 1m, Netto = vNetto, Ustprozent = 0.19m, IstPreisBrutto = false });
+            }
+            return vDok;
+        }
+
+        [Fact]
+        public void Calc_FirstPositionWithSubkategorieOnly_IsNumberedFromOne()
+        {
+            var vDok = NettoBeleg((null, "Montage", 10m), (null, "Montage", 20m));
+
+            vDok.Calc();
+
+            Assert.Equal(new[] { "1.1.1", "1.1.2" }, vDok.Position.OrderBy(pX => pX.Index).Select(pX => pX.PositionIndex));
+        }
+
+        [Fact]
+        public void Calc_AfterFixedDiscountsAreCleared_GivesTheUndiscountedTotals()
+        {
+            var vDok = NettoBeleg((null, null, 100m));
+            vDok.ZuAbSchlagBetrag2 = -10m;
+            vDok.ZuAbSchlagBetrag4 = -5m;
+            vDok.Calc();
+
+            // the discount dialog clears both amounts, then the document is calculated again
+            vDok.ZuAbSchlagBetrag2 = null;
+            vDok.ZuAbSchlagBetrag4 = null;
+            vDok.Calc();
+
+            Assert.Equal(100m, vDok.Netto);
+            Assert.Equal(19m, vDok.Ust);
+            Assert.Equal(119m, vDok.Brutto);
+        }
+
+        [Fact]
+        public void Calc_NetPricesWithoutIstBrutto_SplitsTheSecondFixedAmountAsGross()
+        {
+            var vPreiseSindBrutto = AppSettings.PreiseSindBrutto;
+            AppSettings.PreiseSindBrutto = false;
+            try
+            {
+                // a shop coupon is imported as a gross second fixed amount, with IstBrutto unset
+                var vDok = NettoBeleg((null, null, 100m));
+                vDok.IstBrutto = null;
+                vDok.ZuAbSchlagBetrag4 = -11.90m;
+                vDok.Calc();
+
+                Assert.Equal(90m, vDok.Netto);
+                Assert.Equal(17.10m, vDok.Ust);
+                Assert.Equal(107.10m, vDok.Brutto);
+            }
+            finally
+            {
+                AppSettings.PreiseSindBrutto = vPreiseSindBrutto;
+            }
+        }
+
+        [Fact]
+        public void CalcUStItemList_NetPricesWithoutIstBrutto_SplitsTheFixedAmountsAsGross()
+        {
+            var vPreiseSindBrutto = AppSettings.PreiseSindBrutto;
+            AppSettings.PreiseSindBrutto = false;
+            try
+            {
+                // a shop voucher and coupon are imported as gross fixed amounts, with IstBrutto unset
+                var vDok = NettoBeleg((null, null, 100m));
+                vDok.IstBrutto = null;
+                vDok.ZuAbSchlagBetrag2 = -11.90m;
+                vDok.ZuAbSchlagBetrag4 = -10.71m;
+                vDok.Calc();
+                vDok.CalcUStItemList(true);
+
+                // the VAT rate's net parts of the two amounts add up with the document's net total
+                var vItem = Assert.Single(vDok.UStItemList);
+                Assert.Equal(-10m, vItem.ZuAbSchlagBetrag2);
+                Assert.Equal(-9m, vItem.ZuAbSchlagBetrag4);
+                Assert.Equal(81m, vItem.NettoOriginal);
+                Assert.Equal(81m, vDok.Netto);
+            }
+            finally
+            {
+                AppSettings.PreiseSindBrutto = vPreiseSindBrutto;
+            }
+        }
     }
 }

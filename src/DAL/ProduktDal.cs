@@ -1085,7 +1085,8 @@ namespace SelteFen.DAL
         /// <summary>
         /// Picks the SQL Server Compact or the SQL Server bulk copy from DbHelpers.RunSqlCompact.
         /// Columns are mapped by identical names, so every DataTable column must exist in Produkte.
-        /// Failures are reported as worker text with the count set to 0 and are not rethrown.
+        /// Failures set the count to 0 and are reported as worker text, or passed on when no worker
+        /// is given.
         /// </summary>
         public static void BulkInsertProdukte(DataTable pTable, BackgroundWorker pWorker = null, EventHandler<SqlCeRowsCopiedEventArgs> pHandler = null, SqlRowsCopiedEventHandler pOnSqlRowsCopied = null)
         {
@@ -1119,7 +1120,8 @@ namespace SelteFen.DAL
                         catch (Exception vEx)
                         {
                             _bulkImportedRowCount = 0;
-                            pWorker?.ReportProgress(0, new ImportExportStatus { Text = vEx.Message });
+                            if (pWorker == null) throw;
+                            pWorker.ReportProgress(0, new ImportExportStatus { Text = vEx.Message });
                         }
                     }
                 }
@@ -1160,7 +1162,8 @@ namespace SelteFen.DAL
                         catch (Exception vEx)
                         {
                             _bulkImportedRowCount = 0;
-                            pWorker?.ReportProgress(0, new ImportExportStatus { Text = vEx.Message });
+                            if (pWorker == null) throw;
+                            pWorker.ReportProgress(0, new ImportExportStatus { Text = vEx.Message });
                         }
                     }
                 }
